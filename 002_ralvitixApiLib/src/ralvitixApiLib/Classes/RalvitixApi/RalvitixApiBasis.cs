@@ -1,0 +1,12 @@
+using Ralvitix.AddisonToKK.Models.RalvitixApi;
+
+namespace Ralvitix.AddisonToKK.Logik.RalvitixApi
+{
+    public abstract class RalvitixApiBasis
+    {
+        private LoginDaten _loginDaten;
+
+        public RalvitixApiBasis(LoginDaten loginDaten)
+          => _loginDaten = loginDaten;
+    }
+}

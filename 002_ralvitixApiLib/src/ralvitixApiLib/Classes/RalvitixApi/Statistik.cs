@@ -1,0 +1,15 @@
+using Ralvitix.AddisonToKK.Logik.RalvitixApi;
+using Ralvitix.AddisonToKK.Models.RalvitixApi;
+
+/// <summary>
+/// Statistik-API.
+/// </summary>
+namespace Ralvitix.AddisonToKK.Logik.RalvitixApi
+{
+    public class Statistik : RalvitixApiBasis
+    {
+        public Statistik(LoginDaten loginDaten) : base(loginDaten)
+        {
+        }
+    }
+}

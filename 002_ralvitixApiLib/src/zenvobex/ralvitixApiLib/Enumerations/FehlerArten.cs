@@ -1,0 +1,15 @@
+namespace Ralvitix.AddisonToKK.Models.Enumerations
+{
+    public enum FehlerArten
+    {
+        INFO = 1,
+        WARNUNG = 2,
+        FEHLER = 3,
+        BLOCKER = 4,
+        MAPPINGKONTO = 5,
+        MAPPINGPERSONAL = 6,
+        DEBUG = 7,
+        UPDATE = 8,
+        BACKOFFICE = 9,
+    }
+}

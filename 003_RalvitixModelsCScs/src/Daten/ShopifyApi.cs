@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
+{
+    public class ShopifyApi
+    {
+
+    }
+}

@@ -1,0 +1,134 @@
+namespace Ralvitix.ModelsCS.Addison.PersonalStamm
+{
+	using System.Xml.Serialization;
+    using System;
+
+	[System.SerializableAttribute()]
+	[System.ComponentModel.DesignerCategoryAttribute("code")]
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "https://wolterskluwer.com/ImportPersonalstamm", TypeName = "Identifizierung")]
+	public class MandantPerson
+	{
+		[XmlElement(ElementName = "Firma")]
+		public long Firma { get; set; }
+		[XmlElement(ElementName = "PersNummer")]
+		public long PersonId { get; set; }
+
+		[XmlIgnore]
+		public DateTime AbrechnungsMonat
+		{
+			get
+			{
+				if (_abrechnungsMonat != string.Empty)
+					return DateTime.Parse(_abrechnungsMonat);
+
+				return DateTime.MinValue;
+			}
+			set
+			{
+				_abrechnungsMonat = value.ToString("yyyy.MM");
+			}
+		}
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = "AbrMonat")]
+		[System.ComponentModel.DataAnnotations.DisplayFormat(DataFormatString = "JJJJ.MM")]
+		public string _abrechnungsMonat { get; set; } = string.Empty;
+	}
+
+	public enum Abrechnungstyp
+	{
+		Normal,
+
+		Vorbereitung,
+	}
+
+	public enum BuchungsTyp
+	{
+		Triggerdaten,
+
+		Sonderlauf,
+	}
+
+	public enum Geschlecht
+	{
+		M,
+
+		F,
+	}
+
+	public enum Familienstand
+	{
+		L,
+
+		W,
+
+		Z,
+
+		H,
+
+		G,
+
+		S,
+	}
+
+	public enum LaenderkennzeichenDeUeV
+	{
+		B,
+
+		UL,
+
+		UK,
+
+		I,
+
+		E,
+
+		F,
+
+		FODE,
+
+		NL,
+
+		BG,
+
+		CY,
+
+		DK,
+
+		EST,
+
+		FIN,
+
+		GR,
+
+		H,
+
+		IRL,
+
+		L,
+
+		LV,
+
+		LT,
+
+		M,
+
+		P,
+
+		PL,
+
+		RO,
+
+		S,
+
+		SK,
+
+		SLO,
+
+		CZ,
+
+		A,
+
+		VK,
+
+		KOS,
+	}
+}

@@ -1,0 +1,188 @@
+using System;
+
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
+{
+    public class EtsyCsv
+    {
+        public DateTime Verkaufsdatum
+        {
+            get;
+            set;
+        }
+        public string Bestell_ID
+        {
+            get;
+            set;
+        }
+        public string Mitgliedsnummer_des_Kaeufer
+        {
+            get;
+            set;
+        }
+        public string Name
+        {
+            get;
+            set;
+        }
+        public string Vorname
+        {
+            get;
+            set;
+        }
+        public string Nachname
+        {
+            get;
+            set;
+        }
+        public int Anzahl_der_Artikel
+        {
+            get;
+            set;
+        }
+        public string Zahlungsmethode
+        {
+            get;
+            set;
+        }
+        public DateTime Versanddatum
+        {
+            get;
+            set;
+        }
+        public string Strasse_1
+        {
+            get;
+            set;
+        }
+        public string Strasse_2
+        {
+            get;
+            set;
+        }
+        public string Stadt_des_Versands
+        {
+            get;
+            set;
+        }
+        public string Bundesland_des_Versands
+        {
+            get;
+            set;
+        }
+        public string Versand_Postleitzahl
+        {
+            get;
+            set;
+        }
+        public string Versandland
+        {
+            get;
+            set;
+        }
+        public string Waehrung
+        {
+            get;
+            set;
+        }
+        public decimal Wert_der_Bestellung
+        {
+            get;
+            set;
+        }
+        public string Coupon
+        {
+            get;
+            set;
+        }
+        public string Coupondetails
+        {
+            get;
+            set;
+        }
+        public decimal Nachlassbetrag
+        {
+            get;
+            set;
+        }
+        public decimal Versandrabatt
+        {
+            get;
+            set;
+        }
+        public decimal Versand
+        {
+            get;
+            set;
+        }
+        public decimal Sales_Tax
+        {
+            get;
+            set;
+        }
+        public decimal Gesamtsumme
+        {
+            get;
+            set;
+        }
+        public string Status
+        {
+            get;
+            set;
+        }
+        public decimal Kartenbearbeitungsgebuehr
+        {
+            get;
+            set;
+        }
+        public decimal Bestellung_Netto
+        {
+            get;
+            set;
+        }
+        public decimal Neue_Gesamtsumme
+        {
+            get;
+            set;
+        }
+        public decimal Angepasste_Kartenbearbeitungsgebuehr
+        {
+            get;
+            set;
+        }
+        public decimal Neuer_Nettobetrag
+        {
+            get;
+            set;
+        }
+        public string Kaeufer
+        {
+            get;
+            set;
+        }
+        public string Typ_der_Bestellung
+        {
+            get;
+            set;
+        }
+        public string Zahlungsmethode1
+        {
+            get;
+            set;
+        }
+        public string InPerson_Rabatt
+        {
+            get;
+            set;
+        }
+        public string InPerson_Ort
+        {
+            get;
+            set;
+        }
+        public string Bestandseinheit
+        {
+            get;
+            set;
+        }
+    }
+}

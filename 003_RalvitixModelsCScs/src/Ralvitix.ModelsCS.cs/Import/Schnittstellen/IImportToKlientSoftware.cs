@@ -1,0 +1,8 @@
+namespace Ralvitix.ModelsCS.Import.Schnittstellen
+{
+    public interface IImportToKlientSoftware
+    {
+        void Init();
+        void Import();
+    }
+}

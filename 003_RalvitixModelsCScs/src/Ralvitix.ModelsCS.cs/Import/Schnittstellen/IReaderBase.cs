@@ -1,0 +1,7 @@
+namespace Ralvitix.ModelsCS.Import.Schnittstellen
+{
+    public interface IReaderBase
+    {
+        void InnerReadFromFile();
+    }
+}

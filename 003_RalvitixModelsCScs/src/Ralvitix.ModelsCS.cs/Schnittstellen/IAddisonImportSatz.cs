@@ -1,0 +1,7 @@
+namespace Ralvitix.ModelsCS.Schnittstellen
+{
+    public interface IAddisonImportSatz
+    {
+        string Satzart { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ralvitix.ModelsCS.Schnittstellen
+{
+    public interface IKaConnect
+    {
+        bool CheckIncomingFiles();
+        void Verarbeitung();
+    }
+}

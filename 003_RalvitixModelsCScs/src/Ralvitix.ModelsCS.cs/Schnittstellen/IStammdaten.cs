@@ -1,0 +1,7 @@
+namespace Ralvitix.ModelsCS.Schnittstellen
+{
+    public interface IStammdaten
+    {
+        void GetStammdaten();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ralvitix.ModelsCS.Tools
+{
+    public enum IcsCalendarMethoden
+    {
+        PUBLISH = 0,
+        REQUEST = 1,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
+{
+    public class RealKauflandApi
+    {
+        public RealKauflandApi()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
+
+public class DatevGlobal
+{
+}

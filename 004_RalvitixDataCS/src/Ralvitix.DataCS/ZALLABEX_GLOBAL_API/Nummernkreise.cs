@@ -1,0 +1,12 @@
+namespace Ralvitix.DataCS.ZALLABEX_GLOBAL_API
+{
+    public class Nummernkreise
+    {
+        public long Id { get; set; }
+        public long AdressArtId { get; set; }
+        public int Jahr { get; set; }
+        public int Nummer { get; set; }
+    
+        public virtual AdressArten AdressArten { get; set; }
+    }
+}

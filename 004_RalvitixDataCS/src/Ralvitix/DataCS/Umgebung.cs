@@ -1,0 +1,8 @@
+namespace Ralvitix.DataCS.ZALLABEX
+{
+    public enum Umgebung
+    {
+        DEVELOPMENT,
+        PRODUCTION
+    }
+}

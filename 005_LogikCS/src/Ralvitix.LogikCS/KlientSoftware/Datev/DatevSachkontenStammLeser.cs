@@ -1,0 +1,16 @@
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
+using Microsoft.Win32;
+using System;
+using System.ComponentModel;
+using Ralvitix.ModelsCS.Datev;
+using Microsoft.Win32.TaskScheduler;
+using Ralvitix.ModelsCS.Aufgabe;
+
+namespace Ralvitix.LogikCS.KlientSoftware.Datev
+{
+    public class DatevSachkontenStammLeser
+    {
+        public void LeseSachkontenStamm(Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.Container daten) => throw new NotSupportedException("DATEV-Sachkonten-Leser noch nicht implementiert.");
+    }
+}

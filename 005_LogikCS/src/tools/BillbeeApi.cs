@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace Ralvitix.LogikCS.Tools
+{
+    public partial class BillbeeApi
+    {
+    }
+}

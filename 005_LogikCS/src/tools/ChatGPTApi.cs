@@ -1,0 +1,35 @@
+using OpenAI.Chat;
+using System;
+
+namespace Ralvitix.LogikCS.Tools
+{
+    public class ChatGPTApi
+    {
+        public string ApiKey { private get; set; }
+        public string Model { get; private set; }
+
+        public ChatGPTApi(string apikey)
+        {
+            ApiKey = apikey;
+            Model = "gpt-4o";
+        }
+
+        public string Ask(string prompt)
+        {
+            if (string.IsNullOrEmpty(ApiKey) || string.IsNullOrEmpty(prompt)) return null;
+
+            var chatClient = new ChatClient(Model, ApiKey);
+
+            try
+            {
+                ChatCompletion completion = chatClient.CompleteChat(prompt);
+                return completion.Content[0].Text;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                return null;
+            }
+        }
+    }
+}

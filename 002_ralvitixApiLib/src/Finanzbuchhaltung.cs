@@ -125,14 +125,14 @@ namespace Ralvitix.AddisonToKK
 
             foreach (KeyValuePair<DateTime, DateTime> wj in wjListe)
             {
-                List<Models.Import.Buchungszeile> saetze = stapel.AddisonDatensaetze.Where(x => DateTime.Parse(x.BelegDatum).Date >= wj.Key && DateTime.Parse(x.BelegDatum).Date <= wj.Value).ToList();
+                List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz> saetze = stapel.AddisonDatensaetze.Where(x => DateTime.Parse(x.BelegDatum).Date >= wj.Key && DateTime.Parse(x.BelegDatum).Date <= wj.Value).ToList();
                 if (saetze.Count > 0)
                 {
                     retVal.LogMeldungen.AppendLine(string.Format("Start des Importes fuer {0} Buchungen aus WJ {1}-{2}.", saetze.Count, wj.Key, wj.Value));
                     //Erstelle Config dateien
                     var configGuid = Guid.NewGuid().ToString().Replace("-", string.Empty);
                     string configPath = Path.Combine(stapel.TempPfad, configGuid + ".cfg");
-                    string configInhalt = ConfigGenerator<Models.Import.Buchungszeile>.GeneriereSteuerDateiInhalt();
+                    string configInhalt = ConfigGenerator<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz>.GeneriereSteuerDateiInhalt();
                     File.WriteAllText(configPath, configInhalt, stapel.Encoding);
                     retVal.LogMeldungen.AppendLine(string.Format("Steuerdatei {0} erstellt", configPath));
 
@@ -265,10 +265,10 @@ namespace Ralvitix.AddisonToKK
             return retVal;
         }
 
-        private StringBuilder InnerGetAddisonCsvContent(List<Models.Import.Buchungszeile> saetze)
+        private StringBuilder InnerGetAddisonCsvContent(List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz> saetze)
         {
             StringBuilder retVal = new StringBuilder();
-            foreach (Models.Import.Buchungszeile zeile in saetze)
+            foreach (Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz zeile in saetze)
             {
                 string line = string.Empty;
                 foreach (System.Reflection.PropertyInfo info in zeile.GetType().GetProperties())

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Ralvitix.ModelsCS.Tools.Billbee;
 using static Ralvitix.ModelsCS.Tools.PaypalAPI;
 using Microsoft.VisualBasic;
-using Ralvitix.DataCS;
 
 namespace Ralvitix.ModelsCS
 {

@@ -2,6 +2,7 @@ namespace Ralvitix.ModelsCS.CsvImport
 
 {
     using Ralvitix.ModelsCS.Addison;
+    using AddisonBuchungssatz = Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz;
     using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
     using Ralvitix.ModelsCS.Schnittstellen;
     using System;
@@ -18,7 +19,7 @@ namespace Ralvitix.ModelsCS.CsvImport
         public DateTime AnlageDatum { get; set; }
         public List<PaypalZahlungen> CsvZahlungen { get; set; } = new List<PaypalZahlungen>();
         public List<PaypalTransaktion> CsvTransaktionen { get; set; } = new List<PaypalTransaktion>();
-        public List<AddisonBuchungssatz> AddisonDatensaetze { get; set; } = new List<Addison.AddisonBuchungssatz>();
+        public List<AddisonBuchungssatz> AddisonDatensaetze { get; set; } = new List<AddisonBuchungssatz>();
         public StringBuilder WichtigeHinweiseFuerDenBearbeiter { get; set; } = new StringBuilder();
 
     }

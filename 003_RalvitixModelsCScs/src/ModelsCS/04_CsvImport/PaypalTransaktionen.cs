@@ -1,6 +1,7 @@
 namespace Ralvitix.ModelsCS.CsvImport
 {
     using Addison;
+    using AddisonBuchungssatz = Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz;
     using Ralvitix.ModelsCS.Schnittstellen;
     using System;
     using System.Collections.Generic;

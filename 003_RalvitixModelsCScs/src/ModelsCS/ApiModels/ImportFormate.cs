@@ -1,23 +1,9 @@
-using Ralvitix.DataCS.Services;
-using Ralvitix.ModelsCS.Abrechnung.AbrechnungDB;
-using Ralvitix.ModelsCS.Abrechnung.AdressenHandling;
-using Ralvitix.ModelsCS.Abrechnung.DokumentHandling;
-using Ralvitix.ModelsCS.AusgabeHandling;
-using Ralvitix.ModelsCS.AusgabeHandling.ExportFormate;
-using Ralvitix.ModelsCS.Basis;
-using Ralvitix.ModelsCS.Buchung;
-using Ralvitix.ModelsCS.ExportHandling;
-using Ralvitix.ModelsCS.GlobalRalvitix.Unterstuetzung;
-using Ralvitix.ModelsCS.GlobalRalvitix.Verzeichnis;
 using Ralvitix.ModelsCS.Import;
-using Ralvitix.ModelsCS.ImportHandling;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.ComponentModel.DataAnnotations.Schema;
-using Ralvitix.ModelsCS.Abrechnung.DokumentHandling.ZahlungsModule;
-using Ralvitix.ModelsCS.Abrechnung.DokumentHandling.PaypalModule;
 
 namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
 {

@@ -1,9 +1,9 @@
 using Newtonsoft.Json;
 using System.ComponentModel;
 
-namespace Ralvitix.ModelsCS
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi
 {
-    public class Enumerations
+    namespace Enumerations
     {
 
         public enum AddisonDatumsPerioden
@@ -632,7 +632,8 @@ namespace Ralvitix.ModelsCS
             I = 0, // Import
             K = 1, // Innergemeinschaftlicher Erwerb
             P = 2, // Passiver Veredelungsverkehr
-            S = 3 // Steuerpflicht im Sinne des Umsatzsteuergesetzes
+            S = 3, // Steuerpflicht im Sinne des Umsatzsteuergesetzes
+            Offen // nicht gesetzt: leeres Feld
         }
         
         public enum DatevBuchungsTyp
@@ -644,7 +645,8 @@ namespace Ralvitix.ModelsCS
             SR = 3, // Einziehung Sonstige Rechnung (SOLL)   
             SU = 4, // Sonstige Rechnung   
             SG = 5, // Sonstige Gutschrift   
-            SO = 6 // Sonstiger Vorgang (HABEN) 
+            SO = 6, // Sonstiger Vorgang (HABEN) 
+            Offen // nicht gesetzt: leeres Feld
         }
         
         public enum DatevBuchungssperre
@@ -691,7 +693,7 @@ namespace Ralvitix.ModelsCS
         {
             Buchungsstapel = 0,
             Buchungstextkonstanten = 1,
-            Debitoren_Kreditoren = 2,
+            DebitorenKreditoren = 2,
             Kontenbeschriftungen = 3,
             Verbringungen
         }
@@ -777,16 +779,52 @@ namespace Ralvitix.ModelsCS
         public enum FehlerArten
         {
             INFO = 1,
+            Info = INFO,
+            Information = INFO,
             WARNUNG = 2,
+            Warnung = WARNUNG,
+            Warning = WARNUNG,
+            warning = WARNUNG,
             FEHLER = 3,
+            Fehler = FEHLER,
+            Error = FEHLER,
+            ERROR = FEHLER,
+            error = FEHLER,
+            Errors = FEHLER,
             BLOCKER = 4,
 
             MAPPINGKONTO = 5,
             MAPPINGPERSONAL = 6,
             DEBUG = 7,
+            Debug = DEBUG,
             UPDATE = 8,
-            BACKOFFICE = 9
-            
+            BACKOFFICE = 9,
+            Fatal = 10,
+            FatalerFehler = Fatal,
+            KritischerFehler = Fatal,
+            Kritisch = Fatal,
+            Critical = Fatal,
+            Schwerwiegend = Fatal,
+            Systemfehler = 11,
+            Abbruch = 12,
+            Systemabbruch = 13,
+            AbbruchDatei = 14,
+            Hinweis = 15,
+            Meldung = 16,
+            Pruefung = 17,
+            _07_Daten_fehlen = 18,
+            Parser_Fehler = 19,
+            Laufzeit = 20,
+            Kuerzung = 21,
+            DateiManuellMoeglich = 22,
+            Logik = 23,
+            InterneLogikFehler = 24,
+            ImportFormatUeberschreitung = 25,
+            ImportFormatEingabe = 26,
+            x_Warnungslog = 27,
+            Wurschtigkeit = 28,
+            Netzwerk = 29,
+            Leer = 30
         }
 
         public enum Geschaeftsvorfall //nach https://www.datev.de/dnlexom/client/id/b2bbestellportal/dnlOutboundHandler/filePath/0909/b2b-aimercialcommercial101089/downloadFormat/p
@@ -1438,7 +1476,8 @@ namespace Ralvitix.ModelsCS
             OhneBerechnung = 10,
             KaConnectDienst = 11,
             konverterDebKred = 12,
-            konverterKontenbeschriftungen = 13
+            konverterKontenbeschriftungen = 13,
+            Importe = 14
         }
 
         public enum Valmetra_JTL_Gutschrift

@@ -79,6 +79,17 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
             return ret.Substring(0, ret.Length - 1); // _SEPARATOR am Ende entfernen.
         }
 
+        /// <summary>
+        /// Die Felder mit [Display] in der Reihenfolge ihrer Order, wie sie die Steuerdatei nummeriert.
+        /// </summary>
+        public static List<PropertyInfo> GetImportFelder(T klasse)
+        {
+            return klasse.GetType().GetProperties()
+                .Where(p => p.GetCustomAttributes(typeof(DisplayAttribute), true).Any())
+                .OrderBy(p => p.GetCustomAttributes(typeof(DisplayAttribute), true).Cast<DisplayAttribute>().Single().Order)
+                .ToList();
+        }
+
         private class OrderField
         {
             public int order { get; set; } = 0;

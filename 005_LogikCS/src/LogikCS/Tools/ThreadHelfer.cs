@@ -37,7 +37,7 @@ namespace Ralvitix.LogikCS.Tools
                 };
 
                 // WICHTIG: STA auf dem eigenen Thread setzen (nicht Main-Thread!)
-                _staThread.SetApartmentState(ApartmentState.STA);
+                if (OperatingSystem.IsWindows()) _staThread.SetApartmentState(ApartmentState.STA);
                 _staThread.Start();
                 
             }

@@ -257,7 +257,7 @@ namespace Ralvitix.LogikCS.Konverter
                 Kennzeichen = (DatevFormat)Enum.Parse(typeof(DatevFormat), ersteZeile[0]),
                 Versionsnummer = int.Parse(ersteZeile[1]),
                 Formatkategorie = (DatevFormatkategorie)Enum.Parse(typeof(DatevFormatkategorie), ersteZeile[2]),
-                Formatname = (DatevFormatName)Enum.Parse(typeof(DatevFormatName), ersteZeile[3]),
+                Formatname = (DatevFormatName)Enum.Parse(typeof(DatevFormatName), ersteZeile[3].Replace("/", string.Empty)),
                 Formatversion = (DatevFormatversion)Enum.Parse(typeof(DatevFormatversion), ersteZeile[4]),
                 ErzeugtAm = ersteZeile[5],
                 Importiert = ersteZeile[6],

@@ -3,7 +3,6 @@ using Ralvitix.LogikCS.RalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.Enumerations;
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Text;

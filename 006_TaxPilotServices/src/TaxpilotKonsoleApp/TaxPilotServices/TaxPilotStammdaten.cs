@@ -35,8 +35,8 @@ internal class TaxPilotStammdaten(LoginDaten loginDaten, bool isDebug = false) :
 		};
 
 
-		Stammdaten stammdaten = new(container, _isDebug);
-		List<Mandant> lst = stammdaten.GetStammdanten();
+		Stammdaten stammdaten = new(container);
+		List<Mandant> lst = container.Stammdaten;
 
 		if (lst.Count > 0)
 		{

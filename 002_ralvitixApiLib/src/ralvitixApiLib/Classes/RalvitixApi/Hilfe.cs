@@ -1,4 +1,4 @@
-using Ralvitix.AddisonToKK.Models.RalvitixApi;
+using Ralvitix.ModelsCS.GlobalRalvitixApi;
 
 namespace Ralvitix.AddisonToKK.Logik.RalvitixApi
 {

@@ -1,5 +1,5 @@
 using Ralvitix.AddisonToKK.Logik.RalvitixApi;
-using Ralvitix.AddisonToKK.Models.RalvitixApi;
+using Ralvitix.ModelsCS.GlobalRalvitixApi;
 
 /// <summary>
 /// Statistik-API.

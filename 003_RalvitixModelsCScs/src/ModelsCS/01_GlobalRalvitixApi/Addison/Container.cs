@@ -1,8 +1,4 @@
-using Ralvitix.DataCS;
-using Ralvitix.LogikCS.KundenFirmen;
-using Ralvitix.ModelsCS.AdministrationBrowser.Person;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
-using Ralvitix.ModelsCS.Web;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Ralvitix.DataCS.Import;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

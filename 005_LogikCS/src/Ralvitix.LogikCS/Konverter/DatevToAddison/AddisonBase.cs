@@ -28,7 +28,7 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
             var dsys = Daten.Anwender.Firma.DokumentSoftware;
             switch (Daten.DatevHeader.Formatname)
             {
-                case DatevFormatName.Datev_Buchungsstapel:
+                case DatevFormatName.Buchungsstapel:
                     break;
                 default:
                     {

@@ -172,11 +172,9 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
       {
         string wert = string.Empty;
 
-        foreach (var prop in buchung.GetType().GetProperties())
+        foreach (var prop in ConfigGenerator<AddisonDebitorenKreditoren>.GetImportFelder(buchung))
         {
-          var displayName = prop.GetCustomAttributes(typeof(DisplayAttribute), false).Cast<DisplayAttribute> ().SingleOrDefault();
-
-          wert += displayName is not null ? $"\"{prop.GetValue(buchung)}\"~" : "\"\"";
+          wert += $"\"{prop.GetValue(buchung)}\"~";
         }
 
         csvContent.AppendLine(string.Join("~", new[] { wert }));

@@ -1,12 +1,6 @@
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.Import.Extensions;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
-using Ralvitix.ModelsCS.IServices.Import;
-using Ralvitix.ModelsCS.KlientSoftware;
-using Ralvitix.ModelsCS.Models.Addison;
-using Ralvitix.ModelsCS.Models.Datev_Lohn;
-using Ralvitix.LogikCS.Misc;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -80,7 +74,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                     string steuerDatei = Path.Combine(Daten.DateiInfo.DirectoryName, fileName + ".cfg");
                     File.WriteAllText(steuerDatei, addisonSteuerDateiInhalt, Daten.Encoding);
 
-                    StringBuilder csvInhalt = GetAddisonCsvContent();
+                    StringBuilder csvInhalt = GetAddisonCsvContent(saetze);
                     string csvFile = Path.Combine(Daten.DateiInfo.DirectoryName, fileName + ".csv");
                     File.WriteAllText(csvFile, csvInhalt.ToString(), Daten.Encoding);
 
@@ -88,7 +82,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 
                     if (fibuProjekt != null)
                     {
-                        var rwImport = _afibuInterOp.CreateInstance("afibu.AddFibuProjectImpClass");
+                        dynamic rwImport = _afibuInterOp.CreateInstance("afibu.AddFibuProjectImpClass");
                         rwImport.AttachMandantenNr(_mandant.m_MandantenNr);
 
                         dynamic rwObj = _afibuInterOp.CreateInstance("afibu.RwBuchungsImportClass");
@@ -156,21 +150,17 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
         /// Erzeugt die CSV-Datei für Afibu
         /// </summary>
         /// <returns>den fertigen Inhalt der Datei</returns>
-        private StringBuilder GetAddisonCsvContent()
+        private StringBuilder GetAddisonCsvContent(List<AddisonBuchungssatz> saetze)
         {
             StringBuilder csvInhalt = new StringBuilder();
-            var saetze = Daten.AddisonBuchungssaetze;
 
             foreach (var prop in saetze)
             {
                 string prop_sachOderPersKtoValue = string.Empty;
 
-                foreach (var prop_value in prop.GetType().GetProperties())
+                foreach (var prop_value in ConfigGenerator<AddisonBuchungssatz>.GetImportFelder(prop))
                 {
-                    var attribute = (System.ComponentModel.DataAnnotations.DisplayAttribute)prop_value.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false).Cast<System.ComponentModel.DataAnnotations.DisplayAttribute>().SingleOrDefault();
-                    prop_sachOderPersKtoValue += null != attribute
-                                ? string.Format("\"{0}\"~", prop_value.GetValue(prop))
-                                : "\"\"";
+                    prop_sachOderPersKtoValue += string.Format("\"{0}\"~", prop_value.GetValue(prop));
                 }
 
                 csvInhalt.AppendLine(string.Join("~", new string[] { prop_sachOderPersKtoValue }));

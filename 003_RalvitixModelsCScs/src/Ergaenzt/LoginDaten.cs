@@ -1,8 +1,7 @@
-using Ralvitix.AddisonToKK.Models.Enumerations;
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace Ralvitix.AddisonToKK.Models.RalvitixApi
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi
 {
     public class LoginDaten
     {

@@ -1,8 +1,7 @@
-using Ralvitix.AddisonToKK.Models.Import;
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace Ralvitix.AddisonToKK.Models.Import
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Addison
 {
     /// <summary>
     /// Diese Klasse wurde u.a. auf der Basis 
@@ -11,7 +10,7 @@ namespace Ralvitix.AddisonToKK.Models.Import
     /// Import-Dateneingabe-Formate-ab-AddisonV12-2015-05-27.pdf
     /// Ein paar Extras sind noch mit eingebaut.
     /// </summary>
-    public class Buchungszeile : IBuchungImport
+    public class AddisonBuchungssatz
     {
         /// <summary>
         /// Satzart
@@ -130,8 +129,7 @@ namespace Ralvitix.AddisonToKK.Models.Import
                                         _Belegfeld2.Length > _Belegfeld2LaengeMax ?
                                         _Belegfeld2.Substring((_Belegfeld2.Length - _Belegfeld2LaengeMax), _Belegfeld2LaengeMax) : _Belegfeld2;
             }
-            set {
-            }
+            set { _Belegfeld2 = value; }
         }
         [Display(Name = "BETRAG", Order = 11)]
         [Required()]
@@ -225,9 +223,9 @@ namespace Ralvitix.AddisonToKK.Models.Import
             }
             set { _gkost2 = value; }
         } 
-        public Buchungszeile Clone(Buchungszeile satz)
+        public AddisonBuchungssatz Clone(AddisonBuchungssatz satz)
         {
-            var clon = new Buchungszeile();
+            var clon = new AddisonBuchungssatz();
             foreach (var prop in satz.GetType().GetProperties())
             {
                 try

@@ -1,0 +1,11 @@
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi
+{
+    public class FirmaAnwender
+    {
+        public int AddisonMitarbeiterNr { get; set; }
+        public string KurzName { get; set; } = string.Empty;
+        public string Vorname { get; set; } = string.Empty;
+        public string Nachname { get; set; } = string.Empty;
+        public string Mail { get; set; } = string.Empty;
+    }
+}

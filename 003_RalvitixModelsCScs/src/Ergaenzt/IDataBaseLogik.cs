@@ -1,0 +1,9 @@
+namespace Ralvitix.ModelsCS.Schnittstellen
+{
+    /// <summary>
+    /// Markierungs-Schnittstelle (keine Member)
+    /// </summary>
+    public interface IDataBaseLogik
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi
+{
+    public class Portalbereich
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
+{
+    public class Subscription
+    {
+    }
+}

@@ -4,7 +4,7 @@ namespace afibu
     [System.Runtime.InteropServices.GuidAttribute("0B537774-6C38-11D2-ADF1-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class RwKreditorkontenClass : afibu.IRwKreditorkonten, afibu.RwKreditorkonten
+    public partial class RwKreditorkontenClass : afibu.IRwKreditorkonten, afibu.RwKreditorkonten
     {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -197,7 +197,7 @@ namespace afibu
     [System.Runtime.InteropServices.GuidAttribute("0B53776E-6C38-11D2-ADF1-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class RwSachkontenClass : afibu.IRwSachkonten, afibu.RwSachkonten
+    public partial class RwSachkontenClass : afibu.IRwSachkonten, afibu.RwSachkonten
     {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]

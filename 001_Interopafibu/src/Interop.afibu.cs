@@ -307,7 +307,7 @@ namespace afibu
 
 	[ComImport, Guid("F838BBE8-576A-4AC3-9358-C1CBD53F791E")]
 	[TypeLibType((short)4160)]
-	public interface IRwBuchung
+	public partial interface IRwBuchung
 	{
 		[DispId(1)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
@@ -330,7 +330,7 @@ namespace afibu
 
 	[ComImport, Guid("1BB5D6CC-F4AF-11D2-AEE7-000083F3B333")]
 	[TypeLibType((short)4160)]
-	public interface IRwBuchungsImport
+	public partial interface IRwBuchungsImport
 	{
 		[DispId(2)]
 		[return: MarshalAs(UnmanagedType.BStr)]
@@ -365,7 +365,7 @@ namespace afibu
 
 	[ComImport, Guid("0B53777C-6C38-11D2-ADF1-000083F3B333")]
 	[TypeLibType((short)4160)]
-	public interface IRwBuchungsstapel
+	public partial interface IRwBuchungsstapel
 	{
 		[DispId(4)]
 		[SpecialName]
@@ -379,7 +379,7 @@ namespace afibu
 
 	[ComImport, Guid("0B53777F-6C38-11D2-ADF1-000083F3B333")]
 	[TypeLibType((short)4160)]
-	public interface IRwBuchungsstapelWJ
+	public partial interface IRwBuchungsstapelWJ
 	{
 		[DispId(3)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
@@ -408,7 +408,7 @@ namespace afibu
 
 	[ComImport, Guid("0B537770-6C38-11D2-ADF1-000083F3B333")]
 	[TypeLibType((short)4160)]
-	public interface IRwDebitorkonten
+	public partial interface IRwDebitorkonten
 	{
 		[DispId(6)]
 		[SpecialName]

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using Buchungsstapel = Ralvitix.AddisonToKK.Models.Addison.Buchungsstapel;
 
 namespace Ralvitix.AddisonToKK
 {

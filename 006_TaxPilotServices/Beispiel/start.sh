@@ -7,7 +7,7 @@ cd "$(dirname "$0")/../.."
 dotnet build Ralvitix.sln -v q -nologo >/dev/null
 arbeit=$(realpath -m "${1:-$(mktemp -d)}")
 mkdir -p "$arbeit/import" "$arbeit/addison" "$arbeit/api"
-cp 006_TaxPilotServices/Beispiel/EXTF_*.csv "$arbeit/import/"
+cp 006_TaxPilotServices/Beispiel/EXTF_* 006_TaxPilotServices/Beispiel/*.pdf "$arbeit/import/"
 cp stubs/Addison/addison-daten/addison.json "$arbeit/addison/"
 programm=$PWD/006_TaxPilotServices/bin/Debug/net10.0
 RALVITIX_STUB_ADDISON_PFAD=$programm dotnet stubs/RalvitixApi/bin/Debug/net10.0/RalvitixApi.Stub.dll --port 5099 --data "$arbeit/api" >"$arbeit/api.log" 2>&1 &

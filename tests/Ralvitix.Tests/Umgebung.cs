@@ -24,6 +24,7 @@ public sealed class Umgebung : IDisposable
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("de-DE");
 		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+		System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 	}
 
 	public Umgebung(Action<JsonObject>? seedAendern = null)

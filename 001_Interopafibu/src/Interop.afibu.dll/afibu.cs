@@ -9,7 +9,7 @@ namespace afibu {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("5A938D23-EE56-11D2-AED9-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
-    public interface IRwFibuKonto {
+    public partial interface IRwFibuKonto {
         
         [System.Runtime.InteropServices.DispIdAttribute(9)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Currency)]
@@ -61,7 +61,7 @@ namespace afibu {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("BDF5FC63-6AB5-11D2-ADF1-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
-    public interface IRwFibuWJ {
+    public partial interface IRwFibuWJ {
         
         [System.Runtime.InteropServices.DispIdAttribute(4)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
@@ -106,7 +106,7 @@ namespace afibu {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("BA0AFD76-60F7-4C8B-B2C8-083E39D6BFF6")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
-    public interface IRwKontenblatt {
+    public partial interface IRwKontenblatt {
         
         [System.Runtime.InteropServices.DispIdAttribute(1)]
         void LoadBuchungen(int mandant, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string konto, System.DateTime wj, int periodevon, int periodeBis);
@@ -139,7 +139,7 @@ namespace afibu {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("0B537773-6C38-11D2-ADF1-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
-    public interface IRwKreditorkonten {
+    public partial interface IRwKreditorkonten {
         
         [System.Runtime.InteropServices.DispIdAttribute(6)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
@@ -298,7 +298,7 @@ namespace afibu {
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("0B53776D-6C38-11D2-ADF1-000083F3B333")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4160)))]
-    public interface IRwSachkonten {
+    public partial interface IRwSachkonten {
         
         [System.Runtime.InteropServices.DispIdAttribute(6)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]

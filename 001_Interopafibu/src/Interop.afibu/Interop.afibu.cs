@@ -35,7 +35,7 @@ namespace afibu
     [ComImport()]
     [Guid("75E42BA0-697E-11D2-ADED-000083F3B333")]
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
-    public interface IAddFibuProjectImp
+    public partial interface IAddFibuProjectImp
     {
         
         [DispId(1)]
@@ -79,7 +79,7 @@ namespace afibu
     [Guid("75E42BA1-697E-11D2-ADED-000083F3B333")]
     [ClassInterface(ClassInterfaceType.None)]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class AddFibuProjectImpClass : IAddFibuProjectImp, AddFibuProjectImp
+    public partial class AddFibuProjectImpClass : IAddFibuProjectImp, AddFibuProjectImp
     {
         
         [DispId(1)]

@@ -22,7 +22,7 @@ namespace Ralvitix.AddisonToKK
                 var mandant = _addisonConnect[addisonId] ??
                               throw new Exception(string.Format("Mandant {0} konnte nicht gefunden werden in {1}.",
                                   addisonId, GetType().FullName));
-                var lohnProjekt = (Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+                var lohnProjekt = (AddisonLohn.Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
                 lohnProjekt.AttachMandantenNr(mandant.m_MandantenNr);
                 if (lohnProjekt == null)
                     throw new Exception(string.Format(
@@ -47,7 +47,7 @@ namespace Ralvitix.AddisonToKK
             var xmlInfo = new FileInfo(xmlPath);
             if(!xmlInfo.Exists)
                 throw new AddisonToKkException(GetType().FullName + ": Xml-Datei " + xmlInfo.Name + " existiert nicht.");
-            Lohn lohnProjekt = (Lohn)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+            AddisonLohn.Lohn lohnProjekt = (AddisonLohn.Lohn)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
             
             string log = lohnProjekt.DoPersonalImport(xmlPath);         
             return log;
@@ -63,7 +63,7 @@ namespace Ralvitix.AddisonToKK
             XmlElement headerNode = xmlDoc.CreateElement("ImportPersonalstamm");
             headerNode.SetAttribute("Version", "1");
             headerNode.SetAttribute("xmlns", "https://wolterskluwer.com/ImportPersonalstamm");
-            headerNode.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema");
+            headerNode.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
 
             foreach (var cont in person.Container)
             {
@@ -128,7 +128,7 @@ namespace Ralvitix.AddisonToKK
             var ret = new List<Models.Personal>();
             ThreadHelper.RunInSTAThread(() =>
             {
-                var lohnProjekt = (Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+                var lohnProjekt = (AddisonLohn.Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
                 lohnProjekt.AttachMandantenNr(addisonId);
                 if (lohnProjekt == null)
                     throw new Exception(string.Format(

@@ -223,6 +223,19 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Addison
             }
             set { _gkost2 = value; }
         } 
+        /// <summary>
+        /// Verweis auf die Beleg-Datei (relativ zum Ursprungspfad)
+        /// </summary>
+        public string DocVerweis { get; set; } = string.Empty;
+
+        // ältere Namen der Felder (ModelsCS.Addison)
+        public string Datum { get => BelegDatum; set => BelegDatum = value; }
+        public string Soll { get => SollKonto; set => SollKonto = value; }
+        public string Haben { get => HabenKonto; set => HabenKonto = value; }
+        public string Kost1 { get => Kosten1; set => Kosten1 = value; }
+        public string Kost2 { get => Kosten2; set => Kosten2 = value; }
+        public string UStID { get => UmsatzSteuerId; set => UmsatzSteuerId = value; }
+
         public AddisonBuchungssatz Clone(AddisonBuchungssatz satz)
         {
             var clon = new AddisonBuchungssatz();

@@ -1,6 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

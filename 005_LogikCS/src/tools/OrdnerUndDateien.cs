@@ -1,4 +1,4 @@
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.IO;

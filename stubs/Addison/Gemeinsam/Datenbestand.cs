@@ -1,5 +1,5 @@
-// Stand-in for the ADDISON COM interop (shared data store of the ABasic/afibu/AddisonLohn stand-ins) — NOT the real ADDISON.
-// Linked as source into each of the three stand-in assemblies; everything here is internal.
+// Stand-in for the ADDISON COM interop (shared data store of the ABasic/afibu/AddisonLohn/addisonbasics/AKANZLEILib stand-ins) — NOT the real ADDISON.
+// Linked as source into each of the stand-in assemblies; everything here is internal.
 #nullable enable
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,18 @@ namespace AddisonStub.Daten
     /// <summary>Root of addison-daten/addison.json.</summary>
     internal sealed class AddisonDaten
     {
+        /// <summary>Organisation id of the ADDISON installation (addisonbasics AddBOManager.OrganisationId).</summary>
+        public string OrganisationId { get; set; } = "";
         public List<MandantDaten> Mandanten { get; set; } = new();
+        /// <summary>Tax offices (AKANZLEILib AddKanzleiImp).</summary>
+        public List<KanzleiDaten> Kanzleien { get; set; } = new();
+    }
+
+    internal sealed class KanzleiDaten
+    {
+        public int Nummer { get; set; }
+        public string Name1 { get; set; } = "";
+        public string Name2 { get; set; } = "";
     }
 
     internal sealed class MandantDaten
@@ -43,6 +54,8 @@ namespace AddisonStub.Daten
         public int KreditorenBis { get; set; } = 99999;
         public List<WirtschaftsjahrDaten> Wirtschaftsjahre { get; set; } = new();
         public List<PersonalDaten> Personal { get; set; } = new();
+        /// <summary>Free fields of the Mandant (addisonbasics AddMandant.get_FreiesFeld/set_FreiesFeld), name → value.</summary>
+        public Dictionary<string, string>? FreieFelder { get; set; }
     }
 
     internal sealed class AnsprechpartnerDaten
@@ -139,6 +152,21 @@ namespace AddisonStub.Daten
         public int? FirmenNr { get; set; }
         /// <summary>Further fields (e.g. from DoPersonalImport).</summary>
         public Dictionary<string, string>? Felder { get; set; }
+        /// <summary>Payroll movements (AddisonLohn LohnErfassung.CreateByNr ... Close).</summary>
+        public List<LohnbewegungDaten>? Lohnbewegungen { get; set; }
+    }
+
+    internal sealed class LohnbewegungDaten
+    {
+        /// <summary>First day of the payroll month.</summary>
+        public DateTime Monat { get; set; }
+        public long Lohnart { get; set; }
+        public double Betrag { get; set; }
+        public double Stunden { get; set; }
+        public double Tage { get; set; }
+        public double Prozentsatz { get; set; }
+        public long Kostenstelle { get; set; }
+        public long Kostentraeger { get; set; }
     }
 
     /// <summary>One record in importe.json: one imported row as ADDISON received it.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the ADDISON COM interop (Interop.AddisonLohn.dll, AddisonLohn.Lohn: staff master import) — NOT the real ADDISON.
-// Used late-bound (dynamic) by Ralvitix.LogikCS.KlientSoftware.Addison.PersonalImporter.
+// Used late-bound (dynamic) by Ralvitix.LogikCS.KlientSoftware.Addison.PersonalImporter and statically by 002 Ralvitix.AddisonToKK.Personal.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,8 +9,8 @@ using AddisonStub.Daten;
 
 namespace AddisonLohn
 {
-    /// <summary>Lohn object with DoPersonalImport (ImportPersonalstamm XML, Version 1).</summary>
-    public class Lohn
+    /// <summary>Lohn object with DoPersonalImport (ImportPersonalstamm XML, Version 1); AttachMandantenNr/Personal: LohnClass.cs.</summary>
+    public partial class Lohn
     {
         private const string Ns = "https://wolterskluwer.com/ImportPersonalstamm";
 

@@ -1,5 +1,6 @@
-// Stand-in for the ADDISON COM interop (Interop.AddisonLohn.dll, AddisonLohn.LohnClass: staff list) — NOT the real ADDISON.
-// Used late-bound (dynamic) by Ralvitix.LogikCS.KlientSoftware.Addison.Personal (ZenvaNex/.../Addison.cs).
+// Stand-in for the ADDISON COM interop (Interop.AddisonLohn.dll, AddisonLohn.Lohn/LohnClass: staff list) — NOT the real ADDISON.
+// Used late-bound (dynamic) by Ralvitix.LogikCS.KlientSoftware.Addison.Personal (ZenvaNex/.../Addison.cs) through LohnClass,
+// and statically by 002 Ralvitix.AddisonToKK (Personal, Lohn) through Lohn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,8 +9,8 @@ using AddisonStub.Daten;
 
 namespace AddisonLohn
 {
-    /// <summary>Lohn project of one Mandant: AttachMandantenNr, then Personal.</summary>
-    public class LohnClass
+    /// <summary>Lohn project of one Mandant: AttachMandantenNr, then Personal (DoPersonalImport: Lohn.cs).</summary>
+    public partial class Lohn
     {
         private PersonalListe _personal = new(new List<Personal>());
 
@@ -29,12 +30,17 @@ namespace AddisonLohn
             var firma = m.LohnFirmenNr ?? m.MandantenNr;
             _personal = new PersonalListe((m.Personal ?? new())
                 .OrderBy(p => p.Nummer)
-                .Select(p => new Personal(p.FirmenNr ?? firma, p.Nummer, p.Name ?? "", p.Vorname ?? ""))
+                .Select(p => new Personal(mandantenNr, p.FirmenNr ?? firma, (int)p.Nummer, p.Name ?? "", p.Vorname ?? ""))
                 .ToList());
         }
 
         /// <summary>Staff of the attached Mandant (Count property + foreach).</summary>
         public PersonalListe Personal => _personal;
+    }
+
+    /// <summary>Coclass name: the same object as <see cref="Lohn"/> (late-bound callers create "AddisonLohn.LohnClass").</summary>
+    public class LohnClass : Lohn
+    {
     }
 
     /// <summary>Staff collection; Count is a property here (as the caller uses it).</summary>
@@ -54,8 +60,11 @@ namespace AddisonLohn
     /// <summary>One employee.</summary>
     public class Personal
     {
-        internal Personal(int firmenNr, long nummer, string name, string vorname)
+        private readonly int _mandantenNr;
+
+        internal Personal(int mandantenNr, int firmenNr, int nummer, string name, string vorname)
         {
+            _mandantenNr = mandantenNr;
             FirmenNr = firmenNr;
             Nummer = nummer;
             Name = name;
@@ -63,9 +72,30 @@ namespace AddisonLohn
         }
 
         public int FirmenNr { get; }
-        public long Nummer { get; }
+        public int Nummer { get; }
+        /// <summary>Id of the employee; the stand-in has no own ids and gives the personnel number.</summary>
+        public int Id => Nummer;
         /// <summary>Surname.</summary>
         public string Name { get; }
         public string Vorname { get; }
+
+        /// <summary>
+        /// Version of the employee for the month of <paramref name="monat"/> (read fresh from addison.json), or null.
+        /// A month has a version when the employee has Lohnbewegungen in it; an employee without any Lohnbewegungen
+        /// has one in every month. <paramref name="version"/> is not evaluated (0 = latest).
+        /// </summary>
+        public PersonalVersion? this[DateTime monat, int version]
+        {
+            get
+            {
+                var m = Datenbestand.Laden().Mandanten.FirstOrDefault(x => x.MandantenNr == _mandantenNr);
+                var p = m?.Personal?.FirstOrDefault(x => x.Nummer == Nummer);
+                if (p == null) return null;
+                var alle = p.Lohnbewegungen ?? new List<LohnbewegungDaten>();
+                var imMonat = alle.Where(b => b.Monat.Year == monat.Year && b.Monat.Month == monat.Month).ToList();
+                if (alle.Count > 0 && imMonat.Count == 0) return null;
+                return new PersonalVersion(new DateTime(monat.Year, monat.Month, 1), p, imMonat);
+            }
+        }
     }
 }

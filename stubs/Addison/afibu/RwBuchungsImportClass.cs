@@ -340,7 +340,7 @@ namespace afibu
 
         private static bool DatumLesen(string text, out DateTime datum)
         {
-            var t = text.Trim();
+            var t = text.Trim().Split(' ')[0]; // Datum vorn, eine Uhrzeit dahinter wird nicht gelesen
             string[] formate = { "dd.MM.yyyy", "d.M.yyyy", "dd.MM.yy", "ddMMyyyy", "yyyy-MM-dd" };
             return DateTime.TryParseExact(t, formate, CultureInfo.InvariantCulture, DateTimeStyles.None, out datum);
         }

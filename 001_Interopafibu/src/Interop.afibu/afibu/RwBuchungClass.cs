@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("36C1465A-9875-452A-8D9A-23E24EBE0930"), ComImport, ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class RwBuchungClass : IRwBuchung, RwBuchung
+    public partial class RwBuchungClass : IRwBuchung, RwBuchung
     {
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SeekKontierZeile([In] int pos);

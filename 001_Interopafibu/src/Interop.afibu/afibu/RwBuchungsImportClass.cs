@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("1BB5D6CD-F4AF-11D2-AEE7-000083F3B333"), ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate), ComImport]
-    public class RwBuchungsImportClass : IRwBuchungsImport, RwBuchungsImport
+    public partial class RwBuchungsImportClass : IRwBuchungsImport, RwBuchungsImport
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)]
         [return: MarshalAs(UnmanagedType.BStr)]

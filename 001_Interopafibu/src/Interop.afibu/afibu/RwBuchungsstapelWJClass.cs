@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("0B537780-6C38-11D2-ADF1-000083F3B333"), TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None), ComImport]
-    public class RwBuchungsstapelWJClass : IRwBuchungsstapelWJ, RwBuchungsstapelWJ
+    public partial class RwBuchungsstapelWJClass : IRwBuchungsstapelWJ, RwBuchungsstapelWJ
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(3)]
         public virtual extern void AddBuchungsstapel([In] DateTime buchungsdatum, [In, MarshalAs(UnmanagedType.BStr)] string stapelname);

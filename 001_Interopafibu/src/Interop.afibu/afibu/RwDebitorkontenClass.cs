@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("0B537771-6C38-11D2-ADF1-000083F3B333"), TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None), ComImport]
-    public class RwDebitorkontenClass : IRwDebitorkonten, RwDebitorkonten
+    public partial class RwDebitorkontenClass : IRwDebitorkonten, RwDebitorkonten
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(6)]
         public virtual extern int get_ExistsFibuKonto([In, MarshalAs(UnmanagedType.BStr)] string __MIDL__IRwDebitorkonten0001);

@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("5A938D24-EE56-11D2-AED9-000083F3B333"), TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None), ComImport]
-    public class RwFibuKontoClass : IRwFibuKonto, RwFibuKonto
+    public partial class RwFibuKontoClass : IRwFibuKonto, RwFibuKonto
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(9)]
         [return: MarshalAs(UnmanagedType.Currency)]

@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("BDF5FC64-6AB5-11D2-ADF1-000083F3B333"), TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("afibu.DReweAppEvents\0\0"), ComImport]
-    public class RwFibuWJClass : IRwFibuWJ, RwFibuWJ, DReweAppEvents_Event
+    public partial class RwFibuWJClass : IRwFibuWJ, RwFibuWJ, DReweAppEvents_Event
     {
         [DispId(4), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.BStr)]

@@ -5,7 +5,7 @@ namespace afibu
     using System.Runtime.InteropServices;
 
     [Guid("4732F80D-4C21-45EF-982F-FC56376C73E3"), ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate), ComImport]
-    public class RwKontenblattClass : IRwKontenblatt, RwKontenblatt
+    public partial class RwKontenblattClass : IRwKontenblatt, RwKontenblatt
     {
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void LoadBuchungen(int mandant, [In, MarshalAs(UnmanagedType.BStr)] string konto, DateTime wj, int periodevon, int periodeBis);

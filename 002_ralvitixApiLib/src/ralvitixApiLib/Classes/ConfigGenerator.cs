@@ -50,7 +50,8 @@ namespace Ralvitix.AddisonToKK.Logik
                 sb.AppendLine("[KONTO]");
                 sb.AppendLine("SATZART=K");
             }
-            else if (interfaces.Contains(typeof(IBuchungImport)))
+            // AddisonBuchungssatz (Ralvitix.ModelsCS) ist die Buchungszeile; 003 kennt IBuchungImport nicht.
+            else if (interfaces.Contains(typeof(IBuchungImport)) || typeof(T) == typeof(Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz))
             {
                 sb.AppendLine("[BUCHUNG]");
                 sb.AppendLine("SATZART=B");

@@ -405,7 +405,8 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             offen = 0,
             erledigt = 1,
             geloescht = 2,
-            inArbeit = 3
+            inArbeit = 3,
+            Kontiert = 4
         }
 
         public enum TalvinoBelegarten
@@ -768,6 +769,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         {
             Steuer = 0,
             Fibu = 1,
+            Buchhaltung = Fibu,
             Abschluss = 2,
             Kanzlei = 3,
             Dauerakte = 4,
@@ -1537,12 +1539,17 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         public enum MandantFachbereich
         {
             Hauptansprechpartner = 0,
+            Hauptverantwortlich = Hauptansprechpartner,
             Fibu = 1,
             Lohn = 2,
             Bilanz = 3,
+            Jahresabschluss = Bilanz,
             BetrieblicheSteuern = 4,
+            Assistenz = BetrieblicheSteuern,
             PrivateSteuern = 5,
+            PrivatSteuern = PrivateSteuern,
             Steuerberatung = 6,
+            SteuerlicheBeratung = Steuerberatung,
             Sonstiges = 7
         }
 

@@ -13,7 +13,7 @@ using DocuWare.Services.Http;
 
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.LogikCS.Exceptions;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 
 namespace Ralvitix.LogikCS.DokuWare
@@ -380,7 +380,7 @@ namespace Ralvitix.LogikCS.DokuWare
             return true;
         }
 
-        public bool ErzeugeBelege(string addisonMandantId, ref List<Ralvitix.ModelsCS.Addison.AddisonBuchungssatz> addisonBuchungssaetze, string UrsprungsPfad, string AusgabePfad = null, DokuwareBereiche Bereich = DokuwareBereiche.Buchhaltung)
+        public bool ErzeugeBelege(string addisonMandantId, ref List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz> addisonBuchungssaetze, string UrsprungsPfad, string AusgabePfad = null, DokuwareBereiche Bereich = DokuwareBereiche.Buchhaltung)
         {
             if (!string.IsNullOrEmpty(UrsprungsPfad))
             {
@@ -405,7 +405,7 @@ namespace Ralvitix.LogikCS.DokuWare
                 SpeicherPfad = UrsprungsPfad;
             }
             
-            foreach (Ralvitix.ModelsCS.Addison.AddisonBuchungssatz satz in addisonBuchungssaetze.Where(x => !string.IsNullOrEmpty(x.DocVerweis)))
+            foreach (Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz satz in addisonBuchungssaetze.Where(x => !string.IsNullOrEmpty(x.DocVerweis)))
             {
                 try
                 {
@@ -607,7 +607,7 @@ namespace Ralvitix.LogikCS.DokuWare
         /// <param name="satz">Der Buchungssatz zur Datei</param>
         /// <param name="SpeicherPfad">Pfad zur Datei</param>
         /// <returns>Liste der Felder...</returns>
-        private List<DocuWare.Platform.ServerClient.DocumentIndexField> InnerErstelleDocumentIndexFromAddisonBuchungssatz(Int64 addMandantId, Ralvitix.ModelsCS.Addison.AddisonBuchungssatz satz, string SpeicherPfad, DokuwareBereiche bereich = DokuwareBereiche.Buchhaltung)
+        private List<DocuWare.Platform.ServerClient.DocumentIndexField> InnerErstelleDocumentIndexFromAddisonBuchungssatz(Int64 addMandantId, Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz satz, string SpeicherPfad, DokuwareBereiche bereich = DokuwareBereiche.Buchhaltung)
         {
             Addison.Mandanten mandanten = new Addison.Mandanten();
             var mandant = mandanten.GetMandant((int)addMandantId);

@@ -15,7 +15,7 @@ namespace Ralvitix.LogikCS.Addison
         public Mandanten() : base()
         { }
 
-        public Mandanten(Ralvitix.DataCS.ZALLABEX.Umgebung env) : base(env)
+        public Mandanten(Ralvitix.DataCS.ZALLABEX.Umgebung env) : base()
         { }
 
 
@@ -73,7 +73,7 @@ namespace Ralvitix.LogikCS.Addison
             
         }
 
-        public string GetMandantAnsprechpartner(long addMandantId, ModelsCS.Enumerations.MandantFachbereich bereich)
+        public string GetMandantAnsprechpartner(long addMandantId, ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich bereich)
         {
             var i = GetMandant((int)addMandantId);
 
@@ -88,37 +88,37 @@ namespace Ralvitix.LogikCS.Addison
 
                     switch (bereich)
                     {
-                        case ModelsCS.Enumerations.MandantFachbereich.Assistenz:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Assistenz:
                             strPartner = p.m_pBSTAnsprechPartner.m_Vorname + " " + p.m_pBSTAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.Jahresabschluss:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Jahresabschluss:
                             strPartner = p.m_pBilanzAnsprechPartner.m_Vorname + " " + p.m_pBilanzAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.Fibu:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Fibu:
                             if (p.m_pFibuAnsprechPartner == null) return null;
 
                             strPartner = p.m_pFibuAnsprechPartner.m_Vorname + " " + p.m_pFibuAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.Hauptverantwortlich:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Hauptverantwortlich:
                             strPartner = p.m_pHauptAnsprechPartner.m_Vorname + " " + p.m_pHauptAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.Lohn:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Lohn:
                             strPartner = p.m_pLohnAnsprechPartner.m_Vorname + " " + p.m_pLohnAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.PrivatSteuern:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.PrivatSteuern:
                             strPartner = p.m_pPrivStAnsprechPartner.m_Vorname + " " + p.m_pPrivStAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.Sonstiges:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.Sonstiges:
                             strPartner = p.m_pSonstigeAnsprechPartner.m_Vorname + " " + p.m_pSonstigeAnsprechPartner.m_Name;
                             break;
 
-                        case ModelsCS.Enumerations.MandantFachbereich.SteuerlicheBeratung:
+                        case ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich.SteuerlicheBeratung:
                             strPartner = p.m_pSTBAnsprechPartner.m_Vorname + " " + p.m_pSTBAnsprechPartner.m_Name;
                             break;
 

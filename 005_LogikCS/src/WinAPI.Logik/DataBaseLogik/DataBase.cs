@@ -7,5 +7,6 @@ namespace Ralvitix.LogikCS.DataBaseLogik
     {
         protected ZALLABEX_Entities _dbContext;
         public DataBase(Umgebung env) => _dbContext = new ZALLABEX_Entities(env);
+        public DataBase() => _dbContext = new ZALLABEX_Entities();
     }
 }

@@ -11,5 +11,10 @@ namespace Ralvitix.AddisonToKK.Models.Enumerations
         DEBUG = 7,
         UPDATE = 8,
         BACKOFFICE = 9,
+
+        // Namen, die die Aufrufer in 002 verwenden (gleiche Werte)
+        Info = INFO,
+        Warning = WARNUNG,
+        Error = FEHLER,
     }
 }

@@ -25,7 +25,7 @@ namespace Ralvitix.AddisonToKK.Logik
                 Thread t = new Thread(action);
                 t.IsBackground = false;
                 t.Priority = ThreadPriority.Normal;
-                t.SetApartmentState(ApartmentState.STA);
+                if (System.OperatingSystem.IsWindows()) t.SetApartmentState(ApartmentState.STA);
                 t.Start();
                 t.Join();
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using Ralvitix.LogikCS.DbTools;
 using Ralvitix.LogikCS.Exceptions;
 
 namespace Ralvitix.LogikCS.Addison;
@@ -54,7 +53,7 @@ public abstract class Connect : IDisposable
     /// </summary>
     /// <param name="text"></param>
     /// <param name="thema"></param>
-    protected void log(string text, ModelsCS.Enumerations.FehlerArten thema = ModelsCS.Enumerations.FehlerArten.Info)
+    protected void log(string text, ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten thema = ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.Info)
     {
         var log = new ModelsCS.GlobalLogEintrag
         {

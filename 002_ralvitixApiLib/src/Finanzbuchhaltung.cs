@@ -272,7 +272,7 @@ namespace Ralvitix.AddisonToKK
             foreach (Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz zeile in saetze)
             {
                 string line = string.Empty;
-                foreach (System.Reflection.PropertyInfo info in zeile.GetType().GetProperties())
+                foreach (System.Reflection.PropertyInfo info in zeile.GetType().GetProperties().Where(p => p.IsDefined(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false)).OrderBy(p => ((System.ComponentModel.DataAnnotations.DisplayAttribute)p.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false)[0]).Order))
                 {
                     var att = info.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false)
                         .Cast<System.ComponentModel.DataAnnotations.DisplayAttribute>().SingleOrDefault();

@@ -308,9 +308,9 @@ public class Konten : AddisonBaseConnect
                         Zeilennummer = zeile
                     });
                 }
-                result.ZaehlerBuchungen += buchImp.AnzahlImportierteBuchungen;
-                result.ZaehlerZeilen += buchImp.AnzahlImportierteZeilen;
             }
+            result.ZaehlerBuchungen += buchImp.AnzahlImportierteBuchungen;
+            result.ZaehlerZeilen += buchImp.AnzahlImportierteZeilen;
 
         }
         catch (Exception ex)

@@ -23,5 +23,15 @@ public static class KonfigParameter
                 .FirstOrDefault(c => string.Equals(Store.Str(c, "Name"), name, StringComparison.OrdinalIgnoreCase))?.DeepClone());
             return p is null ? Results.Text($"Parameter '{name}' nicht gefunden", statusCode: 404) : Store.Json(p);
         });
+
+        // ---- issue 5 ----
+        g.MapGet("/GetParameterMitId/{id:long}", (long id, HttpRequest r) => Crud.Eins(store, r, true, "GlobalConfig", Crud.F("Id", id)));
+        g.MapGet("/GetAlleParameter", (HttpRequest r) => Crud.Liste(store, r, true, "GlobalConfig"));
+        g.MapPost("/SetNewConfigParameter", (HttpRequest r) => Crud.Anlegen(store, r, true, "GlobalConfig", Antwort.Id, o =>
+            Crud.Alle(store, "GlobalConfig").Any(c => string.Equals(Store.Str(c, "Name"), Store.Str(o, "Name"), StringComparison.OrdinalIgnoreCase)) ? $"Parameter '{Store.Str(o, "Name")}' gibt es schon" : null));
+        g.MapPut("/UpdateParameter", (HttpRequest r) => Crud.Aendern(store, r, true, "GlobalConfig"));
+        // -> json int seconds from parameter "WorkerServiceTime" (404 if not set); auth: none
+        g.MapGet("/GetWorkerServiceTime", () => store.Read(_ => Store.Str(Crud.Alle(store, "GlobalConfig").FirstOrDefault(c => Store.Str(c, "Name") == "WorkerServiceTime"), "Wert")) is string w && int.TryParse(w, out var sek)
+            ? Crud.Zahl(sek) : Results.Text("Parameter WorkerServiceTime fehlt", statusCode: 404));
     }
 }

@@ -55,7 +55,7 @@ public sealed class Store
         }
     }
 
-    public JsonArray Arr(string name) => (JsonArray)_data[name]!;
+    public JsonArray Arr(string name) => _data[name] as JsonArray ?? (JsonArray)(_data[name] = new JsonArray())!;
 
     private void Save()
     {
@@ -65,10 +65,12 @@ public sealed class Store
     }
 
     // ---- auth ----
-    public string NewToken(long firmenId)
+    private readonly Dictionary<string, DateTime> _ablauf = new(); // token -> GueltigBis (tokens without an entry do not expire)
+
+    public string NewToken(long firmenId, DateTime? gueltigBis = null)
     {
-        var token = Convert.ToHexString(Guid.NewGuid().ToByteArray()).ToLowerInvariant();
-        lock (_lock) _tokens[token] = firmenId;
+        var token = "stub." + Convert.ToHexString(Guid.NewGuid().ToByteArray()).ToLowerInvariant() + ".sig"; // JWT-shaped (KaConnect checks for 3 parts)
+        lock (_lock) { _tokens[token] = firmenId; if (gueltigBis is DateTime bis) _ablauf[token] = bis; }
         return token;
     }
 
@@ -77,7 +79,8 @@ public sealed class Store
     {
         var h = req.Headers.Authorization.ToString();
         if (!h.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)) return null;
-        lock (_lock) return _tokens.TryGetValue(h[7..].Trim(), out var id) ? id : null;
+        var t = h[7..].Trim();
+        lock (_lock) return _tokens.TryGetValue(t, out var id) && (!_ablauf.TryGetValue(t, out var bis) || bis > DateTime.Now) ? id : null;
     }
 
     public static IResult Unauthorized(string text = "Unauthorized: missing or unknown Bearer token")

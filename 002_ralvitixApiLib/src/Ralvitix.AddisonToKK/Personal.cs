@@ -22,7 +22,7 @@ namespace Ralvitix.AddisonToKK
                 var mandant = _addisonConnect[addisonId] ??
                               throw new Exception(string.Format("Mandant {0} konnte nicht gefunden werden in {1}.",
                                   addisonId, GetType().FullName));
-                var lohnProjekt = (AddisonLohn.Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+                var lohnProjekt = new AddisonLohn.Lohn();
                 lohnProjekt.AttachMandantenNr(mandant.m_MandantenNr);
                 if (lohnProjekt == null)
                     throw new Exception(string.Format(
@@ -47,7 +47,7 @@ namespace Ralvitix.AddisonToKK
             var xmlInfo = new FileInfo(xmlPath);
             if(!xmlInfo.Exists)
                 throw new AddisonToKkException(GetType().FullName + ": Xml-Datei " + xmlInfo.Name + " existiert nicht.");
-            AddisonLohn.Lohn lohnProjekt = (AddisonLohn.Lohn)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+            AddisonLohn.Lohn lohnProjekt = new AddisonLohn.Lohn();
             
             string log = lohnProjekt.DoPersonalImport(xmlPath);         
             return log;
@@ -60,29 +60,29 @@ namespace Ralvitix.AddisonToKK
             var xmlDoc = new XmlDocument();
             XmlDeclaration xmlDec = xmlDoc.CreateXmlDeclaration("1.0", "ISO-8859-1", null);
             xmlDoc.AppendChild(xmlDec);
-            XmlElement headerNode = xmlDoc.CreateElement("ImportPersonalstamm");
+            XmlElement headerNode = xmlDoc.CreateElement("ImportPersonalstamm", "https://wolterskluwer.com/ImportPersonalstamm");
             headerNode.SetAttribute("Version", "1");
             headerNode.SetAttribute("xmlns", "https://wolterskluwer.com/ImportPersonalstamm");
             headerNode.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
 
             foreach (var cont in person.Container)
             {
-                XmlElement personNode = xmlDoc.CreateElement("AN");
-                XmlElement identNode = xmlDoc.CreateElement("Identifizierung");
+                XmlElement personNode = xmlDoc.CreateElement("AN", headerNode.NamespaceURI);
+                XmlElement identNode = xmlDoc.CreateElement("Identifizierung", headerNode.NamespaceURI);
                 
-                XmlElement firmaNode = xmlDoc.CreateElement("Firma");
+                XmlElement firmaNode = xmlDoc.CreateElement("Firma", headerNode.NamespaceURI);
                 firmaNode.InnerText = cont.MandantPerson.Firma.ToString();
                 identNode.AppendChild(firmaNode);
 
-                XmlElement persnrNode = xmlDoc.CreateElement("PersNummer");
+                XmlElement persnrNode = xmlDoc.CreateElement("PersNummer", headerNode.NamespaceURI);
                 persnrNode.InnerText = cont.MandantPerson.PersonId.ToString();
                 identNode.AppendChild(persnrNode);
 
-                XmlElement abrmonNode = xmlDoc.CreateElement("AbrMonat");
+                XmlElement abrmonNode = xmlDoc.CreateElement("AbrMonat", headerNode.NamespaceURI);
                 abrmonNode.InnerText = cont.MandantPerson.AbrechnungsMonat.ToString("yyyy.MM");
                 identNode.AppendChild(abrmonNode);
 
-                XmlElement importNodesNode = xmlDoc.CreateElement("Inhalte");
+                XmlElement importNodesNode = xmlDoc.CreateElement("Inhalte", headerNode.NamespaceURI);
                 foreach (PropertyInfo propInfo in cont.Person.GetType().GetProperties())
                 {
                     string val = string.Empty;
@@ -108,7 +108,7 @@ namespace Ralvitix.AddisonToKK
                         }
                     }
 
-                    var importNode = xmlDoc.CreateElement("Import");
+                    var importNode = xmlDoc.CreateElement("Import", headerNode.NamespaceURI);
                     importNode.SetAttribute("Name", propInfo.Name);
                     importNode.SetAttribute("Value", val);
                     importNodesNode.AppendChild(importNode);
@@ -128,7 +128,7 @@ namespace Ralvitix.AddisonToKK
             var ret = new List<Models.Personal>();
             ThreadHelper.RunInSTAThread(() =>
             {
-                var lohnProjekt = (AddisonLohn.Lohn) Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("9746D4AD-1460-11D3-B159-0000F63E0F3E")));
+                var lohnProjekt = new AddisonLohn.Lohn();
                 lohnProjekt.AttachMandantenNr(addisonId);
                 if (lohnProjekt == null)
                     throw new Exception(string.Format(

@@ -228,6 +228,11 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Addison
         /// </summary>
         public string DocVerweis { get; set; } = string.Empty;
 
+        /// <summary>
+        /// Steuersatz bzw. -kennung, wie der Konverter sie notiert (nur Information, nicht im DATEV-Satz)
+        /// </summary>
+        public string SteuersatzProzent { get; set; } = string.Empty;
+
         // ältere Namen der Felder (ModelsCS.Addison)
         public string Datum { get => BelegDatum; set => BelegDatum = value; }
         public string Soll { get => SollKonto; set => SollKonto = value; }
@@ -235,6 +240,42 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Addison
         public string Kost1 { get => Kosten1; set => Kosten1 = value; }
         public string Kost2 { get => Kosten2; set => Kosten2 = value; }
         public string UStID { get => UmsatzSteuerId; set => UmsatzSteuerId = value; }
+
+        /// <summary>
+        /// Der Buchungssatz als DATEV-Buchungsstapelzeile: Konto = Soll, Gegenkonto = Haben, negativer Betrag = "H";
+        /// Belegdatum "ddMM", Leistungsdatum "ddMMyyyy", Felder auf die DATEV-Längen gekürzt
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public Datev.Buchungsstapel DatevBuchungsstapel
+        {
+            get
+            {
+                static string Kurz(string s, int n) => string.IsNullOrEmpty(s) ? string.Empty : s.Length > n ? s.Substring(0, n) : s;
+                static string Datum(string s, string format) => DateTime.TryParseExact(s, "dd.MM.yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d) ? d.ToString(format) : string.Empty;
+                return new Datev.Buchungsstapel
+                {
+                    Umsatz = Math.Round(Math.Abs(Betrag), 2) + 0.00m, // zwei Nachkommastellen wie im DATEV-Format
+                    SollHabenKennzeichen = Betrag < 0 ? Enumerations.DatevSollHabenKennzeichen.H : Enumerations.DatevSollHabenKennzeichen.S,
+                    WKZUmsatz = string.IsNullOrEmpty(Waehrung) ? "EUR" : Waehrung,
+                    Kurs = decimal.TryParse(Wechselkurs, out var kurs) && kurs > 0 ? kurs : 1,
+                    Konto = SollKonto ?? string.Empty,
+                    Gegenkonto = HabenKonto ?? string.Empty,
+                    BUSchluessel = Buchungsschluessel ?? string.Empty,
+                    Belegdatum = Datum(BelegDatum, "ddMM"),
+                    Belegfeld1 = Kurz(Beleg1, 36),
+                    Belegfeld2 = Kurz(Beleg2, 12),
+                    Buchungstext = Kurz(Buchungstext, 60),
+                    Beleglink = BelegName ?? string.Empty,
+                    Kostenstelle1 = Kosten1,
+                    Kostenstelle2 = Kosten2,
+                    EU_Land_UStID = string.IsNullOrEmpty(UmsatzSteuerId) ? MOOS_Land ?? string.Empty : UmsatzSteuerId,
+                    EuSteuersatzBestimmungsland = EuSteuersatzBestimmung,
+                    Leistungsdatum = Datum(LeistungsDatum, "ddMMyyyy"),
+                    EuLandUndUStIdUrsprung = UmsatzSteuerIdUrsprung ?? string.Empty,
+                    EuSteuersatzUrsprung = EuSteuersatzUrsprung,
+                };
+            }
+        }
 
         public AddisonBuchungssatz Clone(AddisonBuchungssatz satz)
         {

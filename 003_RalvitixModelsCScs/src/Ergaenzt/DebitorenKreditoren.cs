@@ -13,5 +13,6 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Datev
         public string Land { get; set; } = string.Empty;
         public string EMail { get; set; } = string.Empty;
         public string Telefon { get; set; } = string.Empty;
+        public Enumerations.DatevAdressatentyp Adressatentyp { get; set; }
     }
 }

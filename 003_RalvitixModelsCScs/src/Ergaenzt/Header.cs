@@ -45,7 +45,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Datev
     /// </summary>
     public class BelegIndex
     {
-        public System.Guid Guid { get; set; }
+        public System.Guid Guid { get; set; } = System.Guid.NewGuid();
         public string BelegName { get; set; } = string.Empty;
         public string QuellDateiname { get; set; } = string.Empty;
     }

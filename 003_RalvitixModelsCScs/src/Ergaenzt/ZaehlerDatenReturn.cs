@@ -8,5 +8,6 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         public int AnzahlBelege { get; set; }
         public string KundenNummer { get; set; } = string.Empty;
         public string Kurzbezeichnung { get; set; } = string.Empty;
+        public bool Abgerechnet { get; set; }
     }
 }

@@ -92,9 +92,9 @@ namespace Ralvitix.DataCS.Zugang
         }
     }
 
-    [NotMapped()]
     public class TerminalServer
     {
+        [NotMapped()]
         public object DisplayString { get; set; }
         public long Id { get; set; }
         public string Name { get; set; }
@@ -120,7 +120,7 @@ namespace Ralvitix.DataCS.Zugang
     
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
-            throw new UnintentionalCodeFirstException();
+            Abbildung.Anwenden(modelBuilder);
         }
     
         public virtual DbSet<Firma> Firma { get; set; }

@@ -2,15 +2,14 @@ using System;
 using System.Collections.Generic;
 using Microsoft.VisualBasic.FileIO;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
-using Ralvitix.LogikCS.Enumerations;
 using Ralvitix.LogikCS.Exceptions;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.LogikCS.Zahlungsdienstleister;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
+using Container = Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.Container;
 
 namespace Ralvitix.LogikCS.Konverter
 {
@@ -74,7 +73,7 @@ namespace Ralvitix.LogikCS.Konverter
                 {
                     try
                     {
-                        buchungsdatum = DatumsTools.TryParse(buchungsstapel.Belegdatum, "de");
+                        buchungsdatum = DatumsTools.TryParse(buchungsstapel.Belegdatum.Length == 4 ? buchungsstapel.Belegdatum + datevContainer.Header.DatumVon?.Substring(0, 4) : buchungsstapel.Belegdatum, "de"); // EXTF: Belegdatum TTMM, Jahr aus dem Kopf
                         datumGueltig = buchungsdatum > DateTime.MinValue;
                     }
                     catch

@@ -4,13 +4,10 @@ using System.Linq;
 using System.Text;
 using Microsoft.VisualBasic.FileIO;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
-using Ralvitix.LogikCS.Enumerations;
 using Ralvitix.LogikCS.Exceptions;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.LogikCS.Zahlungsdienstleister;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Afterbuy;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 

@@ -48,7 +48,7 @@ namespace Ralvitix.LogikCS.Tools
             sBuffer.AppendLine(trenner);
             sBuffer.AppendLine(string.Format("KaConnect, Copyright © {0} ralvitix IT & service gmbh.", DateTime.Now.Year));
             sBuffer.AppendLine();
-            System.IO.File.WriteAllText(ablagePfad + dateiName, sBuffer.ToString());
+            System.IO.File.WriteAllText(Path.Combine(ablagePfad, dateiName), sBuffer.ToString());
             return dateiName;
         }
     }

@@ -1,6 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Schnittstellen;
 using System;
 using System.Collections.Generic;
@@ -93,7 +93,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 
         public void ClearTable()
         {
-            _dbContext.Database.ExecuteSqlCommand("TRUNCATE TABLE GlobalLogging");
+            _dbContext.Database.ExecuteSqlCommand("DELETE FROM GlobalLogging");
         }
     }
 }

@@ -21,6 +21,8 @@ namespace Ralvitix.LogikCS.DokuWare
     {
         public DocuWareWorkflows() { }
 
+        public DocuWareWorkflows(Ralvitix.ModelsCS.WebClientKonfiguration config) : base(config) { }
+
         /// <summary>Per-process TTL cache for user task lists.
         /// Key = lowercase email; value = (expiry-utc, aggregated tasks).</summary>
         private static readonly ConcurrentDictionary<string, (DateTime Expires, List<Dictionary<string, object>> Data)>

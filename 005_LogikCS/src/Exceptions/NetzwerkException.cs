@@ -1,5 +1,5 @@
 using System;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.LogikCS.Tools;
 using System.Linq;
 using System.Diagnostics;

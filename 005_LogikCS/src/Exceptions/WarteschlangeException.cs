@@ -1,4 +1,4 @@
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.LogikCS.Tools;
 using System;
 using System.Diagnostics;

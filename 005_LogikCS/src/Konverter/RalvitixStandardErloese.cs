@@ -46,7 +46,7 @@ namespace Ralvitix.LogikCS.Konverter
             JObject jsonObj;
             try
             {
-                jsonObj = JObject.Parse(jsonText);
+                jsonObj = JObject.Load(new Newtonsoft.Json.JsonTextReader(new StringReader(jsonText)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None }); // Datum als Text lassen (sonst Kultur-Umwandlung)
             }
             catch (Exception ex)
             {

@@ -1,4 +1,3 @@
-using Ralvitix.DataCS.ERP.SQlData;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;

@@ -69,8 +69,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[22].Replace(@".", ",")) + decimal.Parse(currentRow[23].Replace(@".", ",")) + decimal.Parse(currentRow[24].Replace(@".", ",")) + decimal.Parse(currentRow[25].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Gebühren BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
 
 
@@ -79,8 +79,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze1.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze1.Beleg1 = currentRow[3];
                             saetze1.Betrag = decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[15].Replace(@".", ",")) + decimal.Parse(currentRow[18].Replace(@".", ",")) + decimal.Parse(currentRow[19].Replace(@".", ","));
-                            saetze1.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze1.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze1.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze1.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze1.Buchungstext = "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + "  Beschreibung: " + currentRow[5];
                             break;
 
@@ -104,8 +104,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[1];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = currentRow[1] + " Typ: " + currentRow[2];
                             break;
 
@@ -122,8 +122,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = "Lager Transport";
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Gebühren Lager Transport " + "  Beschreibung: " + currentRow[5] + " Typ: " + currentRow[2];
 
 
@@ -139,8 +139,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[1];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Servicegebühr Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
 
 
@@ -151,7 +151,7 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[1];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Transaktionsgebühren für Versand durch Amazon Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
                             break;
 
@@ -167,8 +167,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.Beleg1 = currentRow[1];
                             saetze.Beleg2 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Aufräumen! " + "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5];
 
                             break;
@@ -179,8 +179,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5] + " Bestellnummer: " + currentRow[3];
 
                             break;
@@ -191,8 +191,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Versanddienstleistung BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
                             break;
 
@@ -206,8 +206,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = currentRow[5];
 
                             break;
@@ -219,8 +219,8 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.Beleg1 = currentRow[3];
                             saetze.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("ddMMyyyy");
+                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = currentRow[5];
                             break;
                         default:
@@ -236,7 +236,7 @@ namespace Ralvitix.LogikCS.Konverter
                     };
 
                     addisonSaetze.Add(saetze);
-                    addisonSaetze.Add(saetze1);
+                    if (saetze1.Betrag != 0) addisonSaetze.Add(saetze1);
 
                     if (addisonSaetze.Count > 0)
                     {

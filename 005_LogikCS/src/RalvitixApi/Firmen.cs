@@ -124,7 +124,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
         public async Task<bool> UpdateLoginParameterFuerStandardsoftwareAsync(long firmenId, string login, string passwort, string masterPasswort = "")
         {
             passwort = Encryption.EncryptString(passwort, masterPasswort == string.Empty ? "<MASTER_PASSWORD>" : masterPasswort);
-            string url = ApiUrl + $"UpdateLoginParameterFuerStandardsoftware/{firmenId}/{login}/{passwort}";
+            string url = ApiUrl + $"UpdateLoginParameterFuerStandardsoftware/{firmenId}/{Uri.EscapeDataString(login)}/{Uri.EscapeDataString(passwort)}";
 
             using (var client = InnerGetHttpClient(url))
             {

@@ -1,4 +1,6 @@
+using OpenAI;
 using OpenAI.Chat;
+using System.ClientModel;
 using System;
 
 namespace Ralvitix.LogikCS.Tools
@@ -7,6 +9,8 @@ namespace Ralvitix.LogikCS.Tools
     {
         public string ApiKey { private get; set; }
         public string Model { get; private set; }
+        /// <summary>Adresse der OpenAI-Api (Vorgabe: OpenAI selbst).</summary>
+        public Uri Endpoint { get; set; } = new Uri("https://api.openai.com/v1");
 
         public ChatGPTApi(string apikey)
         {
@@ -18,7 +22,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             if (string.IsNullOrEmpty(ApiKey) || string.IsNullOrEmpty(prompt)) return null;
 
-            var chatClient = new ChatClient(Model, ApiKey);
+            var chatClient = new ChatClient(Model, new ApiKeyCredential(ApiKey), new OpenAIClientOptions { Endpoint = Endpoint });
 
             try
             {

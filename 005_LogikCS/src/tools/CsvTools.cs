@@ -31,7 +31,7 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         line += GetSpaltenName(eigenschaft) + trenner;
                     }
-                    csvContainer.AppendLine(line.Substring(0, line.Length - 1)); //letztes Trennzeichen am Zeilenende muss raus
+                    csvContainer.AppendLine(line.Substring(0, line.Length - trenner.Length)); //letztes Trennzeichen am Zeilenende muss raus
                     break;
                 }
             }
@@ -52,7 +52,7 @@ namespace Ralvitix.LogikCS.Tools
                     }
                     line += wert + trenner;
                 }
-                csvContainer.AppendLine(line.Substring(0, line.Length - 1)); //letztes Trennzeichen am Zeilenende muss raus
+                csvContainer.AppendLine(line.Substring(0, line.Length - trenner.Length)); //letztes Trennzeichen am Zeilenende muss raus
             }
 
             // Datei schreiben
@@ -92,7 +92,7 @@ namespace Ralvitix.LogikCS.Tools
                         CsvHeaderAttribute attribut = (CsvHeaderAttribute)Attribute.GetCustomAttribute(eigenschaft, typeof(CsvHeaderAttribute));
                         line += (attribut is null || string.IsNullOrEmpty(attribut.SpaltenName) ? eigenschaft.Name.ToUpper() : attribut.SpaltenName) + trenner;
                     }
-                    csvContainer.AppendLine(line.Substring(0, line.Length - 1)); //letztes Trennzeichen am Zeilenende muss raus
+                    csvContainer.AppendLine(line.Substring(0, line.Length - trenner.Length)); //letztes Trennzeichen am Zeilenende muss raus
                     break;
                 }
             }
@@ -111,7 +111,7 @@ namespace Ralvitix.LogikCS.Tools
                     }
                     line += wert + trenner;
                 }
-                csvContainer.AppendLine(line.Substring(0, line.Length - 1)); //letztes Trennzeichen am Zeilenende muss raus
+                csvContainer.AppendLine(line.Substring(0, line.Length - trenner.Length)); //letztes Trennzeichen am Zeilenende muss raus
             }
 
             // Datei schreiben

@@ -130,7 +130,7 @@ namespace Ralvitix.LogikCS.Tools
                 throw new DirectoryNotFoundException("Uebergebenes Eingabeverzeichnis existiert nicht");
             }
 
-            if (!eingabePfad.EndsWith(@"\")) eingabePfad += "\\";
+            if (!eingabePfad.EndsWith(Path.DirectorySeparatorChar)) eingabePfad += Path.DirectorySeparatorChar;
             List<FileInfo> fileInfo = new List<FileInfo>();
 
             foreach (string fName in Directory.GetFiles(eingabePfad, dateiEndungen))
@@ -270,11 +270,11 @@ namespace Ralvitix.LogikCS.Tools
 
             List<string> neuArr = new List<string>();
 
-            while (lineNumber > 0 && lineNumber + 1 < allLines.Length)
+            while (lineNumber > 0 && lineNumber < allLines.Length)
             {
-                if (allLines[lineNumber + 1] != string.Empty && !allLines[lineNumber + 1].Contains("["))
+                if (allLines[lineNumber] != string.Empty && !allLines[lineNumber].Contains("["))
                 {
-                    string[] strArr = allLines[lineNumber + 1].Split('=');
+                    string[] strArr = allLines[lineNumber].Split('=');
                     if (Information.IsNumeric(strArr[0]))
                         neuArr.Add(strArr[1]);
                     lineNumber += 1;

@@ -1,5 +1,5 @@
 // Stand-in for the ADDISON COM interop (Interop.AKANZLEILib.dll, namespace AKANZLEILib: AddKanzleiImp, eKanzleiFieldTags) — NOT the real ADDISON.
-// Bound at compile time (static) by 002 Ralvitix.AddisonToKK.Kanzlei.
+// Bound at compile time (static) by 002 Ralvitix.AddisonToKK.Kanzlei and the older Ralvitix.LogikCS.Addison.Kanzleien; late-bound by KanzleiMitarbeiter.
 using System;
 using System.Linq;
 using AddisonStub.Daten;
@@ -19,7 +19,7 @@ namespace AKANZLEILib
     }
 
     /// <summary>Tax-office object: SetCurrentKanzlei, then read fields. A class (not a COM interface), so <c>new AddKanzleiImp()</c> works.</summary>
-    public class AddKanzleiImp : IAddKanzleiImp
+    public partial class AddKanzleiImp : IAddKanzleiImp
     {
         private KanzleiDaten? _kanzlei;
 
@@ -44,6 +44,39 @@ namespace AKANZLEILib
                 };
             }
         }
+    }
+
+    public partial class AddKanzleiImp
+    {
+        /// <summary>Staff member <paramref name="nr"/> of the selected Kanzlei (m_Name1 = surname, m_Name2 = first name, m_Email, m_KWahl), or null.</summary>
+        public object? get_GetMitarbeiter(int nr)
+        {
+            var k = _kanzlei ?? throw new InvalidOperationException("ADDISON stand-in (AKANZLEILib): no Kanzlei selected (call SetCurrentKanzlei first).");
+            var m = k.Mitarbeiter.FirstOrDefault(x => x.Nummer == nr);
+            return m == null ? null : new AddKanzleiMitarbeiter(m.Name1 ?? "", m.Name2 ?? "", m.Email ?? "", m.KWahl ?? "");
+        }
+
+        /// <summary>Indexed-property form for late-bound callers: <c>GetMitarbeiter[nr]</c>.</summary>
+        public MitarbeiterIndex GetMitarbeiter => new(this);
+    }
+
+    public class MitarbeiterIndex
+    {
+        private readonly AddKanzleiImp _kanzlei;
+        internal MitarbeiterIndex(AddKanzleiImp kanzlei) => _kanzlei = kanzlei;
+        public object? this[int nr] => _kanzlei.get_GetMitarbeiter(nr);
+    }
+
+    public class AddKanzleiMitarbeiter : AddKanzleiName
+    {
+        internal AddKanzleiMitarbeiter(string name1, string name2, string email, string kwahl) : base(name1, name2)
+        {
+            m_Email = email;
+            m_KWahl = kwahl;
+        }
+
+        public string m_Email { get; }
+        public string m_KWahl { get; }
     }
 
     /// <summary>Coclass name used by the older callers (<c>AddKanzleiImp x = new AddKanzleiImpClass()</c>).</summary>

@@ -26,6 +26,20 @@ namespace AddisonStub.Daten
         public int Nummer { get; set; }
         public string Name1 { get; set; } = "";
         public string Name2 { get; set; } = "";
+        /// <summary>Staff of the Kanzlei (AKANZLEILib GetMitarbeiter[nr]).</summary>
+        public List<KanzleiMitarbeiterDaten> Mitarbeiter { get; set; } = new();
+    }
+
+    internal sealed class KanzleiMitarbeiterDaten
+    {
+        public int Nummer { get; set; }
+        /// <summary>Surname.</summary>
+        public string Name1 { get; set; } = "";
+        /// <summary>First name.</summary>
+        public string Name2 { get; set; } = "";
+        public string Email { get; set; } = "";
+        /// <summary>Short name (Kurzwahl).</summary>
+        public string KWahl { get; set; } = "";
     }
 
     internal sealed class MandantDaten
@@ -276,6 +290,14 @@ namespace AddisonStub.Daten
                 return 0;
             });
         }
+
+        /// <summary>Reads importe.json (empty list if there is none).</summary>
+        public static List<ImportEintrag> ImporteLaden() => MitSperre(() =>
+        {
+            if (!File.Exists(ImporteDatei)) return new List<ImportEintrag>();
+            var text = File.ReadAllText(ImporteDatei);
+            return string.IsNullOrWhiteSpace(text) ? new List<ImportEintrag>() : JsonSerializer.Deserialize<List<ImportEintrag>>(text, JsonOptionen) ?? new();
+        });
 
         public static decimal[] Auf15(decimal[]? werte)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the ADDISON COM interop (Interop.afibu.dll, namespace afibu: Fibu project, fiscal years, accounts) — NOT the real ADDISON.
-// Used late-bound (dynamic) by Stammdaten, Buchungsstapel, DebitorenKreditoren and the *Leser classes in 005.
+// Used late-bound (dynamic) by Stammdaten, Buchungsstapel, DebitorenKreditoren and the *Leser classes in 005, and statically
+// by 002 Ralvitix.AddisonToKK through the interfaces of 001 (declared again in Statisch.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,10 +8,10 @@ using AddisonStub.Daten;
 
 namespace afibu
 {
-    /// <summary>Fibu project of one Mandant: AttachMandantenNr, then GetLastWJ()/SearchFibuWJ(m, y).</summary>
-    public class AddFibuProjectImpClass
+    /// <summary>Fibu project of one Mandant: AttachMandantenNr, then GetLastWJ()/SearchFibuWJ(m, y) (static callers: property GetLastWJ, indexer [m, y]).</summary>
+    public class AddFibuProjectImpClass : AddFibuProjectImp
     {
-        private List<RwFibuWJ>? _wirtschaftsjahre;
+        private List<RwFibuWJClass>? _wirtschaftsjahre;
 
         /// <summary>The attached Mandant number (0 = none).</summary>
         public int m_MandantenNr { get; private set; }
@@ -27,15 +28,15 @@ namespace afibu
             m_MandantenNr = mandantenNr;
             _wirtschaftsjahre = (m.Wirtschaftsjahre ?? new())
                 .OrderBy(w => w.Beginn)
-                .Select(w => new RwFibuWJ(w))
+                .Select(w => new RwFibuWJClass(w, mandantenNr))
                 .ToList();
         }
 
         /// <summary>Latest fiscal year, or null if the Mandant has none.</summary>
-        public RwFibuWJ? GetLastWJ() => Wjs().LastOrDefault();
+        public RwFibuWJClass? GetLastWJ() => Wjs().LastOrDefault();
 
         /// <summary>Fiscal year for month/year (the one containing the 1st of that month, else the first that overlaps the month); null if none.</summary>
-        public RwFibuWJ? SearchFibuWJ(int monat, int jahr)
+        public RwFibuWJClass? SearchFibuWJ(int monat, int jahr)
         {
             if (monat < 1 || monat > 12 || jahr < 1 || jahr > 9999) return null;
             var erster = new DateTime(jahr, monat, 1);
@@ -46,23 +47,29 @@ namespace afibu
         }
 
         /// <summary>Same as SearchFibuWJ (COM property-getter form, used by KontenSuSaLeser).</summary>
-        public RwFibuWJ? get_SearchFibuWJ(int monat, int jahr) => SearchFibuWJ(monat, jahr);
+        public RwFibuWJClass? get_SearchFibuWJ(int monat, int jahr) => SearchFibuWJ(monat, jahr);
 
-        private List<RwFibuWJ> Wjs() => _wirtschaftsjahre
+        RwFibuWJ? IAddFibuProjectImp.GetLastWJ => GetLastWJ();
+        RwFibuWJ? IAddFibuProjectImp.this[int monat, int jahr] => SearchFibuWJ(monat, jahr);
+
+        private List<RwFibuWJClass> Wjs() => _wirtschaftsjahre
             ?? throw new InvalidOperationException("ADDISON stand-in (afibu): call AttachMandantenNr first.");
     }
 
     /// <summary>One fiscal year (Wirtschaftsjahr).</summary>
-    public class RwFibuWJ
+    public class RwFibuWJClass : RwFibuWJ
     {
         private readonly WirtschaftsjahrDaten _daten;
+        private readonly int _mandantenNr;
+        private RwBuchungsstapelWJClass? _stapel;
         private RwFibuKontenListe? _sachkonten;
         private RwFibuKontenListe? _debitorkonten;
         private RwFibuKontenListe? _kreditorkonten;
 
-        internal RwFibuWJ(WirtschaftsjahrDaten d)
+        internal RwFibuWJClass(WirtschaftsjahrDaten d, int mandantenNr)
         {
             _daten = d;
+            _mandantenNr = mandantenNr;
             m_Beginn = d.Beginn.Date;
             m_Ende = d.Ende.Date;
             m_Kontenrahmen = d.Kontenrahmen;
@@ -83,19 +90,26 @@ namespace afibu
 
         /// <summary>Cursor over the Kreditoren; the SAME instance on every access.</summary>
         public RwFibuKontenListe m_Kreditorkonten => _kreditorkonten ??= new RwFibuKontenListe(_daten.Kreditoren, true);
+
+        /// <summary>Booking batches of this fiscal year (the BUCHUNG imports in importe.json, one batch per import).</summary>
+        public RwBuchungsstapelWJ getBuchungsstapelWJ => _stapel ??= new RwBuchungsstapelWJClass(_mandantenNr, m_Beginn, m_Ende);
+
+        RwSachkonten IRwFibuWJ.m_Sachkonten => m_Sachkonten;
+        RwDebitorkonten IRwFibuWJ.m_Debitorkonten => m_Debitorkonten;
+        RwKreditorkonten IRwFibuWJ.m_Kreditorkonten => m_Kreditorkonten;
     }
 
-    /// <summary>Account cursor: GetFirst (re)starts, GetNext advances; both give null past the end.</summary>
-    public class RwFibuKontenListe
+    /// <summary>Account cursor: GetFirst (re)starts, GetNext advances; both give null past the end. [nr] / get_ExistsFibuKonto(nr) find by number.</summary>
+    public class RwFibuKontenListe : RwSachkonten, RwDebitorkonten, RwKreditorkonten
     {
-        private readonly List<RwFibuKonto> _konten;
+        private readonly List<RwFibuKontoClass> _konten;
         private int _position = -1;
 
         internal RwFibuKontenListe(List<KontoDaten>? konten, bool personenKonten)
         {
             _konten = (konten ?? new())
                 .OrderBy(k => k.KontoNr)
-                .Select(k => new RwFibuKonto(k, personenKonten))
+                .Select(k => new RwFibuKontoClass(k, personenKonten))
                 .ToList();
         }
 
@@ -117,15 +131,26 @@ namespace afibu
             }
         }
 
+        /// <summary>The account with this number, or null.</summary>
+        public RwFibuKonto? this[string kontoNr] => _konten.FirstOrDefault(k => k.m_KontoNr == (kontoNr ?? "").Trim());
+
+        /// <summary>1 if the account exists, else 0.</summary>
+        public int get_ExistsFibuKonto(string kontoNr) => this[kontoNr] == null ? 0 : 1;
+
         private RwFibuKonto? Aktuell() => _position >= 0 && _position < _konten.Count ? _konten[_position] : null;
     }
 
+    /// <summary>Coclasses of the account collections: <c>new RwSachkonten()</c> gives an empty one.</summary>
+    public class RwSachkontenClass : RwFibuKontenListe { public RwSachkontenClass() : base(null, false) { } }
+    public class RwDebitorkontenClass : RwFibuKontenListe { public RwDebitorkontenClass() : base(null, true) { } }
+    public class RwKreditorkontenClass : RwFibuKontenListe { public RwKreditorkontenClass() : base(null, true) { } }
+
     /// <summary>One Sach-, Debitor- or Kreditor account of a fiscal year.</summary>
-    public class RwFibuKonto
+    public class RwFibuKontoClass : RwFibuKonto
     {
-        internal RwFibuKonto(KontoDaten k, bool personenKonto)
+        internal RwFibuKontoClass(KontoDaten k, bool personenKonto)
         {
-            m_KontoNr = k.KontoNr;
+            m_KontoNr = k.KontoNr.ToString(System.Globalization.CultureInfo.InvariantCulture);
             m_Name = k.Name ?? "";
             m_Kurzbezeichnung = k.Kurzbezeichnung ?? "";
             m_Saldo = Datenbestand.Auf15(k.Saldo);
@@ -144,7 +169,7 @@ namespace afibu
             m_pPersonenKontoData = personenKonto ? new RwPersonenKontoData(k.PersonenKonto ?? new PersonenKontoDaten()) : null;
         }
 
-        public int m_KontoNr { get; }
+        public string m_KontoNr { get; }
         public string m_Name { get; }
         public string m_Kurzbezeichnung { get; }
         /// <summary>15 entries; [14] = current balance.</summary>

@@ -13,7 +13,7 @@ using AddisonStub.Daten;
 namespace afibu
 {
     /// <summary>Booking/account import: set the properties, call StartImport, then read the error descriptions and counters.</summary>
-    public class RwBuchungsImportClass
+    public partial class RwBuchungsImportClass : RwBuchungsImport
     {
         private readonly List<Fehlermeldung> _fehler = new();
         private int _fehlerPosition;
@@ -338,7 +338,7 @@ namespace afibu
             return werte;
         }
 
-        private static bool DatumLesen(string text, out DateTime datum)
+        internal static bool DatumLesen(string text, out DateTime datum)
         {
             var t = text.Trim().Split(' ')[0]; // Datum vorn, eine Uhrzeit dahinter wird nicht gelesen
             string[] formate = { "dd.MM.yyyy", "d.M.yyyy", "dd.MM.yy", "ddMMyyyy", "yyyy-MM-dd" };

@@ -36,7 +36,9 @@ namespace Ralvitix.AddisonToKK.Logik
         /// <param name="data">Werte-</param>
         public void SchreibeDatei<T>(string filePath, IEnumerable<T> data)
         {
-            var props = typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            var props = typeof(T).GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.IsDefined(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), true))
+                .OrderBy(p => p.GetCustomAttribute<System.ComponentModel.DataAnnotations.DisplayAttribute>(true).Order).ToArray();
 
             using (StreamWriter sw = new StreamWriter(filePath, false, Encoding.UTF8))
             {

@@ -634,7 +634,8 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             K = 1, // Innergemeinschaftlicher Erwerb
             P = 2, // Passiver Veredelungsverkehr
             S = 3, // Steuerpflicht im Sinne des Umsatzsteuergesetzes
-            Offen // nicht gesetzt: leeres Feld
+            Offen, // nicht gesetzt: leeres Feld
+            Nichts = Offen
         }
         
         public enum DatevBuchungsTyp
@@ -647,13 +648,22 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             SU = 4, // Sonstige Rechnung   
             SG = 5, // Sonstige Gutschrift   
             SO = 6, // Sonstiger Vorgang (HABEN) 
-            Offen // nicht gesetzt: leeres Feld
+            Offen, // nicht gesetzt: leeres Feld
+            B = Offen
         }
         
+        public enum DatevAdressatentyp
+        {
+            KeineAngabe = 0,
+            Privatperson = 1,
+            Unternehmen = 2
+        }
+
         public enum DatevBuchungssperre
         {
             KeineSperre = 0,
-            Sperre = 1
+            Sperre = 1,
+            Nichts = KeineSperre
         }
         
         public enum DatevBuchungstypHeader
@@ -681,7 +691,8 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         public enum DatevFestschreibung
         {
             keine = 0,
-            Festschreibung = 1
+            Festschreibung = 1,
+            Nein = keine
         }
         
         public enum DatevFormat
@@ -707,6 +718,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             Zahlungsbedingungen = 46, // only txt
             DiverseAdressen = 48, // only txt
             WiederkehrendeBuchungen = 65, // only txt
+            BUCHUNGSSTAPEL = Buchungsstapel
         }
         
         public enum DatevFormatversion
@@ -731,13 +743,15 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         public enum DatevSachverhalt
         {
             Mahnzins = 31,
-            Mahngebuehr = 40
+            Mahngebuehr = 40,
+            Buchungshaelftig_EU_TA = 0 // leeres Feld
         }
         
         public enum DatevSkontoTyp
         {
             EinkaufVonWaren = 1, // oder leer
-            ErwerbVonRohHilfsUndBetriebsstoffen = 2
+            ErwerbVonRohHilfsUndBetriebsstoffen = 2,
+            Nichts = 0
         }
         
         public enum DatevSollHabenKennzeichen
@@ -756,13 +770,15 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         {
             Lastschrift = 1,
             Mahnung = 2,
-            Zahlung = 3
+            Zahlung = 3,
+            Nichts = 0
         }
 
         public enum DatevZinssperre
         {
             KeineSperre = 0,
-            Zinssperre = 1
+            Zinssperre = 1,
+            Freigegeben = KeineSperre
         }
 
         public enum DokuwareBereiche
@@ -843,7 +859,27 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             IGL_EU = 9,
             Von_DrittstaatNachDrittstaat = 10,
             InnerhalbDrittstaat = 11,
-            DropshippingInEUStaat = 12
+            DropshippingInEUStaat = 12,
+            // Namen aus OssFaelle
+            Inland = Innland_DE,
+            AuslandLokal = EU_Steuerpflicht,
+            OssAusDeutschland = OSS_EU_von_DE,
+            OssNachDeutschland = OSS_EU_nach_DE,
+            OssEuAusland = OSS_EU,
+            InnergemeinschaftlicheLieferung = IG_Lieferung,
+            Drittland = Drittstaat,
+            // Namen aus HabenErmittlerErlöse (VB-Übertragung)
+            Undefined = Unklar,
+            InnerhalbDomestic = Innland_DE,
+            Innerhalb_EU_Ohne_LS = EU_Steuerpflicht,
+            Vom_EUmitLandNachDeutschland = OSS_EU_von_DE, // Lager im Sitzland, Lieferung in ein anderes EU-Land
+            VonDeutschlandmitLandNachEU_OhneLS = OSS_EU_nach_DE, // Lager im EU-Ausland, Lieferung ins Sitzland
+            Von_EU_MitLand_Nach_EUO_LS = OSS_EU,
+            Vom_EU_Nach_DEmitIGL = IG_Lieferung,
+            VonEUInsEUmitIGL = IGL_EU,
+            Von_Drittstaat_FOB = Drittstaat,
+            Von_Drittstaat_Nach_EU = DrittstaatVonEU,
+            VomDrittstaatInDeutschlandNachEU = DropshippingInEUStaat
         }
         public enum GlobalApiFirmenProtokollArt
         {
@@ -1745,7 +1781,17 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             Halb,
             Ermaessigt1,
             Ermaessigt2,
-            Ohne
+            Ohne,
+            // Namen aus OssFaelle, HabenErmittlerErlöse und Buchungsschluessel (Spalten voll/halb1/halb2/halb3 der Ländersteuersätze)
+            Steuersatz_19_Prozent = Voll,
+            Halb1 = Halb,
+            Reduziert2 = Halb,
+            Halb2 = Ermaessigt1,
+            Ermaessigt = Ermaessigt1,
+            Reduziert = Ermaessigt1,
+            Halb3 = Ermaessigt2,
+            Frei = Ohne,
+            Keine = Ohne
         }
 
         public enum ZugriffsArt

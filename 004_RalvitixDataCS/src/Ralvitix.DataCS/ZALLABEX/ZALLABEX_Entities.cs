@@ -33,7 +33,7 @@ namespace Ralvitix.DataCS.ZALLABEX
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
-            throw new UnintentionalCodeFirstException();
+            Abbildung.Anwenden(modelBuilder);
         }
 
         public virtual DbSet<ImportHistory> ImportHistory { get; set; }

@@ -1,6 +1,5 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.ModelsCS.Common.Parser;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Microsoft.VisualBasic.FileIO;
 using System;
@@ -41,11 +40,11 @@ namespace Ralvitix.LogikCS.Konverter
 
                 if (umsatz < 0)
                 {
-                    buchung.SollHabenKennzeichen = ModelsCS.GlobalRalvitixApi.Enumerations.DatevSollHabenKennzeichen.Haben;
+                    buchung.SollHabenKennzeichen = ModelsCS.GlobalRalvitixApi.Enumerations.DatevSollHabenKennzeichen.H;
                 }
                 else
                 {
-                    buchung.SollHabenKennzeichen = ModelsCS.GlobalRalvitixApi.Enumerations.DatevSollHabenKennzeichen.Soll;
+                    buchung.SollHabenKennzeichen = ModelsCS.GlobalRalvitixApi.Enumerations.DatevSollHabenKennzeichen.S;
                 }
 
                 var leistungsDatum = DatumsTools.TryParse(row[1], "de");

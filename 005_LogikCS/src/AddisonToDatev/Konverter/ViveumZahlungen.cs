@@ -1,6 +1,5 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.ModelsCS.Common.Parser;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;

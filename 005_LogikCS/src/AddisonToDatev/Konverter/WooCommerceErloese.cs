@@ -1,6 +1,4 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
-using Ralvitix.LogikCS.Konverter.Buchungen;
-using Ralvitix.ModelsCS.Common.Parser;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;

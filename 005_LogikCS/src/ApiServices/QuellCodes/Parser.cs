@@ -488,7 +488,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                         string state = json.state;
                         string authUrl = json.authUrl;
-                        return (state, authUrl);
+                        return (authUrl, state);
 
                     }
                     else
@@ -558,7 +558,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                         string state = json.state;
                         string authUrl = json.authUrl;
-                        return (state, authUrl);
+                        return (authUrl, state);
 
                     }
                     else
@@ -631,7 +631,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                         string state = json.state;
                         string authUrl = json.authUrl;
-                        return (state, authUrl);
+                        return (authUrl, state);
 
                     }
                     else

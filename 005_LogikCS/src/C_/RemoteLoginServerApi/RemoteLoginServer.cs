@@ -74,7 +74,7 @@ namespace Ralvitix.LogikCS.RemoteLoginServerApi
                     if (responsedaten == null)
                         return null;
 
-                    return responsedaten.Content.ToString();
+                    return responsedaten.Content?.ToString();
                 }
 
             }

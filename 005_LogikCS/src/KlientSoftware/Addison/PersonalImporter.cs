@@ -40,7 +40,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 			string rueckmeldung = string.Empty;
 			ThreadHelfer.RunInSTAThread(() =>
 			{
-				dynamic lohn = _alohnInterOp.CreateInstance("AddisonLohn.Lohn");
+				dynamic lohn = _alohnInterOp.CreateInstance("AddisonLohn.LohnClass");
 				if (null == lohn)
 				{
 					InnerLogToFile("AddisonLohn.Lohn konnte nicht instanziiert werden.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.Fehler);

@@ -11,9 +11,7 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Ralvitix.LogikCS;
-using Ralvitix.LogikCS.Datev;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.LogikCS.Wsq;
 using Microsoft.VisualBasic.FileIO;
 
 namespace Ralvitix.LogikCS.Konverter

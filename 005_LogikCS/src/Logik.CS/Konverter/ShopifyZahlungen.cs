@@ -8,9 +8,7 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Ralvitix.LogikCS;
-using Ralvitix.LogikCS.Datev;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.LogikCS.Wsq;
 using Microsoft.VisualBasic.FileIO;
 
 namespace Ralvitix.LogikCS.Konverter

@@ -384,14 +384,14 @@ namespace Ralvitix.LogikCS.DokuWare
         {
             if (!string.IsNullOrEmpty(UrsprungsPfad))
             {
-                if (!UrsprungsPfad.EndsWith(@"\")) UrsprungsPfad += @"\";
+                if (!UrsprungsPfad.EndsWith(Path.DirectorySeparatorChar)) UrsprungsPfad += Path.DirectorySeparatorChar;
             }
 
             if (!string.IsNullOrEmpty(AusgabePfad))
             {
                 if (AusgabePfad != null)
                 {
-                    if (!AusgabePfad.EndsWith(@"\")) AusgabePfad += @"\";
+                    if (!AusgabePfad.EndsWith(Path.DirectorySeparatorChar)) AusgabePfad += Path.DirectorySeparatorChar;
                 }
             }
 

@@ -1,6 +1,5 @@
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Drittsystem2Ralvitix;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -18,7 +18,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
             List<DataCS.ZALLABEX.Mandanten> returnList = _dbContext.Mandanten
                                                                 .Include("BuchungsschluesselZuordnung")
                                                                 .Include("KontenZuordnung")
-                                                                .Include("KontenZuordnung.KontoArten")
+                                                                .Include("KontenZuordnung.Kontoarten")
                                                                 .Include("SteuerschluesselZuordnung")
                                                                 .Include("Mandant_DateiSysteme")
                                                                 .Include("Mandant_DateiSysteme.DateiSysteme")
@@ -33,7 +33,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
                                                                 .OrderBy(o => o.KurzName)
                                                                 .ToList();
 
-            Laender standardLand = _dbContext.Laender.SingleOrDefault(x => x.Iso == "DE");
+            DataCS.ZALLABEX.Laender standardLand = _dbContext.Laender.SingleOrDefault(x => x.Iso == "DE");
             foreach (DataCS.ZALLABEX.Mandanten mandant in returnList)
             {
                 mandant.DisplayString = string.Format("{0} {1} {2}", mandant.AddisonId, "\t", mandant.KurzName);

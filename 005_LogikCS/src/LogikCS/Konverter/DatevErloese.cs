@@ -7,6 +7,7 @@ using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
+using Enumerations = Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 
 namespace Ralvitix.LogikCS.Konverter;
 
@@ -46,7 +47,7 @@ public class DatevErloese : DatevBase, IReaderBase
             {
                 string[] felder = parser.ReadFields() ?? Array.Empty<string>();
 
-                if (zeile < 2)
+                if (zeile < 1) // Spaltenüberschriften; die EXTF-Kopfzeile entfernt schon CleanDateiInhalt
                 {
                     zeile++;
                     continue;

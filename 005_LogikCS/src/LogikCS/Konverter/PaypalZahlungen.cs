@@ -31,7 +31,7 @@ namespace Ralvitix.LogikCS.Konverter
         public void InnerReadFromFile()
         {
 
-            StreamWriter stream = Ralvitix.LogikCS.Tools.ToolsAllgemein.CleanDateiInhalt(_parser, new[] { "~~" });
+            StreamWriter stream = ToolsAllgemein.CleanDateiInhalt(_parser, new[] { "~~" });
 
             // Parser-Konfiguration (spalte_tauschen) per API laden
             bool spaltenTauschenParser = false;

@@ -77,8 +77,8 @@ namespace Ralvitix.LogikCS.Konverter
                     p.UmsatzSteuerIdUrsprung = p.UmsatzSteuerId;
                     try
                     {
-                        p.EuSteuersatzUrsprung = (feld.Length > 16 && feld[16] == "Voll") ? l.LieferLand.LaenderSteuersatz.First().voll : l.LieferLand.LaenderSteuersatz.First().halb1;
-                        p.EuSteuersatzBestimmung = (feld.Length > 16 && feld[16] == "Voll") ? l.EmpfaengerLand.LaenderSteuersatz.First().voll : l.EmpfaengerLand.LaenderSteuersatz.First().halb1;
+                        p.EuSteuersatzUrsprung = (feld.Length > 16 && feld[16] == "Voll") ? l.LieferLand.LaenderSteuersaetze.First().Voll : l.LieferLand.LaenderSteuersaetze.First().Halb1;
+                        p.EuSteuersatzBestimmung = (feld.Length > 16 && feld[16] == "Voll") ? l.EmpfaengerLand.LaenderSteuersaetze.First().Voll : l.EmpfaengerLand.LaenderSteuersaetze.First().Halb1;
                     }
                     catch (Exception)
                     {

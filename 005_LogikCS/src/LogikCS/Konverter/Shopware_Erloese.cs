@@ -1,25 +1,11 @@
 using Ralvitix.DataCS;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
-using Ralvitix.DataCS.Tools;
-using Ralvitix.DataCS.Tools.UebergabeId;
-using Ralvitix.DataCS.Tools.Warteschlangen;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Archiv;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Belege;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.QuelldatenUnterstuetzung;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.KritischerWoerterabgleich;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Login;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Mail;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Protokoll;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
-using Ralvitix.ModelsCS.Steuerberatungskanzlei;
-using Ralvitix.ModelsCS.Steuerberatungskanzlei.Archiv;
-using Ralvitix.ModelsCS.TobikScansFresh;
-using Ralvitix.ModelsCS.VisiParserModelle;
 
 using Microsoft.VisualBasic.FileIO;
 
@@ -29,10 +15,8 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
 using System.Text;
 
-using static Ralvitix.LogikCS.Tools.Dateien;
 
 namespace Ralvitix.LogikCS.Konverter
 {

@@ -1,23 +1,11 @@
 using Ralvitix.DataCS;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
-using Ralvitix.DataCS.Tools;
-using Ralvitix.DataCS.Tools.UebergabeId;
-using Ralvitix.DataCS.Tools.Warteschlangen;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Archiv;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.QuelldatenUnterstuetzung;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.KritischerWoerterabgleich;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Login;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Protokoll;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
-using Ralvitix.ModelsCS.Steuerberatungskanzlei;
-using Ralvitix.ModelsCS.Steuerberatungskanzlei.Archiv;
-using Ralvitix.ModelsCS.TobikScansFresh;
-using Ralvitix.ModelsCS.VisiParserModelle;
 
 using Microsoft.VisualBasic.FileIO;
 
@@ -31,8 +19,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using static Ralvitix.LogikCS.Tools.Dateien;
-using static Ralvitix.LogikCS.Tools.Listen;
 
 namespace Ralvitix.LogikCS.Konverter
 {

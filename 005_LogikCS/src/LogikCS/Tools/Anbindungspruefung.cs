@@ -94,7 +94,7 @@ namespace Ralvitix.LogikCS.Tools
                 {
                     DateTime? pruefungDatum = erforderlich ? DateTime.Now : (DateTime?)null;
                     entities.Database.ExecuteSqlCommand(
-                        "UPDATE dbo.Warteschlange SET PruefungErforderlich = @p1, PruefungBestanden = @p2, PruefungDetails = @p3, PruefungDatum = @p4 WHERE Id = @p0",
+                        "UPDATE Warteschlange SET PruefungErforderlich = @p1, PruefungBestanden = @p2, PruefungDetails = @p3, PruefungDatum = @p4 WHERE Id = @p0",
                         datei.Id,
                         erforderlich,
                         (object)bestandenWert ?? DBNull.Value,

@@ -185,7 +185,7 @@ namespace Ralvitix.LogikCS.Tools
                     if (response.IsSuccessStatusCode)
                     {
                         JObject obj = (JObject)JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
-                        return JsonConvert.DeserializeObject<int>(obj["result"].ToString());
+                        return obj["result"]?.Type == JTokenType.Integer ? obj["result"].Value<int>() : 0;
                     }
                     else
                         return 0;

@@ -34,11 +34,11 @@ namespace Ralvitix.LogikCS.Tools
                 PdfPageBase aktuelleSeite = pdf.Pages[0];
                 aktuelleSeite.BackgroundImage = Properties.Resources.ZALLABEX_A4_Landscape;
                 aktuelleSeite.Canvas.DrawString(string.Format("{0}, Stand {1:dd.MM.yyyy}",kd.Parser.First().Name, DateTime.Today), fontBasisUeberschrift, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                newLine(pdf, aktuelleSeite);
-                newLine(pdf, aktuelleSeite);
+                newLine(pdf, ref aktuelleSeite);
+                newLine(pdf, ref aktuelleSeite);
                 aktuelleSeite.Canvas.DrawString(kd.Parser.First().Beschreibung, fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                newLine(pdf, aktuelleSeite);
-                newLine(pdf, aktuelleSeite);
+                newLine(pdf, ref aktuelleSeite);
+                newLine(pdf, ref aktuelleSeite);
                 int counter = 0;
                 kd.Parser.ForEach(p => {
                     if (counter == 0)
@@ -51,15 +51,15 @@ namespace Ralvitix.LogikCS.Tools
                         aktuelleSeite.Canvas.DrawString(p.Name, fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
                         aktuelleSeite.Canvas.DrawString(p.Wert, fontBasisNormal, brushBasisBlack, leftRight + spalte, topBottom, leftAlignment);
                     }
-                    newLine(pdf, aktuelleSeite);
+                    newLine(pdf, ref aktuelleSeite);
                     counter++;
                 });
-                newLine(pdf, aktuelleSeite);
+                newLine(pdf, ref aktuelleSeite);
                 if (kd.Felder.Count > 0)
                 {
                     aktuelleSeite.Canvas.DrawString("Spalten", fontBasisUeberschrift, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                    newLine(pdf, aktuelleSeite);
-                    newLine(pdf, aktuelleSeite);
+                    newLine(pdf, ref aktuelleSeite);
+                    newLine(pdf, ref aktuelleSeite);
                     aktuelleSeite.Canvas.DrawString("Spalten-Name", fontBasisNormalFett, brushBasisBlack, leftRight, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString("Beschreibung", fontBasisNormalFett, brushBasisBlack, leftRight + spalte, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString("Typ", fontBasisNormalFett, brushBasisBlack, leftRight + (spalte / 3f) * 7, topBottom, leftAlignment);
@@ -68,10 +68,10 @@ namespace Ralvitix.LogikCS.Tools
                     aktuelleSeite.Canvas.DrawString("max.", fontBasisNormalFett, brushBasisBlack, leftRight + (spalte / 3f) * 11, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString("Format", fontBasisNormalFett, brushBasisBlack, leftRight + (spalte / 3f) * 12, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString("Null-Wert", fontBasisNormalFett, brushBasisBlack, leftRight + (spalte / 3f) * 14, topBottom, leftAlignment);
-                    newLine(pdf, aktuelleSeite);
-                    GenerateTable(kd.Felder, aktuelleSeite, pdf, 0);
-                    newLine(pdf, aktuelleSeite);
-                    newLine(pdf, aktuelleSeite);
+                    newLine(pdf, ref aktuelleSeite);
+                    GenerateTable(kd.Felder, ref aktuelleSeite, pdf, 0);
+                    newLine(pdf, ref aktuelleSeite);
+                    newLine(pdf, ref aktuelleSeite);
                 }
             String strExtention = kd.Parser.SingleOrDefault(x => x.Name == "Datei-Endung").Wert.ToLower();
             switch(strExtention)
@@ -86,27 +86,27 @@ namespace Ralvitix.LogikCS.Tools
                             aktuelleSeite = pdf.Pages[seitenCounter];
                             seitenCounter++;
                             aktuelleSeite.Canvas.DrawString("Beispiele", fontBasisUeberschrift, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
                             aktuelleSeite.Canvas.DrawString("Erste Zeile in der Csv-Datei (sog. Header)", fontBasisNormalFett, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
                             aktuelleSeite.Canvas.DrawString(kd.Beispiele.CsvHeader, fontBasisNormal, brushBasisBlack, new RectangleF(leftRight, topBottom, aktuelleSeite.GetClientSize().Width, 80), leftAlignment);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
                             if (!string.IsNullOrEmpty(kd.Beispiele.Beispieldaten))
                             {
                                 aktuelleSeite.Canvas.DrawString("Beispiel-Daten", fontBasisNormalFett, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                                newLine(pdf, aktuelleSeite);
-                                newLine(pdf, aktuelleSeite);
+                                newLine(pdf, ref aktuelleSeite);
+                                newLine(pdf, ref aktuelleSeite);
                                 aktuelleSeite.Canvas.DrawString("...", fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
                             }
                         }
@@ -123,13 +123,13 @@ namespace Ralvitix.LogikCS.Tools
                             aktuelleSeite = pdf.Pages[seitenCounter];
                             seitenCounter++;
                             aktuelleSeite.Canvas.DrawString("Beispiele", fontBasisUeberschrift, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                            newLine(pdf, aktuelleSeite);
-                            newLine(pdf, aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
+                            newLine(pdf, ref aktuelleSeite);
                             string[] words = strJson.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
                             foreach (string lines in words)
                             {
                                 aktuelleSeite.Canvas.DrawString(lines, fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
-                                newLine(pdf, aktuelleSeite);
+                                newLine(pdf, ref aktuelleSeite);
                             }
                         }
                         break;
@@ -153,7 +153,7 @@ namespace Ralvitix.LogikCS.Tools
             }
         }
 
-        public static void  GenerateTable(List<ImportFormatFelder> felder, PdfPageBase aktuelleSeite, PdfDocument pdf, int recursion)
+        public static void  GenerateTable(List<ImportFormatFelder> felder, ref PdfPageBase aktuelleSeite, PdfDocument pdf, int recursion)
         {
             if (felder.Count > 0)
             {
@@ -194,13 +194,13 @@ namespace Ralvitix.LogikCS.Tools
                     aktuelleSeite.Canvas.DrawString(max, fontBasisNormal, brushBasisBlack, leftRight + (spalte / 3) * 11, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString(f.FormatString, fontBasisNormal, brushBasisBlack, leftRight + (spalte / 3) * 12, topBottom, leftAlignment);
                     aktuelleSeite.Canvas.DrawString(f.NullWertString, fontBasisNormal, brushBasisBlack, leftRight + (spalte / 3) * 14.2f, topBottom, leftAlignment);
-                    newLine(pdf, aktuelleSeite);
-                    GenerateTable(f.UnterObjekt, aktuelleSeite, pdf, recursion + 1);
+                    newLine(pdf, ref aktuelleSeite);
+                    GenerateTable(f.UnterObjekt, ref aktuelleSeite, pdf, recursion + 1);
                 }
             }
         }
 
-        public static void newLine(PdfDocument pdf, PdfPageBase aktuelleSeite)
+        public static void newLine(PdfDocument pdf, ref PdfPageBase aktuelleSeite)
         {
             if(topBottom > absatz * maxZeilenProSeite)
             {

@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Management.Instrumentation;
 using System.Threading.Tasks;
 
 namespace Ralvitix.LogikCS.Tools
@@ -18,7 +17,7 @@ namespace Ralvitix.LogikCS.Tools
             return new SftpClient(host, port, username, password);
         }
 
-        public static SftpClient CreateSftpClient(string host, string username, string privateKeyPath, long port = 22)
+        public static SftpClient CreateSftpClient(string host, string username, string privateKeyPath, long port)
         {
             var keyFile = new PrivateKeyFile(privateKeyPath);
             var keyFiles = new[] { keyFile };

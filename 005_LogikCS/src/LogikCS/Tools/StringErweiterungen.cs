@@ -11,5 +11,14 @@ namespace Ralvitix.LogikCS.Tools
         {
             return decimal.TryParse(wert, NumberStyles.Number, CultureInfo.CurrentCulture, out decimal betrag) ? betrag : 0m;
         }
+
+        /// <summary>
+        /// Betrag aus dem Text mit dem angegebenen Dezimaltrenner (<see cref="DecimalExtentions.TryParse"/>).
+        /// Ein Datum liest <see cref="DatumsTools.TryParse"/>.
+        /// </summary>
+        public static decimal TryParse(this string wert, string dezimalTrenner)
+        {
+            return DecimalExtentions.TryParse(wert, dezimalTrenner);
+        }
     }
 }

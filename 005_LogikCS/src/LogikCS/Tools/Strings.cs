@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using System.Text;
 
@@ -5,6 +6,27 @@ namespace Ralvitix.LogikCS.Tools
 {
     public static class Strings
     {
+        /// <summary>
+        /// Repariert Text, dessen UTF-8-Bytes als Latin-1/Windows-1252 gelesen wurden ("RÃ¼ckerstattung" → "Rückerstattung"); sonst unverändert.
+        /// </summary>
+        public static string KonvertiereZuUtf8(this string text)
+        {
+            if (string.IsNullOrEmpty(text) || !text.Any(c => c >= 0xC2 && c <= 0xF4)) return text ?? string.Empty;
+            if (text.Any(c => c > 0xFF)) return text;
+            try
+            {
+                return new UTF8Encoding(false, true).GetString(Encoding.Latin1.GetBytes(text));
+            }
+            catch (DecoderFallbackException)
+            {
+                return text;
+            }
+        }
+
+        /// <summary>MD5 des Textes (UTF-8) als Hex-Zeichenkette in Kleinbuchstaben.</summary>
+        public static string GetMd5String(string text) =>
+            System.Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty)));
+
         /// <summary>
         /// Erkennt die Kodierung einer Datei: Byte-Order-Mark, sonst UTF-8, wenn der Inhalt gültiges UTF-8 ist, sonst die Vorgabe.
         /// </summary>

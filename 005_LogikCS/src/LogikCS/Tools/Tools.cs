@@ -16,8 +16,8 @@ namespace Ralvitix.LogikCS.Tools
             if (!Directory.Exists(ausgabeVerzeichnis) | !File.Exists(zipArchiv))
                 return;
 
-            if (!ausgabeVerzeichnis.EndsWith(@"\"))
-                ausgabeVerzeichnis = ausgabeVerzeichnis + @"\";
+            if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
+                ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
 
             ZipFile.ExtractToDirectory(zipArchiv, ausgabeVerzeichnis);
         }
@@ -27,8 +27,8 @@ namespace Ralvitix.LogikCS.Tools
             if (!Directory.Exists(ausgabeVerzeichnis) | !File.Exists(zipArchiv))
                 return;
 
-            if (!ausgabeVerzeichnis.EndsWith(@"\"))
-                ausgabeVerzeichnis = ausgabeVerzeichnis + @"\";
+            if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
+                ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
             ZipFile.ExtractToDirectory(zipArchiv, ausgabeVerzeichnis);
         }
 
@@ -36,8 +36,8 @@ namespace Ralvitix.LogikCS.Tools
         {
             if (!Directory.Exists(ausgabeVerzeichnis) | !File.Exists(zipArchiv))
                 return;
-            if (!ausgabeVerzeichnis.EndsWith(@"\"))
-                ausgabeVerzeichnis = ausgabeVerzeichnis + @"\";
+            if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
+                ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
             try
             {
                 if (!ueberschreiben)
@@ -67,8 +67,8 @@ namespace Ralvitix.LogikCS.Tools
         {
             if (!Directory.Exists(ausgabeVerzeichnis) | !File.Exists(zipArchiv))
                 return;
-            if (!ausgabeVerzeichnis.EndsWith(@"\"))
-                ausgabeVerzeichnis = ausgabeVerzeichnis + @"\";
+            if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
+                ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
             try
             {
                 if (!ueberschreiben)
@@ -98,8 +98,8 @@ namespace Ralvitix.LogikCS.Tools
         {
             if (!Directory.Exists(ausgabeVerzeichnis) | !File.Exists(zipArchiv))
                 return 0;
-            if (!ausgabeVerzeichnis.EndsWith(@"\"))
-                ausgabeVerzeichnis = ausgabeVerzeichnis + @"\";
+            if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
+                ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
             ZipFile.ExtractToDirectory(zipArchiv, ausgabeVerzeichnis);
 
             List<FileInfo> fi = OrdnerUndDateien.GetFileInfosFromFolder(ausgabeVerzeichnis);
@@ -171,7 +171,7 @@ namespace Ralvitix.LogikCS.Tools
                     foreach (string datei in dateiListe)
                         File.Delete(datei);
                 }
-                return true;
+                return false;
             }
             if (dateienLoeschen)
             {
@@ -227,7 +227,8 @@ namespace Ralvitix.LogikCS.Tools
             if (!File.Exists(zipArchiv))
                 return null;
 
-            ReadOnlyCollection<ZipArchiveEntry> entry = ZipFile.OpenRead(zipArchiv).Entries;
+            using ZipArchive archiv = ZipFile.OpenRead(zipArchiv);
+            ReadOnlyCollection<ZipArchiveEntry> entry = archiv.Entries;
             IEnumerable<ZipArchiveEntry> zipFiles = entry.Where(x => x.Name.Contains("EXTF") & x.Name.ToLower().EndsWith("csv"));
 
             if (zipFiles.Count() == 0)
@@ -257,7 +258,8 @@ namespace Ralvitix.LogikCS.Tools
             if (!File.Exists(zipArchiv))
                 return false;
 
-            return ZipFile.OpenRead(zipArchiv).Entries.Where(x => x.Name.Contains("document") & x.Name.ToLower().EndsWith("xml")).Count() == 1;
+            using ZipArchive archiv = ZipFile.OpenRead(zipArchiv);
+            return archiv.Entries.Where(x => x.Name.Contains("document") & x.Name.ToLower().EndsWith("xml")).Count() == 1;
         }
 
         public static bool GetDatevDocumentXmlExist(string zipArchiv)
@@ -265,7 +267,8 @@ namespace Ralvitix.LogikCS.Tools
             if (!File.Exists(zipArchiv))
                 return false;
 
-            return ZipFile.OpenRead(zipArchiv).Entries.Where(x => x.Name.Contains("document") & x.Name.ToLower().EndsWith("xml")).Count() == 1;
+            using ZipArchive archiv = ZipFile.OpenRead(zipArchiv);
+            return archiv.Entries.Where(x => x.Name.Contains("document") & x.Name.ToLower().EndsWith("xml")).Count() == 1;
         }
         #region Dispose
 

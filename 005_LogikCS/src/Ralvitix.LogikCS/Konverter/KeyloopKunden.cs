@@ -6,6 +6,7 @@ using System.Linq;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
+using ImportFormate = Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 

@@ -39,7 +39,7 @@ namespace Ralvitix.LogikCS.Konverter
 
                     decimal.TryParse(fields[5], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal dbBruttobetrag);
                     buchung.Umsatz = Math.Abs(dbBruttobetrag);
-                    buchung.SollHabenKennzeichen = dbBruttobetrag < 0 ? DatevSollHabenKennzeichen.Haben : DatevSollHabenKennzeichen.Soll;
+                    buchung.SollHabenKennzeichen = dbBruttobetrag < 0 ? DatevSollHabenKennzeichen.H : DatevSollHabenKennzeichen.S;
 
                     if (fields[19].Trim().ToLower() == "x")
                     {

@@ -56,7 +56,7 @@ namespace Ralvitix.LogikCS.Konverter
         /// <param name="parser"></param>
         /// <param name="replaceZeichen"></param>
         /// <returns></returns>
-        public static StreamWriter CleanDateiInhalt(vFirmenZuParser parser, string[] replaceZeichen)
+        public static StreamWriter CleanDateiInhalt(vFirmenZuParser parser, params string[] replaceZeichen)
         {
             Encoding enc = Tools.Strings.ErkenneEncoding(parser.AktuelleDatei.DateiPfad, parser.Encoding);
             parser.Encoding = enc;
@@ -110,7 +110,7 @@ namespace Ralvitix.LogikCS.Konverter
         /// <param name="fileName">Die zu bearbeitende Datei</param>
         /// <param name="encoding">Optional: Angabe der Dateikodierung, sofern nichts angegeben wird die Default</param>
         /// <returns></returns>
-        public static Header ReadDatevHeaderFromFile(string fileName, Encoding encoding = null)
+        public static Header ReadDatevHeaderFromFile(string fileName, Encoding encoding)
         {
             if (!File.Exists(fileName))
                 return null;

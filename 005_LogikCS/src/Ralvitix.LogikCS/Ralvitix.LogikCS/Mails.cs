@@ -1,7 +1,7 @@
 using Azure.Identity;
 using Ralvitix.LogikCS.DataBaseLogik;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Users.Item.SendMail;
@@ -26,15 +26,17 @@ namespace Ralvitix.LogikCS.Tools
 
         private static string _MailSender { get; set; } = CfgOrEmpty("Ralvitix_Mail");
 
+        // Anmeldedienst und Graph-Adresse; Vorgabe ist die Microsoft-Cloud.
+        private static readonly Uri _AuthorityHost = new Uri(CfgOrEmpty("Azure_AuthorityHost") is { Length: > 0 } a ? a : "https://login.microsoftonline.com/");
+        private static readonly string _GraphBaseUrl = CfgOrEmpty("Graph_BaseUrl") is { Length: > 0 } g ? g : "https://graph.microsoft.com/v1.0";
+
         private static readonly bool _StandardAktiv =
             !string.IsNullOrEmpty(_GraphTenantId) &&
             !string.IsNullOrEmpty(_GraphClientId) &&
             !string.IsNullOrEmpty(_GraphClientSecret);
 
         private static readonly GraphServiceClient _StaticGraphClient = _StandardAktiv
-            ? new GraphServiceClient(
-                new ClientSecretCredential(_GraphTenantId, _GraphClientId, _GraphClientSecret),
-                new[] { "https://graph.microsoft.com/.default" })
+            ? NeuerGraphClient(_GraphTenantId, _GraphClientId, _GraphClientSecret)
             : null;
 
         // Zweiter Tenant fuer Mail-OUT an externe Empfaenger.
@@ -53,9 +55,7 @@ namespace Ralvitix.LogikCS.Tools
             !string.IsNullOrEmpty(_ExternSender);
 
         private static readonly GraphServiceClient _StaticGraphClientExtern = _ExternAktiv
-            ? new GraphServiceClient(
-                new ClientSecretCredential(_GraphExternTenantId, _GraphExternClientId, _GraphExternClientSecret),
-                new[] { "https://graph.microsoft.com/.default" })
+            ? NeuerGraphClient(_GraphExternTenantId, _GraphExternClientId, _GraphExternClientSecret)
             : null;
 
         private readonly GraphServiceClient _graphClient;
@@ -72,14 +72,7 @@ namespace Ralvitix.LogikCS.Tools
         /// <param name="clientSecret">Azure AD Client Secret</param>
         public Mails(string tenantId, string clientId, string clientSecret, string senderAdresse = "noreply@steuerbuero.example")
         {
-            ClientSecretCredential clientsecretcredential = new ClientSecretCredential(
-                tenantId,
-                clientId,
-                clientSecret
-            );
-
-            _graphClient = new GraphServiceClient(clientsecretcredential,
-                new[] { "https://graph.microsoft.com/.default" });
+            _graphClient = NeuerGraphClient(tenantId, clientId, clientSecret);
             _senderMail = senderAdresse;
         }
 
@@ -89,14 +82,7 @@ namespace Ralvitix.LogikCS.Tools
         [Obsolete("SMTP wird nicht mehr unterstuetzt. Bitte Konstruktor mit tenantId/clientId/clientSecret verwenden.")]
         public Mails(string server, string domain, string user, string passwort, string senderAdresse = "noreply@steuerbuero.example")
         {
-            ClientSecretCredential clientsecretcredential = new ClientSecretCredential(
-                _GraphTenantId,
-                _GraphClientId,
-                _GraphClientSecret
-            );
-
-            _graphClient = new GraphServiceClient(clientsecretcredential,
-                new[] { "https://graph.microsoft.com/.default" });
+            _graphClient = NeuerGraphClient(_GraphTenantId, _GraphClientId, _GraphClientSecret);
             _senderMail = senderAdresse;
         }
         #endregion
@@ -447,6 +433,21 @@ namespace Ralvitix.LogikCS.Tools
         }
 
         #region Utilities
+
+        private static GraphServiceClient NeuerGraphClient(string tenantId, string clientId, string clientSecret)
+        {
+            var optionen = new ClientSecretCredentialOptions
+            {
+                AuthorityHost = _AuthorityHost,
+                // Instanzsuche gibt es nur bei Microsofts Anmeldediensten
+                DisableInstanceDiscovery = _AuthorityHost != AzureAuthorityHosts.AzurePublicCloud
+            };
+            // Token nur an den Graph-Host geben, auch wenn er nicht Microsofts ist
+            var anmeldung = new Microsoft.Graph.Authentication.AzureIdentityAuthenticationProvider(
+                new ClientSecretCredential(tenantId, clientId, clientSecret, optionen),
+                new[] { new Uri(_GraphBaseUrl).Host }, null, true, "https://graph.microsoft.com/.default");
+            return new GraphServiceClient(anmeldung, _GraphBaseUrl);
+        }
 
         private static Importance MapPriority(FehlerArten fehlerArt)
         {

@@ -74,20 +74,20 @@ namespace Ralvitix.LogikCS.RalvitixApi
             return builder.Uri;
         }
 
-        protected Task<HttpResponseMessage> GenerischerHttpRequest(string url, string method, object body = null)
+        protected Task<HttpResponseMessage> GenerischerHttpRequest(string url, string verb, object obj = null)
         {
-            return GenerischerHttpRequest(new Uri(url), method, body);
+            return GenerischerHttpRequest(new Uri(url), verb, obj);
         }
 
-        protected async Task<HttpResponseMessage> GenerischerHttpRequest(Uri uri, string method, object body = null)
+        protected async Task<HttpResponseMessage> GenerischerHttpRequest(Uri uri, string verb, object obj = null)
         {
             using var client = InnerGetHttpClient(uri.ToString());
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiTokenReturn.Token);
-            using var request = new HttpRequestMessage(new HttpMethod(method.ToUpperInvariant()), uri);
+            using var request = new HttpRequestMessage(new HttpMethod(verb.ToUpperInvariant()), uri);
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            if (body != null)
+            if (obj != null)
             {
-                request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                request.Content = new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8, "application/json");
             }
             var response = await client.SendAsync(request).ConfigureAwait(false);
             await response.Content.LoadIntoBufferAsync().ConfigureAwait(false);

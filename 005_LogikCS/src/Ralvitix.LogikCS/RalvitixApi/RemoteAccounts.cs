@@ -22,8 +22,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
             string url = ApiUrl + "Login";
 
-            using (var client = new HttpClient())
-            using (InnerGetHttpClient(url))
+            using (var client = InnerGetHttpClient(url))
             {
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiTokenReturn.Token);
 

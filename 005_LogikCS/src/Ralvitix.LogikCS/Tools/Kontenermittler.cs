@@ -323,6 +323,12 @@ namespace Ralvitix.LogikCS.Tools
             return stammdaten.FirmenKundenStammdatenWirtschaftsjahre.Any(x => x.Start <= datum.Date && x.Ende >= datum.Date);
         }
 
+        /// <summary>Das Wirtschaftsjahr des Datums oder null</summary>
+        public WirtschaftsjahrReturn Wirtschaftsjahr(DateTime datum)
+        {
+            return stammdaten.FirmenKundenStammdatenWirtschaftsjahre.FirstOrDefault(x => x.Start <= datum.Date && x.Ende >= datum.Date);
+        }
+
         
 
         /// <summary>

@@ -7,13 +7,12 @@ using System.Collections.Generic;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
 
-using ZUGFeRD;
 
 namespace Ralvitix.LogikCS.DataBaseLogik
 {
     public class SayHello : DataBase, IDataBaseLogik
     {
-        public SayHello() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PROD)
+        public SayHello() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PRODUCTION)
         {
         }
         public SayHello(

@@ -7,7 +7,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 {
     public class StandardKonten : DataBase, IDataBaseLogik
     {
-        public StandardKonten() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PROD)
+        public StandardKonten() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PRODUCTION)
         {
         }
         public StandardKonten(

@@ -7,7 +7,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 {
     public class vStandardzuordnungeCommerce : DataBase, IDataBaseLogik
     {
-        public vStandardzuordnungeCommerce() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PROD)
+        public vStandardzuordnungeCommerce() : base(Ralvitix.DataCS.ZALLABEX.Umgebung.PRODUCTION)
         {
         }
         public vStandardzuordnungeCommerce(

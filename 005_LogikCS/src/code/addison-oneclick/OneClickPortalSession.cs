@@ -210,7 +210,8 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
                 // Headless=true — kein sichtbares Browser-Fenster.
                 browser = await pw.Chromium.LaunchAsync(new BrowserTypeLaunchOptions
                 {
-                    Headless = true
+                    Headless = true,
+                    ExecutablePath = string.IsNullOrEmpty(_config.BrowserPfad) ? null : _config.BrowserPfad
                 }).ConfigureAwait(false);
 
                 context = await browser.NewContextAsync(new BrowserNewContextOptions
@@ -228,9 +229,9 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
                 var apiPathFragments = new[]
                 {
                     // Primary API endpoint
-                    "services.portal-bereich.de/servicehosts/oneclick/api/",
+                    _config.ApiUrl + "api/",
                     // Secondary API endpoint
-                    "sdn.one-click.de/sdn/rest/"
+                    _config.SdnUrl
                 };
 
                 var bearerSignal = new TaskCompletionSource<string>(

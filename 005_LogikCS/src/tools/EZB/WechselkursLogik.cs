@@ -20,6 +20,9 @@ namespace Ralvitix.LogikCS.Tools.EZB
     /// </summary>
     public class Wechselkursanbieter : EZBWechselkursAnbieter
     {
+      /// <summary>Adresse der EZB-Kursdatei (Vorgabe: EZB).</summary>
+      public string KursdateiUrl { get; set; } = "http://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist.xml";
+
       public async Task<List<Wechselkurs>> GetAktuellerWaehrungsKurs(string wechselkursWaehrungsCode, DateTime WechselkursDatum)
       {
         var konsolenFarbeWarnung = System.ConsoleColor.Red;
@@ -39,7 +42,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
         try
         {
           var http = new HttpClient();
-          var pfad = await http.GetStreamAsync("http://www.ecb.int/stats/eurofxref/eurofxref-hist.xml");
+          var pfad = await http.GetStreamAsync(KursdateiUrl);
 
           var xml = new XmlDocument();
           xml.XmlResolver = null;
@@ -65,7 +68,6 @@ namespace Ralvitix.LogikCS.Tools.EZB
               continue;
             }
             wertInEuro.Add(new Wechselkurs() { WaehrungsCode = waehrung.Attributes["currency"].Value, Wert = wechselkurs, LetzteAenderung = datumAktualisiert });
-            Debugger.Break();
           }
         }
         catch (Exception ex)
@@ -122,7 +124,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
 
         //Abrufen von der ECB Site
         var http = new HttpClient();
-        var pfad = await http.GetStreamAsync("http://www.ecb.europa.eu/stats/eurofxref/eurofxref-hist.xml");
+        var pfad = await http.GetStreamAsync(KursdateiUrl);
         
         XmlTextReader xmlReader;
         try //Einlesen wenn vorhanden
@@ -155,7 +157,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
                 xmlReader.MoveToAttribute("currency");
                 gefundeneWaehrung = xmlReader.Value;
                 xmlReader.MoveToAttribute("rate");
-                gefundenerWert = xmlReader.Value.Replace(".", ",").TryParse(xmlReader.Value);
+                decimal.TryParse(xmlReader.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out gefundenerWert);
 
                 if (gefundeneWaehrung == wechselkursWaehrungsCode || wechselkursWaehrungsCode == "EUR")
                 {
@@ -171,7 +173,6 @@ namespace Ralvitix.LogikCS.Tools.EZB
         catch(Exception)
         {
           Console.WriteLine("Waehrung kann nicht abgerufen werden!");
-          Debugger.Break();
         }
 
         // the wert we have is in wert in EUR, but we need to be relative to the given base currency;

@@ -22,12 +22,14 @@ namespace Ralvitix.AddisonToKK.Logik
             else
             {
                 // neuen STA-Thread starten und auf sein Ende warten
-                Thread t = new Thread(action);
+                System.Exception fehler = null;
+                Thread t = new Thread(() => { try { action(); } catch (System.Exception ex) { fehler = ex; } });
                 t.IsBackground = false;
                 t.Priority = ThreadPriority.Normal;
                 if (System.OperatingSystem.IsWindows()) t.SetApartmentState(ApartmentState.STA);
                 t.Start();
                 t.Join();
+                if (fehler != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(fehler).Throw();
             }
         }
     }

@@ -171,7 +171,7 @@ namespace Ralvitix.DataCS.ZALLABEX_GLOBAL_API
     
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
-            throw new UnintentionalCodeFirstException();
+            Abbildung.Anwenden(modelBuilder);
         }
     
         public virtual DbSet<AdressArten> AdressArten { get; set; }

@@ -8,12 +8,10 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.TafelXml;
 using Microsoft.VisualBasic.FileIO;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Ralvitix.LogikCS.Tools;
 using Newtonsoft.Json;
-using Ralvitix.DataCS.ZALLABEX_GLOBAL_API.MyDatenbank;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.LogikCS.Exceptions;
 

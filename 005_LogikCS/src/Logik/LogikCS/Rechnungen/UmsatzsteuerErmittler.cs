@@ -34,13 +34,13 @@ namespace Ralvitix.LogikCS.Rechnungen
         {
             // Der gültige Eintrag ist der mit dem jüngsten DatumVon <= Beginn des Zeitraums.
             var beginDatum = steuersaetze
-                .Where(x => x.DatumVon.Date <= startDatum.Date)
+                .Where(x => x.DatumVon.GetValueOrDefault().Date <= startDatum.Date)
                 .Max(x => x.DatumVon);
 
             var steuerEintrag = steuersaetze.First(x => x.DatumVon == beginDatum);
 
             // Der Eintrag muss den Zeitraum bis zum Ende vollständig abdecken.
-            if (endDatum.Date > steuerEintrag.DatumBis.Date)
+            if (endDatum.Date > steuerEintrag.DatumBis?.Date)
             {
                 throw new NotImplementedException("Umsatzsteuersatz-Änderungen innerhalb eines Abrechnungszeitraums werden aktuell nicht unterstützt.");
             }

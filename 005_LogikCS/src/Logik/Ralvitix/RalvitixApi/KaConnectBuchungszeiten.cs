@@ -85,8 +85,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                     {
                         string bla = result.Content.ReadAsStringAsync().Result;
 
-                        bla = bla.Replace(".", ",");
-                        var blub = Convert.ToDouble(bla);
+                        var blub = Convert.ToDouble(bla.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                         return blub;
                     }
                     else

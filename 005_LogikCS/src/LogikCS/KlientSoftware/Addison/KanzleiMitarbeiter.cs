@@ -50,7 +50,8 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
         {
             try
             {
-                AKANZLEILib.AddKanzleiImp bwKanzlei = new AKANZLEILib.AddKanzleiImpClass();
+                dynamic bwKanzlei = System.Reflection.Assembly.UnsafeLoadFrom(System.IO.Path.Combine(AppContext.BaseDirectory, "Interop.AKANZLEILib.dll"))
+                    .CreateInstance("AKANZLEILib.AddKanzleiImpClass");
                 bwKanzlei.SetCurrentKanzlei(1);
                 for (int i = 1; i <= 100; i++)
                 {

@@ -42,7 +42,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
             _speicherPfad = speicherpfad;
             _globalEncoding = encoding;
             _isDebug = isDebug;
-            _entities = _isDebug ? new ZALLABEX_GLOBAL_API_Entities(env.testung) : new ZALLABEX_GLOBAL_API_Entities(env.produktion);
+            _entities = _isDebug ? new ZALLABEX_GLOBAL_API_Entities(env.development) : new ZALLABEX_GLOBAL_API_Entities(env.production);
             /// hier kommt im den Ausgangslogs eine leere Zeile
             InnerSetLogbucheintrag($"User-Id: {_user.Id}, Name: {_user.Vorname} {_user.Nachname}");
             InnerSetLogbucheintrag($"Dienst-Id: {_dienst.Id}, Name: {_dienst.DienstName}");

@@ -1,7 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.DataOne;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
@@ -13,6 +12,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using Enumerations = Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 
 namespace Ralvitix.LogikCS.Konverter
 {
@@ -136,7 +136,7 @@ namespace Ralvitix.LogikCS.Konverter
             {
                 Daten.Buchungsstapel.AddRange([.. buchungen.Select(p => p.DatevBuchungsstapel)]);
                 Daten.AddisonBuchungen.AddRange(buchungen);
-                Daten.DatumsListe.AddRange([.. buchungen.Select(p => p.BelegDatum.TryParse())]);
+                Daten.DatumsListe.AddRange([.. buchungen.Select(p => DatumsTools.TryParse(p.BelegDatum, "de"))]);
             }
         }
     }

@@ -174,7 +174,7 @@ namespace Ralvitix.LogikCS.Rechnungen.Engine
                         kundenAusnahmen.Add(new AbrechnungsAusnahme(AusnahmeGrund.MandantGesperrt, kundennummer, name,
                             eintrag.Value, false,
                             $"Position '{position.Name}' wäre abrechenbar gewesen, wurde aber nicht abgerechnet, weil dieser Mandant aus einem anderen Grund blockiert ist.",
-                            ziel: ZielpositionAus(position)));
+                            zielposition: ZielpositionAus(position)));
                     }
                 }
 
@@ -308,7 +308,7 @@ namespace Ralvitix.LogikCS.Rechnungen.Engine
                 ausnahmen.Add(new AbrechnungsAusnahme(AusnahmeGrund.UeberhangNichtModelliert, kundennummer, name,
                     menge - staffel.GroessteStaffelmenge, false,
                     $"Die Menge übersteigt die größte Staffelzeile ({staffel.GroessteStaffelmenge:N0}), es ist aber kein Überhangmodell hinterlegt. Der Überhang bleibt unberechnet.",
-                    ziel: ZielpositionAus(position)));
+                    zielposition: ZielpositionAus(position)));
             }
 
             return regeln;
@@ -318,7 +318,7 @@ namespace Ralvitix.LogikCS.Rechnungen.Engine
         {
             return new AbrechnungsAusnahme(AusnahmeGrund.RegelFehlt, kundennummer, name, menge, true,
                 $"Für die Position '{position.Name}' ist keine Preisregel hinterlegt ({was} fehlt). Die Abrechnung dieses Mandanten ist gesperrt — es wird bewusst keine 0-Euro-Position erzeugt.",
-                ziel: ZielpositionAus(position));
+                zielposition: ZielpositionAus(position));
         }
 
         private static Zielposition? ZielpositionAus(Preisposition position)

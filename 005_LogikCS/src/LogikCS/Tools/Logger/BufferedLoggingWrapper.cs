@@ -57,6 +57,7 @@ namespace Ralvitix.LogikCS.Tools.Logger
             string logText = Buffer.GetLogText();
             if (string.IsNullOrWhiteSpace(logText)) return;
             Logger?.Log(logText, FehlerArten.Info);
+            Buffer.Clear();
         }
 
         public void Dispose()

@@ -12,7 +12,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
         /// Gibt bestimmte zuvor definierte Standards als
         /// vorgefertigten Style zurück
         /// </summary>
-        public static void StandardBriefSeite(PageDescriptor page)
+        public static void StandardBriefSeite(this PageDescriptor page)
         {
             page.Size(PageSizes.A4);
             page.PageColor(QuestPDF.Infrastructure.Color.FromARGB(0, 0, 0, 0));

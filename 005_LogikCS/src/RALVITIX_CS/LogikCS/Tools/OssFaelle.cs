@@ -1,6 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX;
 using Ralvitix.LogikCS.DataBaseLogik;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Tools;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
@@ -152,7 +152,7 @@ namespace Ralvitix.LogikCS.Tools
             Geschaeftsvorfall result;
             if (flag)
             {
-                if (Land_des_Empfaengers == Laender_ISO.Deutschland & Land_des_Lagers == Laender_ISO.Deutschland)
+                if (Land_des_Empfaengers == Laender_ISO.DE & Land_des_Lagers == Laender_ISO.DE)
                 {
                     result = Geschaeftsvorfall.Inland;
                 }
@@ -166,11 +166,11 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         result = Geschaeftsvorfall.AuslandLokal;
                     }
-                    else if (Land_des_Lagers == Laender_ISO.Deutschland)
+                    else if (Land_des_Lagers == Laender_ISO.DE)
                     {
                         result = Geschaeftsvorfall.OssAusDeutschland;
                     }
-                    else if (Land_des_Empfaengers == Laender_ISO.Deutschland)
+                    else if (Land_des_Empfaengers == Laender_ISO.DE)
                     {
                         result = Geschaeftsvorfall.OssNachDeutschland;
                     }
@@ -194,7 +194,7 @@ namespace Ralvitix.LogikCS.Tools
             }
             return result;
         }
-        public static Erlöskonto Kontoermitteln(Laender Lieferland, Laender Versandland, Geschaeftsvorfall Geschäftsvorfall, Mandanten Mandant, Steuersatz Steuer, string UStID_Empfänger, DateTime Leistungsdatum)
+        public static Erlöskonto Kontoermitteln(Laender Lieferland, Laender Versandland, Geschaeftsvorfall Geschäftsvorfall, Ralvitix.DataCS.ZALLABEX.Mandanten Mandant, Steuersatz Steuer, string UStID_Empfänger, DateTime Leistungsdatum)
         {
             Erlöskonto erlöskonto = new Erlöskonto();
             Geschaeftsvorfall geschaeftsvorfall = Geschäftsvorfall;

@@ -1,4 +1,3 @@
-using Ralvitix.LogikCS.RalvitixApi.OAuth2Authentifizierung;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.MailTemplates;
 using Newtonsoft.Json;
@@ -9,7 +8,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using System.Web.UI;
 
 namespace Ralvitix.LogikCS.RalvitixApi
 {

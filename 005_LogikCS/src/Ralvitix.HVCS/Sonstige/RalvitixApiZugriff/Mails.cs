@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using Ralvitix.LogikCS.RalvitixApi.OAuth2Authentifizierung;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Newtonsoft.Json;
 

@@ -15,10 +15,7 @@ using Ralvitix.LogikCS;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ErrorHandling;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Import;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.KonfigurationImExport.JsonClasses;
 
 namespace Ralvitix.LogikCS.Konverter
 {

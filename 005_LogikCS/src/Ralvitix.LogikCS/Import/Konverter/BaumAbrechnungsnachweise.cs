@@ -15,11 +15,7 @@ using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.Base;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.Dokumente;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ErrorHandling;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Import;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 
 using System.Data;

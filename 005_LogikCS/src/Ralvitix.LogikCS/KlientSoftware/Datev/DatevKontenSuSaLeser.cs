@@ -2,10 +2,7 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel;
-using Ralvitix.ModelsCS.Aufgabe;
-using Microsoft.Win32.TaskScheduler;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.Datev;
 
 namespace Ralvitix.LogikCS.KlientSoftware.Datev
 {

@@ -3,9 +3,6 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel;
-using Ralvitix.ModelsCS.Datev;
-using Microsoft.Win32.TaskScheduler;
-using Ralvitix.ModelsCS.Aufgabe;
 
 namespace Ralvitix.LogikCS.KlientSoftware.Datev
 {

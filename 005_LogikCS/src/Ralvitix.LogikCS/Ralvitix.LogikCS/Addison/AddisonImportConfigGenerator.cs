@@ -1,7 +1,6 @@
-using Ralvitix.DataCS.Nachschlagetabellen;
 using Ralvitix.LogikCS.Exceptions;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.Linq;

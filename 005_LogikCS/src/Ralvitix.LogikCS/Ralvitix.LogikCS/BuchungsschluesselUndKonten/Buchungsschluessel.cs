@@ -1,11 +1,9 @@
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Ralvitix.ModelsCS;
-using Ralvitix.DataCS.DatenklassenV2;
 using Ralvitix.LogikCS.Exceptions;
 using System;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
-using Ralvitix.LogikCS.Controllers;
 
 namespace Ralvitix.LogikCS.BuchungsschluesselUndKonten
 {
@@ -30,7 +28,7 @@ namespace Ralvitix.LogikCS.BuchungsschluesselUndKonten
             _landSitz = laenderListe.HaendlerLand.IsoCode2;
             _landSender = laenderListe.Lagerland.IsoCode2;
             _landEmpfaenger = laenderListe.EmpfaengerLand.IsoCode2;
-            _landSenderIstEu = laenderListe.LieferLand.EuLand.Value;
+            _landSenderIstEu = laenderListe.Lagerland.EuLand.Value;
             _landEmpfaengerIstEu = laenderListe.EmpfaengerLand.EuLand.Value;
 
             InnerCheckInnerEuHandel();

@@ -1,6 +1,5 @@
 using Ralvitix.ModelsCS;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Entities;
 
 namespace Ralvitix.LogikCS.BuchungsschluesselUndKonten
 {

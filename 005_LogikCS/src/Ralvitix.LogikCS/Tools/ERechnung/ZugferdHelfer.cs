@@ -16,12 +16,12 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
   {
     public static void AlsZugferdSpeichern(InvoiceDescriptor invoice, string pfad)
     {
-      invoice.Save(pfad, ZUGFeRDVersion.Version23, Profile.Comfort, ZUGFeRDFormats.UNDEFINED, null);
+      invoice.Save(pfad, ZUGFeRDVersion.Version23, Profile.Comfort, ZUGFeRDFormats.CII, null);
     }
 
     public static void AlsXRechnungSpeichern(InvoiceDescriptor invoice, string pfad)
     {
-      invoice.Save(pfad, ZUGFeRDVersion.Version23, Profile.XRechnung, ZUGFeRDFormats.UNDEFINED, null);
+      invoice.Save(pfad, ZUGFeRDVersion.Version23, Profile.XRechnung, ZUGFeRDFormats.CII, null);
     }
 
     public static InvoiceDescriptor AusRechnungErstellen(Rechnung rechnung)
@@ -33,7 +33,7 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
 
       if (rechnung.IstStorno)
       {
-        invoice.Type = InvoiceType.Storno;
+        invoice.Type = InvoiceType.Correction;
         invoice.AddInvoiceReferencedDocument(rechnung.StornoVonRechnungsnummer, rechnung.StornoVonDatum);
       } else if (rechnung.IstGutschrift)
       {
@@ -69,7 +69,7 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
 
       foreach (var position in rechnung.Rechnungspositionen)
       {
-        invoice.AddTradeLineItem(position.Name, position.Nettopreis, QuantityCodes.C62, position.Beschreibung, null, null, position.Anzahl, position.Nettopreis * position.Anzahl, TaxTypes.VAT, TaxCategoryCodes.S, position.Steuersatz * 100);
+        invoice.AddTradeLineItem(position.Name, position.Nettopreis, QuantityCodes.C62, position.Beschreibung, null, null, position.Anzahl, position.GesamtNettobetrag, TaxTypes.VAT, TaxCategoryCodes.S, position.Steuersatz * 100);
       }
 
       invoice.LineTotalAmount = rechnung.Nettobetrag;
@@ -141,7 +141,7 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
     {
       using (MemoryStream mem = new MemoryStream())
       {
-        invoice.Save(mem, version, Profile.Comfort, ZUGFeRDFormats.UNDEFINED);
+        invoice.Save(mem, version, Profile.Comfort, ZUGFeRDFormats.CII);
 
         var pdfdoc = new PdfDocument(pdf);
         List<PdfAttachment> alteAttachments = new List<PdfAttachment>();

@@ -11,6 +11,7 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Ralvitix.LogikCS.Tools;
+using Enumerations = Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 
 namespace Ralvitix.LogikCS.Konverter
 {

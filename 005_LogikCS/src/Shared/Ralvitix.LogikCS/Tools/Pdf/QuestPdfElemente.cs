@@ -1,12 +1,9 @@
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
-using Microsoft.SqlServer.Server;
 using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
 using System;
 using System.Collections.Generic;
-using System.Data.Entity.Infrastructure.MappingViews;
-using System.Drawing.Printing;
 using System.Linq;
 using System.Security.Cryptography;
 
@@ -16,7 +13,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
     {
 
 
-        public static void BriefkopfDin5008(IContainer container,string adresse,string zusatzzone,List<Tuple<string, string>> informationsblock, string ueberschriftInformationsblock = "")
+        public static void BriefkopfDin5008(this IContainer container,string adresse,string zusatzzone,List<Tuple<string, string>> informationsblock, string ueberschriftInformationsblock = "")
         {
 
             container.ShowOnce().Row(row =>
@@ -69,13 +66,13 @@ namespace Ralvitix.LogikCS.Tools.Pdf
         }
 
 
-        public static void Briefueberschrift(IContainer container, string text)
+        public static void Briefueberschrift(this IContainer container, string text)
         {
             container.PaddingVertical(5, Unit.Millimetre).Text(text).FontSize(11).Bold();
         }
         
 
-        public static void Rechnungsaufstellung(IContainer container, Ralvitix.ModelsCS.GlobalRalvitixApi.Rechnung rechnung, bool showPos = true,bool showMengen = true)
+        public static void Rechnungsaufstellung(this IContainer container, Ralvitix.ModelsCS.GlobalRalvitixApi.Rechnung rechnung, bool showPos = true,bool showMengen = true)
         {
 
             //Ein Rechnung hat die Eigenschaft unteranderem Rechnungspositionen. 
@@ -301,7 +298,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
 
 
         [Obsolete("Wird im Moment nicht benötigt, folgt einer veralteten Logik")]
-        public static void ZaehlerdatenAufstellung(IContainer container, List<ZaehlerDatenReturn> zaehler, decimal preisProImport ,decimal preisProBeleg)
+        public static void ZaehlerdatenAufstellung(this IContainer container, List<ZaehlerDatenReturn> zaehler, decimal preisProImport ,decimal preisProBeleg)
         {
 
             TextStyle ts = TextStyle.Default.FontSize(9);

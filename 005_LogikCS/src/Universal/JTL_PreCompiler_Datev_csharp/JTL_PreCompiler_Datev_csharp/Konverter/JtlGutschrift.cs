@@ -1,7 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.Addison;
-using Ralvitix.ModelsCS.Datev;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Microsoft.VisualBasic.FileIO;

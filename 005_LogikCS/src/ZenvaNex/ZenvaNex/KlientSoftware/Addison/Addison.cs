@@ -49,14 +49,14 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                             {
                                 Daten.Personal.Add(new Person
                                 {
-                                    FirmenId = Anwender.Firma.Id,
-                                    FirmenNr = Anwender.Firma.FirmenNummer,
+                                    FirmenId = Daten.Anwender.Firma.Id,
+                                    FirmenNr = Daten.Anwender.Firma.FirmenNummer,
                                     KundenNummer = person.FirmenNr.ToString(),
                                     Name = (string)person.Name.ToString(),
                                     Nummer = long.Parse(person.Nummer.ToString())
                                 });
 
-                                if (Anwender.Debug && Daten.Personal.Count == 10)
+                                if (Daten.Anwender.Debug && Daten.Personal.Count == 10)
                                     return;
                             }
                         }

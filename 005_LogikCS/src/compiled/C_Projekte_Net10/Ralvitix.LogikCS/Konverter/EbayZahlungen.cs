@@ -5,7 +5,6 @@ using Ralvitix.ModelsCS.GlobalRalvitixApi.Addison;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Datev;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
-using Ralvitix.ModelsCS.Ralvitix;
 using Ralvitix.LogikCS;
 using System.Linq;
 using Ralvitix.LogikCS.Tools;
@@ -327,7 +326,7 @@ namespace Ralvitix.LogikCS.Konverter
                         {
                             Daten.Buchungsstapel.AddRange(buchungen.Select(p => p.DatevBuchungsstapel).ToArray());
                             Daten.AddisonBuchungen.AddRange(buchungen);
-                            Daten.DatumsListe.AddRange(buchungen.Select(p => p.BelegDatum.TryParse("de")).ToArray());
+                            Daten.DatumsListe.AddRange(buchungen.Select(p => DatumsTools.TryParse(p.BelegDatum, "de")).ToArray());
                         }
                     }
                 }

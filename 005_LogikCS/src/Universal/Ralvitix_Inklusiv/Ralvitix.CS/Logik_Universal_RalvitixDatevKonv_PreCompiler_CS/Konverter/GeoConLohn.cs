@@ -1,7 +1,6 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.Addison;
-using Ralvitix.ModelsCS.Datev;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
 using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Microsoft.VisualBasic.FileIO;
@@ -190,7 +189,7 @@ namespace Ralvitix.LogikCS.Konverter
 
                 foreach (var item in adapted)
                 {
-                    if (item is Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.RalvitixLohn lohnRalvitix)
+                    if (item is Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.GeoConLohn lohnRalvitix)
                     {
                         var tempLohn = new Ralvitix.ModelsCS.GlobalRalvitixApi.Datev.RalvitixLohn
                         {

@@ -58,7 +58,7 @@ namespace Ralvitix.LogikCS.Tools
 
             foreach (string item in _inhalt)
             {
-                if (item.ToLower().Contains(sectionName.ToLower()))
+                if (item.Trim().Equals("[" + sectionName + "]", StringComparison.OrdinalIgnoreCase))
                 {
                     listedInhalt.RemoveAt(0);
                     foreach (var subItem in listedInhalt)
@@ -105,7 +105,7 @@ namespace Ralvitix.LogikCS.Tools
             int i = 0;
             foreach (string item in listed)
             {
-                if (item.Contains(sectionName))
+                if (item.Trim() == $"[{sectionName}]")
                 {
                     listed.Insert(i + 1, $"{value.Key}={value.Value}");
                     break;

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ralvitix.LogikCS.Exceptions
+{
+    public class HabenKontenErmittlerErloeseException : Exception
+    {
+        public HabenKontenErmittlerErloeseException(string fehlerText) : base(fehlerText)
+        {
+        }
+    }
+}

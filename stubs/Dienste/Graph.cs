@@ -50,7 +50,8 @@ public static class Graph
             if (Mandant(ctx) is not { } mandant) return GraphFehler(401, "InvalidAuthenticationToken", "Access token is empty or invalid.");
             if (postfaecher[mandant]?.AsArray().Any(a => string.Equals((string?)a, absender, StringComparison.OrdinalIgnoreCase)) != true)
                 return GraphFehler(404, "ErrorInvalidUser", $"The requested user '{absender}' is invalid.");
-            var body = JsonNode.Parse(await new StreamReader(ctx.Request.Body).ReadToEndAsync())?.AsObject();
+            // Graph reads action parameters case-insensitively (the SDK sends "Message", "SaveToSentItems")
+            var body = JsonNode.Parse(await new StreamReader(ctx.Request.Body).ReadToEndAsync(), new JsonNodeOptions { PropertyNameCaseInsensitive = true })?.AsObject();
             if (body?["message"] is not JsonObject nachricht) return GraphFehler(400, "ErrorInvalidRequest", "The message is missing.");
             var empfaenger = nachricht["toRecipients"]?.AsArray().Select(r => (string?)r?["emailAddress"]?["address"]).ToList() ?? [];
             if (empfaenger.Count == 0 || empfaenger.Any(string.IsNullOrWhiteSpace))

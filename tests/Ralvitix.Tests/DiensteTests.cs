@@ -290,6 +290,12 @@ public sealed class DiensteTests : IClassFixture<DiensteServer>
 		Assert.Equal(new object[] { 0, 1, 0, 1, 0 }, new[] { "workflows", "serviceAgreements", "documents", "conversations", "receipts" }
 			.Select(q => ((Dictionary<string, object>)quellen[q])["count"]));
 		Assert.DoesNotContain(quellen.Values, q => ((Dictionary<string, object>)q).ContainsKey("error"));
+
+		// fremde Organisation: die Api verweigert (403); die Quelle meldet den Status, die Aufgabenliste bleibt ohne sie bestehen
+		var fremde = OneClick("kanzlei.admin", "00000000-0000-4000-8000-000000000099");
+		var verweigert = (Dictionary<string, object>)(await new OneClickTasksAggregator(fremde, sitzung).GetUserTasksDiagnosticsAsync("eva.wolf@kanzlei.example"))["perSourceStats"];
+		Assert.Equal("http_403", ((Dictionary<string, object>)verweigert["workflows"])["error"]);
+		Assert.Equal("oneclick-sa-sa-1", (string)Assert.Single(await new OneClickTasksAggregator(fremde, sitzung).GetUserTasksAsync("eva.wolf@kanzlei.example"))["id"]);
 	}
 
 	[ChromiumFact]

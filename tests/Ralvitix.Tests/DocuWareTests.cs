@@ -323,6 +323,7 @@ public class DocuWareImportTests
 		JsonNode buchung = umgebung.AddisonImporte().First(i => (string?)i!["Art"] == "BUCHUNG")!;
 		Assert.Equal("exec://:ADD:" + beleg.Id, (string?)buchung["Felder"]!["BELEGLINK"]);
 		Assert.Empty(Directory.GetFiles(umgebung.ImportOrdner, "*.pdf"));
+		Assert.Equal(1, (int)umgebung.ApiZustand()["Zaehler"]!.AsArray().Single()!["AnzahlBelege"]!);
 	}
 }
 

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 
 namespace Ralvitix.LogikCS.RalvitixApi
 {
-    public class Firmen : ApiBasis
+    public class Firmen : ApiBasis, IManuellerAbrufFirmenZugriff
     {
         public Firmen(LoginDaten loginDaten) : base(loginDaten) { }
 

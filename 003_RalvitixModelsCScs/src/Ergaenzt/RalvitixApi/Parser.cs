@@ -24,6 +24,8 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
     {
         public long Id { get; set; }
         public string ParserName { get; set; } = string.Empty;
+        public string Name { get; set; } = string.Empty;
+        public string ParserContainer { get; set; } = string.Empty;
         public string Parameter { get; set; } = string.Empty;
         public string WParser { get; set; } = string.Empty;
         public string WDfbName { get; set; } = string.Empty;

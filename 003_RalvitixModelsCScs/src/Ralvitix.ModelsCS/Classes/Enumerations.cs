@@ -1515,7 +1515,11 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             KaConnectDienst = 11,
             konverterDebKred = 12,
             konverterKontenbeschriftungen = 13,
-            Importe = 14
+            Importe = 14,
+            // Namen aus DatevGlobal (Buchungsstapel, Debitoren/Kreditoren, Kontenbeschriftungen)
+            Buchungen_Beleg = konverterNachDatev,
+            Konvertierungen = konverterDebKred,
+            Regel_greift_nicht = konverterKontenbeschriftungen
         }
 
         public enum Valmetra_JTL_Gutschrift

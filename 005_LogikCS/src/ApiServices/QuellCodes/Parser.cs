@@ -11,7 +11,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
     using System.Text;
     using System.Threading.Tasks;
     #endregion Includes
-    public class Parser : ApiBasis
+    public class Parser : ApiBasis, Ralvitix.LogikCS.Tools.IManuellerAbrufParserZugriff
     {
         public Parser(LoginDaten loginDaten) : base(loginDaten)
         {
@@ -333,6 +333,24 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
             }
             return null;
+        }
+
+        /// <summary>
+        /// Laesst den Server den OAuth-Token eines Anbieters ("mollie", "shopify") fuer den Mandanten erneuern.
+        /// <br>Rueckgabe: (erneuert, Status); Status "refresh-fehlgeschlagen" heisst: der Mandant muss neu autorisieren.</br>
+        /// </summary>
+        public async Task<(bool, string)> OAuthTokenErneuernFuerAsync(string anbieter, long firmenKundenId)
+        {
+            using var erg = await GenerischerHttpRequest($"{ApiUrl}OAuthTokenErneuern/{Uri.EscapeDataString(anbieter)}/{firmenKundenId}", "POST").ConfigureAwait(false);
+            string text = await erg.Content.ReadAsStringAsync().ConfigureAwait(false);
+            if (!erg.IsSuccessStatusCode)
+            {
+                LastError.Message = text;
+                LastError.StatusCode = (int)erg.StatusCode;
+                return (false, string.Empty);
+            }
+            var antwort = Newtonsoft.Json.Linq.JObject.Parse(text);
+            return ((bool?)antwort["erneuert"] ?? false, (string)antwort["status"] ?? string.Empty);
         }
 
         public async Task<List<ParserZuFirma>> GetParserZuFirmenKundenKonfigurationAsync(ParserZuFirma firma)

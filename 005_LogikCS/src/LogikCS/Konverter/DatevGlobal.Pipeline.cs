@@ -6,6 +6,7 @@ using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using System.IO.Compression;
 using System.Text;
+using Enumerations = Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 
 namespace Ralvitix.LogikCS.Konverter;
 

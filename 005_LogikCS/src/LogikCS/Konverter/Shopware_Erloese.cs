@@ -206,21 +206,21 @@ namespace Ralvitix.LogikCS.Konverter
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoKlarna", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 
 						case "paypal":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoPaypal", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 
 						case "ebaypayments":
 							belegDaten.Beleg1 = feld[15].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 
 
@@ -230,28 +230,28 @@ namespace Ralvitix.LogikCS.Konverter
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 
 						case "amazon pay":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoAmazonPay", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 
 						case "vorkasse":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 						case "online zahlen":
 						case "kredit- oder debitkarte":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), versandLand, empfangLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
 							break;
 						default:
 							InnerLog(

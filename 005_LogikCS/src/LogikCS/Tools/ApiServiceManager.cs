@@ -161,7 +161,7 @@ namespace Ralvitix.LogikCS.Tools
                 case ApiTyp.EasyCredit:
                 {
                     string easyCreditKey = Convert.ToBase64String(Encoding.ASCII.GetBytes($"{parameter2}:{parameter3}"));
-                    urlanfrage = $"{name.TrimEnd('/')}/merchant/v3/transaction";
+                    urlanfrage = $"{name.TrimEnd('/')}/api/merchant/v3/transaction";
 
                     using (HttpClient clientEC = new HttpClient())
                     {

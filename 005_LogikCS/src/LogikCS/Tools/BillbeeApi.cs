@@ -7,7 +7,7 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.BillbeeApi;
+using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.BillbeeApi;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ApiClientKonfiguration = Ralvitix.ModelsCS.ApiClientKonfiguration;

@@ -71,6 +71,7 @@ namespace Ralvitix.LogikCS.Tools
         public async Task<List<KlarnaApiAntwort>> GetTransactionAsync(DateTime datumVon, DateTime datumBis, ApiClientKonfiguration configuration)
         {
             var kombinierteDaten = new List<KlarnaApiAntwort>();
+            if (string.IsNullOrWhiteSpace(configuration.ApiUrl)) configuration.ApiUrl = configuration.ApiBaseUrl?.TrimEnd('/');
             string credentials = configuration.ApiLogin + ":" + configuration.ApiPasswort;
             string base64authorization = Convert.ToBase64String(Encoding.ASCII.GetBytes(credentials));
 

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.PaypalApi;
+using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.PaypalApi;
 using Ralvitix.LogikCS.RalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Newtonsoft.Json.Linq;

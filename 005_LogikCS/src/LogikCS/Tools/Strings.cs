@@ -27,6 +27,13 @@ namespace Ralvitix.LogikCS.Tools
         public static string GetMd5String(string text) =>
             System.Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty)));
 
+        /// <summary>MD5 des Dateiinhalts als Hex-Zeichenkette in Kleinbuchstaben (Dateiname in der Warteschlange).</summary>
+        public static string GetHashFromFile(string pfad)
+        {
+            using FileStream datei = File.OpenRead(pfad);
+            return System.Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(datei));
+        }
+
         /// <summary>
         /// Erkennt die Kodierung einer Datei: Byte-Order-Mark, sonst UTF-8, wenn der Inhalt gültiges UTF-8 ist, sonst die Vorgabe.
         /// </summary>

@@ -1,6 +1,5 @@
 using Ralvitix.ModelsCS;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Formulardaten;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -18,7 +18,8 @@ namespace Ralvitix.LogikCS.Tools
     {
         #region Konfigurationslogik
 
-        static DataBaseLogik.Config _configLogik = new Ralvitix.LogikCS.DataBaseLogik.Config();
+        // erst bei Bedarf: ohne erreichbare Datenbank gelten die Umgebungsvariablen (CfgOrEmpty)
+        static readonly Lazy<DataBaseLogik.Config> _configLogik = new Lazy<DataBaseLogik.Config>(() => new Ralvitix.LogikCS.DataBaseLogik.Config());
 
         private static string _GraphTenantId { get; set; } = CfgOrEmpty("Azure_TenantID");
         private static string _GraphClientId { get; set; } = CfgOrEmpty("Azure_ClientID");
@@ -297,7 +298,7 @@ namespace Ralvitix.LogikCS.Tools
                 // sonst aus dem Konfigurationsparameter der Datenbank.
                 string senderAddress = _ExternAktiv
                     ? _ExternSender
-                    : _configLogik.GetConfigParameter("KA_technischerUserExternMail_MaiAdresse")?.Wert;
+                    : _configLogik.Value.GetConfigParameter("KA_technischerUserExternMail_MaiAdresse")?.Wert;
 
                 if (string.IsNullOrWhiteSpace(senderAddress))
                 {
@@ -375,7 +376,7 @@ namespace Ralvitix.LogikCS.Tools
 
                 string senderAddress = _ExternAktiv
                     ? _ExternSender
-                    : _configLogik.GetConfigParameter("KA_technischerUserExternMail_MaiAdresse")?.Wert;
+                    : _configLogik.Value.GetConfigParameter("KA_technischerUserExternMail_MaiAdresse")?.Wert;
 
                 if (string.IsNullOrWhiteSpace(senderAddress))
                 {
@@ -492,7 +493,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             try
             {
-                var fromDb = _configLogik.GetConfigParameter(key)?.Wert;
+                var fromDb = _configLogik.Value.GetConfigParameter(key)?.Wert;
                 if (!string.IsNullOrEmpty(fromDb)) return fromDb;
             }
             catch { /* DB nicht erreichbar -> Env-Var als Fallback nutzen */ }

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 
 namespace Ralvitix.LogikCS.RalvitixApi
 {
-    public class KonfigParameter : ApiBasis
+    public class KonfigParameter : ApiBasis, Ralvitix.LogikCS.Tools.IManuellerAbrufKonfigZugriff
     {
         public KonfigParameter(LoginDaten loginDaten) : base(loginDaten){}
 

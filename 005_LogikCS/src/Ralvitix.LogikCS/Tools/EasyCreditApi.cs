@@ -73,8 +73,8 @@ namespace Ralvitix.LogikCS.Tools
                         break;
                     }
 
-                    string strDatumVon = Uri.EscapeDataString(datumVon.ToString());
-                    string strDatumBis = Uri.EscapeDataString(datumBis.ToString());
+                    string strDatumVon = Uri.EscapeDataString(datumVon.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    string strDatumBis = Uri.EscapeDataString(datumBis.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
 
                     string url = $"{configuration.url.TrimEnd('/')}{_apiQuery_transaction}?page={seite}&pageSize={100}&dateFrom={strDatumVon}&dateTo={strDatumBis}";
 

@@ -63,10 +63,10 @@ namespace Ralvitix.LogikCS.Tools
 
                 configuration.ApiBaseUrl = configuration.ApiBaseUrl ?? configuration.url;
                 // Die API-Clients lesen ApiKey/ApiToken/ApiLogin/ApiPasswort, daher aus key/token/client/secret ableiten.
-                configuration.ApiKey = configuration.key;
-                configuration.ApiToken = configuration.token;
-                configuration.ApiLogin = configuration.client;
-                configuration.ApiPasswort = configuration.secret;
+                configuration.ApiKey = configuration.key ?? configuration.ApiKey;
+                configuration.ApiToken = configuration.token ?? configuration.ApiToken;
+                configuration.ApiLogin = configuration.client ?? configuration.ApiLogin;
+                configuration.ApiPasswort = configuration.secret ?? configuration.ApiPasswort;
 
                 bool tokenOk = false;
                 int maxVersuche = 8;
@@ -248,7 +248,7 @@ namespace Ralvitix.LogikCS.Tools
                 }
 
                 string kundenPfad = Path.Combine(pfad, firma.FirmenNummer);
-                string empfangPfad = Path.Combine(kundenPfad, GlobalApiWarteschlange.GlobalApiEmpfang.ToString());
+                string empfangPfad = Path.Combine(kundenPfad, GlobalApiWarteschlange.Empfang.ToString());
                 if (!Directory.Exists(empfangPfad)) Directory.CreateDirectory(empfangPfad);
 
                 // CSV-Dateiname: API-Anbieter-Name + optionales Konto-Kuerzel + Mandant + Datum/Uhrzeit;

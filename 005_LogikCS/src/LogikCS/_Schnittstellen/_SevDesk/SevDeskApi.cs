@@ -1,6 +1,6 @@
 using Ralvitix.ModelsCS;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.SevDeskApi;
+using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.SevDeskApi;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

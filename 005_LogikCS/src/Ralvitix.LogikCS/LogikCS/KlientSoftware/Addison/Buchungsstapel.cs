@@ -40,7 +40,6 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                 throw new Exception(GetType().Namespace + "." + GetType().Name + ": Mandant (" + Daten.DatevHeader.Mandantennummer + ") konnte nicht gewaehlt werden.");
                         
             Daten.ImportCounter = 0;
-            Daten.ImportCounterBelege = 0;
             Daten.ImportCounterZeilen = 0;
         }
 

@@ -112,7 +112,7 @@ namespace Ralvitix.LogikCS.Tools
                     "grant_type=client_credentials"
                 };
 
-                var anfrage = new HttpRequestMessage(HttpMethod.Post, "https://auth.jtl-cloud.com/oauth2/token");
+                var anfrage = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("JTL_AUTH_TOKEN_URL") ?? "https://auth.jtl-cloud.com/oauth2/token");
 
                 if (mitBasicAuth)
                 {

@@ -36,7 +36,14 @@ public static class FirmenKunden
             Crud.Alle(store, "FirmenKunden").Where(k => Store.Long(k, "FirmenId") == firmenId && Crud.Alle(store, "DebitorenKreditoren").Any(d => Store.Long(d, "FirmenKundenId") == Store.Long(k, "Id")))
                 .Select(k => k.DeepClone()).ToArray()))));
         // master data (FirmenKundenStammdaten) per client (GetKunde and GetFirmenKundeStammdaten: MapKonverter below)
-        g.MapPost("/SetFirmenKundeStammdaten", (HttpRequest r) => Crud.Speichern(store, r, true, "FirmenKundenStammdaten", Antwort.Ok, "FirmenKundenId"));
+        // body FirmenKundenStammdatenRequest, Id = the client's Id -> stored under FirmenKundenId (what GetFirmenKundeStammdaten and GetMeineStammdaten read)
+        g.MapPost("/SetFirmenKundeStammdaten", async (HttpRequest r) =>
+        {
+            if (Crud.Auth(store, r, true) is IResult a) return a;
+            if (await Store.ReadBody(r) is not JsonObject o || Store.Long(o, "Id") <= 0) return Results.Text("FirmenKundenStammdaten mit der Id des Kunden erwartet", statusCode: 400);
+            o["FirmenKundenId"] = Store.Long(o, "Id");
+            return store.Change(_ => { Crud.Upsert(store, "FirmenKundenStammdaten", o, "FirmenKundenId"); return Results.Ok(); });
+        });
         g.MapGet("/GetStammdatenSichtbarkeit/{id:long}", (long id, HttpRequest r) => Crud.Eins(store, r, true, "FirmenKundenStammdatenSichtbarkeit", Crud.F("FirmenKundenId", id)));
         g.MapPost("/SetStammdatenSichtbarkeit", (HttpRequest r) => Crud.Speichern(store, r, true, "FirmenKundenStammdatenSichtbarkeit", Antwort.Ok, "FirmenKundenId"));
         g.MapGet("/GetMeineStammdaten", (HttpRequest r) => Crud.Eins(store, r, true, "FirmenKundenStammdaten", Crud.F("FirmenKundenId", r.Headers["FirmenKundenId"].ToString() is { Length: > 0 } h ? h : "-")));
@@ -100,6 +107,7 @@ public static class FirmenKunden
                     ["Id"] = id, ["Name"] = Store.Str(k, "Name"), ["KurzName"] = Store.Str(k, "KurzName"), ["KurzBezeichnung"] = Store.Str(k, "Kurzbezeichnung"),
                     ["Mail"] = Store.Str(k, "Mail"), ["IstAktiv"] = Store.Str(k, "Status") == "true",
                 };
+                o["Id"] = id;
                 o["FirmenKundenStammdatenWirtschaftsjahre"] = new JsonArray(Crud.Alle(store, "FirmenKundenWirtschaftsjahre")
                     .Where(w => Store.Long(w, "FirmenKundenId") == id).Select(w => w.DeepClone()).ToArray());
                 return o;

@@ -45,7 +45,9 @@ foreach (var map in new Action<WebApplication, Store>[] { Preislisten.Map, Numme
     KaConnect.Map, Leistungserfassung.Map, LizenzModule.Map, Lohn.Map, Monitoring.Map, Parser.Map, RemoteAccounts.Map, Rundmeldungen.Map, Verwaltung.Map })
     map(app, store);
 Konten.Map(app, store);
+Warteschlangen.Map(app, store); // issue 8: manual API fetch (queue registration, OAuth refresh)
 Kontenrahmen.Map(app, store);
+Kontenrevision.Map(app, store); // issue 5: account revision (plain text reply)
 Laender.Map(app, store);
 
 Console.WriteLine($"Ralvitix API stub on http://127.0.0.1:{port}/  seed: {store.SeedPath}  state: {store.StatePath}");

@@ -271,3 +271,36 @@ public class AddisonToKKTests
 		Assert.Null(kanzlei.GetKanzlei(2));
 	}
 }
+
+/// <summary>Issue 9: what an ADDISON reader reads goes through the API client to the server and is read back.</summary>
+[Collection("TaxPilot")]
+public class AddisonNachApiTests
+{
+	[Fact]
+	public async Task DebitorenKreditoren_GelesenHochgeladenUndZurueckgelesen_MitUpdateDatumUndStammdaten()
+	{
+		using var umgebung = new Umgebung();
+		var daten = AddisonLeserTests.Behaelter(umgebung, "10001");
+		new Leser.DebitorenKreditorenLeser(daten).LeseDebitorenKreditoren();
+		var kunden = new LogikCS.RalvitixApi.FirmenKunden(umgebung.LoginDaten);
+		var firmen = new LogikCS.RalvitixApi.Firmen(umgebung.LoginDaten);
+		Assert.False(await firmen.CheckUpdateDatumDebitorenKreditorenAsync(DateTime.Now));
+
+		Assert.True(await kunden.SetDebitorenKreditorenAsync("10001", daten.DebitorenKreditoren));
+		Assert.True(await firmen.SetUpdateDatumDebitorenKreditorenAsync(DateTime.Now));
+
+		long id = (await kunden.GetFirmenKundenMitKundenNummerAsync("10001")).Id;
+		var gelesen = await kunden.GetDebitorenKreditorenAsync(id);
+		Assert.Equal(new[] { ("10001", "Kunde Alpha KG"), ("70001", daten.DebitorenKreditoren[1].Bezeichnung) }, gelesen.Select(d => (d.KontoNummer, d.Bezeichnung)));
+		Assert.True(await firmen.CheckUpdateDatumDebitorenKreditorenAsync(DateTime.Now));
+		Assert.True(await kunden.SetDebitorenKreditorenAsync("10001", daten.DebitorenKreditoren.Take(1).ToList())); // replaces the earlier upload
+		Assert.Single(await kunden.GetDebitorenKreditorenAsync(id));
+		Assert.False(await kunden.SetDebitorenKreditorenAsync("99999", daten.DebitorenKreditoren));
+		Assert.Equal(404, kunden.LastError.StatusCode);
+
+		// master data: what SetFirmenKundeStammdaten stores, GetFirmenKundeStammdaten reads
+		Assert.True(await kunden.SetFirmenKundeStammdatenAsync(new FirmenKundenStammdatenRequest { Id = id, Name = "Bäckerei Beispiel GmbH", Steuernummer = "214/5678/0001" }));
+		var stamm = await kunden.GetFirmenKundeStammdatenAsync(1, "10001");
+		Assert.Equal((id, "214/5678/0001"), (stamm.Id, stamm.Steuernummer));
+	}
+}

@@ -227,4 +227,48 @@ public sealed class DatenbankTests : IDisposable
 		Assert.Contains("Keine verarbeitete Gegenquelle (Zahlungen)", n.PruefungDetails);
 		Assert.False(gelesen.Warteschlange.Single(x => x.Id == alt.Id).PruefungErforderlich);
 	}
+
+	[DatenbankFact]
+	public void Dateipruefung_waehlt_Parser_nach_Dateiart_Kopfzeile_Spaltenzahl_und_Dateiname()
+	{
+		using (var db = new ZALLABEX_GLOBAL_API_Entities())
+		{
+			var csv = new DataCS.ZALLABEX_GLOBAL_API.DateiArten { Name = "CSV", Endung = "csv" };
+			var json = new DataCS.ZALLABEX_GLOBAL_API.DateiArten { Name = "JSON", Endung = "json" };
+			void P(string name, DataCS.ZALLABEX_GLOBAL_API.DateiArten art, int spalten, string merkmal, string? regex = null)
+			{
+				var p = new DataCS.ZALLABEX_GLOBAL_API.Parser { Name = name, DateiArten = art, SpaltenAnzahl = spalten, Trenner = ";", ParserArtId = 1, Status = true };
+				p.ParserMerkmal.Add(new ParserMerkmal { Merkmal = merkmal, Regex = regex });
+				db.Parser.Add(p);
+			}
+			P("Shop", csv, 3, "Datum;Betrag");
+			P("Shop breit", csv, 4, "Datum;Betrag");
+			P("Bank", csv, 3, "", "^Buchungstag;");
+			P("Shop JSON", json, 0, "[{\"Datum\"");
+			P("Umsatzliste", csv, 3, LogikCS.Tools.Datencheck.DatencheckHelfer.DATEINAMEN_MUSTER_PREFIX + @"^umsatz_\d+\.csv$");
+			db.SaveChanges();
+			// Ids 1..7: Endung, Kopfzeile, Spalten, (andere Parser: aus), Datenzeile, (ZUGFeRD: aus), Dateiname
+			foreach (string name in new[] { "Endung", "Kopfzeile", "Spalten", "AndererParser", "Datenzeile", "ZUGFeRD", "Dateiname" })
+			{
+				db.DatenCheckParameter.Add(new DatenCheckParameter { Name = name, Status = name != "AndererParser" && name != "ZUGFeRD" });
+				db.SaveChanges();
+			}
+		}
+
+		string[] Passend(string datei, string inhalt)
+		{
+			string pfad = Path.Combine(_ordner, datei);
+			File.WriteAllText(pfad, inhalt, System.Text.Encoding.UTF8);
+			using var db = new ZALLABEX_GLOBAL_API_Entities();
+			return LogikCS.Tools.Datencheck.DatencheckHelfer.PruefeDatei(new FileInfo(pfad), datei, db, System.Text.Encoding.UTF8).Select(p => p.Name).OrderBy(n => n).ToArray();
+		}
+		const string shop = "Datum;Betrag;Text\n01.03.2025;10,00;Miete\n";
+		Assert.Equal(new[] { "Shop", "Umsatzliste" }, Passend("umsatz_1.csv", shop));
+		Assert.Equal(new[] { "Shop" }, Passend("export.csv", shop));
+		Assert.Empty(Passend("shop.txt", shop));                                        // keine Dateiart .txt
+		Assert.Empty(Passend("kopf.csv", "Datum;Betrag;Text\n"));                      // keine Datenzeile
+		Assert.Empty(Passend("schmal.csv", "Datum;Betrag\n01.03.2025;10,00\n"));        // 2 Spalten
+		Assert.Equal(new[] { "Bank" }, Passend("bank.csv", "Buchungstag;Wert;Betrag\n01.03.2025;01.03.2025;-5,00\n"));
+		Assert.Equal(new[] { "Shop JSON" }, Passend("shop.json", "[{\"Datum\":\"01.03.2025\"}]"));
+	}
 }

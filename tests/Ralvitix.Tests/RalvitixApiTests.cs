@@ -391,3 +391,25 @@ public class LoggerTests
 		Assert.Equal("Protokoll", (string?)mails[1]!["Subject"]);
 	}
 }
+
+/// <summary>Kontenrevision: the account-sheet rows of one account go to the API, the reply is plain text.</summary>
+[Collection("TaxPilot")]
+public class KontenrevisionTests
+{
+	[Fact]
+	public async Task Kontenrevisionen_SendetKontoblattZeilen_UndErhaeltTextantwort()
+	{
+		using var u = new Umgebung();
+		var revision = new Api.Kontenrevision(u.LoginDaten);
+		var zeilen = new List<LogikCS.Addison.KontoblattZeile>
+		{
+			new() { Kontonummer = "3272", Betrag = 100m, Belegnummer_1 = "RE-1", Ausgeziffert = "A1" },
+			new() { Kontonummer = "3272", Betrag = -40.5m, Belegnummer_1 = "RE-2" },
+		};
+		Assert.Equal(119m, zeilen[0].Bruttobertag());
+
+		Assert.Equal("Konto 3272: 2 Buchungen, Saldo 59.50, offen 1", await revision.Kontenrevisionen(10001, "2025", 3272, zeilen));
+		Assert.Equal("Konto 3272: 1 Buchungen, Saldo -40.50, offen 1", await revision.Kontenrevisionen(10001, "2025", 3272, zeilen.Skip(1).ToList()));
+		Assert.Equal("RE-2", (string?)Assert.Single(u.ApiZustand()["Kontenrevision"]!.AsArray())!["Belegnummer_1"]);
+	}
+}

@@ -39,6 +39,7 @@ namespace Ralvitix.LogikCS.Tools
         public async Task<List<ScalapayBestellung>> GetTransactionAsync(DateTime datumVon, DateTime datumBis, ApiClientKonfiguration configuration)
         {
             List<ScalapayBestellung> kombinierteDaten = new List<ScalapayBestellung>();
+            if (string.IsNullOrWhiteSpace(configuration.baseAddress)) configuration.baseAddress = configuration.ApiBaseUrl?.TrimEnd('/');
 
             DateTime vonUtc = datumVon.ToUniversalTime();
             DateTime bisUtc = datumBis.ToUniversalTime();
@@ -87,7 +88,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             List<string> tokenListe = new List<string>();
 
-            string lt = vonUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
+            string lt = bisUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
 
             int aktuellerOffset = 0;
             int gesamt = -1;
@@ -134,30 +135,30 @@ namespace Ralvitix.LogikCS.Tools
 
                 if (gesamt < 0)
                 {
-                    gesamt = seite.totalRecordsAmount;
+                    gesamt = seite.Gesamt;
                 }
 
-                List<ScalapayPayout> items = seite.items ?? new List<ScalapayPayout>();
+                List<ScalapayPayout> items = seite.Items ?? new List<ScalapayPayout>();
                 erhalten += items.Count;
 
-                Logger?.Log($"RelevantePayoutsAbrufen (Scalapay): Offset {aktuellerOffset} — {items.Count} Payout(s), gesamt {seite.totalRecordsAmount}, erhalten {erhalten}.", FehlerArten.Hinweis);
+                Logger?.Log($"RelevantePayoutsAbrufen (Scalapay): Offset {aktuellerOffset} — {items.Count} Payout(s), gesamt {seite.Gesamt}, erhalten {erhalten}.", FehlerArten.Hinweis);
 
                 // Nur Auszahlungen, deren paidAt im Zeitraum liegt, werden übernommen.
                 foreach (ScalapayPayout payout in items)
                 {
-                    if (payout == null || payout.paidAt == null)
+                    if (payout == null || payout.TransaktionsDatum == null)
                     {
                         continue;
                     }
 
-                    if (payout.paidAt < vonUtc || payout.paidAt > bisUtc)
+                    if (payout.TransaktionsDatum < vonUtc || payout.TransaktionsDatum > bisUtc)
                     {
                         continue;
                     }
 
-                    if (!String.IsNullOrWhiteSpace(payout.token))
+                    if (!String.IsNullOrWhiteSpace(payout.MerchantPayoutToken))
                     {
-                        tokenListe.Add(payout.token);
+                        tokenListe.Add(payout.MerchantPayoutToken);
                     }
                 }
 
@@ -221,10 +222,10 @@ namespace Ralvitix.LogikCS.Tools
 
                 if (gesamt < 0)
                 {
-                    gesamt = seite.totalRecordsAmount;
+                    gesamt = seite.Gesamt;
                 }
 
-                List<ScalapayBestellung> items = seite.items ?? new List<ScalapayBestellung>();
+                List<ScalapayBestellung> items = seite.Items ?? new List<ScalapayBestellung>();
                 erhalten += items.Count;
 
                 // Bestellungen mit Transaktionsdatum außerhalb des Zeitraums werden verworfen.
@@ -242,10 +243,11 @@ namespace Ralvitix.LogikCS.Tools
                         continue;
                     }
 
+                    bestellung.MerchantPayoutToken = payoutToken;
                     bestellungen.Add(bestellung);
                 }
 
-                Logger?.Log($"OrdersFuerPayoutAbrufen (Scalapay): Payout {payoutToken}, Offset {aktuellerOffset} — {items.Count} Bestellung(en), gesamt {seite.totalRecordsAmount}, erhalten {erhalten}, verworfen {verworfen}.", FehlerArten.Hinweis);
+                Logger?.Log($"OrdersFuerPayoutAbrufen (Scalapay): Payout {payoutToken}, Offset {aktuellerOffset} — {items.Count} Bestellung(en), gesamt {seite.Gesamt}, erhalten {erhalten}, verworfen {verworfen}.", FehlerArten.Hinweis);
 
                 if (items.Count < SEITEN_GROESSE)
                 {

@@ -885,7 +885,8 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         {
             ALLGEMEIN = 0,
             DATENCHECK = 1,
-            VERARBEITUNG = 2
+            VERARBEITUNG = 2,
+            Json = 3 // Logbuch der KaConnect-Dienste
         }
 
         public enum GlobalApiWarteschlange
@@ -1443,7 +1444,10 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
             Debitor = 2,
             Kreditor = 3,
             Sachkonten = 1,
-            ohne = 0
+            ohne = 0,
+            Sachkonto = 1,
+            Debitorkonto = 2,
+            Kreditorkonto = 3
         }
 
         public enum Laender_ISO

@@ -1,10 +1,5 @@
 using Ralvitix.DataCS;
-using Ralvitix.LogikCS.Logik;
 using Ralvitix.ModelsCS;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Api;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Requests;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Responses;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.Results;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;

@@ -324,7 +324,7 @@ namespace Ralvitix.LogikCS.Tools
                         return false;
                     }
 
-                    var etsyResult = new EtsyApi().RefreshZugriffsToken(parameter2, etsytoken);
+                    var etsyResult = new EtsyApi { BasisUrl = name }.RefreshZugriffsToken(parameter2, etsytoken);
                     if (string.IsNullOrEmpty(etsyResult.Item1))
                     {
                         configuration.ApiToken = null;

@@ -469,7 +469,7 @@ namespace Ralvitix.LogikCS.Tools
         private static decimal GebuehrAusToken(JToken token)
         {
             if (token == null || token.Type == JTokenType.Null) return 0m;
-            string text = token.ToString();
+            string text = token is JValue wert0 ? Convert.ToString(wert0.Value, System.Globalization.CultureInfo.InvariantCulture) : token.ToString();
             if (decimal.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var wert))
                 return wert;
             return 0m;

@@ -239,7 +239,7 @@ namespace Ralvitix.LogikCS.Tools
                 List<ImportFormate.SevDeskErloese> sevDeskErloese = null;
                 List<ImportFormate.OttoApi.Resource> ottoBelege = null;
 
-                Firmen firma = await firmenApi.GetFirmaAsync(kunde.FirmenId).ConfigureAwait(false);
+                Ralvitix.ModelsCS.GlobalRalvitixApi.Firmen firma = await firmenApi.GetFirmaAsync(kunde.FirmenId).ConfigureAwait(false);
                 var pfadTable = await konfigApi.GetKonfigParameter("warteschlangenpfad").ConfigureAwait(false);
                 string pfad = pfadTable.Wert;
                 if (string.IsNullOrWhiteSpace(pfad))

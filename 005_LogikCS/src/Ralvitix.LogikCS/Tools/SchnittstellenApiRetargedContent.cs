@@ -6,19 +6,16 @@ using System.Web;
 using System.DirectoryServices;
 using System.Net.Mail;
 using System.Net.NetworkInformation;
-using System.Windows;
 using System.Security.Cryptography;
 using Ralvitix.DataCS;
 using System.Net.Security;
 using Ralvitix.ModelsCS;
-using Ralvitix.DataCS.Models;
 using Newtonsoft.Json.Linq;
-using static Ralvitix.ModelsCS.Connector;
 using Microsoft.VisualBasic.FileIO;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.LogikCS.Tools.Logger;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
-using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ShopwareApi;
+using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ShopwareApi;
 using Newtonsoft.Json;
 
 namespace Ralvitix.LogikCS.Tools

@@ -1,4 +1,3 @@
-using Ralvitix.Data;
 using Ralvitix.ModelsCS;
 using System;
 using System.Net.Http;
@@ -10,9 +9,7 @@ using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using Ralvitix.LogikCS;
 using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.BillbeeApi;
-using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.BillbeeApi.ImportOrder;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate;
-using static Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.BillbeeApi.AbrufResponse;
 using Ralvitix.LogikCS.Tools;
 using System.Threading;
 

@@ -1,4 +1,5 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
+using KaConnectDienste = Ralvitix.DataCS.ZALLABEX_GLOBAL_API.KaConnectDienste;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
@@ -138,7 +139,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
                 archive.SetAttribute("version", "4.0");
                 archive.SetAttribute("generatingSystem", "KaConnect");
                 archive.SetAttribute("xmlns", "http://xml.datev.de/bedi/tps/document/v04.0");
-                archive.SetAttribute("xsi:schemaLocation", "http://xml.datev.de/bedi/tps/document/v04.0/Document_v040.xsd");
+                archive.Attributes.Append(doc.CreateAttribute("xsi", "schemaLocation", "http://www.w3.org/2001/XMLSchema-instance")).Value = "http://xml.datev.de/bedi/tps/document/v04.0/Document_v040.xsd";
                 archive.SetAttribute("xmlns:xsi", "http://www.w3.org/2001/XMLSchema-instance");
                 var header = doc.CreateElement("header");
                 var date = doc.CreateElement("date");
@@ -156,7 +157,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
                     document.SetAttribute("processID", "1");
 
                     var extension = doc.CreateElement("extension");
-                    extension.SetAttribute("xsi:type", "File");
+                    extension.Attributes.Append(doc.CreateAttribute("xsi", "type", "http://www.w3.org/2001/XMLSchema-instance")).Value = "File";
                     extension.SetAttribute("name", x.PdfDateiName);
                     document.AppendChild(extension);
 

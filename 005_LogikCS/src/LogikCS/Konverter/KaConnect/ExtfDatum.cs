@@ -1,4 +1,5 @@
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
+using KaConnectDienste = Ralvitix.DataCS.ZALLABEX_GLOBAL_API.KaConnectDienste;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;

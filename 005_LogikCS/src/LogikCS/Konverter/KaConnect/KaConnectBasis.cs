@@ -5,12 +5,11 @@ using System.IO;
 using System.Text;
 using System.Data.SqlClient;
 using Ralvitix.ModelsCS.Schnittstellen;
-using Ralvitix.LogikCS.Schnittstellen;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
+using KaConnectDienste = Ralvitix.DataCS.ZALLABEX_GLOBAL_API.KaConnectDienste;
 using Ralvitix.LogikCS.Tools;
-using Ralvitix.LogikCS.Schnittstellen.KaConnect;
 
 namespace Ralvitix.LogikCS.Konverter.KaConnect
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using afibu;
 using addisonbasics;
-using Ralvitix.ModelsCS.Enumerations;
+using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 using Ralvitix.ModelsCS.Addison;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
@@ -269,32 +269,6 @@ namespace Ralvitix.LogikCS.Addison
     {
         public AddBOManager Boman { get; set; }
         public RwKontenblatt MyKBlatt { get; set; }
-
-    }
-
-    public class KontoblattZeile : Ralvitix.ModelsCS.Addison.KontenblattZeile
-    {
-        public decimal Bruttobertag()
-        {
-            if (Kontonummer == "3260")
-            {
-                return Math.Round(Betrag * Convert.ToDecimal(1.07), 2);
-            }
-            else if (Kontonummer == "3272")
-            {
-                return Math.Round(Betrag * Convert.ToDecimal(1.19), 2);
-            }
-            else if (Kontonummer == "3270")
-            {
-                return Math.Round(Betrag * Convert.ToDecimal(1.16), 2);
-            }
-            else
-            {
-                return Math.Round(1 * Betrag, 2);
-            }
-
-        }
-
 
     }
 

@@ -1,12 +1,14 @@
 using System.Text.Json.Nodes;
 using Newtonsoft.Json.Linq;
 using Ralvitix.LogikCS.Tools;
+using Ralvitix.ModelsCS.GlobalRalvitixApi;
 using Ralvitix.ModelsCS;
 using Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations;
 
 namespace Ralvitix.Tests;
 
 /// <summary>Je Anbietergruppe ein Abruf (Zeitraum Maerz 2025) durch die echten Clients gegen stubs/Anbieter.</summary>
+[Collection("TaxPilot")]
 public class AbrufAnbieterTests
 {
     private static readonly DateTime Von = new(2025, 3, 1), Bis = new(2025, 3, 31, 23, 59, 59);
@@ -276,5 +278,38 @@ public class AbrufAnbieterTests
         using var http = new HttpClient();
         http.DefaultRequestHeaders.Authorization = new("Bearer", "eb-key");
         Assert.Equal(Path.Combine(ordner, "Ausgangsbelege", "easybill_11.pdf"), await easyBill.GetBelegeAsync(http, 11, cfgEasyBill, ordner));
+    }
+
+    [Fact]
+    public async Task ManuellerAbruf_SevDesk_SchreibtErloeseUndZahlungenUndRegistriertDieBelege()
+    {
+        using var a = Starte("""
+        { "sevdesk": { "tokens": ["sd-token"],
+            "invoices": [{ "id": "501", "invoiceNumber": "RE-1001", "invoiceDate": "2025-03-04T00:00:00+01:00", "sumNet": "100", "sumTax": "19", "sumGross": "119", "status": "1000", "contact": { "id": "7", "name": "Kunde GmbH" } }],
+            "transactions": [{ "id": "901", "valueDate": "2025-03-10T00:00:00+01:00", "amount": "119", "payeePayerName": "Kunde GmbH", "status": "200" }] } }
+        """);
+        string warteschlange = Directory.CreateTempSubdirectory("ws-").FullName;
+        using var u = new Umgebung(seed =>
+        {
+            ((JsonArray)seed["GlobalConfig"]!).Add(new JsonObject { ["Id"] = 900, ["Name"] = "warteschlangenpfad", ["Wert"] = warteschlange });
+            seed["Parser_Firmen"] = new JsonArray(new JsonObject { ["Id"] = 902, ["ParserId"] = 51, ["FirmenId"] = 1, ["FirmenKundenId"] = 77,
+                ["Wert"] = new JsonObject { ["url"] = a.Url + "/sevdesk", ["token"] = "sd-token" }.ToJsonString() });
+        });
+
+        var ergebnis = await ManuellerAbrufService.AbrufenAsync(
+            new FirmenKundenApiReturn { FirmenId = 1, KundenId = 77, KundenNummer = "10077", Kurzbezeichnung = "Shop" },
+            new ParserApiReturn { Id = 51, Name = "sevDesk", ParserContainer = "SevDeskApi" }, Von, Bis,
+            new Ralvitix.LogikCS.RalvitixApi.Parser(u.LoginDaten), new Ralvitix.LogikCS.RalvitixApi.Firmen(u.LoginDaten), new Ralvitix.LogikCS.RalvitixApi.KonfigParameter(u.LoginDaten),
+            new Ralvitix.LogikCS.RalvitixApi.Warteschlangen(u.LoginDaten), u.LoginDaten, null, null, CancellationToken.None);
+
+        Assert.Empty(ergebnis.Fehlermeldungen);
+        string empfang = Path.Combine(warteschlange, "1001", "Empfang");
+        Assert.Contains("RE-1001", File.ReadAllText(Assert.Single(Directory.GetFiles(empfang, "*-Erloese-10077-*.csv"))));
+        Assert.Single(Directory.GetFiles(empfang, "*Zahlungen*.csv"));
+        var eintraege = u.ApiZustand()["Warteschlange"]!.AsArray();
+        Assert.Equal(2, eintraege.Count);
+        var beleg = Assert.Single(u.ApiZustand()["WarteschlangeBelege"]!.AsArray());
+        Assert.Equal("RE-1001", (string?)beleg!["BelegNummer"]);
+        Assert.True(File.Exists(Path.Combine(warteschlange, "1001", "Ausgangsbelege", (string)beleg["DateiName"]!)));
     }
 }

@@ -23,21 +23,12 @@ public sealed class DatenbankFactAttribute : FactAttribute
 	}
 }
 
-/// <summary>
-/// Die Klassen der Datenbank-Logik gegen frische SQLite-Datenbanken aus den Schema-Skripten von 004; die Verbindungen kommen
-/// aus der App.config des Programms (|DataDirectory| zeigt auf einen eigenen Ordner je Test).
-/// </summary>
-[Collection("Datenbank")]
-public sealed class DatenbankTests : IDisposable
+/// <summary>Frische SQLite-Datenbanken aus den Schema-Skripten von 004 in einem eigenen Ordner je Test (|DataDirectory|).</summary>
+public abstract class FrischeDatenbank : IDisposable
 {
-	private readonly string _ordner = Directory.CreateTempSubdirectory("ralvitix-db-").FullName;
+	protected readonly string _ordner = Directory.CreateTempSubdirectory("ralvitix-db-").FullName;
 
-	/// <summary>Der Testhost liest sonst testhost.dll.config; die Verbindungen stehen in Ralvitix.Tests.dll.config (App.config von 006).</summary>
-	[ModuleInitializer]
-	internal static void Konfigurationsdatei() =>
-		AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", typeof(DatenbankTests).Assembly.Location + ".config");
-
-	public DatenbankTests()
+	protected FrischeDatenbank()
 	{
 		if (RuntimeInformation.ProcessArchitecture != Architecture.X64) return;
 		AppDomain.CurrentDomain.SetData("DataDirectory", _ordner);
@@ -50,6 +41,19 @@ public sealed class DatenbankTests : IDisposable
 		AppDomain.CurrentDomain.SetData("DataDirectory", null);
 		try { Directory.Delete(_ordner, true); } catch (IOException) { }
 	}
+}
+
+/// <summary>
+/// Die Klassen der Datenbank-Logik gegen frische SQLite-Datenbanken aus den Schema-Skripten von 004; die Verbindungen kommen
+/// aus der App.config des Programms (|DataDirectory| zeigt auf einen eigenen Ordner je Test).
+/// </summary>
+[Collection("Datenbank")]
+public sealed class DatenbankTests : FrischeDatenbank
+{
+	/// <summary>Der Testhost liest sonst testhost.dll.config; die Verbindungen stehen in Ralvitix.Tests.dll.config (App.config von 006).</summary>
+	[ModuleInitializer]
+	internal static void Konfigurationsdatei() =>
+		AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", typeof(DatenbankTests).Assembly.Location + ".config");
 
 	private static void Anlegen(params object[] zeilen)
 	{

@@ -329,23 +329,8 @@ public class DocuWareImportTests
 
 /// <summary>Belege zu ADDISON-Buchungssätzen: Verbindung und Sachbearbeiter kommen aus der Datenbank (GlobalConfig), daher nur auf x64.</summary>
 [Collection("Datenbank")]
-public sealed class DocuWareDatenbankTests : IDisposable
+public sealed class DocuWareDatenbankTests : FrischeDatenbank
 {
-	private readonly string _ordner = Directory.CreateTempSubdirectory("ralvitix-db-").FullName;
-
-	public DocuWareDatenbankTests()
-	{
-		if (RuntimeInformation.ProcessArchitecture != Architecture.X64) return;
-		AppDomain.CurrentDomain.SetData("DataDirectory", _ordner);
-		using var db = new Ralvitix.DataCS.ZALLABEX.ZALLABEX_Entities();
-		db.Database.Initialize(true);
-	}
-
-	public void Dispose()
-	{
-		AppDomain.CurrentDomain.SetData("DataDirectory", null);
-		try { Directory.Delete(_ordner, true); } catch (IOException) { }
-	}
 
 	[DatenbankFact]
 	public void Belege_zu_ADDISON_Buchungen_mit_der_Verbindung_aus_der_Konfiguration()

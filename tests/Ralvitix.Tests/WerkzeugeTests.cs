@@ -484,23 +484,8 @@ public sealed class ParserDokuTests
 
 /// <summary>OSS-Prüfungen mit den OSS-Parametern und Ländern aus der Datenbank (SQLite aus den Schema-Skripten von 004).</summary>
 [Collection("Datenbank")]
-public sealed class OssDatenbankTests : IDisposable
+public sealed class OssDatenbankTests : FrischeDatenbank
 {
-	private readonly string _ordner = Directory.CreateTempSubdirectory("ralvitix-oss-").FullName;
-
-	public OssDatenbankTests()
-	{
-		if (RuntimeInformation.ProcessArchitecture != Architecture.X64) return;
-		AppDomain.CurrentDomain.SetData("DataDirectory", _ordner);
-		using (var db = new ZALLABEX_Entities()) db.Database.Initialize(true);
-		using (var db = new ZALLABEX_GLOBAL_API_Entities()) db.Database.Initialize(true);
-	}
-
-	public void Dispose()
-	{
-		AppDomain.CurrentDomain.SetData("DataDirectory", null);
-		try { Directory.Delete(_ordner, true); } catch (IOException) { }
-	}
 
 	[DatenbankFact]
 	public void Oss_Relevanz_Steuerschluessel_und_Geschaeftsvorfall()

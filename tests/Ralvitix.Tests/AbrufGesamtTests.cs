@@ -1,4 +1,6 @@
 using System.Text.Json.Nodes;
+using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
+using Ralvitix.LogikCS.Konverter;
 using Ralvitix.LogikCS.RalvitixApi;
 using Ralvitix.LogikCS.Tools;
 using Ralvitix.ModelsCS.GlobalRalvitixApi;
@@ -29,6 +31,17 @@ public class AbrufGesamtTests
         ("easybill", "EasyBillApi", "/easybill", new() { ["secret"] = "eb-key" }, new[] { "Erloese:EB-11", "Zahlungen:PP-1" }, 1),
     };
 
+    /// <summary>Geschriebene CSV (Anbieter, Namensteil) durch ihren Konverter, der nach Spaltenindex liest: erwartete Saetze Umsatz|S/H|Konto|Gegenkonto|BU|Belegdatum|Belegfeld 1.</summary>
+    private static readonly (string Name, string Teil, Func<vFirmenZuParser, DatevBase> Konverter, string[] Saetze)[] Konvertierungen =
+    {
+        ("Stripe", "Zahlungen", p => new StripeZahlungen(p), new[] { "50,00|S|1818|10070||1303|B-4711", "1,75|H|1818|6855||1303|B-4711" }),
+        ("Klarna", "Zahlungen", p => new KlarnaZahlungen(p), new[] { "119,00|S|1815|10040||0403|K-1", "1,50|H|1815|6855||0403|K-1" }),
+        ("Otto", "Zahlungen", p => new OttoZahlungen(p), new[] { "59,90|S|1842|10130||0203|R-1" }),
+        ("Otto", "Erloese", p => new OttoErloese(p), new[] { "59,90|S|10130|4400|3|0203|R-1" }),
+        ("Etsy", "Zahlungen", p => new EtsyZahlungen(p), new[] { "25,00|H|10120|1841||0303|3001" }),
+        ("Etsy", "Erloese", p => new EtsyErloese(p), new[] { "25,00|S|10120|1841||0303|3001", "21,01|S|1841|1460||0303|Auszahlungsbertag" }),
+    };
+
     [Fact]
     public async Task ManuellerAbruf_JederAnbieter_SchreibtCsvRegistriertSieUndLaedtDieBelege()
     {
@@ -39,6 +52,7 @@ public class AbrufGesamtTests
         string warteschlange = Directory.CreateTempSubdirectory("ws-").FullName, empfang = Path.Combine(warteschlange, "1001", "Empfang");
         using var u = new Umgebung(seed =>
         {
+            KonverterTests.Konten(("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("Bank_Klarna", 1815), ("sollKontoKlarna", 10040), ("Bank_OTTO", 1842), ("sollKontoOtto", 10130), ("BankEtsy", 1841), ("SollKontoEtsy", 10120))(seed);
             ((JsonArray)seed["GlobalConfig"]!).Add(new JsonObject { ["Id"] = 900, ["Name"] = "warteschlangenpfad", ["Wert"] = warteschlange });
             seed["Parser_Firmen"] = new JsonArray(Faelle.Select((f, i) =>
             {
@@ -68,9 +82,16 @@ public class AbrufGesamtTests
                     && f.Csv.All(c => dateien.Any(d => Path.GetFileName(d).Contains(c.Split(':')[0]) && File.ReadAllText(d).Contains(c.Split(':')[1])))
                     && eintraege.All(e => dateien.Any(d => Strings.GetHashFromFile(d) == (string?)e!["HashWert"]));
                 if (!ok) fehler.Add(stand);
+                foreach (var k in Konvertierungen.Where(k => k.Name == f.Name))
+                {
+                    string datei = $"abruf-{f.Name}-{k.Teil}.csv";
+                    File.Copy(dateien.Single(d => Path.GetFileName(d).Contains(k.Teil)), Path.Combine(AppContext.BaseDirectory, "Daten", "Konverter", datei), true);
+                    var saetze = KonverterTests.Lauf(u, datei, k.Konverter, p => p.ParserTrenner = f.Name == "Etsy" ? "," : ";");
+                    if (!saetze.SequenceEqual(k.Saetze)) fehler.Add($"{f.Name} {k.Teil} nach EXTF: [{string.Join(", ", saetze)}]");
+                }
             }
             catch (Exception ex) { fehler.Add($"{f.Name}: {ex.GetType().Name} {ex.Message}"); }
         }
-        Assert.Empty(fehler);
+        Assert.True(fehler.Count == 0, string.Join(Environment.NewLine, fehler));
     }
 }

@@ -80,6 +80,7 @@ public class AbrufTests
     /// <summary>Umgebung mit einer PayPal-Anbindung (Parser 50) fuer Mandant 77 und dem Warteschlangenpfad.</summary>
     private static Umgebung PayPalUmgebung(string anbieterUrl, string warteschlange) => new(seed =>
     {
+        KonverterTests.Konten(("Bank_PayPal", 1811), ("sollKontoPaypal", 10020), ("KreditorPayPalEinkauf", 70010))(seed);
         ((JsonArray)seed["GlobalConfig"]!).Add(new JsonObject { ["Id"] = 900, ["Name"] = "warteschlangenpfad", ["Wert"] = warteschlange });
         var konfig = new JsonObject { ["url"] = anbieterUrl + "/paypal", ["client"] = "pp-client", ["secret"] = "pp-secret" };
         seed["Parser_Firmen"] = new JsonArray(new JsonObject { ["Id"] = 901, ["ParserId"] = 50, ["FirmenId"] = 1, ["FirmenKundenId"] = 77, ["Wert"] = konfig.ToJsonString() });
@@ -107,12 +108,16 @@ public class AbrufTests
         string csv = Assert.Single(Directory.GetFiles(Path.Combine(warteschlange, "1001", "Empfang"), "PayPal-Zahlungen-10077-*.csv"));
         string[] zeilen = File.ReadAllLines(csv);
         Assert.Equal(4, zeilen.Length); // Kopf + 3 Transaktionen im Maerz ueber 2 Seiten; T4 liegt ausserhalb
-        Assert.StartsWith("Datum;Uhrzeit;Zeitzone;Name;Beschreibung;Waehrung;Brutto;Gebuehr", zeilen[0]);
+        Assert.StartsWith("Datum;Uhrzeit;Zeitzone;Beschreibung;Waehrung;Brutto;Gebuehr", zeilen[0]);
         Assert.Contains(zeilen, z => z.Contains("T2") && z.Contains("59,50") && z.Contains("-1,20") && z.Contains("RE-T2"));
         var eintrag = Assert.Single(u.ApiZustand()["Warteschlange"]!.AsArray());
         Assert.Equal(Strings.GetHashFromFile(csv), (string?)eintrag!["HashWert"]);
         Assert.Equal(77, (long)eintrag["KundenId"]!);
         Assert.Equal(50, (long)eintrag["ParserId"]!);
+        // Der passende Konverter liest die geschriebene CSV nach Spaltenindex (Umsatz|S/H|Konto|Gegenkonto|BU|Belegdatum|Belegfeld 1)
+        File.Copy(csv, Path.Combine(AppContext.BaseDirectory, "Daten", "Konverter", "paypal-abruf.csv"), true);
+        Assert.Equal(new[] { "119,00|S|1811|10020||0203|RE-T1", "2,50|H|1811|6855||0203|RE-T1", "59,50|S|1811|10020||1003|RE-T2", "1,20|H|1811|6855||1003|RE-T2", "20,00|H|1811|70010||3103|RE-T3" },
+            KonverterTests.Lauf(u, "paypal-abruf.csv", p => new Ralvitix.LogikCS.Konverter.PaypalZahlungen(p)));
     }
 
     [Fact]

@@ -72,17 +72,18 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         [JsonProperty("description")]
         public string Beschreibung { get; set; }
 
-        [Description("")]
-        [Display(Name = "Destination", Order = 10)]
-        [JsonProperty("destination")]
-        [Required]
-        public string Richtung { get; set; } = string.Empty;
-
+        // Gebuehr vor Richtung: der Konverter StripeZahlungen liest die Gebuehr aus Spalte 9
         [Description("")]
         [Display(Name = "Fee", Order = 3)]
         [Required]
         [JsonProperty("fee")]
         public decimal Gebuehr { get; set; }
+
+        [Description("")]
+        [Display(Name = "Destination", Order = 10)]
+        [JsonProperty("destination")]
+        [Required]
+        public string Richtung { get; set; } = string.Empty;
 
         [Description("")]
         [Display(Name = "failure balance transaction", Order =11)]

@@ -6,40 +6,41 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
 {
     public class KlarnaZahlungen
     {
+        // Reihenfolge = Spalten des Klarna-Exports, die der Konverter KlarnaZahlungen nach Index liest (0/1 Buchungsdatum, 2 Leistungsdatum, 3 Beleg, 4 Transaktion, 6/7 Betrag, 9 Typ, 16 Waehrung, 27 Kunde, 33 Gebuehr)
+        public string Rechnungsdatum { get; set; } = string.Empty;
+        public string Zahldatum { get; set; } = string.Empty;
+        public string Auftragsdatum { get; set; } = string.Empty;
+        public string Bestellnummer { get; set; } = string.Empty;
+        public string Transaktionscode { get; set; } = string.Empty;
+        public string Erfasst { get; set; } = string.Empty;
         public decimal BetragErfasst { get; set; } = 0.0m;
         public decimal BetragErstattet { get; set; } = 0.0m;
+        public string Zahlart { get; set; } = string.Empty;
+        public string Status { get; set; } = string.Empty;
         public decimal Nettobetrag { get; set; } = 0.0m;
         public decimal Bruttobetrag { get; set; } = 0.0m;
         public decimal GesamtpreisNetto { get; set; } = 0.0m;
         public decimal GesamtpreisBrutto { get; set; } = 0.0m;
         public int UstSatz1 { get; set; } = 0;
         public decimal UstBetrag1 { get; set; } = 0.0m;
-        public decimal Gebuehr { get; set; } = 0.0m;
-        public string Auftragsdatum { get; set; } = string.Empty;
-        public string Rechnungsdatum { get; set; } = string.Empty;
-        public string Zahldatum { get; set; } = string.Empty;
-        public string Bestellnummer { get; set; } = string.Empty;
-        public string Transaktionscode { get; set; } = string.Empty;
-        public string Erfasst { get; set; } = string.Empty;
-        public string Status { get; set; } = string.Empty;
-        public string Zahlart { get; set; } = string.Empty;
+        public string Waehrung { get; set; } = string.Empty;
         public int? Menge { get; set; } = 0;
         public string Mengeneinheit { get; set; } = string.Empty;
-        public string Waehrung { get; set; } = string.Empty;
         public string Kaufland { get; set; } = string.Empty;
         public string Laendercode { get; set; } = string.Empty;
-        public string RechnungsadresseName { get; set; } = string.Empty;
-        public string RechnungsadresseStrasseUndNummer { get; set; } = string.Empty;
-        public string RechnungsadressePlz { get; set; } = string.Empty;
-        public string RechnungsadresseStadt { get; set; } = string.Empty;
-        public string RechnungsadresseBundesland { get; set; } = string.Empty;
-        public string RechnungsadresseLand { get; set; } = string.Empty;
         public string LieferadresseName { get; set; } = string.Empty;
         public string LieferadresseStrasse { get; set; } = string.Empty;
         public string LieferadressePlz { get; set; } = string.Empty;
         public string LieferadresseStadt { get; set; } = string.Empty;
         public string LieferadresseBundesland { get; set; } = string.Empty;
         public string LieferadresseLand { get; set; } = string.Empty;
+        public string RechnungsadresseName { get; set; } = string.Empty;
+        public string RechnungsadresseStrasseUndNummer { get; set; } = string.Empty;
+        public string RechnungsadressePlz { get; set; } = string.Empty;
+        public string RechnungsadresseStadt { get; set; } = string.Empty;
+        public string RechnungsadresseBundesland { get; set; } = string.Empty;
+        public string RechnungsadresseLand { get; set; } = string.Empty;
+        public decimal Gebuehr { get; set; } = 0.0m;
         public string PayoutReferenz { get; set; } = string.Empty;
         public string PayoutDatum { get; set; } = string.Empty;
 

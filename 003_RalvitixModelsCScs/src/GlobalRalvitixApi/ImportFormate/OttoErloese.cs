@@ -4,6 +4,61 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate {
     public class OttoErloese {
+        // Reihenfolge = Display-Order = Spalten, die der Konverter OttoErloese nach Index liest (0 Belegnr, 3 Artikel, 4 SKU, 7 UrspBelegnr, 9 AuftragsNr, 10 Auftragsdatum, 14 Brutto, 16 Provision, 17 MwSt-Satz)
+        [Description("Belegnummer")]
+        [Display(Name = "Belegnr", Order = 1)]
+        [CsvHeader("Belegnr")]
+        [Required]
+        public string Belegnummer { get; set; } = string.Empty;
+
+        [Description("Positionsnummer innerhalb des Belegs")]
+        [Display(Name = "Posnr", Order = 2)]
+        [CsvHeader("Posnr")]
+        [Required]
+        public string Positionsnummer { get; set; } = string.Empty;
+
+        [Description("Otto-Artikelnummer")]
+        [Display(Name = "OTTOArtikelNr", Order = 3)]
+        [CsvHeader("OTTOArtikelNr")]
+        public string OttoArtikelNummer { get; set; } = string.Empty;
+
+        [Description("Artikelbezeichnung")]
+        [Display(Name = "Artikelbezeichnung", Order = 4)]
+        [CsvHeader("Artikelbezeichnung")]
+        [Required]
+        public string Artikelbezeichnung { get; set; } = string.Empty;
+
+        [Description("SKU (Lagerbestandseinheit) des Artikels")]
+        [Display(Name = "SKU", Order = 5)]
+        [CsvHeader("SKU")]
+        public string SKU { get; set; } = string.Empty;
+
+        [Description("Provisionsgruppe des Artikels")]
+        [Display(Name = "Provisionsgruppe", Order = 6)]
+        [CsvHeader("Provisionsgruppe")]
+        public string Provisionsgruppe { get; set; } = string.Empty;
+
+        [Description("Otto-interne Positions-Item-Id")]
+        [Display(Name = "PositionItemId", Order = 7)]
+        [CsvHeader("PositionItemId")]
+        public string PositionItemId { get; set; } = string.Empty;
+
+        [Description("Belegnummer des Ursprungsbelegs (nur bei Retouren/Korrekturen befuellt)")]
+        [Display(Name = "UrspBelegnr", Order = 8)]
+        [CsvHeader("UrspBelegnr")]
+        public string UrsprungsBelegnummer { get; set; } = string.Empty;
+
+        [Description("Otto-Sales-Order-Id")]
+        [Display(Name = "SalesOrderId", Order = 9)]
+        [CsvHeader("SalesOrderId")]
+        public string SalesOrderId { get; set; } = string.Empty;
+
+        [Description("Auftragsnummer")]
+        [Display(Name = "AuftragsNr", Order = 10)]
+        [CsvHeader("AuftragsNr")]
+        [Required]
+        public string AuftragsNummer { get; set; } = string.Empty;
+
         [Description("Auftragsdatum")]
         [Display(Name = "Auftragsdatum", Order = 11)]
         [DisplayFormat(DataFormatString = "dd.MM.yyyy")]
@@ -61,59 +116,5 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate {
         [CsvHeader("MwstInEUR")]
         [Required]
         public decimal MwstInEuro { get; set; }
-
-        [Description("Belegnummer")]
-        [Display(Name = "Belegnr", Order = 1)]
-        [CsvHeader("Belegnr")]
-        [Required]
-        public string Belegnummer { get; set; } = string.Empty;
-
-        [Description("Positionsnummer innerhalb des Belegs")]
-        [Display(Name = "Posnr", Order = 2)]
-        [CsvHeader("Posnr")]
-        [Required]
-        public string Positionsnummer { get; set; } = string.Empty;
-
-        [Description("Otto-Artikelnummer")]
-        [Display(Name = "OTTOArtikelNr", Order = 3)]
-        [CsvHeader("OTTOArtikelNr")]
-        public string OttoArtikelNummer { get; set; } = string.Empty;
-
-        [Description("Artikelbezeichnung")]
-        [Display(Name = "Artikelbezeichnung", Order = 4)]
-        [CsvHeader("Artikelbezeichnung")]
-        [Required]
-        public string Artikelbezeichnung { get; set; } = string.Empty;
-
-        [Description("SKU (Lagerbestandseinheit) des Artikels")]
-        [Display(Name = "SKU", Order = 5)]
-        [CsvHeader("SKU")]
-        public string SKU { get; set; } = string.Empty;
-
-        [Description("Provisionsgruppe des Artikels")]
-        [Display(Name = "Provisionsgruppe", Order = 6)]
-        [CsvHeader("Provisionsgruppe")]
-        public string Provisionsgruppe { get; set; } = string.Empty;
-
-        [Description("Otto-interne Positions-Item-Id")]
-        [Display(Name = "PositionItemId", Order = 7)]
-        [CsvHeader("PositionItemId")]
-        public string PositionItemId { get; set; } = string.Empty;
-
-        [Description("Belegnummer des Ursprungsbelegs (nur bei Retouren/Korrekturen befuellt)")]
-        [Display(Name = "UrspBelegnr", Order = 8)]
-        [CsvHeader("UrspBelegnr")]
-        public string UrsprungsBelegnummer { get; set; } = string.Empty;
-
-        [Description("Otto-Sales-Order-Id")]
-        [Display(Name = "SalesOrderId", Order = 9)]
-        [CsvHeader("SalesOrderId")]
-        public string SalesOrderId { get; set; } = string.Empty;
-
-        [Description("Auftragsnummer")]
-        [Display(Name = "AuftragsNr", Order = 10)]
-        [CsvHeader("AuftragsNr")]
-        [Required]
-        public string AuftragsNummer { get; set; } = string.Empty;
     }
 }

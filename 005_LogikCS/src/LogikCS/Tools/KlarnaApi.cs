@@ -401,7 +401,7 @@ namespace Ralvitix.LogikCS.Tools
                             // Beträge liefert Klarna in Cent → Division durch 100
                             Auftragsdatum = apiAntwort.CreatedAt.HasValue ? Convert.ToDateTime(apiAntwort.CreatedAt).ToString("dd.MM.yyyy") : string.Empty,
                             Rechnungsdatum = capture.CapturedAt.HasValue ? Convert.ToDateTime(capture.CapturedAt).ToString("dd.MM.yyyy") : string.Empty,
-                            Zahldatum = apiAntwort.ExpiresAt.HasValue ? Convert.ToDateTime(apiAntwort.ExpiresAt).ToString("dd.MM.yyyy") : string.Empty,
+                            Zahldatum = capture.CapturedAt.HasValue ? Convert.ToDateTime(capture.CapturedAt).ToString("dd.MM.yyyy") : string.Empty, // Buchungsdatum 2 des Exports (Capture), nicht das Ablaufdatum der Autorisierung
                             Bestellnummer = apiAntwort.MerchantReference1 != null ? apiAntwort.MerchantReference1.ToString() : string.Empty,
                             Transaktionscode = apiAntwort.KlarnaReference != null ? apiAntwort.KlarnaReference.ToString() : string.Empty,
                             Erfasst = captureId,

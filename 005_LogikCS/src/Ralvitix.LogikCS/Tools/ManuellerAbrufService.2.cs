@@ -49,7 +49,10 @@ namespace Ralvitix.LogikCS.Tools
                     { "client", configuration.client?.Trim() },
                     { "secret", configuration.secret?.Trim() },
                     { "key", configuration.key?.Trim() },
-                    { "token", configuration.token?.Trim() }
+                    { "token", configuration.token?.Trim() },
+                    { "tenant", configuration.tenant?.Trim() },
+                    { "installationId", configuration.installationId?.Trim() },
+                    { "appId", configuration.appId?.Trim() }
                 };
 
                 if (string.IsNullOrWhiteSpace(configuration.url) && string.IsNullOrWhiteSpace(configuration.ApiBaseUrl))

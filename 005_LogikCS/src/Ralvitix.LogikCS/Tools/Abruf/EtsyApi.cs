@@ -57,7 +57,6 @@ namespace Ralvitix.LogikCS.Tools
             return eintraege.Select(e => new ImportFormate.EtsyZahlungen
             {
                 EintragId = (long?)e["entry_id"] ?? 0,
-                LedgerId = (long?)e["ledger_id"] ?? 0,
                 SequenzNr = (long?)e["sequence_number"] ?? 0,
                 Datum = DateTimeOffset.FromUnixTimeSeconds((long?)e["create_date"] ?? 0).LocalDateTime,
                 Typ = (string)e["ledger_type"] ?? string.Empty,

@@ -93,17 +93,8 @@ public static class Firmen
             Crud.Upsert(store, "LizenzModule_Firmen", new JsonObject { ["FirmenId"] = firmenId, ["LizenzModulId"] = modulId }, "FirmenId", "LizenzModulId");
             return Results.Ok();
         }));
-        // ApiLogin -> raw text licence of the worker: "<FirmenNummer>-<Id of the firm's Worker module>" (403 without the module); auth: none
-        g.MapPost("/GetWorkerLizenz", async (HttpRequest r) =>
-        {
-            var b = await Store.ReadBody(r);
-            var user = store.Read(_ => Crud.Alle(store, "ApiBenutzer").FirstOrDefault(u => Store.Str(u, "Login") == Store.Str(b, "Login") && Store.Str(u, "Password") == Store.Str(b, "Password")));
-            if (user is null) return Store.Unauthorized("Login falsch");
-            var modul = store.Read(_ => Crud.Alle(store, "LizenzModule_Firmen").Where(z => Store.Long(z, "FirmenId") == Store.Long(user, "FirmenId"))
-                .Select(z => Crud.Alle(store, "LizenzModule").FirstOrDefault(m => Store.Long(m, "Id") == Store.Long(z, "LizenzModulId")))
-                .FirstOrDefault(m => (Store.Str(m, "Name") ?? "").Contains("Worker", StringComparison.OrdinalIgnoreCase)));
-            return modul is null ? Results.Text("Keine Worker-Lizenz", statusCode: 403) : Crud.Text($"{Store.Str(user, "FirmenNummer")}-{Store.Long(modul, "Id")}");
-        });
+        // ApiLogin -> licence of a worker: the stand-in of a licence server always refuses (403); auth: none
+        g.MapPost("/GetWorkerLizenz", () => Results.Text("Keine Worker-Lizenz (Stand-in vergibt keine Lizenzen)", statusCode: 403));
         // raw text: mail of the client's contact person for the department (FirmenKundenAnsprechpartner), 404 if none
         g.MapGet("/GetAnsprechpartnerMail/{kundeId:long}/{fachbereich:int}", (long kundeId, int fachbereich, HttpRequest r) =>
         {

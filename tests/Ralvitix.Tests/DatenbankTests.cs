@@ -47,7 +47,7 @@ public abstract class FrischeDatenbank : IDisposable
 /// Die Klassen der Datenbank-Logik gegen frische SQLite-Datenbanken aus den Schema-Skripten von 004; die Verbindungen kommen
 /// aus der App.config des Programms (|DataDirectory| zeigt auf einen eigenen Ordner je Test).
 /// </summary>
-[Collection("Datenbank")]
+[Collection("TaxPilot")]
 public sealed class DatenbankTests : FrischeDatenbank
 {
 	/// <summary>Der Testhost liest sonst testhost.dll.config; die Verbindungen stehen in Ralvitix.Tests.dll.config (App.config von 006).</summary>
@@ -167,6 +167,8 @@ public sealed class DatenbankTests : FrischeDatenbank
 		Assert.Equal("DE", gelesen.Sitzland.Iso);
 		Assert.Equal("10000", Assert.Single(gelesen.MandantenKontonummern).Kontonummer);
 
+		// Ein neuer Kontext wie im Programm: der alte kennt die ohne Proxy angelegten Mandanten_Laender (ohne Laender).
+		mandanten = new LogikCS.DataBaseLogik.Mandanten();
 		mandanten.DeleteKontonummern(mandant.Id);
 		Assert.True(mandanten.UpdateKKMandantStatus(mandant.Id, true));
 		gelesen = new LogikCS.DataBaseLogik.Mandanten().GetMandant(1001);

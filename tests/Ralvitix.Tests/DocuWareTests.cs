@@ -328,7 +328,7 @@ public class DocuWareImportTests
 }
 
 /// <summary>Belege zu ADDISON-Buchungssätzen: Verbindung und Sachbearbeiter kommen aus der Datenbank (GlobalConfig), daher nur auf x64.</summary>
-[Collection("Datenbank")]
+[Collection("TaxPilot")]
 public sealed class DocuWareDatenbankTests : FrischeDatenbank
 {
 

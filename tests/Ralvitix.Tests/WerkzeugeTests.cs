@@ -483,7 +483,7 @@ public sealed class ParserDokuTests
 }
 
 /// <summary>OSS-Prüfungen mit den OSS-Parametern und Ländern aus der Datenbank (SQLite aus den Schema-Skripten von 004).</summary>
-[Collection("Datenbank")]
+[Collection("TaxPilot")]
 public sealed class OssDatenbankTests : FrischeDatenbank
 {
 

@@ -163,7 +163,7 @@ public class KonverterTests
 	{
 		using var u = new Umgebung(Konten(("Bank_PayPal", 1811), ("sollKontoPaypal", 10020), ("Bank_Check24", 1812), ("Concardis_Kreditkarte", 1813), ("netsease_visa", 1814),
 			("netsease_gebuehren", 6856), ("SollkontoBank", 10030), ("Bank_Klarna", 1815), ("sollKontoKlarna", 10040), ("Bank_Mollie", 1816), ("SollKontoMollie", 10050),
-			("Bank_Scalapay", 1817), ("sollKontoScalapay", 10060), ("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("kreditkarte", 1819), ("netsease_master", 1820)));
+			("Bank_Scalapay", 1817), ("sollKontoScalapay", 10060), ("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("kreditkarte", 1819), ("netsease_master", 1820), ("habenKonto", 1827)));
 		// Umsatz|S/H|Konto|Gegenkonto|BU|Belegdatum|Belegfeld 1; Gebühren gegen "Gebühren" (6855), Auszahlungen gegen Banktransit (1460)
 		Assert.Equal(new[] { "100,00|S|1811|10020||0302|RE-100", "2,49|H|1811|6855||0302|RE-100", "50,00|H|1811|1460||0402|TX-P2" },
 			Lauf(u, "paypal.csv", p => new PaypalZahlungen(p)));
@@ -175,6 +175,8 @@ public class KonverterTests
 			Lauf(u, "klarna.csv", p => new KlarnaZahlungen(p)));
 		Assert.Equal(new[] { "100,00|S|1816|10050||0702|tr_1", "20,00|S|10050|1816||0802|re_1", "2,90|H|1816|6855||0802|Gebuehren Februar",
 			"100,00|H|1816|1460||1002|creditcard", "20,00|S|1816|1460||1002|refund", "2,90|S|1816|1460||1002|gebuehren" }, Lauf(u, "mollie.csv", p => new MollieZahlungen(p)));
+		// ältere Mollie-Ausfuhr: Typ als Belegfeld 1, Vorzeichen bestimmt S/H, Konto aus habenKonto, Gegenkonto der Debitor aus sollKonto
+		Assert.Equal(new[] { "49,90|S|1827|10000||1402|Zahlung", "10,00|H|1827|10000||1502|Erstattung" }, Lauf(u, "molli.csv", p => new MolliZahlungen(p)));
 		Assert.Equal(new[] { "150,00|S|1817|10060||0902|SP-1", "4,50|H|1817|6855||0902|SP-1" }, Lauf(u, "scalapay.csv", p => new ScalapayZahlungen(p)));
 		Assert.Equal(new[] { "59,00|S|1818|10070||1102|1001", "1,20|H|1818|6855||1102|1001", "57,80|H|1818|1460||1202|" }, Lauf(u, "stripe.csv", p => new StripeZahlungen(p)));
 		Assert.Equal(new[] { "35,00|S|1820|1819||1302|ORD-77" }, Lauf(u, "viveum.csv", p => new ViveumZahlungen(p)));

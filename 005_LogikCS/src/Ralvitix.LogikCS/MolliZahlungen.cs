@@ -45,7 +45,7 @@ namespace Ralvitix.LogikCS.Konverter
                     }
 
                     x.Umsatz = Math.Abs(currentValue);
-                    x.SollHabenKennzeichen = currentValue < 0 ? DatevSollHabenKennzeichen.Haben : DatevSollHabenKennzeichen.Soll;
+                    x.SollHabenKennzeichen = currentValue < 0 ? DatevSollHabenKennzeichen.H : DatevSollHabenKennzeichen.S;
                     var currentValuta = DatumsTools.TryParse(currentRow[0], "de");
                     var lastTag = DatumsTools.TryParse(currentRow[0], "de");
                     x.Leistungsdatum = currentValuta.ToString("ddMMyyyy");
@@ -54,8 +54,8 @@ namespace Ralvitix.LogikCS.Konverter
                     x.Belegfeld1 = currentRow[1];
                     x.Belegfeld2 = currentRow[2];
                     x.Buchungstext = "Kunde: " + currentRow[4] + " | Typ: " + currentRow[1] + " | Bezahlung Bestellung Nr: " + currentRow[6];
-                    x.Konto = _kontenErmittler.GetKontoByProperty("habenKonto", (DatumsTools.TryParse(currentRow[0].ToString(), "de")));
-                    x.Gegenkonto = _kontenErmittler.GetKontoByProperty("sollKonto", DatumsTools.TryParse(currentRow[0].ToString(), "de"));
+                    x.Konto = _kontenErmittler.GetKontoByProperty("habenKonto", (DatumsTools.TryParse(currentRow[0].ToString(), "de"))).ToString();
+                    x.Gegenkonto = _kontenErmittler.GetKontoByProperty("sollKonto", DatumsTools.TryParse(currentRow[0].ToString(), "de")).ToString();
 
                     Daten.DatumsListe.Add(lastTag);
                     Daten.Buchungsstapel.Add(x);

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using System.Web.UI.WebControls;
 
 namespace EbayTransaction
 {

@@ -6,6 +6,9 @@ namespace Ralvitix.LogikCS.Tools
 {
     public static class Strings
     {
+        /// <summary>Das doppelte Hochkomma (") als Zeichenkette.</summary>
+        public const string vbHochkommaDoppelt = "\"";
+
         /// <summary>
         /// Repariert Text, dessen UTF-8-Bytes als Latin-1/Windows-1252 gelesen wurden ("RÃ¼ckerstattung" → "Rückerstattung"); sonst unverändert.
         /// </summary>

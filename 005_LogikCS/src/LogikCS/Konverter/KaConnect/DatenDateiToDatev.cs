@@ -1,3 +1,4 @@
+using KaConnectDienste = Ralvitix.DataCS.ZALLABEX_GLOBAL_API.KaConnectDienste;
 using System.Linq;
 using System.Diagnostics;
 using System.IO;

@@ -40,7 +40,7 @@ namespace Ralvitix.LogikCS.Addison
             {
                 case "AddisonBuchungssatz":
                     sb.AppendLine("[BUCHUNG]");
-                    sb.AppendLine("SATZART=" + Satzart.Satzart_Bewegungssatz.ToString().ToUpper());
+                    sb.AppendLine("SATZART=" + Satzart.B.ToString().ToUpper());
                     foreach (PropertyInfo propertyInfo in klasse.GetType().GetProperties())
                     {
                         DisplayAttribute? attribute = propertyInfo.GetCustomAttributes(typeof(DisplayAttribute), true).Cast<DisplayAttribute>().SingleOrDefault();
@@ -57,7 +57,7 @@ namespace Ralvitix.LogikCS.Addison
 
                 case "AddisonPersonenKontenSatz":
                     sb.AppendLine("[KONTO]");
-                    sb.AppendLine("SATZART=" + Satzart.Satzart_Stammsatz.ToString().ToUpper());
+                    sb.AppendLine("SATZART=" + Satzart.K.ToString().ToUpper());
                     foreach (PropertyInfo propertyInfo in klasse.GetType().GetProperties())
                     {
                         DisplayAttribute? attribute = propertyInfo.GetCustomAttributes(typeof(DisplayAttribute), true).Cast<DisplayAttribute>().SingleOrDefault();
@@ -74,7 +74,7 @@ namespace Ralvitix.LogikCS.Addison
 
                 case "AddisonSachkontoSatz":
                     sb.AppendLine("[KONTO]");
-                    sb.AppendLine("SATZART=" + Satzart.Satzart_Stammsatz.ToString().ToUpper());
+                    sb.AppendLine("SATZART=" + Satzart.K.ToString().ToUpper());
                     foreach (PropertyInfo propertyInfo in klasse.GetType().GetProperties())
                     {
                         DisplayAttribute? attribute = propertyInfo.GetCustomAttributes(typeof(DisplayAttribute), true).Cast<DisplayAttribute>().SingleOrDefault();
@@ -91,7 +91,7 @@ namespace Ralvitix.LogikCS.Addison
 
                 case "AddisonUnterkontosatz":
                     sb.AppendLine("[UNTERKONTO]");
-                    sb.AppendLine("SATZART=" + Satzart.Satzart_Stammsatzerweiterung.ToString().ToUpper());
+                    sb.AppendLine("SATZART=" + Satzart.UK.ToString().ToUpper());
                     foreach (PropertyInfo propertyInfo in klasse.GetType().GetProperties())
                     {
                         DisplayAttribute? attribute = propertyInfo.GetCustomAttributes(typeof(DisplayAttribute), true).Cast<DisplayAttribute>().SingleOrDefault();

@@ -40,6 +40,8 @@ public class AbrufGesamtTests
         ("Otto", "Erloese", p => new OttoErloese(p), new[] { "59,90|S|10130|4400|3|0203|R-1" }),
         ("Etsy", "Zahlungen", p => new EtsyZahlungen(p), new[] { "25,00|H|10120|1841||0303|3001" }),
         ("Etsy", "Erloese", p => new EtsyErloese(p), new[] { "25,00|S|10120|1841||0303|3001", "21,01|S|1841|1460||0303|Auszahlungsbertag" }),
+        ("Shopify", "Erloese", p => new ShopifyErloese(p), new[] { "119,00|S|10080|4400|3|0203|#1001", "107,00|S|10080|4300|2|0303|#1002" }),
+        ("WooCommerce", "Erloese", p => new WooCommerceErloese(p), new[] { "119,00|S|10020|4400|3|0503|71", "107,00|S|10140|4300|2|0603|RE-72" }),
     };
 
     [Fact]
@@ -52,7 +54,7 @@ public class AbrufGesamtTests
         string warteschlange = Directory.CreateTempSubdirectory("ws-").FullName, empfang = Path.Combine(warteschlange, "1001", "Empfang");
         using var u = new Umgebung(seed =>
         {
-            KonverterTests.Konten(("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("Bank_Klarna", 1815), ("sollKontoKlarna", 10040), ("Bank_OTTO", 1842), ("sollKontoOtto", 10130), ("BankEtsy", 1841), ("SollKontoEtsy", 10120))(seed);
+            KonverterTests.Konten(("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("Bank_Klarna", 1815), ("sollKontoKlarna", 10040), ("Bank_OTTO", 1842), ("sollKontoOtto", 10130), ("BankEtsy", 1841), ("SollKontoEtsy", 10120), ("sollKontoShopify", 10080), ("sollKontoPaypal", 10020), ("sollKontoRechnung", 10140))(seed);
             ((JsonArray)seed["GlobalConfig"]!).Add(new JsonObject { ["Id"] = 900, ["Name"] = "warteschlangenpfad", ["Wert"] = warteschlange });
             seed["Parser_Firmen"] = new JsonArray(Faelle.Select((f, i) =>
             {
@@ -86,7 +88,7 @@ public class AbrufGesamtTests
                 {
                     string datei = $"abruf-{f.Name}-{k.Teil}.csv";
                     File.Copy(dateien.Single(d => Path.GetFileName(d).Contains(k.Teil)), Path.Combine(AppContext.BaseDirectory, "Daten", "Konverter", datei), true);
-                    var saetze = KonverterTests.Lauf(u, datei, k.Konverter, p => p.ParserTrenner = f.Name == "Etsy" ? "," : ";");
+                    var saetze = KonverterTests.Lauf(u, datei, k.Konverter, p => { p.ParserTrenner = f.Name == "Etsy" ? "," : ";"; p.AktuelleDatei.FirmenKunden.Laender = new Ralvitix.DataCS.ZALLABEX_GLOBAL_API.Laender { IsoCode2 = "DE" }; });
                     if (!saetze.SequenceEqual(k.Saetze)) fehler.Add($"{f.Name} {k.Teil} nach EXTF: [{string.Join(", ", saetze)}]");
                 }
             }

@@ -92,6 +92,7 @@ public class KonverterTests
 		// Umsatz, S/H, WKZ, …, Konto, Gegenkonto, BU, Belegdatum, Belegfeld 1
 		Assert.Equal(new[] { "12,50", "S", "EUR" }, zeilen[0][..3]);
 		Assert.Equal(new[] { "1796", "1472", "", "0302", "A-1001" }, zeilen[0][6..11]);
+		Assert.Equal("", zeilen[0][100]); // Erlöskonto (Anzahlungen) bleibt leer (0 wäre ein Konto)
 		Assert.Equal(new[] { "50,00", "S", "", "1472", "", "0502", "A-1002" }, new[] { zeilen[1][0], zeilen[1][1], zeilen[1][6], zeilen[1][7], zeilen[1][8], zeilen[1][9], zeilen[1][10] });
 
 		Assert.True(parser.AktuelleDatei.Verarbeitet);
@@ -226,6 +227,8 @@ public class KonverterTests
 		Assert.Equal(new[] { "10011", "Huber", "Franz", "1", "Wien", "AT" }, new[] { kunden[3][0], kunden[3][3], kunden[3][4], kunden[3][6], kunden[3][18], kunden[3][19] });
 		var keyloop = Datei(new KeyloopKunden(Parser(u, "keyloop_kunden.csv", "KeyloopKunden")), "EXTF_DebKred_");
 		Assert.Equal(new[] { "10010", "Autohaus Beispiel GmbH", "10115", "Berlin", "info@autohaus.example" }, new[] { keyloop[2][0], keyloop[2][1], keyloop[2][17], keyloop[2][18], keyloop[2][32] });
+		// USt-IdNr. in EU-Land und EU-UStID, erste Bankverbindung in IBAN-Nr. 1 und SWIFT-Code 1
+		Assert.Equal(new[] { "DE", "123456789", "DE89370400440532013000", "COBADEFFXXX" }, new[] { keyloop[2][8], keyloop[2][9], keyloop[2][44], keyloop[2][46] });
 		Assert.Equal(3, keyloop.Count);
 		// Lohn im Ralvitix-Lohnformat (Personalnummer "1.050" → 1050)
 		Assert.Equal("1001;1050;200;10;;;01.03.2025;;;20;160,50;3250,00", string.Join(";", Assert.Single(Datei(new GeoConLohn(Parser(u, "geocon_lohn.csv", "GeoConLohn")), "Lohn_"))));

@@ -64,6 +64,7 @@ public class TaxPilotImportTests
 		using var umgebung = new Umgebung();
 		foreach (string name in new[] { "EXTF_Buchungsstapel_10001.csv", "EXTF_Buchungsstapel_10001.xml", "RE-2025-001.pdf", "EXTF_DebitorenKreditoren_10001.csv" })
 			umgebung.Beispiel(name);
+		File.Copy(Path.Combine(umgebung.ImportOrdner, "RE-2025-001.pdf"), Path.Combine(umgebung.ImportOrdner, "ER-77.pdf")); // Beleg nur über die Belegnummer gefunden
 
 		int anzahl = new TaxPilotImporte(umgebung.LoginDaten).Import();
 
@@ -79,6 +80,7 @@ public class TaxPilotImportTests
 		Assert.Equal("8400", (string?)erste["GEGENKONTO"]);
 		Assert.Equal("3f2504e04f8911d39a0c0305e82c3301.pdf", (string?)erste["BELEGLINK"]);
 		Assert.Equal("-23,80", (string?)buchungen[2]!["Felder"]!["BETRAG"]);
+		Assert.Equal("ER-77.pdf", (string?)buchungen[2]!["Felder"]!["BELEGLINK"]);
 		Assert.Equal(3 + 1, anzahl);
 
 		JsonArray zaehler = umgebung.ApiZustand()["Zaehler"]!.AsArray();

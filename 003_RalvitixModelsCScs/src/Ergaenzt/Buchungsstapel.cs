@@ -108,7 +108,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Datev
         [Display(Name = "EU-Mitgliedstaat (Anzahlungen)")] public string EuMitgliedsstaatAnzahlungen { get; set; } = string.Empty;
         [Display(Name = "Sachverhalt L+L (Anzahlungen)")] public int SachverhaltLLAnzahlungen { get; set; }
         [Display(Name = "EU-Steuersatz (Anzahlungen)")] public decimal EuSteuersatzAnzahlungen { get; set; }
-        [Display(Name = "Erlöskonto (Anzahlungen)")] public int ErloesKontoAnzahlungen { get; set; }
+        [Display(Name = "Erlöskonto (Anzahlungen)")] public string ErloesKontoAnzahlungen { get; set; } = string.Empty;
         [Display(Name = "Herkunft-Kz")] public string HerkunftKz { get; set; } = string.Empty;
         [Display(Name = "Leerfeld")] public string Leerfeld { get; set; } = string.Empty;
         [Display(Name = "KOST-Datum")] public string KostDatum { get; set; } = string.Empty;

@@ -13,6 +13,9 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.Datev
         public string Land { get; set; } = string.Empty;
         public string EMail { get; set; } = string.Empty;
         public string Telefon { get; set; } = string.Empty;
+        public string UStId { get; set; } = string.Empty;
+        public string IBAN { get; set; } = string.Empty;
+        public string BIC { get; set; } = string.Empty;
         public Enumerations.DatevAdressatentyp Adressatentyp { get; set; }
     }
 }

@@ -217,7 +217,7 @@ namespace Ralvitix.LogikCS.Tools
                                 EuMitgliedsstaatAnzahlungen = splitti[97],
                                 SachverhaltLLAnzahlungen = string.IsNullOrEmpty(splitti[98]) ? 0 : int.Parse(splitti[98]),
                                 EuSteuersatzAnzahlungen = string.IsNullOrEmpty(splitti[99]) ? 0M : decimal.Parse(splitti[99]),
-                                ErloesKontoAnzahlungen = string.IsNullOrEmpty(splitti[100]) ? 0 : int.Parse(splitti[100]),
+                                ErloesKontoAnzahlungen = splitti[100],
                                 HerkunftKz = splitti[101],
                                 Leerfeld = splitti[102],
                                 KostDatum = splitti[103],

@@ -325,10 +325,13 @@ namespace Ralvitix.LogikCS.Konverter
             Land = a.LAND ?? string.Empty,
             EMail = a.EMAIL ?? string.Empty,
             Telefon = a.TELEFON1 ?? string.Empty,
+            UStId = a.USTID ?? string.Empty,
+            IBAN = a.IBAN1 ?? string.Empty,
+            BIC = a.SWIFT1 ?? string.Empty,
             Adressatentyp = DatevAdressatentyp.Unternehmen
         };
 
-        /// <summary>EXTF Debitoren/Kreditoren (Formatkategorie 16, Version 5): die Adressfelder bis E-Mail</summary>
+        /// <summary>EXTF Debitoren/Kreditoren (Formatkategorie 16, Version 5): die Adressfelder bis E-Mail, EU-Land/EU-UStID und die erste Bankverbindung (IBAN, SWIFT)</summary>
         private void InnerSchreibeDebitorenKreditoren(string pfad, List<DebitorenKreditoren> liste, Encoding enc)
         {
             static string Q(string s) => "\"" + (s ?? string.Empty).Replace("\"", "\"\"") + "\"";
@@ -339,15 +342,17 @@ namespace Ralvitix.LogikCS.Konverter
                 string.Join(";", Q("EXTF"), 700, 16, Q("Debitoren/Kreditoren"), 5, DateTime.Now.ToString("yyyyMMddHHmmssfff"), "", Q("RE"), Q("TaxPilot"), Q(""),
                     h.Beraternummer == 0 ? 1000 + (int)_parser.FirmenId : h.Beraternummer, h.Mandantennummer, (_kontenErmittler.Wirtschaftsjahr(DateTime.Today)?.Start ?? new DateTime(DateTime.Today.Year, 1, 1)).ToString("yyyyMMdd"),
                     kunde?.DatevSachkontoLaenge ?? 4, "", "", Q(""), Q(""), "", "", "", Q(""), "", Q(""), "", "", Q(""), "", Q(""), Q(""), Q("")),
-                "Konto;Name (Adressatentyp Unternehmen);Unternehmensgegenstand;Name (Adressatentyp natürl. Person);Vorname (Adressatentyp natürl. Person);Name (Adressatentyp keine Angabe);Adressatentyp;Kurzbezeichnung;EU-Land;EU-UStID;Anrede;Titel/Akad. Grad;Adelstitel;Namensvorsatz;Adressart;Straße;Postfach;Postleitzahl;Ort;Land;Versandzusatz;Adresszusatz;Abweichende Anrede;Abw. Zustellbezeichnung 1;Abw. Zustellbezeichnung 2;Kennz. Korrespondenzadresse;Adresse Gültig von;Adresse Gültig bis;Telefon;Bemerkung (Telefon);Telefon GL;Bemerkung (Telefon GL);E-Mail"
+                "Konto;Name (Adressatentyp Unternehmen);Unternehmensgegenstand;Name (Adressatentyp natürl. Person);Vorname (Adressatentyp natürl. Person);Name (Adressatentyp keine Angabe);Adressatentyp;Kurzbezeichnung;EU-Land;EU-UStID;Anrede;Titel/Akad. Grad;Adelstitel;Namensvorsatz;Adressart;Straße;Postfach;Postleitzahl;Ort;Land;Versandzusatz;Adresszusatz;Abweichende Anrede;Abw. Zustellbezeichnung 1;Abw. Zustellbezeichnung 2;Kennz. Korrespondenzadresse;Adresse Gültig von;Adresse Gültig bis;Telefon;Bemerkung (Telefon);Telefon GL;Bemerkung (Telefon GL);E-Mail;Bemerkung (E-Mail);Internet;Bemerkung (Internet);Fax;Bemerkung (Fax);Sonstige;Bemerkung (Sonstige);Bankleitzahl 1;Bankbezeichnung 1;Bank-Kontonummer 1;Länderkennzeichen 1;IBAN-Nr. 1;Leerfeld;SWIFT-Code 1"
             };
             foreach (var d in liste)
             {
                 bool unternehmen = d.Adressatentyp == DatevAdressatentyp.Unternehmen || (d.Adressatentyp == DatevAdressatentyp.KeineAngabe && !string.IsNullOrEmpty(d.Firma));
                 string kurz = unternehmen ? d.Firma : (d.Nachname + ", " + d.Vorname).Trim(' ', ',');
+                string ustId = d.UStId.Replace(" ", string.Empty), euLand = ustId.Length > 2 && char.IsLetter(ustId[0]) && char.IsLetter(ustId[1]) ? ustId.Substring(0, 2) : string.Empty;
                 zeilen.Add(string.Join(";", d.Konto, Q(unternehmen ? d.Firma : ""), Q(""), Q(unternehmen ? "" : d.Nachname), Q(unternehmen ? "" : d.Vorname), Q(""),
-                    Q(unternehmen ? "2" : "1"), Q(kurz.Length > 15 ? kurz.Substring(0, 15) : kurz), Q(""), Q(""), Q(d.Anrede), Q(""), Q(""), Q(""), Q("STR"), Q(d.Strasse), Q(""),
-                    Q(d.Postleitzahl), Q(d.Ort), Q(d.Land), Q(""), Q(""), Q(""), Q(""), Q(""), "", "", "", Q(d.Telefon), Q(""), Q(""), Q(""), Q(d.EMail)));
+                    Q(unternehmen ? "2" : "1"), Q(kurz.Length > 15 ? kurz.Substring(0, 15) : kurz), Q(euLand), Q(ustId.Substring(euLand.Length)), Q(d.Anrede), Q(""), Q(""), Q(""), Q("STR"), Q(d.Strasse), Q(""),
+                    Q(d.Postleitzahl), Q(d.Ort), Q(d.Land), Q(""), Q(""), Q(""), Q(""), Q(""), "", "", "", Q(d.Telefon), Q(""), Q(""), Q(""), Q(d.EMail),
+                    Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(""), Q(d.IBAN), Q(""), Q(d.BIC)));
             }
             File.WriteAllLines(pfad, zeilen, enc);
         }

@@ -773,7 +773,7 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         bool istKommaFormat = apiTyp == ApiTyp.Etsy;
                         fortschritt?.Aktualisieren(-1, "CSV wird erstellt...");
-                        bool csvGeschrieben = await CsvTools.SchreibeCsvAsync(dataList, csvPfad, true, istKommaFormat ? "," : ";", istKommaFormat).ConfigureAwait(false);
+                        bool csvGeschrieben = await CsvTools.SchreibeCsvAsync(dataList, csvPfad, true, istKommaFormat ? "," : ";", istKommaFormat || apiTyp == ApiTyp.Woocommerce).ConfigureAwait(false);
                         if (!csvGeschrieben)
                         {
                             logger?.Log("Fehler beim Schreiben der CSV: " + csvPfad, FehlerArten.Warnung);

@@ -192,7 +192,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
             var logDir = string.IsNullOrEmpty(Daten.LogFilePath) ? "C:\\TaxPilotTemp" : Daten.LogFilePath;
             try { if (!Directory.Exists(logDir)) Directory.CreateDirectory(logDir); } catch { }
 
-            var theFilePath = $@"{logDir}\{DateTime.Now:yyyyMMdd}_Logging.txt";
+            var theFilePath = Path.Combine(logDir, $"{DateTime.Now:yyyyMMdd}_Logging.txt");
             var theLog = $"{DateTime.Now} {thema}: {text}{Environment.NewLine}";
 
             var data = System.Text.Encoding.UTF8.GetBytes(theLog);

@@ -122,7 +122,7 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
                     }
                     else if (pdfFiles.Where(x => x.Contains(satz.Beleg1)).Count() > 0)
                     {
-                        satz.BelegName = pdfFiles.Where(x => x.Contains(satz.Beleg1)).FirstOrDefault();
+                        satz.BelegName = Path.GetFileName(pdfFiles.Where(x => x.Contains(satz.Beleg1)).FirstOrDefault());
                     }
                     else
                     {

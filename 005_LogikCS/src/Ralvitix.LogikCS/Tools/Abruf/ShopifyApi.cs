@@ -75,7 +75,7 @@ namespace Ralvitix.LogikCS.Tools
                     Id = (string)o["id"] ?? string.Empty,
                     Tags = (string)o["tags"] ?? string.Empty,
                     Quelle = (string)o["source_name"] ?? string.Empty,
-                    TaxName = (string)steuer?["title"] ?? string.Empty,
+                    TaxName = steuer is null ? string.Empty : $"{(string)steuer["title"]} {Dez(steuer["rate"]) * 100m:0.##}%",
                     TaxWert = Dez(steuer?["rate"]) * 100m,
                     PaymentId = (string)o["checkout_token"] ?? string.Empty
                 });

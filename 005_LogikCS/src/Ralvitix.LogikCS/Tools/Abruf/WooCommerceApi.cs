@@ -73,7 +73,7 @@ namespace Ralvitix.LogikCS.Tools
                     Zahlungsdatum = Datum(o["date_paid"]),
                     Status = (string)o["status"] ?? string.Empty,
                     Bezahlungsstatus = Datum(o["date_paid"]) != DateTime.MinValue ? "paid" : "open",
-                    Zahlungsart = (string)o["payment_method_title"] ?? string.Empty,
+                    Zahlungsart = (string)o["payment_method"] ?? string.Empty,
                     GesamtpreisBrutto = brutto,
                     UstBetrag = steuer,
                     UmsatzSteuerSatz = netto != 0 ? Math.Round(steuer / netto * 100m, 0) : 0m,

@@ -395,8 +395,8 @@ namespace DocuWare.Platform.ServerClient
 
         internal static DateTime ParseDatum(string t)
         {
-            if (DateTime.TryParse(t, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime d)) return d;
-            if (DateTime.TryParse(t, CultureInfo.GetCultureInfo("de-DE"), DateTimeStyles.None, out d)) return d;
+            if (DateTime.TryParse(t, CultureInfo.GetCultureInfo("de-DE"), DateTimeStyles.RoundtripKind, out DateTime d)) return d;
+            if (DateTime.TryParse(t, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out d)) return d;
             throw new FormatException("no date: " + t);
         }
 

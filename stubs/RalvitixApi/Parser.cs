@@ -68,6 +68,17 @@ public static class Parser
                 return s["token"] is null && s["refreshToken"] is null ? Results.Text("Autorisierung noch ausstehend", statusCode: 404) : Store.Json(s);
             });
         }
+        // the shop's redirect after consent (browser, no Bearer): ?state&code -> the token on the session
+        // (eBay: refresh token with eBay's lifetimes in seconds, access 2 h, refresh 18 months)
+        foreach (var shop in new[] { "Shopify", "Ebay" })
+            app.MapGet($"/{shop}OAuth/{shop}OAuthCallback", (string? state, string? code) => store.Change(_ =>
+            {
+                if (Alle(store, "OAuthSessions").FirstOrDefault(x => Store.Str(x, "state") == state && Store.Str(x, "Shop") == shop) is not JsonObject s) return Results.Text("state unbekannt", statusCode: 404);
+                if (string.IsNullOrEmpty(code)) return Results.Text("code fehlt", statusCode: 400);
+                if (shop == "Shopify") s["token"] = "shopify-" + code;
+                else { s["refreshToken"] = "ebay-" + code; s["zugriffsTokenLaufzeit"] = 7200; s["refreshTokenLaufzeit"] = 47304000; }
+                return Results.Text("Autorisierung abgeschlossen");
+            }));
         // manual code exchange (Etsy): the code becomes the refresh token of the session
         app.MapPost("/EtsyOAuth/EtsyManuellerCodeTausch", async (HttpRequest r) =>
         {

@@ -22,7 +22,17 @@ public static class RemoteAccounts
         });
         g.MapGet("/GetAllUserAccounts", (HttpRequest r) => store.Bearer(r) is long f ? Liste(store, r, true, "RemoteDesktopAccounts", F("FirmenId", f)) : Store.Unauthorized());
         g.MapPost("/SetUserAccount", (HttpRequest r) => Anlegen(store, r, true, "RemoteDesktopAccounts", Antwort.Id, o => { if (Store.Long(o, "FirmenId") == 0) o["FirmenId"] = store.Bearer(r); return null; }));
-        g.MapPost("/SetSshKeyToAccount", (HttpRequest r) => Aendern(store, r, true, "RemoteDesktopAccounts"));
+        // json RemoteAccount {Id, SshKey} -> 200; only the key of the account with that Id changes (404 if unknown)
+        g.MapPost("/SetSshKeyToAccount", async (HttpRequest r) =>
+        {
+            if (Auth(store, r, true) is IResult a) return a;
+            var b = await Store.ReadBody(r);
+            return store.Change(_ =>
+            {
+                if (Alle(store, "RemoteDesktopAccounts").FirstOrDefault(x => Store.Long(x, "Id") == Store.Long(b, "Id")) is not JsonObject acc) return NichtGefunden("RemoteDesktopAccounts", [F("Id", Store.Long(b, "Id"))]);
+                acc["SshKey"] = Store.Str(b, "SshKey"); return Results.Ok();
+            });
+        });
         g.MapPost("/DeleteAccount/{id:long}", (long id, HttpRequest r) => Loeschen(store, r, true, "RemoteDesktopAccounts", F("Id", id)));
         g.MapGet("/GetRemoteServer/{id:long}", (long id, HttpRequest r) => Eins(store, r, true, "RemoteServer", F("Id", id)));
         g.MapPost("/SetRemoteServerFuerFirma/{firmenId:long}", (long firmenId, HttpRequest r) => Anlegen(store, r, true, "RemoteServer", Antwort.Id, o => { o["FirmenId"] = firmenId; return null; }));

@@ -68,12 +68,12 @@ public class DocuWareTests
 	[Fact]
 	public void Upload_mit_Indexfeldern_findet_die_naechste_Suche()
 	{
-		Document neu = Ablegen("Rechnung Müller", ("MANDANTENNUMMER", "10001"), ("BETRAG", "119,00"), ("BELEGDATUM", "15.01.2025"));
+		Document neu = Ablegen("Rechnung Müller", ("MANDANTENNUMMER", "10001"), ("BETRAG", "119,00"), ("BELEGDATUM", "03.11.2025"));
 
 		Document gefunden = Assert.Single(_api.GetDokumente("ADDISON", "Suche", Bedingung("MANDANTENNUMMER", "10001")));
 		Assert.Equal(neu.Id, gefunden.Id);
 		Assert.Equal(119.00m, Feld(gefunden, "BETRAG"));
-		Assert.Equal(new DateTime(2025, 1, 15), Feld(gefunden, "BELEGDATUM"));
+		Assert.Equal(new DateTime(2025, 11, 3), Feld(gefunden, "BELEGDATUM"));
 		string cabinetId = _api.GetFileCabinetId("ADDISON");
 		Assert.Equal("Rechnung Müller", _api.GetDocument(neu.Id, cabinetId).Title);
 		Assert.Equal(neu.Id, Assert.Single(_api.ListAllDocuments(cabinetId)).Id);

@@ -275,6 +275,27 @@ public class RalvitixApiTests
 		var (authUrl, state) = await parser.ShopifyOAuthSessionErstellenAsync("client", "secret", "laden.myshopify.example");
 		Assert.StartsWith("https://laden.myshopify.example/", authUrl);
 		Assert.Contains(state!, authUrl);
+
+		// the shop's redirect (state, code) completes the session; the token fetch returns the token (eBay: with its lifetimes)
+		using var shop = new HttpClient { BaseAddress = new Uri(u.LoginDaten.Url) };
+		(await shop.GetAsync($"ShopifyOAuth/ShopifyOAuthCallback?state={state}&code=c1")).EnsureSuccessStatusCode();
+		Assert.NotEmpty((await parser.ShopifyOAuthTokenAbholenAsync(state)).token);
+		var (_, ebayState) = await parser.EbayOAuthSessionErstellenAsync("app", "cert", "ru-name", "https://api.ebay.example");
+		(await shop.GetAsync($"EbayOAuth/EbayOAuthCallback?state={ebayState}&code=c2")).EnsureSuccessStatusCode();
+		var (ebayToken, zugriff, refresh) = await parser.EbayOAuthTokenAbholenAsync(ebayState!);
+		Assert.Equal((true, 7200, 47304000), (ebayToken.Length > 0, zugriff, refresh));
+	}
+
+	[Fact]
+	public async Task RemoteAccounts_SshSchluesselAendertNurDenSchluessel()
+	{
+		using var u = new Umgebung();
+		var remote = new Api.RemoteAccounts(u.LoginDaten);
+
+		long id = await remote.SetUserAccountAsync(new RemoteAccount { SshUser = "stb", SshPasswort = "pw", StickNummer = "STICK-1", RemoteServerId = 2, Status = true }, "geheim");
+		Assert.True(await remote.SetSshKeyToAccountAsync(id, "ssh-rsa AAAA"));
+		var konto = Assert.Single(await remote.GetAllUserAccountsAsync("geheim"));
+		Assert.Equal(("stb", "pw", "STICK-1", 2L, true, "ssh-rsa AAAA"), (konto.SshUser, konto.SshPasswort, konto.StickNummer, konto.RemoteServerId, konto.Status, konto.SshKey));
 	}
 
 	[Fact]

@@ -116,6 +116,15 @@ CREATE TABLE Warteschlange (
     PruefungDatum datetime
 );
 
+CREATE TABLE WarteschlangeBelege (
+    Id INTEGER PRIMARY KEY,
+    WarteschlangeId integer,
+    Dateiname nvarchar,
+    DateinameOriginal nvarchar,
+    HashWert nvarchar,
+    BelegNummer nvarchar
+);
+
 CREATE TABLE Parser (
     Id INTEGER PRIMARY KEY,
     Name nvarchar,

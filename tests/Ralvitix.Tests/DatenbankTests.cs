@@ -181,18 +181,19 @@ public sealed class DatenbankTests : FrischeDatenbank
 	{
 		var anwender = new Anwender { KurzName = "ab", Name = "Anna Beck" };
 		var kategorie = new SayHelloKategorien { KategorieName = "Fehler", Status = true };
-		var ticket = new SayHelloTickets { Anwender = anwender, SayHelloKategorien = kategorie, Datum = DateTime.Now, Nachricht = "Import hängt" };
-		Anlegen(anwender, kategorie, ticket, new SayHelloAktionen { Name = "Übernommen", Status = true },
+		Anlegen(anwender, kategorie, new SayHelloAktionen { Name = "Übernommen", Status = true },
 			new SayHelloAktionen { Name = "NachrichtTicket", Status = true });
 
 		var sayHello = new SayHello();
-		Assert.True(sayHello.SetTicketBearbeiterID(ticket.Id, anwender.Id));
-		Assert.True(sayHello.SetSayHelloNachrichtenVerkehr(new SayHelloNachrichtenVerkehr { AnwenderId = anwender.Id, SayHelloTicketId = ticket.Id, Datum = DateTime.Now, Nachricht = "schaue ich mir an" }));
-		Assert.True(sayHello.SetAnwender_SayHelloTickets(anwender.Id, ticket.Id));
-		Assert.False(sayHello.SetAnwender_SayHelloTickets(anwender.Id, ticket.Id));
+		long ticketId = sayHello.SetHauptTicket(new SayHelloTickets { AnwenderId = anwender.Id, SayHelloKategorieId = kategorie.Id, Datum = DateTime.Now, Nachricht = "Import hängt" });
+		Assert.NotEqual(0, ticketId);
+		Assert.True(sayHello.SetTicketBearbeiterID(ticketId, anwender.Id));
+		Assert.True(sayHello.SetSayHelloNachrichtenVerkehr(new SayHelloNachrichtenVerkehr { AnwenderId = anwender.Id, SayHelloTicketId = ticketId, Datum = DateTime.Now, Nachricht = "schaue ich mir an" }));
+		Assert.True(sayHello.SetAnwender_SayHelloTickets(anwender.Id, ticketId));
+		Assert.False(sayHello.SetAnwender_SayHelloTickets(anwender.Id, ticketId));
 
-		var gelesen = new SayHello().GetHauptTicket(ticket.Id);
-		Assert.Equal(anwender.Id, gelesen.BearbeiterId);
+		var gelesen = new SayHello().GetHauptTicket(ticketId);
+		Assert.Equal(("Import hängt", "Fehler", anwender.Id), (gelesen.Nachricht, gelesen.SayHelloKategorien.KategorieName, gelesen.BearbeiterId));
 		Assert.Equal("schaue ich mir an", Assert.Single(gelesen.SayHelloNachrichtenVerkehr).Nachricht);
 		Assert.Equal(new[] { "Übernommen", "NachrichtTicket" }, new SayHello().GetAlleSayHelloEvents().Select(x => sayHello.GetSayHelloAktion(x.AktionId).Name));
 		Assert.Equal("Anna Beck", Assert.Single(sayHello.GetAnwender_SayHelloTickets(anwender.Id)).Anwender.Name);

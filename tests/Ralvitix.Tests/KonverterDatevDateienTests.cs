@@ -72,6 +72,41 @@ public class KonverterDatevDateienTests
 		}
 	}
 
+	[DatenbankFact]
+	public void Shopify_ZielsystemBmd_VerknuepftDenBelegAusWarteschlangeBelege()
+	{
+		using var u = new Umgebung(seed =>
+		{
+			seed["Firmen"]![0]!["StandardSoftwareId"] = DatevBase.StandardSoftwareIdBmd;
+			Konten(("sollKontoShopify", 10080), ("sollKontoPaypal", 10020))(seed);
+		});
+		AppDomain.CurrentDomain.SetData("DataDirectory", Directory.CreateDirectory(Path.Combine(u.Ordner, "db")).FullName);
+		try
+		{
+			var parser = Parser(u, "shopify_erloese.csv", "ShopifyErloese");
+			using (var db = new ZALLABEX_GLOBAL_API_Entities())
+			{
+				db.Database.Initialize(true);
+				db.WarteschlangeBelege.Add(new WarteschlangeBelege { WarteschlangeId = parser.AktuelleDatei.Id, Dateiname = "a1b2c3.pdf", DateinameOriginal = "1001.pdf" });
+				db.SaveChanges();
+			}
+			Directory.CreateDirectory(parser.WarteschlangenPfade.AusgangsBelege);
+			File.Copy(Path.Combine(AppContext.BaseDirectory, "Daten", "Konverter", "RE-1.pdf"), Path.Combine(parser.WarteschlangenPfade.AusgangsBelege, "a1b2c3.pdf"));
+
+			new ShopifyErloese(parser);
+
+			var zeilen = Extf(parser).Zeilen;
+			var index = Assert.Single(ToolsAllgemein.ReadXmlIndexFromFile(Path.Combine(parser.WarteschlangenPfade.Fertig, "entpackt")));
+			Assert.Equal("1001.pdf", index.BelegName); // Bestellung #1001 unter ihrem Klarnamen, Datei aus WarteschlangeBelege
+			Assert.Equal("BEDI " + index.Guid, zeilen[0][19]);
+			Assert.Equal("", zeilen[1][19]);
+		}
+		finally
+		{
+			AppDomain.CurrentDomain.SetData("DataDirectory", null);
+		}
+	}
+
 	[DatenbankFact] // der Dienst öffnet im Konstruktor die Datenbank der Global-Api
 	public void KaConnect_ExtfDatum_WeitetDenZeitraumImKopfAufDieBelegdaten()
 	{

@@ -30,7 +30,19 @@ namespace Ralvitix.LogikCS.DataBaseLogik
         }
         public long SetHauptTicket(SayHelloTickets Ticket)
         {
-            return 0;
+            var neuesTicket = new SayHelloTickets
+            {
+                AnwenderId = Ticket.AnwenderId,
+                SayHelloKategorieId = Ticket.SayHelloKategorieId,
+                Datum = Ticket.Datum,
+                NachrichtRtfFormat = Ticket.NachrichtRtfFormat,
+                Nachricht = Ticket.Nachricht,
+                Erledigt = Ticket.Erledigt,
+                BearbeiterId = Ticket.BearbeiterId
+            };
+            _dbContext.SayHelloTickets.Add(neuesTicket);
+            _dbContext.SaveChanges();
+            return neuesTicket.Id;
         }
         public List<SayHelloNachrichten> GetAlleNachrichten()
         {

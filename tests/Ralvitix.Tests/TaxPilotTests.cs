@@ -72,7 +72,7 @@ public class TaxPilotImportTests
 		var konten = importe.Where(i => (string?)i!["Art"] == "KONTO").ToList();
 		var buchungen = importe.Where(i => (string?)i!["Art"] == "BUCHUNG").ToList();
 		Assert.Equal(new[] { "10000", "70000" }, konten.Select(k => (string?)k!["Felder"]!["KONTO"]));
-		Assert.Equal("München", (string?)konten[0]!["Felder"]!["ORT"]);
+		Assert.Equal(("München", "DE111111111"), ((string?)konten[0]!["Felder"]!["ORT"], (string?)konten[0]!["Felder"]!["USTID"])); // EU-Land und EU-UStID
 		Assert.Equal(3, buchungen.Count);
 		JsonNode erste = buchungen[0]!["Felder"]!;
 		Assert.Equal("RE-2025-001", (string?)erste["BELEGNR"]);

@@ -35,7 +35,7 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
                         EMAIL = fields[32],
                         TELEFON1 = fields[28],
                         KONTO = fields[0],
-                        USTID = fields[9],
+                        USTID = fields[8] + fields[9],
                         BEZEICHNUNG = fields[1],
                         BEZEICHNUNG2 = fields[4],
                         BEZEICHNUNG3 = fields[3],

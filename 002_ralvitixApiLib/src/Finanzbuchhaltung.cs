@@ -51,7 +51,7 @@ namespace Ralvitix.AddisonToKK
             afibu.AddFibuProjectImp fibu = new afibu.AddFibuProjectImp();
             fibu.AttachMandantenNr(mandantId);
             afibu.RwFibuWJ wj = fibu.GetLastWJ;
-            DateTime beginn = wj.m_Beginn;
+            DateTime beginn = wj != null ? wj.m_Beginn : DateTime.MinValue;
             while(wj != null)
             {
                 afibu.RwBuchungsstapelWJ stapel = wj.getBuchungsstapelWJ;
@@ -92,7 +92,7 @@ namespace Ralvitix.AddisonToKK
                 afibu.AddFibuProjectImp fibu = new afibu.AddFibuProjectImp();
                 fibu.AttachMandantenNr(mandantId);
                 afibu.RwFibuWJ wj = fibu.GetLastWJ;
-                DateTime beginn = wj.m_Beginn;
+                DateTime beginn = wj != null ? wj.m_Beginn : DateTime.MinValue;
                 while (wj != null)
                 {
                     if (retVal.ContainsKey(wj.m_Beginn))

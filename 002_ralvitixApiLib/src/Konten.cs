@@ -88,7 +88,7 @@ public class Konten : AddisonBaseConnect
                         if (optimiert)
                         {
                             startMonat = datumStart.Month;
-                            endMonat = DatumEnde.Month;
+                            endMonat = DatumEnde.Year > datumStart.Year ? 15 : DatumEnde.Month;
                         }
 
                         var rwKontenblatt = new RwKontenblatt();

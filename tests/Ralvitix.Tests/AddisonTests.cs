@@ -202,6 +202,7 @@ public class AddisonToKKTests
 		var zeile = Assert.Single(blatt);
 		Assert.Equal((-119m, "10001", "RE-1"), (zeile.Betrag, zeile.Gegenkonto, zeile.Belegnummer_1));
 		Assert.Empty(konten.GetKontenblatt(10001, 4400, new DateTime(2025, 1, 1), new DateTime(2025, 11, 30), true));
+		Assert.Equal("RE-1", Assert.Single(konten.GetKontenblatt(10001, 4400, new DateTime(2025, 12, 1), new DateTime(2026, 1, 31), true)).Belegnummer_1);
 	}
 
 	[Fact]

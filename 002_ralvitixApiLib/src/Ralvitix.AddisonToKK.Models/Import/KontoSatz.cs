@@ -441,7 +441,7 @@ namespace Ralvitix.AddisonToKK.Models.Import
         /// <summary>
         ///[5-Zeichen] 
         /// </summary>
-        [Display(Name = "SKONTOTOLERANZ", Order = 610)]
+        [Display(Name = "SKONTOTOLERANZ", Order = 61)]
         public string Skontotoleranz { get; set; } = string.Empty;
 
         /// <summary>

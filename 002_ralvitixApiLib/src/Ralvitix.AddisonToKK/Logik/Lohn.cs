@@ -19,6 +19,8 @@ namespace Ralvitix.AddisonToKK
             if (liste.Count == 0)
                 return false;
 
+            bool erfolgreich = true;
+
             ThreadHelper.RunInSTAThread(() => 
             {
                 try
@@ -121,13 +123,14 @@ namespace Ralvitix.AddisonToKK
                 }
                 catch (Exception)
                 {
+                    erfolgreich = false;
                 }
                 finally
                 {
                 }
             });
 
-            return true;
+            return erfolgreich;
         }
     }
 }

@@ -326,7 +326,7 @@ namespace Ralvitix.ModelsCS.Docuware
             ret += "    <Field dbName=" + vbHochKomma + "NOTIZ" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[NOTIZ]" + vbHochKomma + "/>" + Environment.NewLine;
             ret += "    <Field dbName=" + vbHochKomma + "WEITERE_NOTIZ" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[WEITERE_NOTIZ]" + vbHochKomma + "/>" + Environment.NewLine;
             ret += "    <Field dbName=" + vbHochKomma + "DOKUMENTID" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[DOKUMENTID]" + vbHochKomma + "/>" + Environment.NewLine;
-            ret += "    <Field dbName=" + vbHochKomma + "HANDAKTE" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + " Nein" + vbHochKomma + "/>" + Environment.NewLine; // Muss Ja, Nein oder Prüfen sein
+            ret += "    <Field dbName=" + vbHochKomma + "HANDAKTE" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[HANDAKTE]" + vbHochKomma + "/>" + Environment.NewLine; // Muss Ja, Nein oder Prüfen sein
             ret += "    <Field dbName=" + vbHochKomma + "BETRAG" + vbHochKomma + " type=" + vbHochKomma + "Numeric" + vbHochKomma + " value=" + vbHochKomma + "[BETRAG]" + vbHochKomma + "/>" + Environment.NewLine;
             ret += "    <Field dbName=" + vbHochKomma + "KONTO" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[KONTO]" + vbHochKomma + "/>" + Environment.NewLine;
             ret += "    <Field dbName=" + vbHochKomma + "KONTONAME" + vbHochKomma + " type=" + vbHochKomma + "Text" + vbHochKomma + " value=" + vbHochKomma + "[KONTONAME]" + vbHochKomma + "/>" + Environment.NewLine;
@@ -350,7 +350,8 @@ namespace Ralvitix.ModelsCS.Docuware
                 char Zelle = buffer[i];
                 if (_lst.ContainsKey(Zelle.ToString()))
                 {
-                    ret += _lst[Zelle.ToString()];
+                    string ent = _lst[Zelle.ToString()];
+                    ret += (ent == "&amp;" || ent == "&quot;" || ent == "&lt;" || ent == "&gt;") ? ent : "&#" + ((int)Zelle).ToString() + ";";
                 }
                 else ret += Zelle.ToString();
             }

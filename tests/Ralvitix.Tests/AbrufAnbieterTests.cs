@@ -240,7 +240,7 @@ public class AbrufAnbieterTests
             "transactions": [{ "id": "901", "valueDate": "2025-03-10T00:00:00+01:00", "amount": "119", "payeePayerName": "Kunde GmbH", "entryText": "RE-1001", "status": "200" }] },
           "easybill": { "keys": ["eb-key"], "limit_max": 1,
             "documents": [
-              { "id": 11, "number": "EB-11", "type": "INVOICE", "document_date": "2025-03-03", "is_draft": false, "amount": 11900, "amount_net": 10000, "currency": "EUR", "status": "DONE" },
+              { "id": 11, "number": "EB-11", "type": "INVOICE", "document_date": "2025-03-03", "is_draft": false, "amount": 11900, "amount_net": 10000, "currency": "EUR", "status": "DONE", "service_date": { "type": "DEFAULT", "date": null } },
               { "id": 12, "number": "EB-12", "type": "CREDIT", "document_date": "2025-03-31", "is_draft": false, "amount": -2000, "amount_net": -1681, "currency": "EUR" },
               { "id": 13, "number": "ENTWURF", "type": "INVOICE", "document_date": "2025-03-15", "is_draft": true, "amount": 1 },
               { "id": 14, "number": "ANGEBOT", "type": "OFFER", "document_date": "2025-03-15", "is_draft": false, "amount": 1 }],

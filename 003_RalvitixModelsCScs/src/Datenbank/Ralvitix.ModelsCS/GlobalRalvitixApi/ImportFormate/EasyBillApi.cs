@@ -613,7 +613,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
             [JsonProperty("type")]
             public string Type { get; set; }
 
-            [JsonProperty("date")]
+            [JsonProperty("date", NullValueHandling = NullValueHandling.Ignore)]
             public DateTime DateValue { get; set; }
 
             [JsonProperty("date_from")]

@@ -435,8 +435,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         [System.ComponentModel.Description("Anzahl der Transaktionen")]
         [System.ComponentModel.DataAnnotations.Display(Name = "totalTransactions", Order = (7))]
         [System.ComponentModel.DataAnnotations.Required()]
-        [System.ComponentModel.DataAnnotations.MinLength(1)]
-        [System.ComponentModel.DataAnnotations.MaxLength(10)]
+        [System.ComponentModel.DataAnnotations.Range(0, int.MaxValue)]
         public int totalTransactions { get; set; }
 
         [System.ComponentModel.Description("Erstelldatum")]

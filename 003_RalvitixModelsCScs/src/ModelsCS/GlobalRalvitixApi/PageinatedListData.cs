@@ -22,7 +22,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi
         {
             get
             {
-                return PageNumber > 0;
+                return PageNumber > 1;
             }
         }
         public bool HasNextPage

@@ -26,7 +26,7 @@ public class BMD_Buchungssatz
     public string belegdatum { get; set; } = string.Empty;
 
     [Description("")]
-    [Display(Name = "buchsymol", Order = 6)] 
+    [Display(Name = "buchsymbol", Order = 6)] 
     public string buchsymbol  { get; set; } = string.Empty;
 
     [Description("")]

@@ -8,7 +8,7 @@ internal class AmazonPayment
 {
     [Description("Datum/Uhrzeit ISO8601")]
     [Display(Name = "TransactionPostedDate", Order = 1)]
-    [DisplayFormat(DataFormatString = "yyyy-MM-ddThh:mm:ss zzz")]
+    [DisplayFormat(DataFormatString = "yyyy-MM-ddTHH:mm:ss zzz")]
     [Required]
     public DateTime TransactionPostedDate { get; set; }
 

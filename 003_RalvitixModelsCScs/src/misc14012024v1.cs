@@ -126,6 +126,12 @@ namespace Ralvitix.ModelsCS
 
                 [JsonProperty("fee_amount")]
                 public Fee_Amount Gebuehr { get; set; }
+
+                [System.Runtime.Serialization.OnDeserialized]
+                private void BerechneNetto(System.Runtime.Serialization.StreamingContext context)
+                {
+                    this.Netto = this.Brutto - (this.Gebuehr?.Entgelt ?? 0);
+                }
             }
 
             public class Ending_Balance

@@ -42,10 +42,11 @@ namespace Ralvitix.LogikCS.Konverter
                     string options = field.Length == 0 ? string.Empty : field[2]?.Trim() ?? string.Empty;
 
                     var erg = false;
+                    var ergZahlungsziel = false;
                     var d = DatumsHelfer.DatumParsen(andralName, ref erg, _parser, "de-DE");
-                    var dZahlungsziel = DatumsHelfer.DatumParsen(options, ref erg, _parser, "de-DE");
+                    var dZahlungsziel = DatumsHelfer.DatumParsen(options, ref ergZahlungsziel, _parser, "de-DE");
 
-                    if (!erg)
+                    if (!erg || !ergZahlungsziel)
                     {
                         InnerLog($"Ungültiges Datum '{andralName}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Errors);
                         _dateiUebersprungen = true;
@@ -129,7 +130,7 @@ namespace Ralvitix.LogikCS.Konverter
                             break;
 
                         case "MANDATE_CHECK_CREDIT":
-                            break;
+                            continue;
 
                         default:
                             InnerLog("Der Sachverhalt " + field[1].ToString().Trim() + " in " + _parser.AktuelleDatei.DateiNameOriginal + " wurde nicht programmiert. Datei wird uebersprungen.", FehlerArten.Errors);

@@ -45,10 +45,11 @@ namespace Ralvitix.LogikCS.Konverter
 
                 bool istDatum = false;
                 DateTime buchDatum = DatumsHelfer.DatumParsen($"{booking}", ref istDatum, _parser, "de-DE");
+                bool istBuchDatum = istDatum;
                 DateTime buchDatum2 = DatumsHelfer.DatumParsen($"{bookingtime}", ref istDatum, _parser, "de-DE");
                 DateTime lfdDatum = DatumsHelfer.DatumParsen($"{lfdate}", ref istDatum, _parser, "de-DE");
 
-                if (!istDatum)
+                if (!istBuchDatum || !istDatum)
                 {
                     InnerLog($"Ungültiges Datum '{booking}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.AbbruchDatei);
                     _dateiUebersprungen = true;

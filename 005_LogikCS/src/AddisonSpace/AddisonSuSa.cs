@@ -224,11 +224,11 @@ namespace Ralvitix.LogikCS.Addison
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         Susa.Clear();
-                        Debugger.Break();
-                        throw ex;
+                        if (Debugger.IsAttached) Debugger.Break();
+                        throw;
                     }
                 }
             }

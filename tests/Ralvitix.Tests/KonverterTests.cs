@@ -180,7 +180,7 @@ public class KonverterTests
 		Assert.Equal(new[] { "49,90|S|1827|10000||1402|Zahlung", "10,00|H|1827|10000||1502|Erstattung" }, Lauf(u, "molli.csv", p => new MolliZahlungen(p)));
 		Assert.Equal(new[] { "150,00|S|1817|10060||0902|SP-1", "4,50|H|1817|6855||0902|SP-1" }, Lauf(u, "scalapay.csv", p => new ScalapayZahlungen(p)));
 		Assert.Equal(new[] { "59,00|S|1818|10070||1102|1001", "1,20|H|1818|6855||1102|1001", "57,80|H|1818|1460||1202|" }, Lauf(u, "stripe.csv", p => new StripeZahlungen(p)));
-		Assert.Equal(new[] { "35,00|S|1820|1819||1302|ORD-77" }, Lauf(u, "viveum.csv", p => new ViveumZahlungen(p)));
+		Assert.Equal(new[] { "35,00|S|1820|1819||1302|ORD-77", "35,00|S|1819|1820||1402|ORD-78" }, Lauf(u, "viveum.csv", p => new ViveumZahlungen(p)));
 	}
 
 	[Fact]

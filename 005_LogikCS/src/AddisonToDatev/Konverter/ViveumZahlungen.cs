@@ -199,12 +199,12 @@ namespace Ralvitix.LogikCS.Konverter
                 }
                 zeile.SollKonto = sollKonto;
 
-                // Credit/Debit-Aufteilung (Stornierung negiert Betrag)
+                // Credit/Debit-Aufteilung (Stornierung tauscht Konten)
                 if (csv.Debit > 0)
                 {
-                    // Stornierung oder Rueckbuchung — Konten tauschen + Vorzeichen drehen.
+                    // Stornierung oder Rueckbuchung — Konten tauschen, Betrag bleibt positiv.
                     (zeile.SollKonto, zeile.HabenKonto) = (zeile.HabenKonto, zeile.SollKonto);
-                    zeile.Betrag = -zeile.Betrag;
+                    zeile.Betrag = Math.Abs(zeile.Betrag);
                 }
 
                 // 0€-Buchungen werden übersprungen.

@@ -12,7 +12,7 @@ namespace Ralvitix.LogikCS.Tools
         #region einige allgemeine Zeug-Datums-Funktions
         public static System.DateTime GetDatumFromMilliSekunden(long sekunden)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 1).AddMilliseconds(sekunden);
+            return new DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds(sekunden);
         }
 
         public static DateTime GetErstenTagDesMonats(DateTime dt)
@@ -184,7 +184,7 @@ namespace Ralvitix.LogikCS.Tools
                                 var monatAnzahl = dtFormatInfo.MonthNames.Length;
                                 while (counter < monatAnzahl)
                                 {
-                                    if(dtFormatInfo.MonthNames[counter].ToLower().StartsWith(zerlegtesDatum[1])==true)
+                                    if(dtFormatInfo.MonthNames[counter].ToLower().StartsWith(zerlegtesDatum[1].ToLower())==true)
                                     {
                                         Monat = counter + 1;
                                         break;

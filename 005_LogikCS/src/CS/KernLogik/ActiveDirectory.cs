@@ -51,10 +51,19 @@ namespace Ralvitix.LogikCS.Tools
                 .Replace("\0", "\\00");
         }
 
+        private DirectoryEntry InnerGetSearchRoot()
+        {
+            if (string.IsNullOrEmpty(_server)) return new DirectoryEntry();
+            return new DirectoryEntry("LDAP://" + _server,
+                string.IsNullOrEmpty(_user) ? null : _user,
+                string.IsNullOrEmpty(_passwort) ? null : _passwort);
+        }
+
         public List<LdapUser> GetUserListe(bool withShadow = false, string filterOverride = null)
         {
             DirectorySearcher searcher = new DirectorySearcher
             {
+                SearchRoot = InnerGetSearchRoot(),
                 SearchScope = SearchScope.Subtree,
                 Filter = filterOverride ?? "(&(objectCategory=Person)(objectClass=user))"
             };
@@ -152,6 +161,7 @@ namespace Ralvitix.LogikCS.Tools
 
             DirectorySearcher directorySearcher = new DirectorySearcher
             {
+                SearchRoot = InnerGetSearchRoot(),
                 SearchScope = SearchScope.Subtree,
                 Filter = string.Format(
                     "(&(objectClass=group)(cn={0}))",
@@ -164,11 +174,12 @@ namespace Ralvitix.LogikCS.Tools
             {
                 foreach (var member in entry.Properties["member"])
                 {
-                    DirectoryEntry memberEntry = new DirectoryEntry(string.Format("LDAP://{0}", member));
+                    DirectoryEntry memberEntry = string.IsNullOrEmpty(_server) ? new DirectoryEntry(string.Format("LDAP://{0}", member))
+                        : new DirectoryEntry(string.Format("LDAP://{0}/{1}", _server, member), string.IsNullOrEmpty(_user) ? null : _user, string.IsNullOrEmpty(_passwort) ? null : _passwort);
                     LdapUser tmp = new LdapUser();
 
                     tmp.Name = memberEntry.Properties["name"][0].ToString();
-                    tmp.DisplayName = memberEntry.Properties["displayname"][0].ToString();
+                    if (memberEntry.Properties["displayname"].Value != null) tmp.DisplayName = memberEntry.Properties["displayname"][0].ToString();
                     if (memberEntry.Properties["mailNickname"].Value != null) tmp.MailNickname = memberEntry.Properties["mailNickname"].Value.ToString();
                     if (memberEntry.Properties["homeDirectory"].Value != null) tmp.HomeDirectory = memberEntry.Properties["homeDirectory"][0].ToString();
                     if (memberEntry.Properties["mail"].Value != null) tmp.EMail = memberEntry.Properties["mail"][0].ToString();

@@ -171,9 +171,9 @@ namespace Ralvitix.LogikCS
                 int[] geldkonto = (int[])(kkMandant.KontenrahmenId == 1 ? new int[] { 8000, 8999 } : new int[] { 4000, 4999 });
                 int kasse = Convert.ToInt32(kkMandant.KontenrahmenId == 1 ? 8201 : 4201);
                 int haben = (int)long.Parse(datensatz.Haben);
-                if (Convert.ToDouble(datensatz.Haben) >= haben && haben <= geldkonto.Last())
+                if (haben >= geldkonto.First() && haben <= geldkonto.Last())
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
                     var findAdd = new AddisonBuchungssatz()
                     {
                         Beleg1 = datensatz.Beleg1,

@@ -42,7 +42,7 @@ public class KonverterShopErpTests
 		Assert.Equal(new[] { "119,00|S|10010|4400|3|1403|JR-1", "100,00|S|10011|4125||1403|JR-2" }, Lauf(u, "jtl_rechnung.csv", p => new JtlRechnung(p)));
 		Assert.Equal(new[] { "59,50|H|10010|4400|3|1503|PayPal" }, Lauf(u, "jtl_gutschrift.csv", p => new JtlGutschrift(p)));
 		// Afterbuy: PayPal-Id als Beleg; Rückgabe mit Gutschriftsdatum (Spalte 67) im Haben
-		Assert.Equal(new[] { "119,00|S|10020|4400|3|1603|PP-77", "21,40|H|10140|4300|2|1703|AB-2" }, Lauf(u, "afterbuy.csv", p => new IxnoviaAfterbuyErloese(p)));
+		Assert.Equal(new[] { "119,00|S|10020|4400|3|1603|PP-77", "21,40|H|10140|4300|2|1703|AB-2", "59,50|S|10020|4400|3|1803|PP-78" }, Lauf(u, "afterbuy.csv", p => new IxnoviaAfterbuyErloese(p)));
 		// Plentymarkets (JSON): Positionen je Bestellung summiert, Storno (Status 8–11) negativ; vor 2025 und Zahlart 6050 nicht gebucht
 		Assert.Equal(new[] { "119,00|S|10020|4400|3|1803|EXT-501", "30,00|H|10140|4321|240|1903|502" }, Lauf(u, "plenty.json", p => new PlentyMarketsBestellung(p)));
 	}

@@ -211,7 +211,8 @@ namespace Ralvitix.LogikCS.Konverter
             if (string.IsNullOrWhiteSpace(s)) return 0;
             // normalisiere Deutsch/Englisch-Format: zuerst deutsch => dann invariant fallback
             s = s.Trim();
-            if (decimal.TryParse(s, System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("de-DE"), out var res))
+            decimal res;
+            if (s.Contains(",") && decimal.TryParse(s, System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("de-DE"), out res))
                 return res;
             if (decimal.TryParse(s.Replace(".", ","), System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("de-DE"), out res))
                 return res;

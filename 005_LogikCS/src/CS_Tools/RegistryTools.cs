@@ -49,7 +49,7 @@ namespace Ralvitix.LogikCS.Tools
             if (rk.GetValueNames().Count() > 0)
             {
                 // Schlüsselnamen splitten
-                String[] teile = KeyName.ToLower().Split(' ');
+                String[] teile = KeyName.ToLower().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                 ArrayList loeschen  = new ArrayList();
                 foreach (string eintrag in rk.GetValueNames())

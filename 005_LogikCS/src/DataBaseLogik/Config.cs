@@ -44,6 +44,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
         public GlobalConfig UpdateConfigParameter(string name, string wert, string beschreibung= "", bool status = true, bool isDebug = false)
         {
             var parameter = GetAlleParameter().Where(x=> x.Name == name);
+            if(parameter.Count() > 1) parameter = parameter.Where(x => x.IstDebugParameter == isDebug).ToList();
             if(parameter.Count() == 1)
             {
                 parameter.First().Wert = wert;
@@ -57,7 +58,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
                 return parameter.First();
             } else
             {
-                var neuParameter = new GlobalConfig() { Name = name, Wert = wert, Beschreibung = beschreibung, IstDebugParameter = false, Status = true };
+                var neuParameter = new GlobalConfig() { Name = name, Wert = wert, Beschreibung = beschreibung, IstDebugParameter = isDebug, Status = status };
                 _dbContext.GlobalConfig.Add(neuParameter);
                 _dbContext.SaveChanges();
                 return neuParameter;

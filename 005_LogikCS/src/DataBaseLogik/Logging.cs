@@ -32,7 +32,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 
         public GlobalLogging GetEintragMitTextPassage(string textSchnipsel)
         {
-            return _dbContext.GlobalLogging.SingleOrDefault(x => x.Text.Contains(textSchnipsel));
+            return _dbContext.GlobalLogging.FirstOrDefault(x => x.Text.Contains(textSchnipsel));
         }
 
         public void LoggingFuerGlobal(GlobalLogEintrag logEintrag)
@@ -50,7 +50,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
             _dbContext.SaveChanges();
         }
 
-        public async void LoggingFuerGlobalAsync(GlobalLogEintrag logEintrag)
+        public void LoggingFuerGlobalAsync(GlobalLogEintrag logEintrag)
         {
             var DatumEintrag = logEintrag.Datum == DateTime.MinValue ? DateTime.Now : logEintrag.Datum;
             _dbContext.GlobalLogging.Add(new GlobalLogging()
@@ -62,7 +62,7 @@ namespace Ralvitix.LogikCS.DataBaseLogik
                 Anwender = logEintrag.Anwender,
                 Gruppierung = logEintrag.Gruppierung
             });
-            await _dbContext.SaveChangesAsync();
+            _dbContext.SaveChanges();
         }
 
         public List<string> GetProgrammNamen()

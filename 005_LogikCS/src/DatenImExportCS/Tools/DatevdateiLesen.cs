@@ -240,7 +240,7 @@ namespace Ralvitix.LogikCS.Tools
                                 Abrechnungsreferenz = splitti[120],
                                 BvvPosition = splitti[121],
                                 EuLandUndUStIdUrsprung = splitti[122],
-                                EuSteuersatzUrsprung = string.IsNullOrEmpty(splitti[123]) ? 0 : int.Parse(splitti[123]),
+                                EuSteuersatzUrsprung = string.IsNullOrEmpty(splitti[123]) ? 0M : decimal.Parse(splitti[123]),
                                 AbwSkontokonto = string.IsNullOrEmpty(splitti[124]) ? 0 : int.Parse(splitti[124]),
                             };
 

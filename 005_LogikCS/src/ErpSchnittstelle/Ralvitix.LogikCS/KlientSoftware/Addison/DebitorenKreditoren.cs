@@ -51,6 +51,8 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
     /// </summary>
     public void Import()
     {
+      if (Daten.AddisonBuchungsaetzeDebitorenKreditoren.Count == 0) return;
+
       string guid = Guid.NewGuid().ToString().Replace("-", string.Empty);
       string configDateiInhalt, configDatei, csvInhalt, csvDatei, rueckgabewert;
       dynamic addisonInterOpBuchungsDatei, addisonInterOpProjekt;
@@ -114,6 +116,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
             while (!string.IsNullOrEmpty(rueckgabewert))
             {
               rueckgabewert = addisonInterOpBuchungsDatei.NextErrorDescription(out meldung, out rueckgabezeile);
+              if (string.IsNullOrEmpty(rueckgabewert)) break;
 
               Daten.ImportLogging.Add(new ImportRueckmeldung {
                                                                Fehler       = rueckgabewert.Contains("Fehler") ? FehlerArten.Fatal : FehlerArten.Warnung,

@@ -93,7 +93,7 @@ public class KonverterTests
 		Assert.Equal(new[] { "12,50", "S", "EUR" }, zeilen[0][..3]);
 		Assert.Equal(new[] { "1796", "1472", "", "0302", "A-1001" }, zeilen[0][6..11]);
 		Assert.Equal("", zeilen[0][100]); // Erlöskonto (Anzahlungen) bleibt leer (0 wäre ein Konto)
-		Assert.Equal(new[] { "50,00", "S", "", "1472", "", "0502", "A-1002" }, new[] { zeilen[1][0], zeilen[1][1], zeilen[1][6], zeilen[1][7], zeilen[1][8], zeilen[1][9], zeilen[1][10] });
+		Assert.Equal(new[] { "50,00", "S", "1796", "1472", "", "0502", "A-1002" }, new[] { zeilen[1][0], zeilen[1][1], zeilen[1][6], zeilen[1][7], zeilen[1][8], zeilen[1][9], zeilen[1][10] });
 
 		Assert.True(parser.AktuelleDatei.Verarbeitet);
 		Assert.False(File.Exists(parser.AktuelleDatei.DateiPfad));

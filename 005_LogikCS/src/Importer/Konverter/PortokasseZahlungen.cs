@@ -101,6 +101,7 @@ public class PortokasseZahlungen: DatevBase, IReaderBase
                         case "rueckerstattung":
                         case "aufladung":
                         case "servicebuchung":          // einnahme
+                            ausgabeEins.SollKonto = beleg1;
                             ausgabeEins.HabenKonto = beleg2;
                             ausgabeEins.HabenUnterKonto = beleg1;
                             ausgabeEins.Beleg1 = werte2;

@@ -91,9 +91,8 @@ namespace Ralvitix.LogikCS.Konverter {
                             break;
 
                         default:
-                            InnerLog($"Der ErfassungsStatus '{zeile[4]}' in {_parser.AktuelleDatei.DateiNameOriginal} wurde nicht programmiert. Datei wird uebersprungen.", FehlerArten.Info);
-                            _dateiUebersprungen = true;
-                            return;
+                            InnerLog($"Der ErfassungsStatus '{zeile[4]}' in {_parser.AktuelleDatei.DateiNameOriginal} wurde nicht programmiert. Zeile wird uebersprungen.", FehlerArten.Info);
+                            continue;
 
                     }
 

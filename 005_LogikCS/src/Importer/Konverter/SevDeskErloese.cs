@@ -60,9 +60,14 @@ namespace Ralvitix.LogikCS.Konverter {
 
                     // Die Summen sind bereits auf 2 Nachkommastellen gerundet — der Steuersatz lässt
                     // sich daher nur als ganze Prozentzahl zurückrechnen; Rand durch die Rundung.
-                    decimal.TryParse(zeile[4].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal zwischensumme);
-                    decimal.TryParse(zeile[5].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal mehrwertsteuer);
-                    decimal.TryParse(zeile[6].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal gesamtsumme);
+                    bool betraegeOk = decimal.TryParse(zeile[4].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal zwischensumme) || string.IsNullOrWhiteSpace(zeile[4]);
+                    betraegeOk &= decimal.TryParse(zeile[5].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal mehrwertsteuer) || string.IsNullOrWhiteSpace(zeile[5]);
+                    betraegeOk &= decimal.TryParse(zeile[6].Replace(".", ","), NumberStyles.Any, DeCulture, out decimal gesamtsumme);
+                    if (!betraegeOk)
+                    {
+                        InnerLog($"Ungültige Beträge in Zeile mit Rechnung '{zeile[1]}' in {_parser.AktuelleDatei.DateiNameOriginal}. Zeile wird uebersprungen.", FehlerArten.Warnung);
+                        continue;
+                    }
 
                     // Steuersatz als ganze Zahl zurückrechnen. Bei Zwischensumme 0 (Kleinunternehmer,
                     // steuerfreier Beleg) kommt 0 heraus.

@@ -124,6 +124,7 @@ public class KonverterTests
 		Assert.Equal(new[] { "40,00", "S", "10000", "4120", "", "RE-5", "", "" }, Satz(zeilen[4]));            // Drittland, allgemeines Konto
 		Assert.Equal(new[] { "100,00", "S", "10000", "4125", "", "RE-6", "NL123456789B01", "" }, Satz(zeilen[5])); // ig. Lieferung
 		Assert.Equal(new[] { "10,70", "H", "10000", "4300", "2", "RE-7", "", "" }, Satz(zeilen[6]));           // Gutschrift 7 %
+		Assert.Equal(new[] { "50,00", "H", "10000", "4339", "", "RE-8", "", "" }, Satz(zeilen[7]));            // Stornorechnung ohne Positionen
 
 		// Beleg: Beleglink BEDI im Satz, document.xml und PDF im Paket
 		string ordner = Path.Combine(parser.WarteschlangenPfade.Fertig, "entpackt");

@@ -238,7 +238,7 @@ namespace Ralvitix.LogikCS.Konverter
                         SollKonto = GetPersonenkontoPadded(sollKontoStr),
                         Buchungstext = $"Achtung: Vorgang ohne Positionen, Steuer kann nicht ermittelt werden. | Belegart: {belegArt} | Zahlweg: {zahlungsart} | Land 1: {land1.IsoCode2} | Land 2: {land2.IsoCode2}"
                     };
-                    if (belegArt.ToLower() == "gutschrift" && buch.Betrag > 0) { buch.Betrag = -buch.Betrag; }
+                    if ((belegArt.ToLower() == "gutschrift" || belegArt.ToLower() == "stornorechnung") && buch.Betrag > 0) { buch.Betrag = -buch.Betrag; }
                     try { HabenErmittler.ErgaenzeHabenseite(buch, 0m, land2, land1, empfUstId); }
                     catch (Exception ex) { InnerLog($"Habenseite-Ermittlung fehlgeschlagen fuer Vorgang {bestellNummer}: {ex.Message}. Datei wird uebersprungen.", FehlerArten.Fehler); _dateiUebersprungen = true; return; }
                     if (string.IsNullOrEmpty(buch.Beleg1)) { InnerLog($"Beleg1 ist leer, Vorgang {bestellNummer}, Datei {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Fehler); _dateiUebersprungen = true; return; }

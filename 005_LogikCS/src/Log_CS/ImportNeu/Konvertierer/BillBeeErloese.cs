@@ -204,7 +204,13 @@ namespace Ralvitix.LogikCS.Konverter
 
                     // Zahlart aus Spalte 11 bestimmt Sollkonto und Belegfelder
                     var zahlartCsv = Strings.KonvertiereZuUtf8(feld.Length > 10 ? feld[10] : string.Empty).Trim().ToLower();
-                    var totalGross = decimal.Parse(feld.Length > 8 ? feld[8].Replace(".", ",") : "0");
+                    decimal totalGross;
+                    if (!decimal.TryParse(feld.Length > 8 ? feld[8].Replace(".", ",") : "0", System.Globalization.NumberStyles.Number, new System.Globalization.CultureInfo("de-DE"), out totalGross))
+                    {
+                        InnerLog($"Ungültiger Gesamtbetrag '{(feld.Length > 8 ? feld[8] : string.Empty)}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Critical);
+                        _dateiUebersprungen = true;
+                        return; // exit parser cleanly
+                    }
                     switch (zahlartCsv)
                     {
                         case "ebay":

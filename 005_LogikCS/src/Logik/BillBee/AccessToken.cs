@@ -2,6 +2,7 @@ using Ralvitix.ModelsCS.Tools.Billbee;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -46,7 +47,7 @@ namespace Ralvitix.LogikCS.Tools.BillBee
                     var response = await client.SendAsync(request);
                     if (response.IsSuccessStatusCode == true)
                     {
-                        JsonConvert.DeserializeObject<List<Ralvitix.ModelsCS.Tools.Billbee.AccessToken>>(await response.Content.ReadAsStringAsync());
+                        _tokenObject = JsonConvert.DeserializeObject<List<Ralvitix.ModelsCS.Tools.Billbee.AccessToken>>(await response.Content.ReadAsStringAsync())?.FirstOrDefault();
                         return true;
                     }
                     else { return false; }

@@ -374,7 +374,7 @@ namespace Ralvitix.LogikCS.DokuWare
                 if (dokuWareDocument == null) satz.BelegName = "";
                 else satz.BelegName = "exec://:ADD:" + dokuWareDocument.Id;
                 bereitsBearbeiteteBelege.Add(alteDatei, satz.BelegName);
-                System.IO.File.Delete(quellPdfPfad);
+                if (dokuWareDocument != null) System.IO.File.Delete(quellPdfPfad);
                 Daten.ImportCounterBelege += 1;
             }
             return true;
@@ -554,7 +554,7 @@ namespace Ralvitix.LogikCS.DokuWare
                 var cabinets = erg.FileCabinet;
                 if (cabinets == null) throw new DokuWareException("cabinets ist null. Datei-Pfad: " + dateiPfad);
 
-                dwCabinet = cabinets.Where(x => (x.Name == "ADDISON")).First();
+                dwCabinet = cabinets.Where(x => (x.Name == this._config.DocuWareSpeichername)).FirstOrDefault();
                 if (dwCabinet == null) throw new DokuWareException("dwCabinet ist null, " + this._config.DocuWareSpeichername + " konnte nicht gefunden werden (DocuWareAPI-Klasse).");
             }
             catch (Exception ex)

@@ -34,7 +34,7 @@ namespace EbayTransaction
                     string ausgabe = antworten.Content.ReadAsStringAsync().Result;
 
                     Console.WriteLine("ausgabe: " + ausgabe);
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 }
 
                 return $"AccessToken erhalten. {authToken.eingeloggt} {transaktion}";

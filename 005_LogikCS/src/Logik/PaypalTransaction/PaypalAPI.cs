@@ -43,7 +43,7 @@ namespace PaypalTransaction
 
                     HttpResponseMessage antworten = client.GetAsync(url).Result;
                     string transaktion = antworten.Content.ReadAsStringAsync().Result;
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                     if (antworten.IsSuccessStatusCode == true)
                     {
                         PaypalAPI p = new PaypalAPI();
@@ -74,7 +74,7 @@ namespace PaypalTransaction
         public Task<List<Ralvitix.ModelsCS.Tools.PaypalAPI>> SpeicherErgebnisseInJsonListeAsync(string transaktion)
         {
             _PaypalJsonKonto = JsonConvert.DeserializeObject<Ralvitix.ModelsCS.Tools.PaypalAPI.PaypalJsonKonto>(transaktion);
-            Debugger.Break();
+            if (Debugger.IsAttached) Debugger.Break();
 
             return Task.FromResult<List<Ralvitix.ModelsCS.Tools.PaypalAPI>>(null);
         }

@@ -25,7 +25,7 @@ namespace EbayAccessToken
             _clientSecret = certId;
 
             eingeloggt = InnerAccessTokenAnfordern();
-            istSandbox = InnerAccessTokenAnfordern();
+            istSandbox = true;
 
         }
         public bool InnerAccessTokenAnfordern()

@@ -73,9 +73,10 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
         {
             if (string.IsNullOrWhiteSpace(email)) return new List<Dictionary<string, object>>();
             var key = email.Trim().ToLowerInvariant();
+            var cacheKey = _bearerOrgId + "|" + _config.SdnProjectId + "|" + _config.SdnOrgId + "|" + key;
 
             System.Tuple<DateTime, List<Dictionary<string, object>>> cached;
-            if (_taskCache.TryGetValue(key, out cached) && cached.Item1 > DateTime.UtcNow)
+            if (_taskCache.TryGetValue(cacheKey, out cached) && cached.Item1 > DateTime.UtcNow)
             {
                 return new List<Dictionary<string, object>>(cached.Item2);
             }
@@ -107,7 +108,7 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
             // quiet user doesn't trigger the HTTP calls on every render.
             var tasks = new List<Dictionary<string, object>>();
             foreach (var r in results) tasks.AddRange(r);
-            _taskCache[key] = new System.Tuple<DateTime, List<Dictionary<string, object>>>(
+            _taskCache[cacheKey] = new System.Tuple<DateTime, List<Dictionary<string, object>>>(
                 DateTime.UtcNow.AddSeconds(TASK_CACHE_TTL_SECONDS),
                 new List<Dictionary<string, object>>(tasks));
             return tasks;

@@ -41,10 +41,11 @@ namespace Ralvitix.LogikCS.DataBaseLogik
                 foreach (KontenZuordnung k in mandant.KontenZuordnung)
                     k.DisplayString = k.Kontoarten.Kuerzel;
 
+                mandant.UmsatzSteuerIds.Clear();
                 foreach (Mandanten_Laender ml in mandant.Mandanten_Laender)
                     mandant.UmsatzSteuerIds.Add(new Tuple<string, string>(ml.Laender.Iso.ToUpper(), ml.UmsatzSteuerId));
 
-                mandant.Mandanten_Lohnarten.OrderBy(x => x.Sortierung);
+                mandant.Mandanten_Lohnarten = mandant.Mandanten_Lohnarten.OrderBy(x => x.Sortierung).ToList();
 
                 mandant.Sitzland = standardLand;
             }

@@ -70,7 +70,10 @@ public partial class DatevGlobal
                 int beleglinks = istBuchungsstapel ? InnerZaehleZeilenMitBeleglink(csvInhalt) : 0;
 
                 bool nichtUebergehen = !_nurBuchungsstapel || istBuchungsstapel;
-                if (nichtUebergehen) File.WriteAllText(Path.Combine(ausgabe, csvName), csvInhalt, _parser.Encoding);
+                string zielName = csvName;
+                for (int n = 1; File.Exists(Path.Combine(ausgabe, zielName)); n++)
+                    zielName = Path.GetFileNameWithoutExtension(csvName) + "_" + n + Path.GetExtension(csvName);
+                if (nichtUebergehen) File.WriteAllText(Path.Combine(ausgabe, zielName), csvInhalt, _parser.Encoding);
                 _zaehlung.Add((csvName, formatName, datensaetze, beleglinks, nichtUebergehen));
             }
 

@@ -79,6 +79,11 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
                 }
                 containers.Add(container);
             }
+            if (containers.Count == 0)
+            {
+                InnerSetLogbucheintrag("Keine Buchungszeilen vorhanden.", 0, 1);
+                return;
+            }
             var datev = new InnerDatevContainer();
             datev.Header = containers[0].Header;
             datev.Tabellenkopf = File.ReadAllLines(_dateien.Where(x => x.ToLower().EndsWith(".csv")).First(), _globalEncoding)[1];

@@ -74,6 +74,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
                     bs.Belegfeld1 = bres[10].Trim().Replace("\"", string.Empty);
                     DateTime datu;
                     DateTime.TryParseExact(container.Header.WirtschaftsjahrBeginn.Substring(0, 4) + bres[9], "yyyyddMM", _deDE, DateTimeStyles.None, out datu);
+                    if (datu < DateTime.ParseExact(container.Header.WirtschaftsjahrBeginn, "yyyyMMdd", _deDE)) DateTime.TryParseExact((int.Parse(container.Header.WirtschaftsjahrBeginn.Substring(0, 4)) + 1) + bres[9], "yyyyddMM", _deDE, DateTimeStyles.None, out datu);
                     bs.BuchungsDatum = datu;
                     container.Buchungssaetze.Add(bs);
                 }

@@ -49,6 +49,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
                 var loadedRowValues = row.Split(';');
                 var rowString = loadedRowValues[9];
                 DateTime.TryParseExact(rowString + fiscalFlowDatumVon.Year.ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out DateTime outRowDatum);
+                if (outRowDatum < fiscalFlowDatumVon) DateTime.TryParseExact(rowString + (fiscalFlowDatumVon.Year + 1).ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out outRowDatum);
                 if (outRowDatum > DateTime.MinValue) rowList.Add(outRowDatum);
                 else InnerSetLogbucheintrag($"Aus Zeile {mutationRow}, Spalte 9, Wert {loadedRowValues[9]} konnte kein korrektes Datum gelesen werden.");
                 InhaltZeilenVerarbeitet++;

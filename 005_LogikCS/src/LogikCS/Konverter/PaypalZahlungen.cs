@@ -174,7 +174,7 @@ namespace Ralvitix.LogikCS.Konverter
                         case "allgemeine zahlung":
                         case "allgemeine kreditkarteneinzahlung":
                         case "vorausgenehmigte zahlung":
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             if (ct[11].Contains("PayPal (Europe)"))
                             {
                                 if (decimal.Parse(ct[6]) == decimal.Zero)
@@ -200,7 +200,7 @@ namespace Ralvitix.LogikCS.Konverter
                             break;
                         case "sammelzahlung":
                             buchungssatz.Buchungstext = ct[3];
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             int kreditorEinkaufKontoSammelzahlung = _kontenErmittler.GetKontoMitSpezifischemFallback("KreditorPayPalSammelzahlung", "KreditorPayPalEinkauf", datumParsed, out bool kreditorEinkaufFallbackSammelzahlung);
                             if (decimal.Parse(ct[6]) == decimal.Zero)
                             {
@@ -219,7 +219,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 {
                                     buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                                     buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Darlehen", datumParsed).ToString();
-                                    buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                                    buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                                     buchungssatz.Buchungstext = ct[3] + " (Kredit-Abzahlung)";
                                 }
                                 else
@@ -237,7 +237,7 @@ namespace Ralvitix.LogikCS.Konverter
                         case "mobile zahlung":
                         case "direkte zahlungs-api":
                             buchungssatz.Buchungstext = ct[3];
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             if (decimal.Parse(ct[6]) == decimal.Zero)
                             {
                                 buchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("KreditorPayPalEinkauf", datumParsed).ToString());
@@ -255,7 +255,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 {
                                     buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                                     buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Darlehen", datumParsed).ToString();
-                                    buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                                    buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                                     buchungssatz.Buchungstext = ct[3] + " (Kredit-Abzahlung)";
                                 }
                                 else
@@ -272,14 +272,14 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Währungsumrechnung", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | zugehoeriger Transaktionscode: " + ct[17];
                             break;
                         case "allgemeine anpassung ohne geschäftliche ereignisse":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Zahlungen_ohne_Beleg", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | zugehoeriger Transaktionscode: " + ct[17] + " | Transaktionscode: " + ct[9] + " | Rechnungsnummer: " + ct[16];
                             break;
                         case "allgemeine bankbuchung":
@@ -296,7 +296,7 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.HabenKonto = banktransitKonto.ToString();
                             if (!banktransitFallback)
                                 buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[12] + " " + ct[13];
                             break;
                         case "allgemeine gutschrift":
@@ -308,14 +308,14 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.HabenKonto = banktransitKonto.ToString();
                             if (!banktransitFallback)
                                 buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         case "bankgutschrift auf paypal-konto":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[12] + " " + ct[13];
                             break;
                         case "zahlung per händlerabbuchung mit zahlungsrechnung":
@@ -323,7 +323,7 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("KreditorPayPalEinkauf", datumParsed).ToString());
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = "Zahlung von " + ct[11] + " | " + ct[3] + " | zugehoeriger Transaktionscode: " + ct[17];
                             if (buchungssatz.Betrag < 0)
                             {
@@ -338,14 +338,14 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "rückzahlung":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
 
                             buchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoPayPal", datumParsed).ToString());
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             buchungssatz.Beleg1 = belegRaw;
                             if (gutschriftKuerzel)
@@ -369,34 +369,34 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "allgemeiner kontoausgleich":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("AuszahlungenZahldienstleister", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "handyzahlung":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         case "ebay-auktionszahlung":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoPaypal", datumParsed).ToString());
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         case "einbehaltung für offene autorisierung":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "konfliktgebühr":
@@ -404,7 +404,7 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "guthabeneinbehaltung":
@@ -416,7 +416,7 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3] + " | " + ct[17];
                             break;
                         case "ach-gutschrift":
@@ -424,7 +424,7 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         case "freigabe allgemeiner einbehaltung":
@@ -435,14 +435,14 @@ namespace Ralvitix.LogikCS.Konverter
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         case "ach-überweisung als zahlungsquelle für ausgleich von kontoguthaben":
                             buchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
                             buchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", datumParsed).ToString();
                             buchungssatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_PayPal", datumParsed).ToString();
-                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","));
+                            buchungssatz.Betrag = decimal.Parse(ct[5].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                             buchungssatz.Buchungstext = ct[3];
                             break;
                         default:
@@ -484,7 +484,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 // Beleg1/Beleg2 aus dem fertigen buchungssatz, dort ist der Spaltentausch bereits ausgewertet
                                 buchungUnterkonto.Beleg1 = buchungssatz.Beleg1;
                                 buchungUnterkonto.Beleg2 = buchungssatz.Beleg2;
-                                buchungUnterkonto.Betrag = decimal.Parse(ct[6].Replace(".", ","));
+                                buchungUnterkonto.Betrag = decimal.Parse(ct[6].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
                                 buchungUnterkonto.BelegDatum = buchungssatz.BelegDatum;
                                 buchungUnterkonto.BuchungsDatum = buchungssatz.BuchungsDatum;
                                 buchungUnterkonto.Buchungstext = buchungssatz.Buchungstext + " | Gebühr aus " + ct[9];

@@ -61,7 +61,7 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 							tempListeFuerJustErfolgteResponse2.AddRange(JsonConvert.DeserializeObject<Ralvitix.ModelsCS.Tools.Billbee.BillbeeQuelle.Rootobject>(jsonAntwort).Data);
 							var billbeeReadyForApi = JsonConvert.DeserializeObject<Ralvitix.ModelsCS.Tools.Billbee.BillbeeQuelle.Rootobject>(jsonAntwort);
 
-							orderIds = billbeeReadyForApi.Data.Select(daten => daten.BillBeeOrderId).ToList();
+							orderIds.AddRange(billbeeReadyForApi.Data.Select(daten => daten.BillBeeOrderId));
 
 							if (totalPages == 0)
 							{
@@ -71,7 +71,6 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 							csvWiederholung++;
 						}
 					}
-					Debugger.Break();
 				} 
 				while (csvWiederholung <= totalPages);
 				
@@ -99,21 +98,20 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 					}
 				}
 
-				var belegeErgebnisse = await Task.WhenAll(orderIds.Select(GetKombinierteBelegeAsync));
-				kombinierteBelege.AddRange(belegeErgebnisse.Where(beleg => beleg != null));
+				if (holeBelege)
+				{
+					var belegeErgebnisse = await Task.WhenAll(orderIds.Select(GetKombinierteBelegeAsync));
+					kombinierteBelege.AddRange(belegeErgebnisse);
+				}
 				
-				Debugger.Break();
-
 				var csvExport = JsonConvert.DeserializeObject<List<Ralvitix.ModelsCS.Tools.Billbee.BillbeeKlasseMitDatenUndBelegen.DatenMitBeleg>>(JsonConvert.SerializeObject(tempListeFuerJustErfolgteResponse2.Select((dateneintrag, index) => new
 				{
 					Daten = dateneintrag,
-					Beleg = index < kombinierteBelege.Count ? kombinierteBelege[index] : new Beleg()
+					Beleg = index < kombinierteBelege.Count ? kombinierteBelege[index] ?? new Beleg() : new Beleg()
 				})));
 
 				List<Ralvitix.ModelsCS.Tools.Billbee.Ergebnisliste.KlasseFuerCsvExport> eigeneListe = new();
 				
-				Debugger.Break();
-                
 				//Eigene Liste
 				foreach (var eig in csvExport)
 				{
@@ -163,7 +161,6 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 					}
 				}
 		
-				Debugger.Break();
 				return eigeneListe;
 			}
 

@@ -387,7 +387,10 @@ namespace Ralvitix.LogikCS.RalvitixApi
         /// <returns>Zählerthemendaten</returns>
         public async Task<List<ZaehlerThema>?> GetZaehlerThemen(long? id = null, long? firmenId = null)
         {
-            string url = ApiUrl + $"GetZaehlerThemen";
+            Uri uri = new Uri(ApiUrl + $"GetZaehlerThemen");
+            if (id != null) uri = AddQuery(uri, "id", id);
+            if (firmenId != null) uri = AddQuery(uri, "firmenId", firmenId);
+            string url = uri.ToString();
 
             using var client = InnerGetHttpClient(url);
             client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", this.ApiTokenReturn.Token);

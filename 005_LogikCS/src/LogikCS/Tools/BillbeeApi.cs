@@ -69,7 +69,7 @@ namespace Ralvitix.LogikCS.Tools
                             if (seitenGesamtRechnungen == 0) seitenGesamtRechnungen = seitenAnzahl;
                             benoetigteBestellungen.AddRange(eintraege);
                         }
-                        catch (OperationCanceledException) { break; }
+                        catch (OperationCanceledException) when (AbbruchToken.IsCancellationRequested) { break; }
                         catch (HttpRequestException) when (AbbruchToken.IsCancellationRequested) { break; }
                         aktuelleSeite++;
                     }
@@ -173,7 +173,7 @@ namespace Ralvitix.LogikCS.Tools
             string invoiceUrl)
         {
             HttpResponseMessage antwort = await SendeMitRetryAsync(client, () => new HttpRequestMessage(HttpMethod.Get, invoiceUrl));
-            if (!antwort.IsSuccessStatusCode) return (0, new List<(long, JToken)>());
+            antwort.EnsureSuccessStatusCode();
 
             string jsonAntwort = await antwort.Content.ReadAsStringAsync();
             Pagination seite = JsonConvert.DeserializeObject<Pagination>(jsonAntwort);

@@ -76,8 +76,13 @@ namespace Ralvitix.LogikCS.Tools
                     request.Content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("application/json");
 
                     var response = await httpClient.SendAsync(request).ConfigureAwait(false);
-                    JObject obj = (JObject)JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
-                    return JsonConvert.DeserializeObject<List<Ralvitix.ModelsCS.KanBoard.User>>(obj["result"].ToString());
+                    if (!response.IsSuccessStatusCode)
+                        return null;
+                    JObject obj = JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result) as JObject;
+                    var result = obj?["result"];
+                    if (result == null || result.Type != JTokenType.Array)
+                        return null;
+                    return JsonConvert.DeserializeObject<List<Ralvitix.ModelsCS.KanBoard.User>>(result.ToString());
                 }
             }
         }
@@ -101,6 +106,8 @@ namespace Ralvitix.LogikCS.Tools
                     if (response.IsSuccessStatusCode)
                     {
                         JObject obj = (JObject)JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
+                        if (obj?["result"]?.Type != JTokenType.Array)
+                            return null;
                         var projekte = JsonConvert.DeserializeObject<List<Projekt>>(obj["result"].ToString());
                         projekte.ForEach(delegate (Projekt projekt)
                         {
@@ -126,6 +133,8 @@ namespace Ralvitix.LogikCS.Tools
                     request.Content.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("application/json");
 
                     var response = await httpClient.SendAsync(request).ConfigureAwait(false);
+                    if (!response.IsSuccessStatusCode)
+                        return null;
                     JObject obj = (JObject)JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
                     var result = obj["result"];
                     if (result != null && result.Count() > 0)
@@ -163,6 +172,8 @@ namespace Ralvitix.LogikCS.Tools
                     if (response.IsSuccessStatusCode)
                     {
                         JObject obj = (JObject)JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
+                        if (obj?["result"]?.Type != JTokenType.Array)
+                            return null;
                         return JsonConvert.DeserializeObject<List<Spalte>>(obj["result"].ToString());
                     }
                     else

@@ -25,7 +25,7 @@ public class AbrufAnbieterTests
             "captures": [
               { "payment_reference": "P1", "capture_id": "C1", "fees_tax_amount": 1.50, "orders": [{ "created_at": "2025-03-03T10:00:00Z", "order_reference": "O1" }] },
               { "payment_reference": "P0", "capture_id": "C0", "fees_tax_amount": 9, "orders": [{ "created_at": "2025-01-20T10:00:00Z", "order_reference": "O0" }] },
-              { "payment_reference": "P3", "capture_id": "C2", "fees_tax_amount": 0.80, "orders": [{ "created_at": "2025-03-28T10:00:00Z", "order_reference": "O2" }, { "created_at": "2025-04-01T10:00:00Z", "order_reference": "O3" }] }],
+              { "payment_reference": "P3", "capture_id": "C2", "fees_tax_amount": 0.80, "orders": [{ "created_at": "2025-03-28T10:00:00Z", "order_reference": "O2" }, { "created_at": "2025-03-29T10:00:00Z", "order_reference": "O4" }, { "created_at": "2025-04-01T10:00:00Z", "order_reference": "O3" }] }],
             "orders": [
               { "order_id": "O1", "created_at": "2025-03-03T10:00:00Z", "merchant_reference1": "B-1", "klarna_reference": "KR1", "captured_amount": 11900, "refunded_amount": 0, "status": "CAPTURED", "purchase_currency": "EUR", "purchase_country": "DE",
                 "captures": [{ "capture_id": "C1", "captured_at": "2025-03-04T08:00:00Z", "order_lines": [{ "quantity": 1, "unit_price": 11900, "total_amount": 11900, "tax_rate": 1900, "total_tax_amount": 1900 }] }] },
@@ -59,6 +59,7 @@ public class AbrufAnbieterTests
         Assert.Equal(new[] { "B-1", "B-2" }, klarnaZeilen.Select(z => z.Bestellnummer).Order());
         var k1 = klarnaZeilen.Single(z => z.Bestellnummer == "B-1");
         Assert.Equal((119.00m, 1.50m, 19, "C1"), (k1.BetragErfasst, k1.Gebuehr, k1.UstSatz1, k1.Erfasst));
+        Assert.Equal(0.80m, klarnaZeilen.Single(z => z.Bestellnummer == "B-2").Gebuehr);
 
         var mollie = new MollieApi();
         var cfgMollie = new ApiClientKonfiguration { ApiBaseUrl = a.Url + "/mollie", ApiKey = "test_mk" };

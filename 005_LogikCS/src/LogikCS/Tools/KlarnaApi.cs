@@ -289,6 +289,7 @@ namespace Ralvitix.LogikCS.Tools
 
                         var orders = capture["orders"] as JArray;
                         if (orders == null) continue;
+                        bool gebuehrErfasst = false;
                         foreach (var order in orders)
                         {
                             // Klarna-Datumsfelder: jjjj-mm-tt oder jjjj-mm-ttThh:mm:ssZ → normalisiert vergleichen
@@ -302,9 +303,10 @@ namespace Ralvitix.LogikCS.Tools
                                 if (!string.IsNullOrEmpty(referenz))
                                     orderIds.Add(referenz);
 
-                                if (!string.IsNullOrEmpty(captureId) && gebuehrCapture != 0)
+                                if (!gebuehrErfasst && !string.IsNullOrEmpty(captureId) && gebuehrCapture != 0)
                                 {
                                     gebuehrenProCaptureId[captureId] = gebuehrenProCaptureId.TryGetValue(captureId, out var bisherige) ? bisherige + gebuehrCapture : gebuehrCapture;
+                                    gebuehrErfasst = true;
                                 }
                             }
                         }

@@ -97,7 +97,7 @@ namespace Ralvitix.LogikCS.Tools
                     utcDatum = DateTime.SpecifyKind(utcDatum, DateTimeKind.Utc);
                 DateTime datum = utcDatum.ToLocalTime();
                 Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.PaypalZahlungen d = new Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.PaypalZahlungen {
-                    Netto = detail.TransaktionsInfo.transaction_amount == null ? 0 : detail.TransaktionsInfo.transaction_amount.Transaktionsbetrag,
+                    Netto = (detail.TransaktionsInfo.transaction_amount == null ? 0 : detail.TransaktionsInfo.transaction_amount.Transaktionsbetrag) + (detail.TransaktionsInfo.fee_amount == null ? 0 : detail.TransaktionsInfo.fee_amount.Entgelt),
                     Datum = datum.ToString("dd.MM.yyyy", System.Globalization.CultureInfo.GetCultureInfo("de-DE")),
                         Uhrzeit = datum,
                         Zeitzone = "Europe/Berlin",

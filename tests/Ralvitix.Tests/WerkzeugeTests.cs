@@ -130,12 +130,14 @@ public sealed class SftpTests : IClassFixture<SftpServer>, IDisposable
 		File.WriteAllText(Path.Combine(quelle, "a.csv"), "1;2");
 		File.WriteAllText(Path.Combine(quelle, "b.csv"), "3;4");
 		Directory.CreateDirectory(Path.Combine(quelle, "unterordner"));
+		File.WriteAllText(Path.Combine(kopie, "a.csv"), "alte, laengere Fassung");
 
 		using var q = SftpHelfer.CreateSftpClient("127.0.0.1", _server.Benutzer, _server.Schluessel, (long)_server.Port);
 		using var z = SftpHelfer.CreateSftpClient("127.0.0.1", _server.Benutzer, _server.SchluesselMitPassphrase, SftpServer.Passphrase, _server.Port);
 
 		Assert.True(await SftpHelfer.FilesKopieren(q, z, quelle + "/", kopie + "/"));
 		Assert.Equal(new[] { "a.csv", "b.csv" }, Directory.GetFiles(kopie).Select(Path.GetFileName).Order());
+		Assert.Equal("1;2", File.ReadAllText(Path.Combine(kopie, "a.csv")));
 		Assert.Equal(2, Directory.GetFiles(quelle).Length);
 
 		Assert.True(await SftpHelfer.FilesVerschieben(q, z, quelle + "/", ziel + "/"));

@@ -204,7 +204,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             // Datei-Stream von Quelle öffnen
             using (SftpFileStream sourceStream = sourceClient.OpenRead(sourcePath))
-            using (SftpFileStream targetStream = targetClient.OpenWrite(targetPath))
+            using (SftpFileStream targetStream = targetClient.Open(targetPath, FileMode.Create, FileAccess.Write))
             {
                 // CopyTo asynchron durchführen
                 await sourceStream.CopyToAsync(targetStream);

@@ -191,6 +191,9 @@ public sealed class DateiWerkzeugeTests : IDisposable
 	public void Zip_Fehlerfaelle()
 	{
 		Assert.False(ZipTools.ZipAnlegen(Path.Combine(_ordner, "f.zip"), new[] { Path.Combine(_ordner, "fehlt.csv") }, false));
+		string bleibt = Datei("bleibt.csv");
+		Assert.False(ZipTools.ZipAnlegen(Path.Combine(_ordner, "g.zip"), new[] { bleibt, Path.Combine(_ordner, "fehlt.csv") }));
+		Assert.True(File.Exists(bleibt));
 		Assert.False(ZipTools.ZipAnlegen(Path.Combine(_ordner, "leer.zip"), Array.Empty<string>()));
 
 		string zwei = Path.Combine(_ordner, "zwei.zip");

@@ -50,7 +50,12 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         foreach (ZipArchiveEntry z in archive.Entries)
                         {
-                            z.ExtractToFile(ausgabeVerzeichnis + z.Name, true);
+                            string ziel = Path.GetFullPath(Path.Combine(ausgabeVerzeichnis, z.FullName));
+                            if (!ziel.StartsWith(Path.GetFullPath(ausgabeVerzeichnis), StringComparison.Ordinal))
+                                throw new IOException("Eintrag liegt außerhalb des Ausgabeverzeichnisses: " + z.FullName);
+                            Directory.CreateDirectory(Path.GetDirectoryName(ziel));
+                            if (z.Name.Length > 0)
+                                z.ExtractToFile(ziel, true);
                         }
                         archive.Dispose();
                     }
@@ -81,7 +86,12 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         foreach (ZipArchiveEntry z in archive.Entries)
                         {
-                            z.ExtractToFile(ausgabeVerzeichnis + z.Name, true);
+                            string ziel = Path.GetFullPath(Path.Combine(ausgabeVerzeichnis, z.FullName));
+                            if (!ziel.StartsWith(Path.GetFullPath(ausgabeVerzeichnis), StringComparison.Ordinal))
+                                throw new IOException("Eintrag liegt außerhalb des Ausgabeverzeichnisses: " + z.FullName);
+                            Directory.CreateDirectory(Path.GetDirectoryName(ziel));
+                            if (z.Name.Length > 0)
+                                z.ExtractToFile(ziel, true);
                         }
                         archive.Dispose();
                     }
@@ -100,9 +110,11 @@ namespace Ralvitix.LogikCS.Tools
                 return 0;
             if (!ausgabeVerzeichnis.EndsWith(Path.DirectorySeparatorChar))
                 ausgabeVerzeichnis = ausgabeVerzeichnis + Path.DirectorySeparatorChar;
+            List<FileInfo> vorher = OrdnerUndDateien.GetFileInfosFromFolder(ausgabeVerzeichnis);
             ZipFile.ExtractToDirectory(zipArchiv, ausgabeVerzeichnis);
 
             List<FileInfo> fi = OrdnerUndDateien.GetFileInfosFromFolder(ausgabeVerzeichnis);
+            fi = fi.Where(x => !vorher.Any(v => v.FullName == x.FullName)).ToList();
 
             if (fi.Where(x => x.Extension == ".zip").Count() > 0)
             {
@@ -166,11 +178,6 @@ namespace Ralvitix.LogikCS.Tools
             }
             catch (Exception)
             {
-                if (dateienLoeschen)
-                {
-                    foreach (string datei in dateiListe)
-                        File.Delete(datei);
-                }
                 return false;
             }
             if (dateienLoeschen)

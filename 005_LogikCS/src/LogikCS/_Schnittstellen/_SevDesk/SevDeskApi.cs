@@ -113,7 +113,7 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         var fehlerInhalt = await antwort.Content.ReadAsStringAsync().ConfigureAwait(false);
                         Console.WriteLine($"SevDesk GET /Invoice Fehler {(int)antwort.StatusCode}: {fehlerInhalt}");
-                        break;
+                        throw new HttpRequestException($"SevDesk GET /Invoice Fehler {(int)antwort.StatusCode}: {fehlerInhalt}");
                     }
 
                     var inhaltString = await antwort.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -221,7 +221,7 @@ namespace Ralvitix.LogikCS.Tools
                     {
                         var fehlerInhalt = await antwort.Content.ReadAsStringAsync().ConfigureAwait(false);
                         Console.WriteLine($"SevDesk GET /CheckAccountTransaction Fehler {(int)antwort.StatusCode}: {fehlerInhalt}");
-                        break;
+                        throw new HttpRequestException($"SevDesk GET /CheckAccountTransaction Fehler {(int)antwort.StatusCode}: {fehlerInhalt}");
                     }
 
                     var inhaltString = await antwort.Content.ReadAsStringAsync().ConfigureAwait(false);

@@ -85,7 +85,7 @@ public class Finanzbuchhaltungen : Connect
         int zeile = 0;
         int zeilennr = 0;
         string feldname = string.Empty;
-        if (string.IsNullOrEmpty(ConfigPath.Trim()))
+        if (string.IsNullOrWhiteSpace(ConfigPath))
         {
             ConfigPath = @"\\fileserver.example\Addison$\AConnect\Config\ReweImport_Pers.cfg";
         }
@@ -195,7 +195,7 @@ public class Finanzbuchhaltungen : Connect
 
                 string feldname = string.Empty;
                 int zeilennr = 0;
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 var start = imp.get_StartImport(Conversions.ToInteger(mand.m_MandantenNr), pfadSpeicher);
                 var fehler = imp.get_FirstErrorDescription(ref feldname, ref zeilennr);
                 if (fehler is not null)
@@ -211,7 +211,8 @@ public class Finanzbuchhaltungen : Connect
                     }
 
                     fehler = imp.get_NextErrorDescription(ref feldname, ref zeilennr);
-                    AddisonImportMeldungen.Insert(0, fehler);
+                    if (!string.IsNullOrEmpty(fehler))
+                        AddisonImportMeldungen.Insert(0, fehler);
                     while (!string.IsNullOrEmpty(fehler))
                     {
                         if (fehler.Contains("Fehler"))
@@ -224,11 +225,11 @@ public class Finanzbuchhaltungen : Connect
                         }
 
                         fehler = imp.get_NextErrorDescription(ref feldname, ref zeilennr);
-                        if (fehler.Length > 0)
+                        if (!string.IsNullOrEmpty(fehler))
                             AddisonImportMeldungen.Insert(0, fehler);
                     }
                 }
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
 
                 ImportCounter = imp.AnzahlImportierteBuchungen;
             }
@@ -287,7 +288,7 @@ public class Finanzbuchhaltungen : Connect
                     var att = atts.SingleOrDefault();
                     if (att != null)
                     {
-                        content = content + "\"" + prop.GetValue(line, null).ToString() + "\"~";
+                        content = content + "\"" + prop.GetValue(line, null)?.ToString() + "\"~";
                     }
                 }
                 builder.AppendLine(content.Substring(0, content.Length - 1));

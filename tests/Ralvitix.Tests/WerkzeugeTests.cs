@@ -360,7 +360,7 @@ public sealed class SteuerlogikTests
 	[Fact]
 	public void Erloeskonto_bei_OSS_mit_Steuersatz_des_Lieferlands()
 	{
-		Land fr = Land("fr", true, 8331, 4331), de = Land("de", true), pl = Land("pl", true, 8332, 4332);
+		Land fr = Land("fr", true, 8331, 4331), de = Land("de", true), pl = Land("pl", true, 8332, 4332, voll: 23m);
 
 		var ausDe = OssFaelle.Kontoermitteln(fr, de, Geschaeftsvorfall.OssAusDeutschland, Mandant(4), Steuersatz.Voll, "", Tag);
 		Assert.Equal(("4331", "43de", "240", "FR", "20"), (ausDe.Konto, ausDe.Unterkonto, ausDe.Steuerschlüssel, ausDe.Lieferland, ausDe.Lieferland_Steuer));
@@ -369,9 +369,12 @@ public sealed class SteuerlogikTests
 
 		var nachDe = OssFaelle.Kontoermitteln(de, pl, Geschaeftsvorfall.OssNachDeutschland, Mandant(3), Steuersatz.Voll, "", Tag);
 		Assert.Equal(("285", "DE", "PL"), (nachDe.Steuerschlüssel, nachDe.Lieferland, nachDe.VersendeLand));
+		Assert.Equal("23", nachDe.VersendeLand_Steuer);
 
 		var euAusland = OssFaelle.Kontoermitteln(fr, pl, Geschaeftsvorfall.OssEuAusland, Mandant(3), Steuersatz.Keine, "", Tag);
 		Assert.Equal(("8331", "83pl", "241", "0", "0"), (euAusland.Konto, euAusland.Unterkonto, euAusland.Steuerschlüssel, euAusland.Lieferland_Steuer, euAusland.VersendeLand_Steuer));
+		var euAuslandVoll = OssFaelle.Kontoermitteln(fr, pl, Geschaeftsvorfall.OssEuAusland, Mandant(3), Steuersatz.Voll, "", Tag);
+		Assert.Equal(("20", "23"), (euAuslandVoll.Lieferland_Steuer, euAuslandVoll.VersendeLand_Steuer));
 
 		var lokal = OssFaelle.Kontoermitteln(fr, fr, Geschaeftsvorfall.AuslandLokal, Mandant(3), Steuersatz.Voll, "", Tag);
 		Assert.Equal(("8320", "8331", "10", "FR"), (lokal.Konto, lokal.Unterkonto, lokal.Steuerschlüssel, lokal.MOSSEULAND_ISO));

@@ -405,15 +405,15 @@ namespace Ralvitix.LogikCS.Tools
                             {
                                 if (steuersatz2 == Steuersatz.Ermaessigt)
                                 {
-                                    erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
+                                    erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
                                 }
                                 else if (steuersatz2 == Steuersatz.Reduziert)
                                 {
-                                    erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
+                                    erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
                                 }
                                 else if (steuersatz2 == Steuersatz.Reduziert2)
                                 {
-                                    erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb1.ToString();
+                                    erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb1.ToString();
                                 }
                                 else if (steuersatz2 == Steuersatz.Keine)
                                 {
@@ -422,7 +422,7 @@ namespace Ralvitix.LogikCS.Tools
                             }
                             else
                             {
-                                erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().voll.ToString();
+                                erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().voll.ToString();
                             }
                             erlöskonto.MOSSEULAND_ISO = string.Empty;
                         }
@@ -543,15 +543,15 @@ namespace Ralvitix.LogikCS.Tools
                                     {
                                         if (steuersatz5 == Steuersatz.Ermaessigt)
                                         {
-                                            erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
+                                            erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
                                         }
                                         else if (steuersatz5 == Steuersatz.Reduziert)
                                         {
-                                            erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
+                                            erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb2.ToString();
                                         }
                                         else if (steuersatz5 == Steuersatz.Reduziert2)
                                         {
-                                            erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb1.ToString();
+                                            erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().halb1.ToString();
                                         }
                                         else if (steuersatz5 == Steuersatz.Keine)
                                         {
@@ -560,7 +560,7 @@ namespace Ralvitix.LogikCS.Tools
                                     }
                                     else
                                     {
-                                        erlöskonto.VersendeLand_Steuer = Lieferland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().voll.ToString();
+                                        erlöskonto.VersendeLand_Steuer = Versandland.LaenderSteuersaetze.Where((LaenderSteuersaetze x) => x.DatumBis >= Leistungsdatum && x.DatumVon <= Leistungsdatum).FirstOrDefault().voll.ToString();
                                     }
                                     erlöskonto.MOSSEULAND_ISO = string.Empty;
                                 }

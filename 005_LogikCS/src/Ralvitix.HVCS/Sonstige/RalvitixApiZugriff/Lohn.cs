@@ -262,6 +262,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     LastError.Message = result.Content.ReadAsStringAsync().Result;
                     LastError.StatusCode = (decimal)result.StatusCode;
+                    return default(long);
                 }
                 return long.Parse(result.Content.ReadAsStringAsync().Result);
             }

@@ -108,7 +108,7 @@ namespace Ralvitix.LogikCS.Addison
                 }
             }
 
-            listSaetze.OrderBy(x => x.m_KontoNr);
+            listSaetze = listSaetze.OrderBy(x => Conversions.ToLong(x.m_KontoNr)).ToList();
 
 
 
@@ -458,7 +458,7 @@ namespace Ralvitix.LogikCS.Addison
                         }
                     }
 
-                    Debugger.Break();
+                    if (Debugger.IsAttached) Debugger.Break();
                 }
             }
             else
@@ -744,6 +744,7 @@ namespace Ralvitix.LogikCS.Addison
             foreach (RwFibuKonto fibuKonto in listeFibuKonten)
             {
                 int aktuelleKontoNummer = int.Parse(Conversions.ToString(fibuKonto.m_KontoNr));
+                if (aktuelleKontoNummer < letzteKontoNummer) continue;
                 if (letzteKontoNummer == aktuelleKontoNummer)
                 {
                     letzteKontoNummer = Conversions.ToInteger(Operators.AddObject(fibuKonto.m_KontoNr, 1));

@@ -241,8 +241,8 @@ public class KonverterTests
 		using var u = new Umgebung(Konten(("Bank_AmazonDE", 1830), ("sollKontoAmazon", 10100), ("Amazonbank", 1831)));
 		// Bestellung: Gebühren an "Gebühren", Umsatz gegen Debitor Amazon; Übertrag an Banktransit (Vorspann vor der Kopfzeile wird übersprungen)
 		Assert.Equal(new[] { "7,49|H|1830|6855||0304|303-1", "49,90|H|10100|1830||0304|303-1", "42,41|H|1830|1460||0404|ABR-1" }, Lauf(u, "amazon.csv", p => new AmazonTransaktion(p)));
-		// alte Abrechnung (Typ in Spalte 3): Gebühren- und Umsatzteil je Bestellung, Servicegebühr
-		Assert.Equal(new[] { "3,00|H|1831|6855||0504|304-1", "20,00|S|1831|6855||0504|304-1", "39,00|H|1831|6855||0604|ABR-2" }, Lauf(u, "amazon_be.csv", p => new AmazonTransaktionBE(p)));
+		// alte Abrechnung (Typ in Spalte 3): Gebühren- und Umsatzteil je Bestellung, Servicegebühr, Übertrag
+		Assert.Equal(new[] { "3,00|H|1831|6855||0504|304-1", "20,00|S|1831|6855||0504|304-1", "39,00|H|1831|6855||0604|ABR-2", "17,00|H|1831|1460||0704|ABR-2" }, Lauf(u, "amazon_be.csv", p => new AmazonTransaktionBE(p)));
 	}
 
 	[Fact]

@@ -78,26 +78,26 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze1.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
                             saetze1.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze1.Beleg1 = currentRow[3];
-                            saetze1.Betrag = decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[15].Replace(@".", ",")) + decimal.Parse(currentRow[18].Replace(@".", ",")) + decimal.Parse(currentRow[19].Replace(@".", ","));
+                            saetze1.Betrag = decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[15].Replace(@".", ",")) + decimal.Parse(currentRow[18].Replace(@".", ",")) + decimal.Parse(currentRow[19].Replace(@".", ","));
                             saetze1.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze1.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze1.Buchungstext = "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + "  Beschreibung: " + currentRow[5];
                             break;
 
-                        case "TRANSFER":
-                        case "ÜBERTRAG":
-                        case "TRANSFERT":
-                        case "TRASFERIMENTO":
+                        case "transfer":
+                        case "übertrag":
+                        case "transfert":
+                        case "trasferimento":
                         case "TERUGBETALING":
-                        case "PRZELEW":
-                        case "ÖVERFÖRING":
-                        case "Transferir":
-                        case "Overboeking":
-                        case "Verbindlichkeit":
-                        case "Transférer":
-                        case "Saldo negativo":
+                        case "przelew":
+                        case "överföring":
+                        case "transferir":
+                        case "overboeking":
+                        case "verbindlichkeit":
+                        case "transférer":
+                        case "saldo negativo":
                         case "solde négatif":
-                        case "Saldo descubierto":
+                        case "saldo descubierto":
 
                             saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
                             saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Geldtransit", valutaDatum).ToString();
@@ -113,7 +113,7 @@ namespace Ralvitix.LogikCS.Konverter
                         case "versand durch amazon lagergebühr":
                         case "tarifas de inventario de logística de amazon":
                         case "frais de stock expédié par amazon":
-                        case "costo di stoccaggio logistica di ama,zon":
+                        case "costo di stoccaggio logistica di amazon":
                         case "fba — opłata za zapasy":
                         case "frais de transaction expédié par amazon":
 
@@ -152,6 +152,7 @@ namespace Ralvitix.LogikCS.Konverter
                             saetze.Beleg1 = currentRow[1];
                             saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
                             saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
                             saetze.Buchungstext = "Transaktionsgebühren für Versand durch Amazon Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
                             break;
 

@@ -300,6 +300,7 @@ namespace Ralvitix.LogikCS.Konverter
                         case "erstattung durch rückbuchung":
                         case "zwrot kosztów":
                         case "reembolso":
+                        case "terugbetaling":
                         case "a-bis-z-garantieantrag":
                         case "order":
                         case "bestellung":
@@ -372,7 +373,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 return;
                             }
 
-                            BuchungsSaetzeBS.Add(BS1);
+                            if (_format.FeldGebuehren > 0) BuchungsSaetzeBS.Add(BS1);
                             BuchungsSaetzeBS.Add(BS2);
                             break;
 
@@ -382,7 +383,6 @@ namespace Ralvitix.LogikCS.Konverter
                         case "übertrag":
                         case "transfert":
                         case "trasferimento":
-                        case "terugbetaling":
                         case "przelew":
                         case "överföring":
                         case "transferir":

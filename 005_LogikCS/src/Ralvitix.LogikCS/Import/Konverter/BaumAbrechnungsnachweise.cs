@@ -67,7 +67,7 @@ namespace Ralvitix.LogikCS.Konverter
                 while (!csvparser.EndOfData)
                 {
                     string[] feld = csvparser.ReadFields() ?? Array.Empty<string>();
-                    if (feld.Length < 7) continue; // Unvollständige Zeile
+                    if (feld.Length < 6) continue; // Unvollständige Zeile
 
                     string datum = feld[0]?.Trim() ?? string.Empty; // Belegdatum
                     string nrRaw = feld[1]?.Trim() ?? string.Empty; // Abrechnungsnummer (Rohwert)

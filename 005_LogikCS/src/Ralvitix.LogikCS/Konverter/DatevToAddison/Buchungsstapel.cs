@@ -120,7 +120,7 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
                             }
                         }
                     }
-                    else if (pdfFiles.Where(x => x.Contains(satz.Beleg1)).Count() > 0)
+                    else if (!string.IsNullOrEmpty(satz.Beleg1) && pdfFiles.Where(x => x.Contains(satz.Beleg1)).Count() > 0)
                     {
                         satz.BelegName = Path.GetFileName(pdfFiles.Where(x => x.Contains(satz.Beleg1)).FirstOrDefault());
                     }

@@ -88,7 +88,7 @@ namespace Ralvitix.LogikCS.Konverter
         // Datum: yyyyMMdd  |  Zahl/Betrag: Punkt-Dezimal ("1094.00")  |  Integer: plain
         internal static ImportFormate.KeyloopKunden ParseLine(string line)
         {
-            if (string.IsNullOrWhiteSpace(line) || line.ToUpper().StartsWith("SLCOMPANY")) return null;
+            if (string.IsNullOrWhiteSpace(line) || line.Replace("\"", string.Empty).ToUpper().StartsWith("SLCOMPANY")) return null;
             var fields = line.Replace("\"", string.Empty).Split(new[] { '|' });
             if (fields.Length < 130) throw new FormatException($"Die Zeile hat nicht die erwartete Anzahl an Feldern für KeyloopKunden. Erwartet: 130, Vorhanden: {fields.Length}\nZeile:\n{line}");
             var result = new ImportFormate.KeyloopKunden

@@ -39,8 +39,8 @@ namespace Ralvitix.LogikCS.Konverter
                 var currentLine = tfp.ReadFields();
 
                 string booking = currentLine.Length > 0 ? currentLine[0]?.Trim() ?? string.Empty : string.Empty;
-                string bookingtime = currentLine.Length > 0 ? currentLine[1]?.Trim() ?? string.Empty : string.Empty;
-                string lfdate = currentLine.Length > 0 ? currentLine[2]?.Trim() ?? string.Empty : string.Empty;
+                string bookingtime = currentLine.Length > 1 ? currentLine[1]?.Trim() ?? string.Empty : string.Empty;
+                string lfdate = currentLine.Length > 2 ? currentLine[2]?.Trim() ?? string.Empty : string.Empty;
                 decimal feeIncVat = currentLine.Length > 33 ? currentLine[33].TryParse(",") : decimal.Zero;
 
                 bool istDatum = false;
@@ -72,6 +72,7 @@ namespace Ralvitix.LogikCS.Konverter
                     zahlung.Beleg1 = currentLine.Length > 3 ? currentLine[3] : string.Empty;
 
                 // --- Gebühren ---
+                gebFee.BelegDatum = buchDatum2.ToString("dd.MM.yyyy");
                 gebFee.BuchungsDatum = buchDatum2.ToString("dd.MM.yyyy");
                 gebFee.Waehrung = currentLine[16];
                 gebFee.Buchungstext = $"Kunde: {currentLine[27]}, Gebühren Klarna, Transaktions - Id: {currentLine[4]}";

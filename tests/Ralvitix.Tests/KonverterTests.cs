@@ -213,10 +213,10 @@ public class KonverterTests
 		Assert.Equal(new[] { "119,00|S|10010|1367|3|0403|4711", "119,00|H|8400|1367||0403|4711" }, Lauf(u, "keyloop_buchungen.csv", p => new KeyloopBuchungen(p)));
 		// Klinik OS: steuerfrei / 19 % aus Netto und Steuer, Angebote nicht gebucht; Abrechnung der Verrechnungsstelle aufgeteilt
 		Assert.Equal(new[] { "200,00|S|10090|4185|1|1703|R-1", "119,00|S|10090|4401|3|1803|R-2" }, Lauf(u, "klinikos_rechnungen.csv", p => new KlinikOSRechnungen(p)));
-		Assert.Equal(new[] { "926,20|S|1823|1824|1|1503|A-1", "1000,00|S|1824|4185|1|1503|A-1", "50,00|S|4730|1824|1|1503|A-1", "23,80|S|6857|1824|9|1503|A-1" },
+		Assert.Equal(new[] { "926,20|S|1823|1824|1|1503|A-1", "1000,00|S|1824|4185|1|1503|A-1", "50,00|S|4730|1824|1|1503|A-1", "23,80|S|6857|1824|9|1503|A-1", "1500,00|S|1823|1824|1|1603|A-2", "1500,00|S|1824|4185|1|1603|A-2" },
 			Lauf(u, "klinikos_verrechnung.csv", p => new KlinikOSVerrechnungsstelle(p)));
 		// Baum: Nachweise vor 2026 bleiben liegen
-		Assert.Equal(new[] { "1500,00|S|1825|1826||1501|2026/01", "20,00|H|1825|1827||1501|2026/01", "35,70|S|1825|6858||1501|2026/01" }, Lauf(u, "baum.csv", p => new BaumAbrechnungsnachweise(p)));
+		Assert.Equal(new[] { "1500,00|S|1825|1826||1501|2026/01", "20,00|H|1825|1827||1501|2026/01", "35,70|S|1825|6858||1501|2026/01", "1500,00|S|1825|1826||3101|2026/02" }, Lauf(u, "baum.csv", p => new BaumAbrechnungsnachweise(p)));
 		// MileTor: Konten aus der Datei, Storno mit umgekehrtem Vorzeichen
 		Assert.Equal(new[] { "238,00|S|10010|8400||1903|MT-1", "238,00|H|10010|8400||2003|MT-1" }, Lauf(u, "miletor_buchungen.csv", p => new MileTorBuchungen(p)));
 		Assert.Equal(new[] { "45,50|H|70010|4760||2103|PR-1" }, Lauf(u, "miletor_provisionen.csv", p => new MileTorProvisionen(p)));

@@ -113,6 +113,10 @@ public class KlinikOSVerrechnungsstelle : DatevBase, IReaderBase
         {
             bereinigt = bereinigt.Replace(",", ".");
         }
+        else if (bereinigt.Contains(".") && bereinigt.Split('.').Skip(1).All(t => t.Length == 3))
+        {
+            bereinigt = bereinigt.Replace(".", string.Empty);
+        }
 
         return decimal.TryParse(bereinigt, NumberStyles.Number, CultureInfo.InvariantCulture, out var betrag) ? betrag : decimal.Zero;
     }

@@ -204,6 +204,8 @@ namespace Ralvitix.LogikCS.Konverter
                 bereinigt = bereinigt.Replace(".", string.Empty).Replace(",", ".");
             else if (bereinigt.Contains(","))
                 bereinigt = bereinigt.Replace(",", ".");
+            else if (bereinigt.Contains(".") && bereinigt.Split('.').Skip(1).All(t => t.Length == 3))
+                bereinigt = bereinigt.Replace(".", string.Empty);
 
             decimal result;
             return decimal.TryParse(bereinigt,

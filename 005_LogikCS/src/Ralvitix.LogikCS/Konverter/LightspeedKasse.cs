@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Ralvitix.DataCS.ZALLABEX_GLOBAL_API;
 using Ralvitix.LogikCS.Tools;
@@ -92,7 +93,7 @@ public class LightspeedKasse : DatevBase, IReaderBase
                 HabenKonto = habenKonto,
                 Beleg1 = zeile[7],
                 Beleg2 = zeile[8],
-                Betrag = decimal.Parse(zeile[9].Replace(".", ",")),
+                Betrag = decimal.Parse(zeile[9].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE")),
                 BelegDatum = zeile[1],
                 Buchungstext = "Anzahl der Transaktionen " + zeile[6] + " | partnerReference " + zeile[2]
             };
@@ -102,7 +103,7 @@ public class LightspeedKasse : DatevBase, IReaderBase
                 HabenKonto = sollKonto,
                 Beleg1 = zeile[7],
                 Beleg2 = zeile[8],
-                Betrag = decimal.Parse(zeile[10].Replace(".", ",")),
+                Betrag = decimal.Parse(zeile[10].Replace(".", ","), CultureInfo.GetCultureInfo("de-DE")),
                 BelegDatum = zeile[1],
                 Buchungstext = "Anzahl der Transaktionen " + zeile[6] + " | partnerReference " + zeile[2]
             };

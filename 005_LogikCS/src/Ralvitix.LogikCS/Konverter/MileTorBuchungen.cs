@@ -70,7 +70,8 @@ namespace Ralvitix.LogikCS.Konverter
                     buchung.Leistungsdatum = datumLeistung.ToString("ddMMyyyy");
                     buchung.Belegdatum = datumBeleg.ToString("ddMM");
 
-                    buchung.Faelligkeit = DatumsTools.TryParse(fields[15], "de").ToString("ddMMyyyy");
+                    DateTime datumFaelligkeit = DatumsTools.TryParse(fields[15], "de");
+                    buchung.Faelligkeit = datumFaelligkeit == DateTime.MinValue ? string.Empty : datumFaelligkeit.ToString("ddMMyyyy");
                     buchung.Belegfeld1 = fields[4];
                     buchung.Belegfeld2 = fields[18];
                     buchung.Buchungstext = fields[19].Trim().ToLower() == "x" ? "STORNO " + fields[13] : fields[13];

@@ -33,7 +33,7 @@ namespace Ralvitix.LogikCS.Konverter
         /// <summary>
         /// Konvertiert Währungswerte zu Decimal.
         /// <para>Ist ein Komma vorhanden, wird der Wert als deutsche Formatierung konvertiert.</para>
-        /// <para>Sonst wird der Punkt durch ein Komma ersetzt und der Wert mit der aktuellen Kultur konvertiert.</para>
+        /// <para>Sonst wird der Punkt durch ein Komma ersetzt und der Wert als deutsche Formatierung konvertiert.</para>
         /// </summary>
         /// <param name="wert"></param>
         /// <returns></returns>
@@ -45,7 +45,7 @@ namespace Ralvitix.LogikCS.Konverter
             }
             else
             {
-                return decimal.Parse(wert.Replace(".", ","));
+                return decimal.Parse(wert.Replace(".", ","), CultureInfo.GetCultureInfo("de-DE"));
             }
         }
 

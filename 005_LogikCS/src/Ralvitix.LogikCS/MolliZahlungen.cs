@@ -39,9 +39,9 @@ namespace Ralvitix.LogikCS.Konverter
                     {
                         currentValue = decimal.Parse(currentRow[3].Replace(".", ","));
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        currentValue = 0;
+                        throw new FormatException("Betrag nicht lesbar in Zeile: " + string.Join(_parser.ParserTrenner, currentRow), ex);
                     }
 
                     x.Umsatz = Math.Abs(currentValue);

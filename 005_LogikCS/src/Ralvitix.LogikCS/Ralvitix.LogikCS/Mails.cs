@@ -151,7 +151,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             try
             {
-                string senderAddress = MailParameter.SenderAndererAccount != null
+                string senderAddress = !string.IsNullOrEmpty(MailParameter.SenderAndererAccount?.mailAdresse)
                     ? MailParameter.SenderAndererAccount.mailAdresse
                     : !string.IsNullOrEmpty(MailParameter.Sender)
                         ? MailParameter.Sender

@@ -455,7 +455,8 @@ namespace Ralvitix.LogikCS.Tools
 
                     case ModelsCS.Enumerations.Geschaeftsvorfall.Von_DrittstaatNachDrittstaat:
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached)
+                                Debugger.Break();
                             throw new NotImplementedException("Geschäftsvorfall Von_DrittstaatNachDrittstaat ist noch keine Buchungslogik festgelegt.");
                         }
                 }
@@ -474,7 +475,8 @@ namespace Ralvitix.LogikCS.Tools
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
                 throw new LogikCS.Exceptions.HabenKontenErmittlerErloeseException("Fehler: " + ex.Message + " " + ex.InnerException?.Message);
             }
         }
@@ -505,11 +507,11 @@ namespace Ralvitix.LogikCS.Tools
                 {
                     return ModelsCS.Enumerations.Steuersatz.Halb1;
                 }
-                else if (Math.Round(halb2, 2) == Math.Round(Steuersatz, 2))
+                else if (steuersatz?.halb2 != null && Math.Round(halb2, 2) == Math.Round(Steuersatz, 2))
                 {
                     return ModelsCS.Enumerations.Steuersatz.Halb2;
                 }
-                else if (Math.Round(halb3, 2) == Math.Round(Steuersatz, 2))
+                else if (steuersatz?.halb3 != null && Math.Round(halb3, 2) == Math.Round(Steuersatz, 2))
                 {
                     return ModelsCS.Enumerations.Steuersatz.Halb3;
                 }

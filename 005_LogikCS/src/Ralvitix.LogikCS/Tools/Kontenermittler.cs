@@ -532,7 +532,7 @@ namespace Ralvitix.LogikCS.Tools
 
 
             var konto = kontenNachKontenrahmen[kontenrahmen.Name]
-                .SingleOrDefault(x => x.KontoEigenschaftId == iglEuEigenschaft.Id);
+                .FirstOrDefault(x => x.KontoEigenschaftId == iglEuEigenschaft.Id);
 
             if (konto != null)
             {

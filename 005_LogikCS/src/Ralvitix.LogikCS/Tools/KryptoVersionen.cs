@@ -217,10 +217,19 @@ namespace Ralvitix.LogikCS.Tools
 
                 byte[] protectedBlob = ProtectedData.Protect(newKey, null, DataProtectionScope.LocalMachine);
 
-                string tmpPfad = V2_KeyPfad + ".tmp";
+                string tmpPfad = V2_KeyPfad + "." + Guid.NewGuid().ToString("N") + ".tmp";
                 File.WriteAllBytes(tmpPfad, protectedBlob);
-                if (File.Exists(V2_KeyPfad)) File.Delete(V2_KeyPfad);
-                File.Move(tmpPfad, V2_KeyPfad);
+                try
+                {
+                    File.Move(tmpPfad, V2_KeyPfad);
+                }
+                catch (IOException) when (File.Exists(V2_KeyPfad))
+                {
+                    // Ein anderer Prozess hat machine.key zwischenzeitlich angelegt: diesen verwenden.
+                    File.Delete(tmpPfad);
+                    V2_KeyCache = V2LadeUndUnprotect(V2_KeyPfad);
+                    return V2_KeyCache;
+                }
 
                 try
                 {

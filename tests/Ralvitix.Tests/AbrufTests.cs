@@ -86,10 +86,10 @@ public class AbrufTests
         seed["Parser_Firmen"] = new JsonArray(new JsonObject { ["Id"] = 901, ["ParserId"] = 50, ["FirmenId"] = 1, ["FirmenKundenId"] = 77, ["Wert"] = konfig.ToJsonString() });
     });
 
-    private static Task<ManuellerAbrufErgebnis> AbrufAsync(Umgebung u) =>
+    private static Task<ManuellerAbrufErgebnis> AbrufAsync(Umgebung u, string container = "PaypalApi") =>
         ManuellerAbrufService.AbrufenAsync(
             new FirmenKundenApiReturn { FirmenId = 1, KundenId = 77, KundenNummer = "10077", Kurzbezeichnung = "Shop" },
-            new ParserApiReturn { Id = 50, Name = "PayPal", ParserContainer = "PaypalApi" },
+            new ParserApiReturn { Id = 50, Name = "PayPal", ParserContainer = container },
             new DateTime(2025, 3, 1), new DateTime(2025, 3, 31, 23, 59, 59),
             new Ralvitix.LogikCS.RalvitixApi.Parser(u.LoginDaten), new Ralvitix.LogikCS.RalvitixApi.Firmen(u.LoginDaten), new KonfigParameter(u.LoginDaten), new Warteschlangen(u.LoginDaten),
             u.LoginDaten, null, null, CancellationToken.None);
@@ -118,6 +118,19 @@ public class AbrufTests
         File.Copy(csv, Path.Combine(AppContext.BaseDirectory, "Daten", "Konverter", "paypal-abruf.csv"), true);
         Assert.Equal(new[] { "119,00|S|1811|10020||0203|RE-T1", "2,50|H|1811|6855||0203|RE-T1", "59,50|S|1811|10020||1003|RE-T2", "1,20|H|1811|6855||1003|RE-T2", "20,00|H|1811|70010||3103|RE-T3" },
             KonverterTests.Lauf(u, "paypal-abruf.csv", p => new Ralvitix.LogikCS.Konverter.PaypalZahlungen(p)));
+    }
+
+    [Fact]
+    public async Task ManuellerAbruf_PayPal_MitVollemTypnamenImContainer()
+    {
+        using var anbieter = new Anbieter(PayPalSeed(Scope));
+        string warteschlange = Directory.CreateTempSubdirectory("ws-").FullName;
+        using var u = PayPalUmgebung(anbieter.Url, warteschlange);
+
+        var ergebnis = await AbrufAsync(u, "{Ralvitix.LogikCS.Tools.PaypalApi}");
+
+        Assert.Empty(ergebnis.Fehlermeldungen);
+        Assert.Single(Directory.GetFiles(Path.Combine(warteschlange, "1001", "Empfang"), "PayPal-Zahlungen-10077-*.csv"));
     }
 
     [Fact]

@@ -186,10 +186,10 @@ namespace Ralvitix.LogikCS.Tools
                     catch (Exception ex) { logger?.LogException(ex, "Fehler beim Laden/Instanziieren aus Ralvitix.LogikCS.dll", FehlerArten.Error); }
                 }
 
-                if (gefundenerTyp == null)
+                if (clientObj == null)
                 {
                     // (2) Typ in allen geladenen Assemblies suchen
-                    foreach (var ass in AppDomain.CurrentDomain.GetAssemblies())
+                    foreach (var ass in gefundenerTyp == null ? AppDomain.CurrentDomain.GetAssemblies() : Array.Empty<Assembly>())
                     {
                         try
                         {

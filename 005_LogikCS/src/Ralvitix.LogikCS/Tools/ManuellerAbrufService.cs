@@ -870,18 +870,17 @@ namespace Ralvitix.LogikCS.Tools
 
                 // Fall 1: Multi-Account-Array
                 if (deepCloneWork["accounts"] is JArray arr &&
-                    arr.FirstOrDefault(a => string.Equals(a["token"]?.ToString(), configuration.token, StringComparison.Ordinal)) is JObject treffer)
+                    arr.FirstOrDefault(a => string.Equals(a["token"]?.ToString(), basisJson["token"]?.ToString(), StringComparison.Ordinal)) is JObject treffer)
                 {
                     treffer["token"] = configuration.token;
-                    konfigZumAendern = arr.FirstOrDefault(a => string.Equals(a["token"]?.ToString(), configuration.token, StringComparison.Ordinal)) as JObject;
+                    konfigZumAendern = deepCloneWork;
                 }
 
                 // Fall 2: einzelnes Konfigurationsobjekt
-                JObject? einzelnObjekt = basisJson as JObject;
-                if (einzelnObjekt != null &&
-                    (string.Equals(einzelnObjekt["token"]?.ToString(), configuration.token, StringComparison.Ordinal) ||
-                      string.Equals(einzelnObjekt["ApiToken"]?.ToString(), configuration.token, StringComparison.Ordinal)))
+                JObject? einzelnObjekt = deepCloneWork;
+                if (einzelnObjekt["token"] != null)
                 {
+                    einzelnObjekt["token"] = configuration.token;
                     konfigZumAendern = einzelnObjekt;
                 }
 

@@ -144,6 +144,20 @@ public class AbrufAnbieterTests
     }
 
     [Fact]
+    public void Shopware_MehrereSteuersaetzeUndNullsatz_NettoJeSatzNachBemessungsgrundlage()
+    {
+        var antwort = JObject.Parse("""
+            { "data": [ { "orderNumber": "20001", "amountNet": 250.0, "amountTotal": 276.0,
+              "price": { "calculatedTaxes": [ { "tax": 19.0, "taxRate": 19.0 }, { "tax": 7.0, "taxRate": 7.0 }, { "tax": 0.0, "taxRate": 0.0 } ] } } ] }
+            """).ToObject<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ShopwareApi.ShopwareOrderResponse>()!;
+
+        var zeilen = new ShopwareApi().BefuelleErloese(new() { antwort }, new ApiClientKonfiguration());
+
+        Assert.Equal(new[] { (19m, 100.00m, 119.00m), (7m, 100.00m, 107.00m), (0m, 50.00m, 50.00m) },
+            zeilen.Select(z => (z.UmsatzSteuerSatz1, z.GesamtpreisNetto, z.GesamtpreisBrutto)));
+    }
+
+    [Fact]
     public async Task Marktplaetze_EbayOttoEtsyKaufland_LiefernZahlungenErloeseUndBelege()
     {
         using var a = Starte("""

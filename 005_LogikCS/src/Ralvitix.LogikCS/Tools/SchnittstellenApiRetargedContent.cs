@@ -60,11 +60,15 @@ namespace Ralvitix.LogikCS.Tools
                                                     : decimal.Zero;
 
                         // Hilfsliste: Gewichte je Steuersatz für die anteilige Verteilung
-                        List<decimal> nettoAnteile = steuerList.Select(a => a.SatzProzent > 0 ? a.MwStBetrag / (a.SatzProzent / 100) + a.MwStBetrag : a.MwStBetrag).ToList();
+                        decimal restNetto = betragAnteilSatz1 - steuerList.Where(a => a.SatzProzent > 0).Sum(a => a.MwStBetrag / (a.SatzProzent / 100));
+                        int anzahlNullsatz = steuerList.Count(a => a.SatzProzent <= 0);
+                        List<decimal> nettoAnteile = steuerList.Select(a => a.SatzProzent > 0 ? a.MwStBetrag / (a.SatzProzent / 100) : restNetto / anzahlNullsatz).ToList();
                         decimal summeNettoAnteile = nettoAnteile.Sum();
+                        List<decimal> bruttoAnteile = nettoAnteile.Select((n, i) => n + steuerList[i].MwStBetrag).ToList();
+                        decimal summeBruttoAnteile = bruttoAnteile.Sum();
 
                         // Pro Steuersatzzeile wird eine eigene ShopwareErloese-Zeile erzeugt.
-                        // Netto/Brutto werden anteilig zum Steuer-Anteil aufgeteilt.
+                        // Netto/Brutto werden anteilig zur Bemessungsgrundlage je Steuersatz aufgeteilt.
                         if (steuerList.Count > 1 && Logger != null)
                             Logger.Log($"ShopwareApi.BefuelleErloese: Bestellung {order?.OrderNumber} hat {steuerList.Count} Steuersätze ({string.Join(", ", steuerList.Select(a => $"{a.SatzProzent} %"))}). Der Betrag wird anteilig aufgeteilt, es entsteht je Satz eine Buchungszeile.", FehlerArten.Info);
 
@@ -91,7 +95,7 @@ namespace Ralvitix.LogikCS.Tools
                             {
                                 decimal anteil = summeNettoAnteile != 0 ? nettoAnteile[idx] / summeNettoAnteile : 0;
                                 anteilNetto  = Math.Round(betragAnteilSatz1 * anteil, 2);
-                                anteilBrutto = Math.Round(betragAnteilSatz1Brutto * anteil, 2);
+                                anteilBrutto = Math.Round(betragAnteilSatz1Brutto * (summeBruttoAnteile != 0 ? bruttoAnteile[idx] / summeBruttoAnteile : 0), 2);
                                 verteiltesNetto  += anteilNetto;
                                 verteiltesBrutto += anteilBrutto;
 

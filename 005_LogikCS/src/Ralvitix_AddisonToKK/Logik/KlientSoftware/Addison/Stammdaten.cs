@@ -139,6 +139,8 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                         {
                             foreach (dynamic mandant in mandanten)
                             {
+                                try
+                                {
                                 bool isInActive = mandant.m_IsAktiv?.ToString() == "1";
 
                                 Mandant addMandant = new Mandant()
@@ -197,6 +199,11 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                                 addMandant.UmsatzSteuerId = string.Empty;
                                 Daten.Stammdaten.Add(addMandant);
                                 c++;
+                                }
+                                catch (Exception exMandant)
+                                {
+                                    LogException("Fehler beim Verarbeiten eines Mandanten", exMandant, FehlerArten.Error);
+                                }
                             }
                         }
                         catch (Exception ex)

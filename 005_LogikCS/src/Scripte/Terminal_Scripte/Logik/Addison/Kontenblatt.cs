@@ -36,6 +36,7 @@ namespace Ralvitix.LogikCS.Addison
                 Abfrageprojekt.AttachMandantenNr(Conversions.ToInteger(Mandant));
                 RwFibuWJ MyWJ = Abfrageprojekt.get_GetWJDate(WJ);
                 RwFibuKonto Konto_Fibu = new RwFibuKontoClass();
+                if (MyWJ != null)
                 switch (Kontotyp)
                 {
                     case KontoArten.Sachkonto:
@@ -58,7 +59,7 @@ namespace Ralvitix.LogikCS.Addison
                 }
 
 
-                if (Konto_Fibu != null && Conversions.ToBoolean(Strings.Len(Konto_Fibu.m_KontoNr)))
+                if (MyWJ != null && Konto_Fibu != null && Conversions.ToBoolean(Strings.Len(Konto_Fibu.m_KontoNr)))
                 {
                     Console.WriteLine("Suche Buchungen im Konto zusammen  Bitte Warten!");
                     MyKBlatt = new RwKontenblattClass();

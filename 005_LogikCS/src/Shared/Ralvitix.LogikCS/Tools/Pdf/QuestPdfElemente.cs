@@ -204,7 +204,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
                         {
                             text.Span(Geldbetrag(rechnungsPosition.Steuerbetrag));
                             text.Span(Environment.NewLine); // Zeilenumbruch
-                            text.Span(string.Format("{0:## %}", rechnungsPosition.Steuersatz)).FontColor(Colors.Grey.Darken3).FontSize(7);
+                            text.Span(string.Format("{0:#0 %}", rechnungsPosition.Steuersatz)).FontColor(Colors.Grey.Darken3).FontSize(7);
                         });
 
                         positionenaufstellung.Cell().Element(CellStyling).AlignRight().Text(Geldbetrag(rechnungsPosition.Bruttobetrag));
@@ -250,7 +250,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
                     foreach (var sierraHotel in rechnung.Rechnungspositionen.GroupBy(x => x.Steuersatz).OrderBy(x=> x.Key))
                     {
 
-                        gesamtaufstellung.Cell().Element(CellStyling).PaddingLeft(2, Unit.Centimetre).Text(string.Format("{0:## %} {1} von {2} {3}", sierraHotel.Key, rechnung.SteuerBezeichnung, Geldbetrag(sierraHotel.Sum(x => x.GesamtNettobetrag)), rechnung.Waehrung));
+                        gesamtaufstellung.Cell().Element(CellStyling).PaddingLeft(2, Unit.Centimetre).Text(string.Format("{0:#0 %} {1} von {2} {3}", sierraHotel.Key, rechnung.SteuerBezeichnung, Geldbetrag(sierraHotel.Sum(x => x.GesamtNettobetrag)), rechnung.Waehrung));
                         gesamtaufstellung.Cell().Element(CellStyling).Text(rechnung.Waehrung);
                         gesamtaufstellung.Cell().Element(CellStyling).AlignRight().Text(Geldbetrag(sierraHotel.Sum(x => x.Steuerbetrag)));
                     }

@@ -232,7 +232,8 @@ public class KonverterTests
 		Assert.Equal(new[] { "DE", "123456789", "DE89370400440532013000", "COBADEFFXXX" }, new[] { keyloop[2][8], keyloop[2][9], keyloop[2][44], keyloop[2][46] });
 		Assert.Equal(3, keyloop.Count);
 		// Lohn im Ralvitix-Lohnformat (Personalnummer "1.050" → 1050)
-		Assert.Equal("1001;1050;200;10;;;01.03.2025;;;20;160,50;3250,00", string.Join(";", Assert.Single(Datei(new GeoConLohn(Parser(u, "geocon_lohn.csv", "GeoConLohn")), "Lohn_"))));
+		Assert.Equal(new[] { "1001;1050;200;10;;;01.03.2025;;;20;160,50;3250,00", "1001;1051;200;10;;;01.03.2025;;;20;7,50;12,34" },
+			Datei(new GeoConLohn(Parser(u, "geocon_lohn.csv", "GeoConLohn")), "Lohn_").Select(z => string.Join(";", z)));
 	}
 
 	[Fact]

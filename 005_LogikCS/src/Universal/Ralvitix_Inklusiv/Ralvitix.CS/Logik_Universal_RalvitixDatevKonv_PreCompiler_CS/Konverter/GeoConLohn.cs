@@ -97,6 +97,7 @@ namespace Ralvitix.LogikCS.Konverter
                         if (!string.IsNullOrWhiteSpace(rawTage))
                         {
                             string cleaned = rawTage.Replace(" ", "");
+                            if (cleaned.IndexOf(',') < 0 && cleaned.Count(c => c == '.') == 1 && cleaned.Length - cleaned.IndexOf('.') != 4) cleaned = cleaned.Replace(".", ",");
                             if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.GetCultureInfo("de-DE"), out tage))
                             {
                                 if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.InvariantCulture, out tage))
@@ -116,6 +117,7 @@ namespace Ralvitix.LogikCS.Konverter
                         if (!string.IsNullOrWhiteSpace(rawSt))
                         {
                             string cleaned = rawSt.Replace(" ", "");
+                            if (cleaned.IndexOf(',') < 0 && cleaned.Count(c => c == '.') == 1 && cleaned.Length - cleaned.IndexOf('.') != 4) cleaned = cleaned.Replace(".", ",");
                             if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.GetCultureInfo("de-DE"), out stunden))
                             {
                                 if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.InvariantCulture, out stunden))
@@ -135,6 +137,7 @@ namespace Ralvitix.LogikCS.Konverter
                         if (!string.IsNullOrWhiteSpace(rawBetrag))
                         {
                             string cleaned = rawBetrag.Replace(" ", "");
+                            if (cleaned.IndexOf(',') < 0 && cleaned.Count(c => c == '.') == 1 && cleaned.Length - cleaned.IndexOf('.') != 4) cleaned = cleaned.Replace(".", ",");
                             if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.GetCultureInfo("de-DE"), out betrag))
                             {
                                 if (!decimal.TryParse(cleaned, NumberStyles.Number, CultureInfo.InvariantCulture, out betrag))

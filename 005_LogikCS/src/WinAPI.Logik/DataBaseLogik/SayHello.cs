@@ -241,6 +241,10 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 
             vorhandesTicket.Erledigt = Erledigt;
             _dbContext.SaveChanges();
+            if (Ticket.BearbeiterId == null)
+            {
+                return true;
+            }
             var neuesEvent = new SayHelloEvents
             {
                 AnwenderId = (long)Ticket.BearbeiterId,

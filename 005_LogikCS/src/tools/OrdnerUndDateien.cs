@@ -274,7 +274,7 @@ namespace Ralvitix.LogikCS.Tools
             {
                 if (allLines[lineNumber] != string.Empty && !allLines[lineNumber].Contains("["))
                 {
-                    string[] strArr = allLines[lineNumber].Split('=');
+                    string[] strArr = allLines[lineNumber].Split(new[] { '=' }, 2);
                     if (Information.IsNumeric(strArr[0]))
                         neuArr.Add(strArr[1]);
                     lineNumber += 1;

@@ -66,7 +66,7 @@ namespace Ralvitix.LogikCS.Tools
                         if (subItem.StartsWith("[") && subItem.EndsWith("]") || subItem == string.Empty)
                             return output;
 
-                        var tmp = subItem.Split('=');
+                        var tmp = subItem.Split(new[] { '=' }, 2);
                         if (tmp.Length == 2)
                             output[tmp[0]] = tmp[1];
                         else

@@ -278,6 +278,8 @@ namespace Ralvitix.LogikCS.Tools
                             Logger?.Log(
                                 $"GetTransactionAsync (JTL): Abruf fehlgeschlagen (Seite {seite}): {(int)antwort.StatusCode} {antwort.StatusCode}. Body (gekuerzt): " + Kuerze(body, 2000),
                                 FehlerArten.ERROR);
+                            if (seite > 1)
+                                throw new HttpRequestException($"GetTransactionAsync (JTL): Abruf fehlgeschlagen (Seite {seite}): {(int)antwort.StatusCode} {antwort.StatusCode}.");
                             break;
                         }
 
@@ -289,6 +291,8 @@ namespace Ralvitix.LogikCS.Tools
                         catch (Exception ex)
                         {
                             Logger?.Log($"GetTransactionAsync (JTL): JSON-Parse-Fehler auf Seite {seite}: {ex.GetType().Name}. Body (gekuerzt): {Kuerze(body, 2000)}", FehlerArten.ERROR);
+                            if (seite > 1)
+                                throw;
                             break;
                         }
 

@@ -61,8 +61,9 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        InnerLogToFile($"Kunde (Mandant) {mandantenNummer}: Personal konnte nicht vollständig gelesen werden: {ex.Message}", FehlerArten.Warnung);
                         continue;
                     }
                 }

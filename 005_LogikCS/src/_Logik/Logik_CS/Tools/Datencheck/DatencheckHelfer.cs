@@ -265,6 +265,7 @@ namespace Ralvitix.LogikCS.Tools.Datencheck
             string lineNormalized = NormalizeBom(kopfZeile);
             List<ParserMerkmal> merkmaleOhneDateiname = (from x in parserMuster
                                                           where !x.Merkmal.StartsWith(DATEINAMEN_MUSTER_PREFIX)
+                                                             && !x.Merkmal.StartsWith(EXTF_FORMAT_MUSTER_PREFIX, StringComparison.OrdinalIgnoreCase)
                                                           select x).ToList();
             List<ParserMerkmal> merkmaleMitRegex = (from x in parserMuster
                                                      where x.Regex != null

@@ -193,7 +193,7 @@ public sealed class DiensteTests : IClassFixture<DiensteServer>
 
 		// unter de-DE: der Kurs "1.0945" der Datei ist 1,0945 (nicht 10945)
 		var usd = await anbieter.GetAlleWaehrungsKurse("USD", new DateTime(2024, 1, 15));
-		Assert.Equal(new[] { ("EUR", 0.9137m), ("USD", 1m) }, usd.Select(k => (k.WaehrungsCode, k.Wert)));
+		Assert.Equal(new[] { ("EUR", 0.9137m), ("USD", 1m), ("JPY", 145.6921m), ("GBP", 0.7857m), ("CHF", 0.8564m), ("PLN", 3.9973m) }, usd.Select(k => (k.WaehrungsCode, k.Wert)));
 		Assert.All(usd.Skip(1), k => Assert.Equal(new DateTime(2024, 1, 15), k.LetzteAenderung));
 
 		var eur = await anbieter.GetAlleWaehrungsKurse("EUR", new DateTime(2024, 1, 12));

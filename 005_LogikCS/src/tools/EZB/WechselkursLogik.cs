@@ -159,7 +159,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
                 xmlReader.MoveToAttribute("rate");
                 decimal.TryParse(xmlReader.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out gefundenerWert);
 
-                if (gefundeneWaehrung == wechselkursWaehrungsCode || wechselkursWaehrungsCode == "EUR")
+                if (!string.IsNullOrEmpty(gefundeneWaehrung))
                 {
                 // Neuen Eintrag mit dem angefragten WechselkursDatum in der angefragten Währung erstellen
                 wertInEuro.Add(new Wechselkurs() { WaehrungsCode = gefundeneWaehrung, Wert = gefundenerWert, LetzteAenderung = DateTime.Parse(gefundeneDatum) });

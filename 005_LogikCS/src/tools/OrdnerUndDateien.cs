@@ -256,7 +256,7 @@ namespace Ralvitix.LogikCS.Tools
             int lineNumber = 1; 
             foreach (string line in allLines)
             {
-                if (line.ToUpper().Contains(section.ToString().ToUpper()))
+                if (line.ToUpper() == "[" + section.ToString().ToUpper() + "]")
                 {
                     if (line.StartsWith("[") & line.EndsWith("]"))
                     {

@@ -16,11 +16,11 @@ namespace afibu
         
         public int m_dwCookie;
         
-        public void NotifyProgress(string a, int b)
+        public void NotifyProgress(string text, int percent)
         {
             if ((this.m_NotifyProgressDelegate != null))
             {
-                this.m_NotifyProgressDelegate(a, b);
+                this.m_NotifyProgressDelegate(text, percent);
                 return;
             }
         }

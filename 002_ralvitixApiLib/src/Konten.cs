@@ -59,20 +59,20 @@ public class Konten : AddisonBaseConnect
                         switch (kontoArt)
                         {
                             case KontoArt.Debitoren:
-                                var rwkonto1 = new RwDebitorkonten();
-                                rwkonto1 = fibuWJ.m_Debitorkonten;
-                                rwKonto = rwkonto1[kontoNummer.ToString()];
+                                var debitorkonten = new RwDebitorkonten();
+                                debitorkonten = fibuWJ.m_Debitorkonten;
+                                rwKonto = debitorkonten[kontoNummer.ToString()];
                                 break;
                             case KontoArt.Kreditoren:
-                                var rwkonto2 = new RwKreditorkonten();
-                                rwkonto2 = fibuWJ.m_Kreditorkonten;
-                                rwKonto = rwkonto2[kontoNummer.ToString()];
+                                var kreditorkonten = new RwKreditorkonten();
+                                kreditorkonten = fibuWJ.m_Kreditorkonten;
+                                rwKonto = kreditorkonten[kontoNummer.ToString()];
                                 break;
                             case KontoArt.Sachkonten:
                             case KontoArt.Ohne:
-                                var rwkonto3 = new RwSachkonten();
-                                rwkonto3 = fibuWJ.m_Sachkonten;
-                                rwKonto = rwkonto3[kontoNummer.ToString()];
+                                var sachkonten = new RwSachkonten();
+                                sachkonten = fibuWJ.m_Sachkonten;
+                                rwKonto = sachkonten[kontoNummer.ToString()];
                                 break;
                         }
                     }
@@ -95,11 +95,11 @@ public class Konten : AddisonBaseConnect
                         rwKontenblatt.LoadBuchungen(mandantId, rwKonto.m_KontoNr.ToString(), datumStart, startMonat, endMonat);
                         rwKontenblatt.ExpandVerdichtung = 1;
 
-                        var x = 0;
+                        var position = 0;
                         var crLf = Environment.NewLine;
                         try
                         {
-                            while (rwKontenblatt[x] == 0)
+                            while (rwKontenblatt[position] == 0)
                             {
                                 if (DatumEnde >= DateTime.Parse(rwKontenblatt.m_BuchungsDatum.ToString().Trim().Replace(crLf, string.Empty)))
                                 {
@@ -130,11 +130,11 @@ public class Konten : AddisonBaseConnect
                                     zeile.Steuerschluessel = rwKontenblatt.m_Steuerschluessel.Trim() ?? "";
                                     zeile.Waehrungsschluessel = rwKontenblatt.m_WaehrungID.ToString().Replace(crLf, string.Empty) ?? "";
                                     zeile.Waehrungskuerzel = rwKontenblatt.m_WaehrungKuerzel.Trim();
-                                    zeile.POS = x;
+                                    zeile.POS = position;
                                     zeile.BuchungsId = rwKontenblatt.GetBuchung.m_BuchungsId;
                                     rueckgabe.Add(zeile);
                                 }
-                                x++;
+                                position++;
                             }
                         }
                         catch (Exception ex)

@@ -49,8 +49,7 @@ namespace Ralvitix.AddisonToKK
                 throw new AddisonToKkException(GetType().FullName + ": Xml-Datei " + xmlInfo.Name + " existiert nicht.");
             AddisonLohn.Lohn lohnProjekt = new AddisonLohn.Lohn();
             
-            string log = lohnProjekt.DoPersonalImport(xmlPath);         
-            return log;
+            return lohnProjekt.DoPersonalImport(xmlPath);
         }
 
         public XmlDocument GetPersonToXml(Models.PersonalImport person)

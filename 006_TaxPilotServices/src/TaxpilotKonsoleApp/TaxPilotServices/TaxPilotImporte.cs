@@ -50,12 +50,12 @@ internal class TaxPilotImporte(LoginDaten loginDaten, bool isDebug = false) : Ta
 		foreach (string srcPath in srcFilesCsv)
 		{
 			FileInfo fi = new(srcPath);
-			string[] lst = File.ReadAllLines(Path.Combine(sPath, fi.FullName), encoding);
+			string[] zeilen = File.ReadAllLines(Path.Combine(sPath, fi.FullName), encoding);
 
 			Container container = new()
 			{
 				DatevHeader = ToolsAllgemein.ReadDatevHeaderFromFile(srcPath, encoding),
-				DateiInhalt = string.Join('\n', lst.Skip(2)),
+				DateiInhalt = string.Join('\n', zeilen.Skip(2)),
 				DateiInfo = fi,
 				Anwender = new() { Firma = fm, LoginDaten = _loginDaten },
 				DatevDateiUrsprung = DateiUrsprung.Belegprogramm,
@@ -111,13 +111,13 @@ internal class TaxPilotImporte(LoginDaten loginDaten, bool isDebug = false) : Ta
 		}
 		catch (Exception ex)
 		{
-			string text1 = $"{GetType().Namespace}.{GetType().Name}: {ex.Message}";
+			string fehlertext = $"{GetType().Namespace}.{GetType().Name}: {ex.Message}";
 			if (ex.InnerException != null)
 			{
-				text1 += ", Inner-Ex: " + ex.InnerException.Message;
+				fehlertext += ", Inner-Ex: " + ex.InnerException.Message;
 			}
-			text1 += ex.StackTrace;
-			Log(text1, FehlerArten.Fehler);
+			fehlertext += ex.StackTrace;
+			Log(fehlertext, FehlerArten.Fehler);
 			return 0;
 		}
 		Log($"Ende Import() vom Speicherort {sPath}\"", FehlerArten.Info);

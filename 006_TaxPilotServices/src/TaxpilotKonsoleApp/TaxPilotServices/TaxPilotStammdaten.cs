@@ -36,13 +36,13 @@ internal class TaxPilotStammdaten(LoginDaten loginDaten, bool isDebug = false) :
 
 
 		Stammdaten stammdaten = new(container);
-		List<Mandant> lst = container.Stammdaten;
+		List<Mandant> mandanten = container.Stammdaten;
 
-		if (lst.Count > 0)
+		if (mandanten.Count > 0)
 		{
 			Ralvitix.LogikCS.RalvitixApi.Firmen firmenApi = new(_stammLoginDaten);
 			Log("Start: " + DateTime.Now.ToShortTimeString(), FehlerArten.Info);
-			foreach (Mandant mandant in lst)
+			foreach (Mandant mandant in mandanten)
 			{
 				try
 				{
@@ -59,7 +59,7 @@ internal class TaxPilotStammdaten(LoginDaten loginDaten, bool isDebug = false) :
 			Log("Ende: " + DateTime.Now.ToShortTimeString(), FehlerArten.Info);
 		}
 		Log("Ende StammdatenExport()", FehlerArten.Info);
-		return lst.Count;
+		return mandanten.Count;
 	}
 
 	private LoginDaten _stammLoginDaten = loginDaten;

@@ -43,7 +43,7 @@ internal class TaxPilotImporte(LoginDaten loginDaten, bool isDebug = false) : Ta
 				Anwendung = GetType().Name,
 				Datum = DateTime.Now,
 				FirmenId = _importLoginDaten.FirmenId,
-				LoggingsThemenId = 3,
+				LoggingsThemenId = (int)FehlerArten.Fehler,
 				Text = $"{kParameter.LastError.Message}: {kParameter.LastError.StatusCode}, Default: {encoding.BodyName}/{encoding.EncodingName}",
 			}).Result;
 		}

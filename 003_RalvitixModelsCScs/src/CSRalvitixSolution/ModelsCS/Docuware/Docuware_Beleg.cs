@@ -347,13 +347,13 @@ namespace Ralvitix.ModelsCS.Docuware
             string buffer = Text;
             for (int i = 0; i < buffer.Length; i++)
             {
-                char Zelle = buffer[i];
-                if (_lst.ContainsKey(Zelle.ToString()))
+                char zeichen = buffer[i];
+                if (_lst.ContainsKey(zeichen.ToString()))
                 {
-                    string ent = _lst[Zelle.ToString()];
-                    ret += (ent == "&amp;" || ent == "&quot;" || ent == "&lt;" || ent == "&gt;") ? ent : "&#" + ((int)Zelle).ToString() + ";";
+                    string ent = _lst[zeichen.ToString()];
+                    ret += (ent == "&amp;" || ent == "&quot;" || ent == "&lt;" || ent == "&gt;") ? ent : "&#" + ((int)zeichen).ToString() + ";";
                 }
-                else ret += Zelle.ToString();
+                else ret += zeichen.ToString();
             }
             return ret;
         }

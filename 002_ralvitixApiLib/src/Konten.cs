@@ -266,9 +266,9 @@ public class Konten : AddisonBaseConnect
             var fibuProject = new AddFibuProjectImp();
             fibuProject.AttachMandantenNr(mandant.m_MandantenNr);
 
-            var csv = ConfigGenerator<KontoSatz>.GeneriereSteuerDateiInhalt();
+            var configInhalt = ConfigGenerator<KontoSatz>.GeneriereSteuerDateiInhalt();
 
-            File.WriteAllText((string)dateiInhaltPfad, csv.ToString(), stapel.Encoding);
+            File.WriteAllText((string)dateiInhaltPfad, configInhalt.ToString(), stapel.Encoding);
 
             CsvSchreiber csvSchreiber = new();
 

@@ -283,7 +283,7 @@ public class Konten : AddisonBaseConnect
                 m_SichernUndLoeschen = 0,
                 str_ImportVariante = "Addison"
             };
-            var anzBuchungenImportiert = buchImp[stapel.AddisonMandantId, (string)dateiBuchungenPfad];
+            var importErgebnis = buchImp[stapel.AddisonMandantId, (string)dateiBuchungenPfad];
 
             var importRueckmeldung = buchImp.get_FirstErrorDescription(out string pVarFehlUrsache, out int pzeile);
             if (importRueckmeldung is not null && importRueckmeldung.Length > 0)

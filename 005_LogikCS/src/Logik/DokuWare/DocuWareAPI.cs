@@ -43,7 +43,7 @@ namespace Ralvitix.LogikCS.DokuWare
 
         public DocuWareAPI()
         {
-            List<r<string, string>> configWerte = (from x in new Ralvitix.LogikCS.DataBaseLogik.Config().GetAlleParameter() where x.Name.StartsWith("DocuWare") select new r<string, string>(x.Name, x.Wert)).ToList();
+            List<NameWertPaar<string, string>> configWerte = (from x in new Ralvitix.LogikCS.DataBaseLogik.Config().GetAlleParameter() where x.Name.StartsWith("DocuWare") select new NameWertPaar<string, string>(x.Name, x.Wert)).ToList();
 
             _config = new Ralvitix.ModelsCS.WebClientKonfiguration()
             {

@@ -38,17 +38,17 @@ namespace Ralvitix.LogikCS.Konverter
 
                     var field = csv.ReadFields() ?? Array.Empty<string>();
 
-                    string andralName = field.Length == 0 ? string.Empty : field[6]?.Trim() ?? string.Empty;
-                    string options = field.Length == 0 ? string.Empty : field[2]?.Trim() ?? string.Empty;
+                    string buchungsdatumText = field.Length == 0 ? string.Empty : field[6]?.Trim() ?? string.Empty;
+                    string zahlungszielText = field.Length == 0 ? string.Empty : field[2]?.Trim() ?? string.Empty;
 
                     var erg = false;
                     var ergZahlungsziel = false;
-                    var d = DatumsHelfer.DatumParsen(andralName, ref erg, _parser, "de-DE");
-                    var dZahlungsziel = DatumsHelfer.DatumParsen(options, ref ergZahlungsziel, _parser, "de-DE");
+                    var d = DatumsHelfer.DatumParsen(buchungsdatumText, ref erg, _parser, "de-DE");
+                    var dZahlungsziel = DatumsHelfer.DatumParsen(zahlungszielText, ref ergZahlungsziel, _parser, "de-DE");
 
                     if (!erg || !ergZahlungsziel)
                     {
-                        InnerLog($"Ungültiges Datum '{andralName}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Errors);
+                        InnerLog($"Ungültiges Datum '{buchungsdatumText}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Errors);
                         _dateiUebersprungen = true;
                         break;
                     }

@@ -84,7 +84,7 @@ namespace Ralvitix.LogikCS.Konverter
                     string orderNumber   = felderWerte[0]?.Trim() ?? string.Empty;
                     string articleName   = felderWerte[3]?.Trim() ?? string.Empty;
                     string sku           = felderWerte[4]?.Trim() ?? string.Empty;
-                    string beguitDoklass = felderWerte[9]?.Trim() ?? string.Empty;
+                    string auftragsNr    = felderWerte[9]?.Trim() ?? string.Empty;
                     string orderDateRaw  = felderWerte[10]?.Trim() ?? string.Empty;
 
                     decimal priceExclVat = ParseOttoDecimal(felderWerte[14]);
@@ -129,7 +129,7 @@ namespace Ralvitix.LogikCS.Konverter
                         provisionsSatz.BelegDatum = buchungsDatum.ToString("dd.MM.yyyy");
                         provisionsSatz.BuchungsDatum = buchungsDatum.ToString("dd.MM.yyyy");
                         provisionsSatz.Beleg1 = orderNumber;
-                        provisionsSatz.Beleg2 = beguitDoklass;
+                        provisionsSatz.Beleg2 = auftragsNr;
                         provisionsSatz.Betrag = -Math.Abs(commissionRate);
                         provisionsSatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_OTTO", buchungsDatum).ToString();
                         provisionsSatz.HabenKonto = providerProvisionAccount.ToString();
@@ -141,7 +141,7 @@ namespace Ralvitix.LogikCS.Konverter
                     haupt.BelegDatum = buchungsDatum.ToString("dd.MM.yyyy");
                     haupt.BuchungsDatum = buchungsDatum.ToString("dd.MM.yyyy");
                     haupt.Beleg1 = orderNumber;
-                    haupt.Beleg2 = beguitDoklass;
+                    haupt.Beleg2 = auftragsNr;
                     haupt.Betrag = priceExclVat;
                     haupt.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoOtto", buchungsDatum).ToString());
                     haupt.Buchungstext = istRetoure

@@ -43,7 +43,7 @@ namespace Ralvitix.LogikCS.Konverter
 		/// </summary>
 		public void InnerReadFromFile()
 		{
-			var steam = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
+			var datei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
 			var mappingBeleg1 = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 			var istBmd = InnerErmittleIstBmdZielSystem();
@@ -72,7 +72,7 @@ namespace Ralvitix.LogikCS.Konverter
 				}
 			}
 
-			using (var csvReader = new TextFieldParser(steam.BaseStream, _parser.Encoding))
+			using (var csvReader = new TextFieldParser(datei.BaseStream, _parser.Encoding))
 			{
 				csvReader.TextFieldType = FieldType.Delimited;
 				csvReader.Delimiters = new string[] { _parser.ParserTrenner };
@@ -157,7 +157,7 @@ namespace Ralvitix.LogikCS.Konverter
 						return;
 					}
 
-					var sterr = feld[27];
+					var ustIdKunde = feld[27];
 
 					// --- Länder, die fürs Reverse-Charge-Mapping gebraucht werden ---
 					string mandantIso = null;
@@ -181,16 +181,16 @@ namespace Ralvitix.LogikCS.Konverter
 
 					var beleg = (feld.Length <= 18 ? string.Empty : feld[18]?.Trim() ?? string.Empty);
 
-					if (istBmd && !string.IsNullOrEmpty(beleg) && mappingBeleg1.TryGetValue(beleg, out var tobikqeue))
+					if (istBmd && !string.IsNullOrEmpty(beleg) && mappingBeleg1.TryGetValue(beleg, out var belegDateiname))
 					{
-						var pdfPath = Path.Combine(_parser.WarteschlangenPfade.AusgangsBelege, tobikqeue);
+						var pdfPath = Path.Combine(_parser.WarteschlangenPfade.AusgangsBelege, belegDateiname);
 						if (File.Exists(pdfPath))
 						{
 							var klarName = beleg + ".pdf"; // PDF wird im BEDI.xml als BelegName geführt
 							var index = Daten.ExportPaket.XmlBelegIndex.FirstOrDefault(x => string.Equals(x.BelegName, klarName, StringComparison.OrdinalIgnoreCase));
 							if (index == null)
 							{
-								index = new BelegIndex { BelegName = klarName, QuellDateiname = tobikqeue };
+								index = new BelegIndex { BelegName = klarName, QuellDateiname = belegDateiname };
 								Daten.ExportPaket.XmlBelegIndex.Add(index);
 							}
 							belegDaten.BelegName = $"BEDI {index.Guid}";
@@ -206,21 +206,21 @@ namespace Ralvitix.LogikCS.Konverter
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoKlarna", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 
 						case "paypal":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoPaypal", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 
 						case "ebaypayments":
 							belegDaten.Beleg1 = feld[15].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 
 
@@ -230,28 +230,28 @@ namespace Ralvitix.LogikCS.Konverter
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 
 						case "amazon pay":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoAmazonPay", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 
 						case "vorkasse":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 						case "online zahlen":
 						case "kredit- oder debitkarte":
 							belegDaten.Beleg1 = feld[9].Trim();
 							belegDaten.Beleg2 = feld[18];
 							belegDaten.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollkontoBank", dateValue).ToString());
-							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, sterr);
+							HabenErmittler.ErgaenzeHabenseite(belegDaten, DecimalExtentions.TryParse(feld[4].Replace(".", ","), ","), empfangLand, versandLand, ustIdKunde);
 							break;
 						default:
 							InnerLog(

@@ -42,9 +42,9 @@ namespace Ralvitix.LogikCS.Konverter
 		/// </summary>
 		public void InnerReadFromFile()
 		{
-			var steam = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
+			var datei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
 
-			using (var csvReader = new TextFieldParser(steam.BaseStream, _parser.Encoding))
+			using (var csvReader = new TextFieldParser(datei.BaseStream, _parser.Encoding))
 			{
 				csvReader.TextFieldType = FieldType.Delimited;
 				csvReader.Delimiters = new string[] { _parser.ParserTrenner };

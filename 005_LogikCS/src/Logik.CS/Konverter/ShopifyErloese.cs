@@ -28,7 +28,7 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            StreamWriter tmp = ToolsAllgemein.CleanDateiInhalt(_parser, new[] {"~~"});
+            StreamWriter datei = ToolsAllgemein.CleanDateiInhalt(_parser, new[] {"~~"});
 
             // Mandanten-Heimatland ISO-Code: dient als Fallback-Land.
             string mandantIso = null;
@@ -65,14 +65,14 @@ namespace Ralvitix.LogikCS.Konverter
                 }
             }
 
-            using (var parser = new TextFieldParser(tmp.BaseStream, _parser.Encoding))
+            using (var parser = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 parser.TextFieldType = FieldType.Delimited;
                 parser.Delimiters = new[] { _parser.ParserTrenner };
 
                 while (!parser.EndOfData)
                 {
-                    List<AddisonBuchungssatz> tmpList = new List<AddisonBuchungssatz>();
+                    List<AddisonBuchungssatz> ausgabeListe = new List<AddisonBuchungssatz>();
                     AddisonBuchungssatz addisonBuchungssatz = new AddisonBuchungssatz();
                     string[] fields = parser.ReadFields();
                     string strDatum = fields.Length >= 1 ? (fields[6]?.Trim() ?? string.Empty) : string.Empty;
@@ -88,7 +88,7 @@ namespace Ralvitix.LogikCS.Konverter
                     addisonBuchungssatz.Buchungstext = "Bestellung " + fields[0] + " | Bezahlart: " + fields[50] + " | Lieferland: " + fields[45] + " | Referenz: " + fields[52];
 
                     // Spalte 67 liefert, soweit vorhanden, die Belegnummer fuer Klarna.
-                    string zlp = fields.Length > 66 ? (fields[66]?.Trim() ?? string.Empty) : string.Empty;
+                    string klarnaBelegnummer = fields.Length > 66 ? (fields[66]?.Trim() ?? string.Empty) : string.Empty;
 
                     // Order-Name (Spalte 1, ohne "#") fuer die BelegIndex-Zuordnung.
                     string strOrderName = fields.Length > 0 ? (fields[0]?.Trim().Replace("#", string.Empty) ?? string.Empty) : string.Empty;
@@ -165,13 +165,13 @@ namespace Ralvitix.LogikCS.Konverter
                         case "vorkasse (banküberweisung)  klarna":
                         case "klarna":
                             addisonBuchungssatz.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoKlarna", buchungsdatum).ToString());
-                            addisonBuchungssatz.Beleg1 = !string.IsNullOrEmpty(zlp) ? zlp : fields[0];
+                            addisonBuchungssatz.Beleg1 = !string.IsNullOrEmpty(klarnaBelegnummer) ? klarnaBelegnummer : fields[0];
                             addisonBuchungssatz.Beleg2 = fields[0];
                             // Schluessel aus Spalte 70 ueberschreibt den Belegnamen, nur ohne BMD-Zielsystem.
-                            string hks = fields.Length > 69 ? (fields[69]?.Trim() ?? string.Empty) : string.Empty;
-                            if (!istBmdZielSystem && !string.IsNullOrEmpty(hks))
+                            string belegSchluessel = fields.Length > 69 ? (fields[69]?.Trim() ?? string.Empty) : string.Empty;
+                            if (!istBmdZielSystem && !string.IsNullOrEmpty(belegSchluessel))
                             {
-                                addisonBuchungssatz.BelegName = hks;
+                                addisonBuchungssatz.BelegName = belegSchluessel;
                             }
                             break;
                         case "stripe standard":
@@ -280,10 +280,10 @@ namespace Ralvitix.LogikCS.Konverter
                         herkunftLand,
                         string.Empty);
 
-                    tmpList.Add(addisonBuchungssatz);
-                    if (tmpList.Count > 0)
+                    ausgabeListe.Add(addisonBuchungssatz);
+                    if (ausgabeListe.Count > 0)
                     {
-                        Daten.AddisonBuchungen.AddRange(tmpList);
+                        Daten.AddisonBuchungen.AddRange(ausgabeListe);
                     }
                 }
             }

@@ -25,22 +25,22 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            StreamWriter tmp = ToolsAllgemein.CleanDateiInhalt(_parser, new[] {"~~"});
+            StreamWriter datei = ToolsAllgemein.CleanDateiInhalt(_parser, new[] {"~~"});
 
-            using (var parser = new TextFieldParser(tmp.BaseStream, _parser.Encoding))
+            using (var parser = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 parser.TextFieldType = FieldType.Delimited;
                 parser.Delimiters = new[] { _parser.ParserTrenner };
 
                 while (!parser.EndOfData)
                 {
-                    List<AddisonBuchungssatz> tmpList = new List<AddisonBuchungssatz>();
+                    List<AddisonBuchungssatz> ausgabeListe = new List<AddisonBuchungssatz>();
                     AddisonBuchungssatz addisonBuchungssatz = new AddisonBuchungssatz();
                     AddisonBuchungssatz gebuehrenEintrag = new AddisonBuchungssatz();
                     string[] fields = parser.ReadFields();
-                    DateTime tmpDate = Tools.DatumsTools.TryParse(fields[0], "de");
-                    if (tmpDate == DateTime.MinValue) { InnerLog("Ungültiges Datum '" + fields[0] + "' in " + _parser.AktuelleDatei.DateiNameOriginal + ". Datei wird uebersprungen.", FehlerArten.Kuerzung); _dateiUebersprungen = true; return; }
-                    if (!_kontenErmittler.HatWirtschaftsjahr(tmpDate)) { InnerLog(string.Format("Kein Wirtschaftsjahr für das Datum {0:dd.MM.yyyy} in {1}. Kunde: {2} (Id: {3}, {4}). Datei wird übersprungen.", tmpDate, _parser.AktuelleDatei.DateiNameOriginal, _parser.AktuelleDatei.FirmenKunden.KundenNummer, _parser.FirmenKundenId, _parser.FirmenKundenKurzbezeichnung), FehlerArten.Kuerzung); _dateiUebersprungen = true; return; }
+                    DateTime buchungsdatum = Tools.DatumsTools.TryParse(fields[0], "de");
+                    if (buchungsdatum == DateTime.MinValue) { InnerLog("Ungültiges Datum '" + fields[0] + "' in " + _parser.AktuelleDatei.DateiNameOriginal + ". Datei wird uebersprungen.", FehlerArten.Kuerzung); _dateiUebersprungen = true; return; }
+                    if (!_kontenErmittler.HatWirtschaftsjahr(buchungsdatum)) { InnerLog(string.Format("Kein Wirtschaftsjahr für das Datum {0:dd.MM.yyyy} in {1}. Kunde: {2} (Id: {3}, {4}). Datei wird übersprungen.", buchungsdatum, _parser.AktuelleDatei.DateiNameOriginal, _parser.AktuelleDatei.FirmenKunden.KundenNummer, _parser.FirmenKundenId, _parser.FirmenKundenKurzbezeichnung), FehlerArten.Kuerzung); _dateiUebersprungen = true; return; }
 
                     string typ = fields[1].Trim().ToLower();
 
@@ -48,16 +48,16 @@ namespace Ralvitix.LogikCS.Konverter
                     {
                         // Auszahlung vom Shopify-Konto auf die Bank.
                         bool fallbackGenutzt;
-                        int bankKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_Shopify", "Banktransit", tmpDate, out fallbackGenutzt);
+                        int bankKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_Shopify", "Banktransit", buchungsdatum, out fallbackGenutzt);
                         addisonBuchungssatz.SollKonto = bankKonto.ToString();
-                        addisonBuchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", tmpDate).ToString();
+                        addisonBuchungssatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", buchungsdatum).ToString();
                         addisonBuchungssatz.Beleg1 = "Auszahlung";
-                        addisonBuchungssatz.Beleg2 = "Zahlung " + tmpDate.ToShortDateString();
+                        addisonBuchungssatz.Beleg2 = "Zahlung " + buchungsdatum.ToShortDateString();
                         addisonBuchungssatz.Betrag = Math.Abs(decimal.Parse(fields[8].Replace(".", ",")));
                         addisonBuchungssatz.Waehrung = fields[14];
-                        addisonBuchungssatz.BuchungsDatum = tmpDate.ToString("dd.MM.yyyy");
-                        addisonBuchungssatz.BelegDatum = tmpDate.ToString("dd.MM.yyyy");
-                        addisonBuchungssatz.Buchungstext = "shopify payout, Auszahlung " + tmpDate.ToShortDateString();
+                        addisonBuchungssatz.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.BelegDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.Buchungstext = "shopify payout, Auszahlung " + buchungsdatum.ToShortDateString();
                     }
                     else if (typ == "charge" || typ == "refund")
                     {
@@ -66,13 +66,13 @@ namespace Ralvitix.LogikCS.Konverter
                         string orderNr = fields[2].Trim();
                         string folge = orderNr.StartsWith("#") ? orderNr : "#" + orderNr;
 
-                        addisonBuchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", tmpDate).ToString();
-                        addisonBuchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoShopify", tmpDate).ToString());
+                        addisonBuchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", buchungsdatum).ToString();
+                        addisonBuchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoShopify", buchungsdatum).ToString());
                         addisonBuchungssatz.Beleg1 = folge;
                         addisonBuchungssatz.Betrag = decimal.Parse(fields[8].Replace(".", ","));
                         addisonBuchungssatz.Waehrung = fields[14];
-                        addisonBuchungssatz.BuchungsDatum = tmpDate.ToString("dd.MM.yyyy");
-                        addisonBuchungssatz.BelegDatum = tmpDate.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.BelegDatum = buchungsdatum.ToString("dd.MM.yyyy");
                         addisonBuchungssatz.Buchungstext = "Typ: " + fields[1] + ", Zahlungs-Methode: " + fields[12] + ", Währung: " + fields[14];
 
                         // Gebuehr als eigenstaendiger Buchungssatz.
@@ -80,9 +80,9 @@ namespace Ralvitix.LogikCS.Konverter
                         if (fee != 0)
                         {
                             bool gebuehrenFallbackGenutzt;
-                            int gebuehrenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Shopify", "Gebühren", tmpDate, out gebuehrenFallbackGenutzt);
+                            int gebuehrenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Shopify", "Gebühren", buchungsdatum, out gebuehrenFallbackGenutzt);
                             gebuehrenEintrag.SollKonto = gebuehrenKonto.ToString();
-                            gebuehrenEintrag.HabenKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", tmpDate).ToString();
+                            gebuehrenEintrag.HabenKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", buchungsdatum).ToString();
                             gebuehrenEintrag.Beleg1 = orderNr;
                             if (gebuehrenFallbackGenutzt)
                             {
@@ -90,23 +90,23 @@ namespace Ralvitix.LogikCS.Konverter
                             }
                             gebuehrenEintrag.Betrag = fee;
                             gebuehrenEintrag.Waehrung = fields[14];
-                            gebuehrenEintrag.BuchungsDatum = tmpDate.ToString("dd.MM.yyyy");
-                            gebuehrenEintrag.BelegDatum = tmpDate.ToString("dd.MM.yyyy");
+                            gebuehrenEintrag.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                            gebuehrenEintrag.BelegDatum = buchungsdatum.ToString("dd.MM.yyyy");
                             gebuehrenEintrag.Buchungstext = "Fee shopify " + orderNr;
                         }
                     }
                     else
                     {
                         // Alle weiteren Typen verbleiben als Fallback im Shopify-Geldtransit.
-                        addisonBuchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", tmpDate).ToString();
-                        addisonBuchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoShopify", tmpDate).ToString());
+                        addisonBuchungssatz.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_Shopify", buchungsdatum).ToString();
+                        addisonBuchungssatz.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoShopify", buchungsdatum).ToString());
                         addisonBuchungssatz.Beleg1 = "Auszahlung";
-                        addisonBuchungssatz.Beleg2 = "Zahlung " + tmpDate.ToShortDateString();
+                        addisonBuchungssatz.Beleg2 = "Zahlung " + buchungsdatum.ToShortDateString();
                         addisonBuchungssatz.Betrag = decimal.Parse(fields[8].Replace(".", ","));
                         addisonBuchungssatz.Waehrung = fields[14];
-                        addisonBuchungssatz.BuchungsDatum = tmpDate.ToString("dd.MM.yyyy");
-                        addisonBuchungssatz.BelegDatum = tmpDate.ToString("dd.MM.yyyy");
-                        addisonBuchungssatz.Buchungstext = "Auszahlung auf Bank am " + tmpDate.ToShortDateString();
+                        addisonBuchungssatz.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.BelegDatum = buchungsdatum.ToString("dd.MM.yyyy");
+                        addisonBuchungssatz.Buchungstext = "Auszahlung auf Bank am " + buchungsdatum.ToShortDateString();
                     }
 
                     // Eine Zeile ohne Hauptbetrag wird nicht gebucht.
@@ -115,16 +115,16 @@ namespace Ralvitix.LogikCS.Konverter
                         continue;
                     }
 
-                    tmpList.Add(addisonBuchungssatz);
+                    ausgabeListe.Add(addisonBuchungssatz);
                     if (gebuehrenEintrag.Betrag != 0)
                     {
-                        tmpList.Add(gebuehrenEintrag);
+                        ausgabeListe.Add(gebuehrenEintrag);
                     }
-                    if (tmpList.Count > 0)
+                    if (ausgabeListe.Count > 0)
                     {
-                        Daten.Buchungsstapel.AddRange(tmpList.Select(p => p.DatevBuchungsstapel).ToArray());
-                        Daten.AddisonBuchungen.AddRange(tmpList);
-                        Daten.DatumsListe.AddRange(tmpList.Select(p => Tools.DatumsTools.TryParse(p.BelegDatum, "de")).ToArray());
+                        Daten.Buchungsstapel.AddRange(ausgabeListe.Select(p => p.DatevBuchungsstapel).ToArray());
+                        Daten.AddisonBuchungen.AddRange(ausgabeListe);
+                        Daten.DatumsListe.AddRange(ausgabeListe.Select(p => Tools.DatumsTools.TryParse(p.BelegDatum, "de")).ToArray());
                     }
                 }
             }

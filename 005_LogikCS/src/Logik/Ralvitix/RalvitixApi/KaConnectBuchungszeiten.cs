@@ -40,22 +40,22 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
         public Dictionary<long, string> GetAlleBuchungszeitenKurz(string firstText = "", long firstValue = 0,long firmenId=0)
         {
-            List<ModelsCS.GlobalRalvitixApi.KaConnectBuchungszeiten> Tarifeinheiten;
+            List<ModelsCS.GlobalRalvitixApi.KaConnectBuchungszeiten> buchungszeiten;
             if (firmenId > 0)
             {
-                Tarifeinheiten = GetAlleBuchungszeitenAsync().Result;
+                buchungszeiten = GetAlleBuchungszeitenAsync().Result;
             }
             else
             {
-                Tarifeinheiten = GetAlleBuchungszeitenAsync().Result?.Where(x => x.NurFuerFirmen == false).ToList();
+                buchungszeiten = GetAlleBuchungszeitenAsync().Result?.Where(x => x.NurFuerFirmen == false).ToList();
             }
 
-            if (Tarifeinheiten != null && Tarifeinheiten.Any())
+            if (buchungszeiten != null && buchungszeiten.Any())
             {
                 if(!string.IsNullOrEmpty(
-                    firstText)) Tarifeinheiten.Insert(0, new ModelsCS.GlobalRalvitixApi.KaConnectBuchungszeiten() { Id = firstValue, Name = firstText });
+                    firstText)) buchungszeiten.Insert(0, new ModelsCS.GlobalRalvitixApi.KaConnectBuchungszeiten() { Id = firstValue, Name = firstText });
                 Dictionary<long, string> ret = new Dictionary<long, string>();
-                Tarifeinheiten.ToList().ForEach(x=>ret.Add(x.Id, x.Name));
+                buchungszeiten.ToList().ForEach(x=>ret.Add(x.Id, x.Name));
                 return ret;
             }
             else
@@ -83,10 +83,9 @@ namespace Ralvitix.LogikCS.RalvitixApi
                     HttpResponseMessage result = await Client.SendAsync(request).ConfigureAwait(false);
                     if (result.IsSuccessStatusCode)
                     {
-                        string bla = result.Content.ReadAsStringAsync().Result;
+                        string preisText = result.Content.ReadAsStringAsync().Result;
 
-                        var blub = Convert.ToDouble(bla.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
-                        return blub;
+                        return Convert.ToDouble(preisText.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {

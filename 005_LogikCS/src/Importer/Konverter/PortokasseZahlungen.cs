@@ -45,11 +45,9 @@ public class PortokasseZahlungen: DatevBase, IReaderBase
                         return;
                     }
 
-                    DateTime buchungsDatum = buchungsdatum;
-
-                    if (!_kontenErmittler.HatWirtschaftsjahr(buchungsDatum))
+                    if (!_kontenErmittler.HatWirtschaftsjahr(buchungsdatum))
                     {
-                        InnerLog($"Kein Wirtschaftsjahr für das Datum {buchungsDatum:dd.MM.yyyy} in {_parser.AktuelleDatei.DateiNameOriginal}. " +
+                        InnerLog($"Kein Wirtschaftsjahr für das Datum {buchungsdatum:dd.MM.yyyy} in {_parser.AktuelleDatei.DateiNameOriginal}. " +
                             $"Kunde: {_parser.AktuelleDatei.FirmenKunden.KundenNummer} (Id: {_parser.FirmenKundenId}, {_parser.FirmenKundenKurzbezeichnung}). Datei wird übersprungen.", FehlerArten.Info);
                         _dateiUebersprungen = true;
                         return;
@@ -63,13 +61,13 @@ public class PortokasseZahlungen: DatevBase, IReaderBase
                     string werte1 = line[4];
                     string werte2 = line[5];
                     string mitarbeiter = line[6];
-                    string beleg1 = "1796";     // Portokasse
-                    string beleg2 = "1472";     //  Briefmarke
+                    string kontoPortokasse = "1796";     // Portokasse
+                    string kontoBriefmarke = "1472";     //  Briefmarke
                     long id = (_parser?.AktuelleDatei?.FirmenKunden?.Id).GetValueOrDefault();
                     if (id == 3)
                     {
-                        beleg1 = "1196";     // Portokasse
-                        beleg2 = "1362";     //  Briefmarke
+                        kontoPortokasse = "1196";     // Portokasse
+                        kontoBriefmarke = "1362";     //  Briefmarke
                     }
 
                     string buchungstext = "Briefmarke Deutsche Post " + sachverhalt + " " + werte1 + " " + werte2 + " " + mitarbeiter;
@@ -81,13 +79,13 @@ public class PortokasseZahlungen: DatevBase, IReaderBase
                     {
                         case "kauf":
                         case "minusbuchung wegen ruecklastschrift":      // ausgabe
-                            ausgabeEins.SollKonto = beleg1;
-                            ausgabeEins.HabenKonto = beleg2;
-                            ausgabeEins.HabenUnterKonto = beleg1;
+                            ausgabeEins.SollKonto = kontoPortokasse;
+                            ausgabeEins.HabenKonto = kontoBriefmarke;
+                            ausgabeEins.HabenUnterKonto = kontoPortokasse;
                             ausgabeEins.Beleg1 = werte2;
                             ausgabeEins.Beleg2 = string.Empty;
                             ausgabeEins.Betrag = betrag;
-                            ausgabeEins.BuchungsDatum = buchungsDatum.ToString("dd.MM.yyyy");
+                            ausgabeEins.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
                             ausgabeEins.Buchungstext = buchungstext;
 
                             if (ausgabeEins.Betrag == 0)
@@ -101,13 +99,13 @@ public class PortokasseZahlungen: DatevBase, IReaderBase
                         case "rueckerstattung":
                         case "aufladung":
                         case "servicebuchung":          // einnahme
-                            ausgabeEins.SollKonto = beleg1;
-                            ausgabeEins.HabenKonto = beleg2;
-                            ausgabeEins.HabenUnterKonto = beleg1;
+                            ausgabeEins.SollKonto = kontoPortokasse;
+                            ausgabeEins.HabenKonto = kontoBriefmarke;
+                            ausgabeEins.HabenUnterKonto = kontoPortokasse;
                             ausgabeEins.Beleg1 = werte2;
                             ausgabeEins.Beleg2 = string.Empty;
                             ausgabeEins.Betrag = betrag;
-                            ausgabeEins.BuchungsDatum = buchungsDatum.ToString("dd.MM.yyyy");
+                            ausgabeEins.BuchungsDatum = buchungsdatum.ToString("dd.MM.yyyy");
                             ausgabeEins.Buchungstext = buchungstext;
 
                             if (ausgabeEins.Betrag == 0)

@@ -37,32 +37,32 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
             InnerSetLogbucheintrag("Beginne Verarbeitung");
             var lines = File.ReadAllLines(_dateien.First(), _globalEncoding);
             var header = ToolsAllgemein.ReadDatevHeaderFromFile(lines[0]);
-            DateTime.TryParseExact(header.DatumVon, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime flowDatumVon);
-            DateTime.TryParseExact(header.DatumBis, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime flowDatumBis);
-            DateTime.TryParseExact(header.WirtschaftsjahrBeginn, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime fiscalFlowDatumVon);
+            DateTime.TryParseExact(header.DatumVon, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime headerDatumVon);
+            DateTime.TryParseExact(header.DatumBis, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime headerDatumBis);
+            DateTime.TryParseExact(header.WirtschaftsjahrBeginn, "yyyyMMdd", _deDE, DateTimeStyles.None, out DateTime wirtschaftsjahrBeginn);
             var sb = new System.Text.StringBuilder();
             /// ab Zeile 2 sind die Kopfdaten des Datevs (Kontonamen), ab Zeile 3 beginnen die Buchungszeilen
             var rowList = new System.Collections.Generic.List<DateTime>();
-            int mutationRow = 1; // dient der Kontrolle, in welcher Zeile das Datum des Belegs nicht zu lesen war
+            int zeilenNummer = 1; // dient der Kontrolle, in welcher Zeile das Datum des Belegs nicht zu lesen war
             foreach (var row in lines.Skip(2))
             {
                 var loadedRowValues = row.Split(';');
                 var rowString = loadedRowValues[9];
-                DateTime.TryParseExact(rowString + fiscalFlowDatumVon.Year.ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out DateTime outRowDatum);
-                if (outRowDatum < fiscalFlowDatumVon) DateTime.TryParseExact(rowString + (fiscalFlowDatumVon.Year + 1).ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out outRowDatum);
+                DateTime.TryParseExact(rowString + wirtschaftsjahrBeginn.Year.ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out DateTime outRowDatum);
+                if (outRowDatum < wirtschaftsjahrBeginn) DateTime.TryParseExact(rowString + (wirtschaftsjahrBeginn.Year + 1).ToString(), "ddMMyyyy", _deDE, DateTimeStyles.None, out outRowDatum);
                 if (outRowDatum > DateTime.MinValue) rowList.Add(outRowDatum);
-                else InnerSetLogbucheintrag($"Aus Zeile {mutationRow}, Spalte 9, Wert {loadedRowValues[9]} konnte kein korrektes Datum gelesen werden.");
+                else InnerSetLogbucheintrag($"Aus Zeile {zeilenNummer}, Spalte 9, Wert {loadedRowValues[9]} konnte kein korrektes Datum gelesen werden.");
                 InhaltZeilenVerarbeitet++;
-                mutationRow++;
+                zeilenNummer++;
             }
 
-            if (rowList.Count > 0 && rowList.Min() < flowDatumVon)
+            if (rowList.Count > 0 && rowList.Min() < headerDatumVon)
             {
                 InnerSetLogbucheintrag("Neues Start-Datum der Zeitspanne im Header geschrieben");
                 header.DatumVon = rowList.Min().ToString("yyyyMMdd");
                 InhaltManipulationen++;
             }
-            if (rowList.Count > 0 && rowList.Max() > flowDatumBis)
+            if (rowList.Count > 0 && rowList.Max() > headerDatumBis)
             {
                 InnerSetLogbucheintrag("Neues Ende-Datum der Zeitspanne im Header geschrieben");
                 header.DatumBis = rowList.Max().ToString("yyyyMMdd");
@@ -71,10 +71,10 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
             sb.AppendLine(ToolsAllgemein.WandleDatevHeaderToString(header));
             sb.AppendLine(lines[1]);
 
-            mutationRow = 1;
+            zeilenNummer = 1;
             foreach(var l in lines)
             {
-                if (mutationRow < 3) mutationRow++;
+                if (zeilenNummer < 3) zeilenNummer++;
                 else sb.AppendLine(l);
             }
 

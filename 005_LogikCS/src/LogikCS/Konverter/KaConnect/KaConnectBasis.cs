@@ -62,10 +62,10 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
             if (text.EndsWith(".")) text = text.Substring(0, text.Length - 1);
             if (geleseneZeilen > 0) InhaltZeilenVerarbeitet += geleseneZeilen;
             if (anzahlAufgetreteneFehler > 0) InhaltFehler += anzahlAufgetreteneFehler;
-            var logger = $"\t{DateTime.Now:yyyy-MM-ddTH:mm.ss}: {text}";
-            if (anzahlAufgetreteneFehler > 0) logger += $", Fehler: {anzahlAufgetreteneFehler}.";
-            else logger += ".";
-            Logbuch.AppendLine(logger);
+            var eintrag = $"\t{DateTime.Now:yyyy-MM-ddTH:mm.ss}: {text}";
+            if (anzahlAufgetreteneFehler > 0) eintrag += $", Fehler: {anzahlAufgetreteneFehler}.";
+            else eintrag += ".";
+            Logbuch.AppendLine(eintrag);
         }
 
         /// <summary>

@@ -28,10 +28,10 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            StreamWriter MeineDatei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
+            StreamWriter datei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
 
-            var TempListe = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.Check24Zahlungen>();
-            using (TextFieldParser parser = new TextFieldParser(MeineDatei.BaseStream, _parser.Encoding))
+            var zahlungen = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.Check24Zahlungen>();
+            using (TextFieldParser parser = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 parser.TextFieldType = FieldType.Delimited;
                 parser.Delimiters = new string[] { _parser.ParserTrenner };
@@ -40,28 +40,28 @@ namespace Ralvitix.LogikCS.Konverter
                     string[] fields = parser.ReadFields();
                     try
                     {
-                        var api = new Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.Check24Zahlungen();
-                        api.Shop = fields.Length > 0 ? fields[0] : string.Empty;
-                        if (fields.Length > 1 && DateTime.TryParse(fields[1], out var parsedBestellung)) api.DatumBestellung = parsedBestellung;
-                        if (fields.Length > 2 && DateTime.TryParse(fields[2], out var parsedVersand)) api.DatumVersand = parsedVersand;
-                        api.BestellNummerMarktplatz = fields.Length > 3 ? fields[3] : string.Empty;
-                        api.BestellNummerShop = fields.Length > 4 ? fields[4] : string.Empty;
-                        if (fields.Length > 5 && int.TryParse(fields[5], System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var parsedAnzahl)) api.ArtikelAnzahl = parsedAnzahl;
-                        api.VorNachNameBesteller = fields.Length > 6 ? fields[6] : string.Empty;
-                        api.UmsatzBrutto = fields.Length > 7 ? decimal.Parse(fields[7].Replace(".", ",")) : decimal.Zero;
-                        api.UmsatzNetto = fields.Length > 8 ? decimal.Parse(fields[8].Replace(".", ",")) : decimal.Zero;
-                        api.MarktGebuehrBrutto = fields.Length > 9 ? decimal.Parse(fields[9].Replace(".", ",")) : decimal.Zero;
-                        api.MarktGebuehrNetto = fields.Length > 10 ? decimal.Parse(fields[10].Replace(".", ",")) : decimal.Zero;
-                        api.ZahlungsGebuehrBrutto = fields.Length > 11 ? decimal.Parse(fields[11].Replace(".", ",")) : decimal.Zero;
-                        api.ZahlungsGebuehrNetto = fields.Length > 12 ? decimal.Parse(fields[12].Replace(".", ",")) : decimal.Zero;
-                        api.KorrekturBuchungBrutto = fields.Length > 13 ? decimal.Parse(fields[13].Replace(".", ",")) : decimal.Zero;
-                        api.KorrekturBuchungNetto = fields.Length > 14 ? decimal.Parse(fields[14].Replace(".", ",")) : decimal.Zero;
-                        api.KorrekturText = fields.Length > 15 ? fields[15] : string.Empty;
-                        api.PartnerNummer = fields.Length > 16 ? fields[16] : string.Empty;
-                        api.ProduktName = fields.Length > 17 ? fields[17] : string.Empty;
-                        api.Steuersatz = fields.Length > 18 ? decimal.Parse(fields[18].Replace(".", ",")) : decimal.Zero;
-                        api.ZolltarifNummer = fields.Length > 19 ? fields[19] : string.Empty;
-                        TempListe.Add(api);
+                        var zahlung = new Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.Check24Zahlungen();
+                        zahlung.Shop = fields.Length > 0 ? fields[0] : string.Empty;
+                        if (fields.Length > 1 && DateTime.TryParse(fields[1], out var parsedBestellung)) zahlung.DatumBestellung = parsedBestellung;
+                        if (fields.Length > 2 && DateTime.TryParse(fields[2], out var parsedVersand)) zahlung.DatumVersand = parsedVersand;
+                        zahlung.BestellNummerMarktplatz = fields.Length > 3 ? fields[3] : string.Empty;
+                        zahlung.BestellNummerShop = fields.Length > 4 ? fields[4] : string.Empty;
+                        if (fields.Length > 5 && int.TryParse(fields[5], System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var parsedAnzahl)) zahlung.ArtikelAnzahl = parsedAnzahl;
+                        zahlung.VorNachNameBesteller = fields.Length > 6 ? fields[6] : string.Empty;
+                        zahlung.UmsatzBrutto = fields.Length > 7 ? decimal.Parse(fields[7].Replace(".", ",")) : decimal.Zero;
+                        zahlung.UmsatzNetto = fields.Length > 8 ? decimal.Parse(fields[8].Replace(".", ",")) : decimal.Zero;
+                        zahlung.MarktGebuehrBrutto = fields.Length > 9 ? decimal.Parse(fields[9].Replace(".", ",")) : decimal.Zero;
+                        zahlung.MarktGebuehrNetto = fields.Length > 10 ? decimal.Parse(fields[10].Replace(".", ",")) : decimal.Zero;
+                        zahlung.ZahlungsGebuehrBrutto = fields.Length > 11 ? decimal.Parse(fields[11].Replace(".", ",")) : decimal.Zero;
+                        zahlung.ZahlungsGebuehrNetto = fields.Length > 12 ? decimal.Parse(fields[12].Replace(".", ",")) : decimal.Zero;
+                        zahlung.KorrekturBuchungBrutto = fields.Length > 13 ? decimal.Parse(fields[13].Replace(".", ",")) : decimal.Zero;
+                        zahlung.KorrekturBuchungNetto = fields.Length > 14 ? decimal.Parse(fields[14].Replace(".", ",")) : decimal.Zero;
+                        zahlung.KorrekturText = fields.Length > 15 ? fields[15] : string.Empty;
+                        zahlung.PartnerNummer = fields.Length > 16 ? fields[16] : string.Empty;
+                        zahlung.ProduktName = fields.Length > 17 ? fields[17] : string.Empty;
+                        zahlung.Steuersatz = fields.Length > 18 ? decimal.Parse(fields[18].Replace(".", ",")) : decimal.Zero;
+                        zahlung.ZolltarifNummer = fields.Length > 19 ? fields[19] : string.Empty;
+                        zahlungen.Add(zahlung);
                     }
                     catch (Exception ex)
                     {
@@ -72,7 +72,7 @@ namespace Ralvitix.LogikCS.Konverter
                 }
             }
 
-            if (TempListe.Count == 0) return;
+            if (zahlungen.Count == 0) return;
 
             var bankKontoVolle = "1770";
             var bankKonto = "1466";
@@ -80,7 +80,7 @@ namespace Ralvitix.LogikCS.Konverter
             var gebuehrKonto = "60700";
             var personenKonto = "4400";
 
-            DateTime datumBuchung = TempListe.Last().DatumBestellung == default(DateTime) ? DateTime.Today : TempListe.Last().DatumBestellung;
+            DateTime datumBuchung = zahlungen.Last().DatumBestellung == default(DateTime) ? DateTime.Today : zahlungen.Last().DatumBestellung;
             var kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
             if (kontoInt != 0) { bankKontoVolle = kontoInt.ToString(); }
             kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
@@ -92,11 +92,11 @@ namespace Ralvitix.LogikCS.Konverter
             kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
             if (kontoInt != 0) { personenKonto = kontoInt.ToString(); }
 
-            var buchungHauptBetrag = TempListe.Sum(x => x.UmsatzBrutto);
-            var buchungGebuehrenBetrag = TempListe.Sum(x => x.MarktGebuehrBrutto);
+            var buchungHauptBetrag = zahlungen.Sum(x => x.UmsatzBrutto);
+            var buchungGebuehrenBetrag = zahlungen.Sum(x => x.MarktGebuehrBrutto);
             if (buchungGebuehrenBetrag < decimal.Zero) buchungGebuehrenBetrag = Math.Abs(buchungGebuehrenBetrag);
 
-            var datum = TempListe.Last().DatumBestellung == default(DateTime) ? DateTime.Today : TempListe.Last().DatumBestellung;
+            var datum = zahlungen.Last().DatumBestellung == default(DateTime) ? DateTime.Today : zahlungen.Last().DatumBestellung;
             var datumString = datum.ToString("dd.MM.yyyy");
             if (!_kontenErmittler.HatWirtschaftsjahr(datum))
             {
@@ -111,7 +111,7 @@ namespace Ralvitix.LogikCS.Konverter
             hauptBuchung.BuchungsDatum = datumString;
             hauptBuchung.LeistungsDatum = datumString;
             hauptBuchung.Betrag = buchungHauptBetrag;
-            hauptBuchung.Buchungstext = $"Sammel-Erlös, {TempListe.Count} Positionen";
+            hauptBuchung.Buchungstext = $"Sammel-Erlös, {zahlungen.Count} Positionen";
             hauptBuchung.Waehrung = "EUR";
             hauptBuchung.SollKonto = bankKonto;
             hauptBuchung.SollUnterkonto = bankKontoVolle;
@@ -123,7 +123,7 @@ namespace Ralvitix.LogikCS.Konverter
             gebuehrBuchung.BuchungsDatum = datumString;
             gebuehrBuchung.LeistungsDatum = datumString;
             gebuehrBuchung.Betrag = buchungGebuehrenBetrag;
-            gebuehrBuchung.Buchungstext = $"Kosten aus Sammel-Erlös, {TempListe.Count} Positionen";
+            gebuehrBuchung.Buchungstext = $"Kosten aus Sammel-Erlös, {zahlungen.Count} Positionen";
             gebuehrBuchung.Waehrung = "EUR";
             gebuehrBuchung.SollKonto = erloesKonto;
             gebuehrBuchung.SollUnterkonto = bankKontoVolle;

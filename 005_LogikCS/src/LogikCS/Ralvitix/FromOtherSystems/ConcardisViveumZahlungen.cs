@@ -28,10 +28,10 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            StreamWriter MeineDatei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
+            StreamWriter datei = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
 
-            var TempListe = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ConcardisViveumZahlungen>();
-            using (TextFieldParser parser = new TextFieldParser(MeineDatei.BaseStream, _parser.Encoding))
+            var zahlungen = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ConcardisViveumZahlungen>();
+            using (TextFieldParser parser = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 parser.TextFieldType = FieldType.Delimited;
                 parser.Delimiters = new string[] { _parser.ParserTrenner };
@@ -40,11 +40,11 @@ namespace Ralvitix.LogikCS.Konverter
                     string[] fields = parser.ReadFields();
                     try
                     {
-                        var api = new Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ConcardisViveumZahlungen();
-                        api.Belegnummer = fields.Length > 0 ? fields[0].ToString().Replace("\r\n", " ").Replace("\n", " ") : string.Empty;
-                        api.Kartenart = fields.Length > 1 ? fields[1] : string.Empty;
-                        if (fields.Length > 2 && DateTime.TryParse(fields[2], out var _parsedDate)) { api.TransaktionsDatum = _parsedDate; api.TransaktionsUhrzeit = _parsedDate; }
-                        else { api.TransaktionsDatum = default; api.TransaktionsUhrzeit = default; }
+                        var zahlung = new Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.ConcardisViveumZahlungen();
+                        zahlung.Belegnummer = fields.Length > 0 ? fields[0].ToString().Replace("\r\n", " ").Replace("\n", " ") : string.Empty;
+                        zahlung.Kartenart = fields.Length > 1 ? fields[1] : string.Empty;
+                        if (fields.Length > 2 && DateTime.TryParse(fields[2], out var _parsedDate)) { zahlung.TransaktionsDatum = _parsedDate; zahlung.TransaktionsUhrzeit = _parsedDate; }
+                        else { zahlung.TransaktionsDatum = default; zahlung.TransaktionsUhrzeit = default; }
                         if (fields.Length > 3 && !string.IsNullOrWhiteSpace(fields[3]))
                         {
                             var _uhrzeitStr = fields[3];
@@ -55,28 +55,28 @@ namespace Ralvitix.LogikCS.Konverter
                                     int h = int.Parse(_uhrzeitStr.Substring(0, 2));
                                     int m = int.Parse(_uhrzeitStr.Substring(3, 2));
                                     int s = int.Parse(_uhrzeitStr.Substring(6, 2));
-                                    var combined = new DateTime(api.TransaktionsDatum.Year, api.TransaktionsDatum.Month, api.TransaktionsDatum.Day, h, m, s);
-                                    api.TransaktionsUhrzeit = combined;
-                                    api.TransaktionsDatum = combined;
+                                    var combined = new DateTime(zahlung.TransaktionsDatum.Year, zahlung.TransaktionsDatum.Month, zahlung.TransaktionsDatum.Day, h, m, s);
+                                    zahlung.TransaktionsUhrzeit = combined;
+                                    zahlung.TransaktionsDatum = combined;
                                 }
                             }
                             catch { }
                         }
-                        api.TerminalId = fields.Length > 4 ? fields[4] : string.Empty;
-                        api.TerminalIdEp2 = fields.Length > 5 ? fields[5] : string.Empty;
-                        api.Organisationseinheit = fields.Length > 6 ? fields[6] : string.Empty;
-                        api.Filialnummer = fields.Length > 7 ? fields[7] : string.Empty;
-                        api.Vertragspartnernummer = fields.Length > 8 ? fields[8] : string.Empty;
-                        api.Zahlungswaehrung = fields.Length > 9 ? fields[9] : string.Empty;
-                        api.Zahlbetrag = fields.Length > 10 ? fields[10].Replace(".", ",").TryParse(",") : decimal.Zero;
-                        api.UmsatzBrutto = fields.Length > 11 ? fields[11].Replace(".", ",").TryParse(",") : decimal.Zero;
-                        api.WaehrungEntgelt = fields.Length > 12 ? fields[12] : string.Empty;
-                        api.EntgeltGesamtAbrWaehrung = fields.Length > 13 ? fields[13].Replace(".", ",").TryParse(",") : decimal.Zero;
-                        api.MehrwertsteuerAufEntgelt = fields.Length > 14 ? fields[14].Replace(".", ",").TryParse(",") : decimal.Zero;
-                        api.TransaktionsWaehrung = fields.Length > 15 ? fields[15] : string.Empty;
-                        api.TransaktionsBetrag = fields.Length > 16 ? fields[16].Replace(".", ",").TryParse(",") : decimal.Zero;
-                        api.HaendlerReferenz = fields.Length > 17 ? fields[17] : string.Empty;
-                        TempListe.Add(api);
+                        zahlung.TerminalId = fields.Length > 4 ? fields[4] : string.Empty;
+                        zahlung.TerminalIdEp2 = fields.Length > 5 ? fields[5] : string.Empty;
+                        zahlung.Organisationseinheit = fields.Length > 6 ? fields[6] : string.Empty;
+                        zahlung.Filialnummer = fields.Length > 7 ? fields[7] : string.Empty;
+                        zahlung.Vertragspartnernummer = fields.Length > 8 ? fields[8] : string.Empty;
+                        zahlung.Zahlungswaehrung = fields.Length > 9 ? fields[9] : string.Empty;
+                        zahlung.Zahlbetrag = fields.Length > 10 ? fields[10].Replace(".", ",").TryParse(",") : decimal.Zero;
+                        zahlung.UmsatzBrutto = fields.Length > 11 ? fields[11].Replace(".", ",").TryParse(",") : decimal.Zero;
+                        zahlung.WaehrungEntgelt = fields.Length > 12 ? fields[12] : string.Empty;
+                        zahlung.EntgeltGesamtAbrWaehrung = fields.Length > 13 ? fields[13].Replace(".", ",").TryParse(",") : decimal.Zero;
+                        zahlung.MehrwertsteuerAufEntgelt = fields.Length > 14 ? fields[14].Replace(".", ",").TryParse(",") : decimal.Zero;
+                        zahlung.TransaktionsWaehrung = fields.Length > 15 ? fields[15] : string.Empty;
+                        zahlung.TransaktionsBetrag = fields.Length > 16 ? fields[16].Replace(".", ",").TryParse(",") : decimal.Zero;
+                        zahlung.HaendlerReferenz = fields.Length > 17 ? fields[17] : string.Empty;
+                        zahlungen.Add(zahlung);
                     }
                     catch (Exception ex)
                     {
@@ -87,13 +87,13 @@ namespace Ralvitix.LogikCS.Konverter
                 }
             }
 
-            if (TempListe.Count == 0) return;
+            if (zahlungen.Count == 0) return;
 
             var bankKonto = "69998";
             var concardisGegenKonto = "9999";
             var gebuehrKonto = "9999";
 
-            DateTime datumBuchung = TempListe.Last().TransaktionsDatum == default(DateTime) ? DateTime.Today : TempListe.Last().TransaktionsDatum;
+            DateTime datumBuchung = zahlungen.Last().TransaktionsDatum == default(DateTime) ? DateTime.Today : zahlungen.Last().TransaktionsDatum;
             try
             {
                 var kontoInt = _kontenErmittler.GetKontoByProperty("Concardis_Kreditkarte", datumBuchung);
@@ -106,7 +106,7 @@ namespace Ralvitix.LogikCS.Konverter
             catch { }
 
             var buchungen = new List<AddisonBuchungssatz>();
-            foreach (var buchung in TempListe)
+            foreach (var buchung in zahlungen)
             {
                 try
                 {

@@ -29,11 +29,11 @@ namespace Ralvitix.LogikCS.Konverter
         public void InnerReadFromFile()
         {
 
-            var streamReader = ToolsAllgemein.CleanDateiInhalt(_parser, new[] { "~~" });
+            var datei = ToolsAllgemein.CleanDateiInhalt(_parser, new[] { "~~" });
 
             var data = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate.EtsyErloese>();
 
-            using (var reader = new TextFieldParser(streamReader.BaseStream, _parser.Encoding))
+            using (var reader = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 reader.TextFieldType = FieldType.Delimited;
                 reader.Delimiters = new[] { _parser.ParserTrenner };

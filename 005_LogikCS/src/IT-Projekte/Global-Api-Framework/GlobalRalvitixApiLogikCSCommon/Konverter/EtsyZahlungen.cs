@@ -32,16 +32,16 @@ namespace Ralvitix.LogikCS.Konverter
         /// </summary>
         public void InnerReadFromFile()
         {
-            var streamReader = ToolsAllgemein.CleanDateiInhalt(_parser, Array.Empty<string>());
+            var datei = ToolsAllgemein.CleanDateiInhalt(_parser, Array.Empty<string>());
 
-            using (var reader = new TextFieldParser(streamReader.BaseStream, _parser.Encoding))
+            using (var reader = new TextFieldParser(datei.BaseStream, _parser.Encoding))
             {
                 reader.TextFieldType = FieldType.Delimited;
                 reader.Delimiters = new[] { _parser.ParserTrenner };
 
                 while (!reader.EndOfData)
                 {
-                    var temp = new AddisonBuchungssatz();
+                    var buchung = new AddisonBuchungssatz();
                     var feld = reader.ReadFields() ?? Array.Empty<string>();
 
                     // 11-Spalten Etsy-Ledger CSV
@@ -85,30 +85,30 @@ namespace Ralvitix.LogikCS.Konverter
                     if (beleg.Length > 36)
                         beleg = beleg.Substring(0, 36);
 
-                    temp.BuchungsDatum = buchungstag.ToString("dd.MM.yyyy");
-                    temp.BelegDatum = buchungstag.ToString("dd.MM.yyyy");
-                    temp.Beleg1 = beleg;
+                    buchung.BuchungsDatum = buchungstag.ToString("dd.MM.yyyy");
+                    buchung.BelegDatum = buchungstag.ToString("dd.MM.yyyy");
+                    buchung.Beleg1 = beleg;
 
                     switch (sachverhalt)
                     {
                         case "sale":
                             {
                                 // Verkauf auf Forderung (SollKontoEtsy) gegen das Etsy-Bankkonto.
-                                temp.Betrag = -Math.Abs(betrag);
-                                temp.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollKontoEtsy", buchungstag).ToString());
-                                temp.HabenKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
-                                temp.Beleg1 = ExtrahiereBestellnummer(info, beleg);
-                                temp.Buchungstext = "Etsy Sale: " + info;
+                                buchung.Betrag = -Math.Abs(betrag);
+                                buchung.SollKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollKontoEtsy", buchungstag).ToString());
+                                buchung.HabenKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
+                                buchung.Beleg1 = ExtrahiereBestellnummer(info, beleg);
+                                buchung.Buchungstext = "Etsy Sale: " + info;
                                 break;
                             }
                         case "refund":
                             {
                                 // Gutschrift/Retoure reduziert die Forderung.
-                                temp.Betrag = -Math.Abs(betrag);
-                                temp.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
-                                temp.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollKontoEtsy", buchungstag).ToString());
-                                temp.Beleg1 = ExtrahiereBestellnummer(info, beleg);
-                                temp.Buchungstext = "Etsy Refund: " + info;
+                                buchung.Betrag = -Math.Abs(betrag);
+                                buchung.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
+                                buchung.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollKontoEtsy", buchungstag).ToString());
+                                buchung.Beleg1 = ExtrahiereBestellnummer(info, beleg);
+                                buchung.Buchungstext = "Etsy Refund: " + info;
                                 break;
                             }
                         case "fee":
@@ -116,20 +116,20 @@ namespace Ralvitix.LogikCS.Konverter
                             {
                                 // Etsy-Gebuehren/Werbeeinblendungen: aus dem Bankkonto auf
                                 // Aufwand (Gebuehren/Werbekosten).
-                                temp.Betrag = -Math.Abs(gebuehren);
-                                temp.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
+                                buchung.Betrag = -Math.Abs(gebuehren);
+                                buchung.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
                                 var aufwandKategorie = sachverhalt == "marketing" ? "Werbekosten_Etsy" : "Gebuehren_Etsy";
-                                temp.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback(aufwandKategorie, "Gebühren", buchungstag, out _).ToString();
-                                temp.Buchungstext = "Etsy " + sachverhalt + ": " + info;
+                                buchung.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback(aufwandKategorie, "Gebühren", buchungstag, out _).ToString();
+                                buchung.Buchungstext = "Etsy " + sachverhalt + ": " + info;
                                 break;
                             }
                         case "überweisung":
                             {
                                 // Bankueberweisung auf das Transferkonto.
-                                temp.Betrag = -Math.Abs(ParseEtsyBetragAusTitel(info));
-                                temp.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
-                                temp.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_Etsy", "Banktransit", buchungstag, out _).ToString();
-                                temp.Buchungstext = "Etsy Überweisung: " + info;
+                                buchung.Betrag = -Math.Abs(ParseEtsyBetragAusTitel(info));
+                                buchung.SollKonto = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
+                                buchung.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_Etsy", "Banktransit", buchungstag, out _).ToString();
+                                buchung.Buchungstext = "Etsy Überweisung: " + info;
                                 break;
                             }
                         default:
@@ -140,7 +140,7 @@ namespace Ralvitix.LogikCS.Konverter
                             }
                     }
 
-                    Daten.AddisonBuchungen.Add(temp);
+                    Daten.AddisonBuchungen.Add(buchung);
                 }
             }
         }
@@ -154,7 +154,7 @@ namespace Ralvitix.LogikCS.Konverter
         /// <returns>true bei erfolgreicher Verarbeitung, false fuer Datei-Ueberspringen</returns>
         private bool VerarbeiteLedgerZeile(string[] feld)
         {
-            var temp = new AddisonBuchungssatz();
+            var buchung = new AddisonBuchungssatz();
 
             var ereignis = feld[0]?.Trim() ?? string.Empty;
             var referenzTyp = feld[1]?.Trim() ?? string.Empty;
@@ -184,21 +184,21 @@ namespace Ralvitix.LogikCS.Konverter
 
             decimal betrag = ParseEtsyBetrag(feld[6]);   // Betrag (zum Buchungsbetrag)
 
-            temp.BuchungsDatum = buchungstag.ToString("dd.MM.yyyy");
-            temp.BelegDatum = buchungstag.ToString("dd.MM.yyyy");
+            buchung.BuchungsDatum = buchungstag.ToString("dd.MM.yyyy");
+            buchung.BelegDatum = buchungstag.ToString("dd.MM.yyyy");
             // Belegnummer: Belegreferenz aus der letzten Spalte; sonst der Eintrag.
-            temp.Beleg1 = !string.IsNullOrWhiteSpace(buchungsreferenz) && buchungsreferenz != "0"
+            buchung.Beleg1 = !string.IsNullOrWhiteSpace(buchungsreferenz) && buchungsreferenz != "0"
                 ? buchungsreferenz
                 : ereignis;
-            temp.Beleg2 = string.IsNullOrWhiteSpace(referenzZusatz) ? referenzTyp : referenzTyp + "-" + referenzZusatz;
-            temp.Waehrung = string.IsNullOrWhiteSpace(waehrung) ? "EUR" : waehrung;
+            buchung.Beleg2 = string.IsNullOrWhiteSpace(referenzZusatz) ? referenzTyp : referenzTyp + "-" + referenzZusatz;
+            buchung.Waehrung = string.IsNullOrWhiteSpace(waehrung) ? "EUR" : waehrung;
 
             var buchungstext = new StringBuilder("Etsy " + typ + ": " + beschreibung);
             if (!string.IsNullOrWhiteSpace(referenzId))
                 buchungstext.Append($" | Ref: {referenzId} {buchungsreferenz}".TrimEnd());
             if (!string.IsNullOrWhiteSpace(saldo))
                 buchungstext.Append(" | Saldo: " + saldo);
-            temp.Buchungstext = buchungstext.ToString();
+            buchung.Buchungstext = buchungstext.ToString();
 
             var bankEtsy = _kontenErmittler.GetKontoByProperty("BankEtsy", buchungstag).ToString();
             var sollKontoEtsy = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("SollKontoEtsy", buchungstag).ToString());
@@ -209,17 +209,17 @@ namespace Ralvitix.LogikCS.Konverter
                 case "payment_gross":
                     {
                         // Verkauf bzw. Brutto-Zahlung des Kaeufers auf Forderung.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = sollKontoEtsy;
-                        temp.HabenKonto = bankEtsy;
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = sollKontoEtsy;
+                        buchung.HabenKonto = bankEtsy;
                         break;
                     }
                 case "refund":
                     {
                         // Rueckerstattung: Forderung geht zurueck.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = bankEtsy;
-                        temp.HabenKonto = sollKontoEtsy;
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = bankEtsy;
+                        buchung.HabenKonto = sollKontoEtsy;
                         break;
                     }
                 case "fee":
@@ -235,50 +235,50 @@ namespace Ralvitix.LogikCS.Konverter
                     {
                         // Etsy-Gebuehren (listing, Transaktions-, Zahlungsabwicklungs-, MWSt-Zeilen):
                         // aus dem Bankkonto in den Aufwand buchen.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = bankEtsy;
-                        temp.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Etsy", "Gebühren", buchungstag, out _).ToString();
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = bankEtsy;
+                        buchung.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Etsy", "Gebühren", buchungstag, out _).ToString();
                         break;
                     }
                 case "marketing":
                 case "offsite_ads_fee":
                     {
                         // Etsy-Werbeeinblendungen in den Werbekosten-Aufwand buchen.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = bankEtsy;
-                        temp.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Werbekosten_Etsy", "Gebühren", buchungstag, out _).ToString();
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = bankEtsy;
+                        buchung.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Werbekosten_Etsy", "Gebühren", buchungstag, out _).ToString();
                         break;
                     }
                 case "payment":
                 case "disburse2":
                     {
                         // Bankueberweisung auf das Transferkonto.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = bankEtsy;
-                        temp.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", buchungstag).ToString();
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = bankEtsy;
+                        buchung.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", buchungstag).ToString();
                         break;
                     }
                 case "billing_payment":
                     {
                         // Etsy-Rechnung: vom Transferkonto auf das Etsy-Bankkonto.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = _kontenErmittler.GetKontoByProperty("Banktransit", buchungstag).ToString();
-                        temp.HabenKonto = bankEtsy;
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = _kontenErmittler.GetKontoByProperty("Banktransit", buchungstag).ToString();
+                        buchung.HabenKonto = bankEtsy;
                         break;
                     }
                 default:
                     {
                         // Sonstige Bewegungen: als Klaerungsposten auf das
                         // Gebuehren-Aufwandskonto buchen und protokollieren.
-                        temp.Betrag = -Math.Abs(betrag);
-                        temp.SollKonto = bankEtsy;
-                        temp.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Etsy", "Gebühren", buchungstag, out _).ToString();
+                        buchung.Betrag = -Math.Abs(betrag);
+                        buchung.SollKonto = bankEtsy;
+                        buchung.HabenKonto = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_Etsy", "Gebühren", buchungstag, out _).ToString();
                         InnerLog($"Etsy-Ledger: unbekannter Typ '{typ}' bei Eintrag {ereignis} am {buchungstag:dd.MM.yyyy} — als Klaerungsposten gebucht, bitte Konto pruefen.", FehlerArten.Wurschtigkeit);
                         break;
                     }
             }
 
-            Daten.AddisonBuchungen.Add(temp);
+            Daten.AddisonBuchungen.Add(buchung);
             return true;
         }
 

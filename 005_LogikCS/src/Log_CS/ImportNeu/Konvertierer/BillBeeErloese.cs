@@ -41,10 +41,10 @@ namespace Ralvitix.LogikCS.Konverter
             try
             {
                 var api = new Ralvitix.LogikCS.Tools.ApiKonverterService();
-                Ralvitix.LogikCS.RalvitixApi.Parser ralvitixation;
+                Ralvitix.LogikCS.RalvitixApi.Parser parserApi;
                 ParserZuFirma parserZuFirma;
-                api.LadeParserUndFirmenObjekt(out ralvitixation, out parserZuFirma, this._parser);
-                var zusatzInfos = ralvitixation.GetParserZuFirmenKundenKonfigurationAsync(parserZuFirma).Result;
+                api.LadeParserUndFirmenObjekt(out parserApi, out parserZuFirma, this._parser);
+                var zusatzInfos = parserApi.GetParserZuFirmenKundenKonfigurationAsync(parserZuFirma).Result;
                 var optRaw = zusatzInfos?.FirstOrDefault()?.Wert ?? "{}";
                 if (!string.IsNullOrWhiteSpace(optRaw) && optRaw != "{}")
                 {
@@ -79,8 +79,8 @@ namespace Ralvitix.LogikCS.Konverter
             {
                 try
                 {
-                    var wartesQuer = _entities.WarteschlangeBelege.Where(b => b.WarteschlangeId == _parser.AktuelleDatei.Id).ToList();
-                    foreach (var w in wartesQuer)
+                    var warteschlangeBelege = _entities.WarteschlangeBelege.Where(b => b.WarteschlangeId == _parser.AktuelleDatei.Id).ToList();
+                    foreach (var w in warteschlangeBelege)
                     {
                         if (string.IsNullOrEmpty(w.Dateiname)) continue;
                         if (!string.IsNullOrEmpty(w.DateinameOriginal))

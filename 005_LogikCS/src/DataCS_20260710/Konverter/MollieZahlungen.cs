@@ -98,9 +98,9 @@ namespace Ralvitix.LogikCS.Konverter
                     decimal betrag = decimal.Parse(felderWerte[7].Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("de-DE"));
                     string mandatReferenz = felderWerte[8];
                     string settlementId = felderWerte.Length > 9 ? (felderWerte[9]?.Trim() ?? string.Empty) : string.Empty;
-                    string settlementAmountValue = felderWerte.Length > 10 ? (felderWerte[10]?.Trim() ?? string.Empty) : string.Empty;
+                    string settlementDatumRoh = felderWerte.Length > 10 ? (felderWerte[10]?.Trim() ?? string.Empty) : string.Empty;
                     DateTime? settlementDatum = null;
-                    if (!string.IsNullOrWhiteSpace(settlementAmountValue) && DateTimeOffset.TryParse(settlementAmountValue, out var settlementDatumWert))
+                    if (!string.IsNullOrWhiteSpace(settlementDatumRoh) && DateTimeOffset.TryParse(settlementDatumRoh, out var settlementDatumWert))
                     {
                         settlementDatum = settlementDatumWert.DateTime.Date;
                     }
@@ -208,7 +208,7 @@ namespace Ralvitix.LogikCS.Konverter
                         {
                             new KeyValuePair<string, decimal>("Auszahlung", sammlung.BetraegeJeMethode.Values.Sum())
                         };
-                    string dateienbidentifier = string.IsNullOrWhiteSpace(sammlung.Referenz)
+                    string abrechnungsKennung = string.IsNullOrWhiteSpace(sammlung.Referenz)
                         ? auszahlungsDatumAlsDateTime.ToString("dd.MM.yyyy")
                         : sammlung.Referenz;
                     foreach (KeyValuePair<string, decimal> eineZahlung in betraegeFuerAuszahlung)
@@ -225,8 +225,8 @@ namespace Ralvitix.LogikCS.Konverter
                         auszahlungsbuchung.HabenKonto = _kontenErmittler.GetKontoByProperty("Banktransit", auszahlungsDatumAlsDateTime).ToString();
                         auszahlungsbuchung.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_Mollie", auszahlungsDatumAlsDateTime).ToString();
                         auszahlungsbuchung.Buchungstext = sammelBuchungNachKundenId
-                            ? "Auszahlung auf Bank, Abrechnung " + dateienbidentifier
-                            : "Auszahlung auf Bank, Transaktion " + eineZahlung.Key + " | Abrechnung " + dateienbidentifier;
+                            ? "Auszahlung auf Bank, Abrechnung " + abrechnungsKennung
+                            : "Auszahlung auf Bank, Transaktion " + eineZahlung.Key + " | Abrechnung " + abrechnungsKennung;
                         buchungstabelle.Add(auszahlungsbuchung);
                     }
                 }

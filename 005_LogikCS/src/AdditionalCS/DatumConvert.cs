@@ -10,9 +10,9 @@ namespace Ralvitix.LogikCS.Tools
     {
 
         #region einige allgemeine Zeug-Datums-Funktions
-        public static System.DateTime GetDatumFromMilliSekunden(long sekunden)
+        public static System.DateTime GetDatumFromMilliSekunden(long millisekunden)
         {
-            return new DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds(sekunden);
+            return new DateTime(1970, 1, 1, 0, 0, 0).AddMilliseconds(millisekunden);
         }
 
         public static DateTime GetErstenTagDesMonats(DateTime dt)

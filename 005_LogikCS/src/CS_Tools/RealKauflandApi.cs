@@ -421,8 +421,8 @@ namespace Ralvitix.LogikCS.Tools
                         var objekt = new KauflandZahlungen();
                         foreach (KeyValuePair<int, PropertyInfo> zuordnung in spalteEigenschaft)
                         {
-                            int entliehen = zuordnung.Key;
-                            if (entliehen < felder.Length) zuordnung.Value.SetValue(objekt, felder[entliehen] ?? string.Empty);
+                            int spaltenIndex = zuordnung.Key;
+                            if (spaltenIndex < felder.Length) zuordnung.Value.SetValue(objekt, felder[spaltenIndex] ?? string.Empty);
                         }
                         zeilen.Add(objekt);
                     }

@@ -74,8 +74,8 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 using (var request = new HttpRequestMessage(new HttpMethod("POST"), url))
                 {
                     request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-                    string findProParser = JsonConvert.SerializeObject(parser);
-                    request.Content = new StringContent(findProParser, Encoding.UTF8, "application/json");
+                    string json = JsonConvert.SerializeObject(parser);
+                    request.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
                     var result = await client.SendAsync(request).ConfigureAwait(false);
                     if (result.IsSuccessStatusCode)
@@ -461,8 +461,8 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 using (var request = new HttpRequestMessage(new HttpMethod("POST"), url))
                 {
                     request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
-                    string findProParser = JsonConvert.SerializeObject(merkmal);
-                    request.Content = new StringContent(findProParser, Encoding.UTF8, "application/json");
+                    string json = JsonConvert.SerializeObject(merkmal);
+                    request.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
                     var result = await client.SendAsync(request).ConfigureAwait(false);
                     if (result.IsSuccessStatusCode)
@@ -679,13 +679,13 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     var json = JsonConvert.DeserializeObject<dynamic>(await result.Content.ReadAsStringAsync().ConfigureAwait(false));
 
-                    string klkAccessToken = json.accessToken ?? string.Empty;
+                    string accessToken = json.accessToken ?? string.Empty;
                     string refreshToken = json.refreshToken ?? string.Empty;
                     int zugriffsTokenLaufzeit = json.accessTokenLaufzeit ?? 0;
                     int refreshTokenLaufzeit = json.refreshTokenLaufzeit ?? 0;
                     long shopId = json.shopId ?? 0L;
-                    bool inDbLaufzeit = json.inDbGespeichert ?? false;
-                    return (klkAccessToken, refreshToken, zugriffsTokenLaufzeit, refreshTokenLaufzeit, shopId, inDbLaufzeit);
+                    bool inDbGespeichert = json.inDbGespeichert ?? false;
+                    return (accessToken, refreshToken, zugriffsTokenLaufzeit, refreshTokenLaufzeit, shopId, inDbGespeichert);
 
                 }
                 else

@@ -44,17 +44,16 @@ namespace Ralvitix.LogikCS.Konverter
 
                 var zuordnung = apiParser.GetParserZuFirmenKundenKonfigurationAsync(ParserZuFirma).Result;
                 string konfigurationWert = zuordnung?.FirstOrDefault()?.Wert ?? "{}";
-                string wert = konfigurationWert;
-                if (!string.IsNullOrWhiteSpace(wert) && wert != "{}")
+                if (!string.IsNullOrWhiteSpace(konfigurationWert) && konfigurationWert != "{}")
                 {
                     try
                     {
-                        var cfg = JsonConvert.DeserializeObject<Dictionary<string, string>>(wert);
+                        var cfg = JsonConvert.DeserializeObject<Dictionary<string, string>>(konfigurationWert);
                         if (cfg != null)
                         {
-                            if (cfg.TryGetValue("spalte_tauschen", out var apiRaw))
+                            if (cfg.TryGetValue("spalte_tauschen", out var spalteTauschenRaw))
                             {
-                                spaltenTauschenParser = apiRaw == "1" || apiRaw == "true" || apiRaw.Equals("ja", StringComparison.OrdinalIgnoreCase);
+                                spaltenTauschenParser = spalteTauschenRaw == "1" || spalteTauschenRaw == "true" || spalteTauschenRaw.Equals("ja", StringComparison.OrdinalIgnoreCase);
                             }
                             if (cfg.TryGetValue("gutschrift_kuerzel", out var gutschriftKuerzelRaw))
                             {

@@ -37,8 +37,8 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
             if (result.IsSuccessStatusCode)
             {
-                var requestContent = result.Content.ReadAsStringAsync().Result;
-                themen = JsonConvert.DeserializeObject<List<ZaehlerThema>>(requestContent);
+                var content = result.Content.ReadAsStringAsync().Result;
+                themen = JsonConvert.DeserializeObject<List<ZaehlerThema>>(content);
                 return themen;
             }
             else
@@ -364,8 +364,8 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                 if (result.IsSuccessStatusCode)
                 {
-                    var requestContent = result.Content.ReadAsStringAsync().Result;
-                    daten = JsonConvert.DeserializeObject<List<ParserAbrechnungsDaten>>(requestContent);
+                    var content = result.Content.ReadAsStringAsync().Result;
+                    daten = JsonConvert.DeserializeObject<List<ParserAbrechnungsDaten>>(content);
                     return daten;
 
                 }

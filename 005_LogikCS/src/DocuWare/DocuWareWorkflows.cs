@@ -45,14 +45,13 @@ namespace Ralvitix.LogikCS.DokuWare
 
         public List<Workflow> GetWorkFlows()
         {
-            Workflows _loc_ = _organisation.GetWorkflowsFromWorkflowsRelation();
-            return _loc_?.Workflow;
+            return _organisation.GetWorkflowsFromWorkflowsRelation()?.Workflow;
         }
 
         public async Task<List<Workflow>> GetWorkflowListeAsync()
         {
-            DocuWare.Services.Http.DeserializedHttpResponse<Workflows> _loc_ = await _organisation.GetWorkflowsFromControllerWorkflowsRelationAsync().ConfigureAwait(false);
-            return _loc_.IsSuccessStatusCode ? _loc_.Content.Workflow : null;
+            DocuWare.Services.Http.DeserializedHttpResponse<Workflows> antwort = await _organisation.GetWorkflowsFromControllerWorkflowsRelationAsync().ConfigureAwait(false);
+            return antwort.IsSuccessStatusCode ? antwort.Content.Workflow : null;
         }
 
         public WorkflowTasks GetTasks(Workflow workflow) => workflow.GetWorkflowTasksFromTasksRelation();
@@ -811,8 +810,7 @@ namespace Ralvitix.LogikCS.DokuWare
             try
             {
                 var globalConfig = new Config();
-                var urlValue = globalConfig.GetAlleParameter().FirstOrDefault(x => x.Name == "DocuWare_ApiUrl")?.Wert;
-                return urlValue;
+                return globalConfig.GetAlleParameter().FirstOrDefault(x => x.Name == "DocuWare_ApiUrl")?.Wert;
             }
             catch { return null; }
         }

@@ -128,30 +128,29 @@ namespace Ralvitix.LogikCS.DokuWare
         {
             try
             {
-                var test = false;
-                var z = 0;
+                var geladen = false;
+                var versuche = 0;
                 var erg = new FileCabinets();
                 do
                 {
                     try
                     {
                         erg = _organisation.GetFileCabinetsFromFilecabinetsRelation();
-                        test = true;
+                        geladen = true;
                     }
                     catch (Exception e)
                     {
-                        z += 1;
+                        versuche += 1;
                     }
                     
                 }
-                while (!(test | (z == 20)));
+                while (!(geladen | (versuche == 20)));
                 if (erg == null || erg.FileCabinet.Count == 0)
                 {
-                    throw new DokuWareException($"alles ist null. bin {z}");
+                    throw new DokuWareException($"alles ist null. bin {versuche}");
                 }
-                InnerLog($"Versuche: {z}");
-                var file = erg.FileCabinet.SingleOrDefault(x => (x.Name ?? "") == (FileCabinetName ?? "") & x.IsBasket == false);
-                return file;
+                InnerLog($"Versuche: {versuche}");
+                return erg.FileCabinet.SingleOrDefault(x => (x.Name ?? "") == (FileCabinetName ?? "") & x.IsBasket == false);
             }
             catch (Exception ex)
             {
@@ -533,24 +532,24 @@ namespace Ralvitix.LogikCS.DokuWare
 
             try
             {
-                var test = false;
-                var z = 0;
+                var geladen = false;
+                var versuche = 0;
                 var erg = new FileCabinets();
                 do
                 {
                     try
                     {
                         erg = _organisation.GetFileCabinetsFromFilecabinetsRelation();
-                        test = true;
+                        geladen = true;
                     }
                     catch (Exception e)
                     {
-                        z += 1;
+                        versuche += 1;
                     }
 
                 }
-                while (!(test | (z == 20)));
-                if (erg == null || erg.FileCabinet.Count == 0) throw new DokuWareException($"alles ist null. Datei-Pfad: {dateiPfad}, {test}/{z}");
+                while (!(geladen | (versuche == 20)));
+                if (erg == null || erg.FileCabinet.Count == 0) throw new DokuWareException($"alles ist null. Datei-Pfad: {dateiPfad}, {geladen}/{versuche}");
                 var cabinets = erg.FileCabinet;
                 if (cabinets == null) throw new DokuWareException("cabinets ist null. Datei-Pfad: " + dateiPfad);
 

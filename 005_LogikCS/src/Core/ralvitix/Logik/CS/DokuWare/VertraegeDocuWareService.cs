@@ -210,16 +210,16 @@ namespace Ralvitix.LogikCS.DokuWare
                 if (items != null && items.Count > 0)
                     gesammelt.AddRange(items);
 
-                bool hatUebergroesseNext = page.NextRelationLink != null;
+                bool hatNaechsteSeite = page.NextRelationLink != null;
                 if (gesammelt.Count >= hoechstZahl)
                 {
-                    abgeschnitten = hatUebergroesseNext || gesammelt.Count > hoechstZahl;
+                    abgeschnitten = hatNaechsteSeite || gesammelt.Count > hoechstZahl;
                     if (gesammelt.Count > hoechstZahl)
                         gesammelt = gesammelt.Take(hoechstZahl).ToList();
                     break;
                 }
 
-                if (!hatUebergroesseNext)
+                if (!hatNaechsteSeite)
                     break;
 
                 if (++seiten >= MaxSeiten)

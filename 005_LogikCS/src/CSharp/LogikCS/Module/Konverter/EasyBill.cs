@@ -88,12 +88,12 @@ namespace Ralvitix.LogikCS.Konverter
 
                     string bmdLand = f[22];
                     Land land = AlleLaender.SingleOrDefault(l => l.IsoCode2 == f[6]);
-                    Land getBuchungsland = AlleLaender.SingleOrDefault(l => l.IsoCode2 == f[6]);
+                    Land buchungsland = AlleLaender.SingleOrDefault(l => l.IsoCode2 == f[6]);
                     if (land == null)
                     {
                         //als Standardwert gilt hier Deutschland, da der wichtigste Markt, weil im Sitzstaat des Unternehmens gelegen, der heimische Markt ist
                         land = AlleLaender.Single(l => l.IsoCode2 == "DE");
-                        getBuchungsland = AlleLaender.Single(l => l.IsoCode2 == "DE");
+                        buchungsland = AlleLaender.Single(l => l.IsoCode2 == "DE");
                     }
 
                     ab.BelegDatum = Tools.DatumsTools.TryParse(f[5], "de").ToString("dd.MM.yyyy");
@@ -125,8 +125,7 @@ namespace Ralvitix.LogikCS.Konverter
                             };
                             Daten.ExportPaket.XmlBelegIndex.Add(aktiverBelegEintrag);
                         }
-                        string bedi = $"BEDI {aktiverBelegEintrag.Guid}";
-                        ab.BelegName = bedi;
+                        ab.BelegName = $"BEDI {aktiverBelegEintrag.Guid}";
                     }
 
                     switch (f[23].Trim().ToLower())
@@ -143,7 +142,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 ab.Betrag = -decimal.Parse(f[9].Replace(".", ","));
                             }
 
-                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, getBuchungsland, bmdLand);
+                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, buchungsland, bmdLand);
 
                             break;
 
@@ -162,7 +161,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 ab.Betrag = -decimal.Parse(f[9].Replace(".", ","));
                             }
 
-                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, getBuchungsland, bmdLand);
+                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, buchungsland, bmdLand);
                             break;
 
                         case "":
@@ -177,7 +176,7 @@ namespace Ralvitix.LogikCS.Konverter
                                 ab.Betrag = -decimal.Parse(f[9].Replace(".", ","));
                             }
 
-                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, getBuchungsland, bmdLand);
+                            HabenErmittler.ErgaenzeHabenseite(ab, decimal.Parse(f[25]), land, buchungsland, bmdLand);
                             break;
                         default:
                             {

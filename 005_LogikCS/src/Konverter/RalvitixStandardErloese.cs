@@ -273,9 +273,9 @@ namespace Ralvitix.LogikCS.Konverter
                 else
                 {
                     // MultiTax: Positionen nach Steuersatz gruppiert, je Position ein Buchungssatz
-                    foreach (var key in emittedPositionen.GroupBy(p => p.steuersatz))
+                    foreach (var steuersatzGruppe in emittedPositionen.GroupBy(p => p.steuersatz))
                     {
-                        foreach (var pos in key)
+                        foreach (var pos in steuersatzGruppe)
                         {
                             var brutto = pos.brutto;
                             var netto = pos.netto;
@@ -296,9 +296,9 @@ namespace Ralvitix.LogikCS.Konverter
                                 BuchungsDatum = belegDatum.ToString("dd.MM.yyyy"),
                                 BelegName = belegNameForDatev,
                                 SollKonto = GetPersonenkontoPadded(sollKontoStr),
-                                Buchungstext = $"Kunde: {empfNachname}, Belegart: {belegArt} | Zahlweg: {zahlungsart} | KundenNummer: {kundenNummer} | Sender-Land: {land1.IsoCode2} | Empfänger-Land: {land2.IsoCode2} | Betrag fuer {key.Key}% Steuern"
+                                Buchungstext = $"Kunde: {empfNachname}, Belegart: {belegArt} | Zahlweg: {zahlungsart} | KundenNummer: {kundenNummer} | Sender-Land: {land1.IsoCode2} | Empfänger-Land: {land2.IsoCode2} | Betrag fuer {steuersatzGruppe.Key}% Steuern"
                             };
-                            try { HabenErmittler.ErgaenzeHabenseite(buch, key.Key, land2, land1, empfUstId); }
+                            try { HabenErmittler.ErgaenzeHabenseite(buch, steuersatzGruppe.Key, land2, land1, empfUstId); }
                             catch (Exception ex) { InnerLog($"Habenseite-Ermittlung fehlgeschlagen fuer Position in Vorgang {bestellNummer}: {ex.Message}. Datei wird uebersprungen.", FehlerArten.Fehler); _dateiUebersprungen = true; return; }
                             if (string.IsNullOrEmpty(buch.Beleg1)) { InnerLog($"Beleg1 ist leer, Vorgang {bestellNummer}, Datei {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", FehlerArten.Fehler); _dateiUebersprungen = true; return; }
                             if (buch.Betrag == 0m) { continue; }

@@ -18,11 +18,11 @@ namespace Ralvitix.LogikCS.Tools
                 FirmenNummer = parser.FirmenNummer
             };
             apiKonfig = new RalvitixApi.Parser(kkConfig);
-            long tmpParserZuFirmenId = 0;
+            long parserFirmenKundenId = 0;
             try
             {
                 var parserZufirmen = apiKonfig.GetVorhandeneParserZuFirmenKundenZuweisungenAsync(parser.FirmenKundenId).Result;
-                tmpParserZuFirmenId = (parserZufirmen?.FirstOrDefault(z => z.ParserId == parser.ParserId)?.Id).GetValueOrDefault();
+                parserFirmenKundenId = (parserZufirmen?.FirstOrDefault(z => z.ParserId == parser.ParserId)?.Id).GetValueOrDefault();
             }
             catch
             {
@@ -35,7 +35,7 @@ namespace Ralvitix.LogikCS.Tools
                 FirmenId = parser.FirmenId,
                 ParserId = parser.ParserId,
                 FirmenKundenId = parser.FirmenKundenId,
-                ParserFirmenKundenId = tmpParserZuFirmenId
+                ParserFirmenKundenId = parserFirmenKundenId
 
 
             };

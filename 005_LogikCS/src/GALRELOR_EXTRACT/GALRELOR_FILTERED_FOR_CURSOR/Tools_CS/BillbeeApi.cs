@@ -60,7 +60,6 @@ namespace Ralvitix.LogikCS.Tools
                                    () => new HttpRequestMessage(
                                             HttpMethod.Get, urlRechnung));
 
-            // ---------- weiter wie bisher ----------
             if (!httpResponse.IsSuccessStatusCode)
             {
                 return null;
@@ -69,7 +68,7 @@ namespace Ralvitix.LogikCS.Tools
 
             var responseContent = await httpResponse.Content.ReadAsStringAsync();
             var rechnung = JsonConvert.DeserializeObject<Rootobject>(responseContent);
-            // ❶ AdditionalFees nachladen, falls das List-Element sie nicht enthielt
+            // AdditionalFees nachladen, falls das List-Element sie nicht enthielt
             if (rechnung?.Data != null
                 && (rechnung.Data.AdditionalFees == null || rechnung.Data.AdditionalFees.Length == 0))
             {
@@ -83,7 +82,7 @@ namespace Ralvitix.LogikCS.Tools
                 }
             }
 
-            // ⬇️ NEU – Steuernummer & Summenfelder aus der Listen‑JSON übernehmen
+            // Steuernummer & Summenfelder aus der Listen‑JSON übernehmen
             if (rechnung?.Data != null && invoiceItem != null)
             {
                 var d2 = rechnung.Data;

@@ -27,7 +27,7 @@ namespace Ralvitix.LogikCS.Tools
             {
                 // Rufe die Methode "FormatiereUStBetrag1" ohne Parameter auf
                 decimal ustBetrag = formatiereUStBetragMethode.Invoke(bestellung, new object[] { });
-                return Convert.ToDecimal(ustBetrag);
+                return ustBetrag;
             }
             else
             {
@@ -85,10 +85,10 @@ namespace Ralvitix.LogikCS.Tools
             // Steuernummer & Summenfelder aus der Listen‑JSON übernehmen
             if (rechnung?.Data != null && invoiceItem != null)
             {
-                var d2 = rechnung.Data;
-                d2.InvoiceCustomerVatId = invoiceItem["CustomerVatId"]?.Value<string>();
-                d2.InvoiceTotalNet = invoiceItem["TotalNet"]?.Type != JTokenType.Null ? invoiceItem["TotalNet"]?.Value<decimal?>() : null;
-                d2.InvoiceTotalGross = invoiceItem["TotalGross"]?.Type != JTokenType.Null ? invoiceItem["TotalGross"]?.Value<decimal?>() : null;
+                var rechnungsDaten = rechnung.Data;
+                rechnungsDaten.InvoiceCustomerVatId = invoiceItem["CustomerVatId"]?.Value<string>();
+                rechnungsDaten.InvoiceTotalNet = invoiceItem["TotalNet"]?.Type != JTokenType.Null ? invoiceItem["TotalNet"]?.Value<decimal?>() : null;
+                rechnungsDaten.InvoiceTotalGross = invoiceItem["TotalGross"]?.Type != JTokenType.Null ? invoiceItem["TotalGross"]?.Value<decimal?>() : null;
             }
 
             return rechnung;

@@ -12,7 +12,6 @@ using Microsoft.VisualBasic.FileIO;
 
 namespace Ralvitix.LogikCS.Konverter {
 
-    // 06.05.2026
     // Erlösabrechnung von SevDesk?
     // abweichend vom üblichen PersonenKonto: hier das festgelegte Personenkonto
     public class SevDeskErloese : DatevBase, IReaderBase

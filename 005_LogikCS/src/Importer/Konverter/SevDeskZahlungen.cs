@@ -11,7 +11,6 @@ using Ralvitix.ModelsCS.Import.Schnittstellen;
 using Microsoft.VisualBasic.FileIO;
 
 namespace Ralvitix.LogikCS.Konverter {
-    // 06.05.2026
     // abweichend vom üblichen PersonenKonto: hier das festgelegte Personenkonto
     public class SevDeskZahlungen : DatevBase, IReaderBase
     {

@@ -15,7 +15,7 @@ namespace Ralvitix.LogikCS.Rechnungen
             int? rechnungStatus, int? belegart,
             bool firmaFehler, bool firmaBlockiert)
         {
-            if (rechnungStatus == 3 || belegart == 384) return AbrechnungMonatStatus.Storniert;
+            if (rechnungStatus == 3 || belegart == BelegartRegel.Storno) return AbrechnungMonatStatus.Storniert;
             if (rechnungStatus == 2 && offeneZaehler > 0) return AbrechnungMonatStatus.RechnungMitOffenenZaehlern;
             if (rechnungStatus == 2) return AbrechnungMonatStatus.RechnungErstellt;
             if (rechnungStatus == 0 || rechnungStatus == 1) return AbrechnungMonatStatus.Entwurf;

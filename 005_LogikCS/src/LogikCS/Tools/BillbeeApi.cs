@@ -150,7 +150,7 @@ namespace Ralvitix.LogikCS.Tools
             using (var anfrage = anfrageErstellen())
             {
                 var antwort = await client.SendAsync(anfrage);
-                if (antwort.StatusCode == (System.Net.HttpStatusCode)429)
+                if (antwort.StatusCode == System.Net.HttpStatusCode.TooManyRequests)
                 {
                     int warteZeit = 5;
                     if (antwort.Headers.RetryAfter?.Delta is TimeSpan retryAfter)

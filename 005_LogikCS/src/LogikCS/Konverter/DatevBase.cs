@@ -273,7 +273,7 @@ namespace Ralvitix.LogikCS.Konverter
             if (string.IsNullOrEmpty(h.Bezeichnung)) h.Bezeichnung = (_parser.ParserName ?? GetType().Name) is string b && b.Length > 30 ? b.Substring(0, 30) : (_parser.ParserName ?? GetType().Name);
             h.Buchungstyp = DatevBuchungstypHeader.Finanzbuchfuehrung;
             h.Waehrung = DatevWaehrung.EUR;
-            h.Sachkontenrahmen = wj?.Kontenrahmen == 3 || kunde?.DatevSachkontenrahmen == 3 ? DatevSachkontenrahmen.SKR03 : DatevSachkontenrahmen.SKR04;
+            h.Sachkontenrahmen = wj?.Kontenrahmen == (int)DatevSachkontenrahmen.SKR03 || kunde?.DatevSachkontenrahmen == (int)DatevSachkontenrahmen.SKR03 ? DatevSachkontenrahmen.SKR03 : DatevSachkontenrahmen.SKR04;
         }
 
         /// <summary>document.xml (DATEV Belegverweise, BEDI-Guid → Dateiname) und die Belege aus AusgangsBelege</summary>
@@ -339,7 +339,7 @@ namespace Ralvitix.LogikCS.Konverter
             var kunde = _kontenErmittler.FirmenKunde;
             var zeilen = new List<string>
             {
-                string.Join(";", Q("EXTF"), 700, 16, Q("Debitoren/Kreditoren"), 5, DateTime.Now.ToString("yyyyMMddHHmmssfff"), "", Q("RE"), Q("TaxPilot"), Q(""),
+                string.Join(";", Q("EXTF"), 700, (int)DatevFormatkategorie.DebitorenKreditoren, Q("Debitoren/Kreditoren"), (int)DatevFormatversion.DebitorenKreditoren, DateTime.Now.ToString("yyyyMMddHHmmssfff"), "", Q("RE"), Q("TaxPilot"), Q(""),
                     h.Beraternummer == 0 ? 1000 + (int)_parser.FirmenId : h.Beraternummer, h.Mandantennummer, (_kontenErmittler.Wirtschaftsjahr(DateTime.Today)?.Start ?? new DateTime(DateTime.Today.Year, 1, 1)).ToString("yyyyMMdd"),
                     kunde?.DatevSachkontoLaenge ?? 4, "", "", Q(""), Q(""), "", "", "", Q(""), "", Q(""), "", "", Q(""), "", Q(""), Q(""), Q("")),
                 "Konto;Name (Adressatentyp Unternehmen);Unternehmensgegenstand;Name (Adressatentyp natürl. Person);Vorname (Adressatentyp natürl. Person);Name (Adressatentyp keine Angabe);Adressatentyp;Kurzbezeichnung;EU-Land;EU-UStID;Anrede;Titel/Akad. Grad;Adelstitel;Namensvorsatz;Adressart;Straße;Postfach;Postleitzahl;Ort;Land;Versandzusatz;Adresszusatz;Abweichende Anrede;Abw. Zustellbezeichnung 1;Abw. Zustellbezeichnung 2;Kennz. Korrespondenzadresse;Adresse Gültig von;Adresse Gültig bis;Telefon;Bemerkung (Telefon);Telefon GL;Bemerkung (Telefon GL);E-Mail;Bemerkung (E-Mail);Internet;Bemerkung (Internet);Fax;Bemerkung (Fax);Sonstige;Bemerkung (Sonstige);Bankleitzahl 1;Bankbezeichnung 1;Bank-Kontonummer 1;Länderkennzeichen 1;IBAN-Nr. 1;Leerfeld;SWIFT-Code 1"

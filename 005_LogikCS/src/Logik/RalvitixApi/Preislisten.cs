@@ -38,8 +38,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                 if (response.IsSuccessStatusCode)
                 {
-                    Preisliste result = JsonConvert.DeserializeObject<Preisliste>(response.Content.ReadAsStringAsync().Result);
-                    return result;
+                    return JsonConvert.DeserializeObject<Preisliste>(response.Content.ReadAsStringAsync().Result);
                 }
                 else
                 {
@@ -64,8 +63,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
                 if (response.IsSuccessStatusCode)
                 {
-                    List<Preisliste> result = JsonConvert.DeserializeObject<List<Preisliste>>(response.Content.ReadAsStringAsync().Result);
-                    return result;
+                    return JsonConvert.DeserializeObject<List<Preisliste>>(response.Content.ReadAsStringAsync().Result);
                 }
                 else
                 {
@@ -182,8 +180,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
 
             if (response.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<Dictionary< PreislistenArt, Preisliste>> (response.Content.ReadAsStringAsync().Result);
-                     return result;
+                return JsonConvert.DeserializeObject<Dictionary< PreislistenArt, Preisliste>> (response.Content.ReadAsStringAsync().Result);
             }
             else
             {

@@ -405,8 +405,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 if (result.IsSuccessStatusCode)
                 {
                     var content = result.Content.ReadAsStringAsync().Result;
-                    List<ZaehlerThema> themen = JsonConvert.DeserializeObject<List<ZaehlerThema>>(content);
-                    return themen;
+                    return JsonConvert.DeserializeObject<List<ZaehlerThema>>(content);
                 }
                 else
                 {
@@ -525,8 +524,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
             if (result.IsSuccessStatusCode)
             {
                 string content = result.Content.ReadAsStringAsync().Result;
-                List<ZaehlerThemen_Firma> themen = JsonConvert.DeserializeObject<List<ZaehlerThemen_Firma>>(content);
-                return themen;
+                return JsonConvert.DeserializeObject<List<ZaehlerThemen_Firma>>(content);
             }
             else
             {

@@ -38,8 +38,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
             if (result.IsSuccessStatusCode)
             {
                 var content = result.Content.ReadAsStringAsync().Result;
-                List<SupportTicketsThema> themen = JsonConvert.DeserializeObject<List<SupportTicketsThema>>(content);
-                return themen;
+                return JsonConvert.DeserializeObject<List<SupportTicketsThema>>(content);
             }
             else
             {

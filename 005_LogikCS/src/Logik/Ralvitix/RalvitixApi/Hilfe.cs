@@ -120,8 +120,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                     HttpResponseMessage result = await Client.GetAsync(Url).ConfigureAwait(false);
                     if (result.IsSuccessStatusCode)
                     {
-                        string Ret = result.Content.ReadAsStringAsync().Result;
-                        return Ret;
+                        return result.Content.ReadAsStringAsync().Result;
                     }
                     else
                     {

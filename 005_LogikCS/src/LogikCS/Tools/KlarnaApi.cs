@@ -208,8 +208,7 @@ namespace Ralvitix.LogikCS.Tools
 
                     if (payoutsToken is JArray payoutsArray)
                     {
-                        var eintraege = payoutsArray;
-                        foreach (var eintrag in eintraege)
+                        foreach (var eintrag in payoutsArray)
                         {
                             // SCHRITT 1: Datum prüfen
                             // 'scheduled_date' → nur der Datums-Teil wird verwendet.
@@ -226,7 +225,7 @@ namespace Ralvitix.LogikCS.Tools
                                     relevantePayoutRefs.Add(payment_reference);
                                 continue; // innerhalb des Filterzeitraums
                             }
-                        }   /* foreach (var eintrag in eintraege) - Ende Einzelrecord */
+                        }   /* foreach (var eintrag in payoutsArray) - Ende Einzelrecord */
 
                         candidateUrl = wurzel["next_page"]?.ToString() ?? string.Empty;
                         if (string.IsNullOrWhiteSpace(candidateUrl)) break;
@@ -342,8 +341,7 @@ namespace Ralvitix.LogikCS.Tools
                         return null;
                     }
 
-                    var apiAntwort = JsonConvert.DeserializeObject<KlarnaApiAntwort>(body);
-                    return apiAntwort;
+                    return JsonConvert.DeserializeObject<KlarnaApiAntwort>(body);
                 }
             } /* while (!AbbruchToken.IsCancellationRequested) - END */
 

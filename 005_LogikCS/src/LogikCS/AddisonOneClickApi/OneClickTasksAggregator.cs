@@ -251,8 +251,7 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
             {
                 var url = "api/network/organizations/" + _bearerOrgId + "/members";
                 var json = await _http.GetJsonAsync(url, ct).ConfigureAwait(false);
-                var arr = AsArray(json);
-                return arr;
+                return AsArray(json);
             }
             catch (OperationCanceledException) { throw; }
             catch (OneClickPortalLoginException) { throw; }

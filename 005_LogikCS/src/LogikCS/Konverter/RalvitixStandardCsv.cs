@@ -39,8 +39,7 @@ namespace Ralvitix.LogikCS.Konverter
                     var feld = parser.ReadFields() ?? Array.Empty<string>();
                     var list = new List<AddisonBuchungssatz>();
                     var p = new AddisonBuchungssatz();
-                    decimal parsedDecimalBetrag = DecimalExtentions.TryParse((feld.Length > 14 ? feld[14] ?? string.Empty : string.Empty).Replace(".", ","), ",");
-                    p.Betrag = parsedDecimalBetrag;
+                    p.Betrag = DecimalExtentions.TryParse((feld.Length > 14 ? feld[14] ?? string.Empty : string.Empty).Replace(".", ","), ",");
                     //Datum wird gepaerst
                     string rawDate = feld.Length > 13 ? feld[13] ?? string.Empty : string.Empty;
                     DateTime parsedDate = DatumsTools.TryParse(rawDate, "de");

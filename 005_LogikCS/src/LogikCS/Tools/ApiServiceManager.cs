@@ -423,8 +423,7 @@ namespace Ralvitix.LogikCS.Tools
                             };
                             if (ottoresponse.IsSuccessStatusCode)
                             {
-                                string ottoJson = ottoresponse.Content.ReadAsStringAsync().Result;
-                                configuration.ApiToken = ottoJson;
+                                configuration.ApiToken = ottoresponse.Content.ReadAsStringAsync().Result;
                                 return true;
                             }
                             else
@@ -531,8 +530,7 @@ namespace Ralvitix.LogikCS.Tools
                     if (!string.IsNullOrWhiteSpace(existierendesRefreshToken))
                     {
                         string apiBaseUrl = !string.IsNullOrWhiteSpace(configuration?.url) ? configuration.url : url;
-                        bool refreshOk = PaypalTokenUeberRefreshHolen(existierendesRefreshToken, apiBaseUrl, configuration);
-                        return refreshOk;
+                        return PaypalTokenUeberRefreshHolen(existierendesRefreshToken, apiBaseUrl, configuration);
                     }
 
                     // Fallback Client-Credentials

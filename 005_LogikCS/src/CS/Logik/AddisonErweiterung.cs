@@ -168,8 +168,8 @@ namespace Ralvitix.LogikCS
                 else {
                     throw new NullReferenceException("Kein Kontenrahmen beim Mandanten vorhanden");
                 }
-                int[] geldkonto = (int[])(kkMandant.KontenrahmenId == 1 ? new int[] { 8000, 8999 } : new int[] { 4000, 4999 });
-                int kasse = Convert.ToInt32(kkMandant.KontenrahmenId == 1 ? 8201 : 4201);
+                int[] geldkonto = kkMandant.KontenrahmenId == 1 ? new int[] { 8000, 8999 } : new int[] { 4000, 4999 };
+                int kasse = kkMandant.KontenrahmenId == 1 ? 8201 : 4201;
                 int haben = (int)long.Parse(datensatz.Haben);
                 if (haben >= geldkonto.First() && haben <= geldkonto.Last())
                 {

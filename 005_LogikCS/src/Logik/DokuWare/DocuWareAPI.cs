@@ -697,7 +697,7 @@ namespace Ralvitix.LogikCS.DokuWare
             List<DocuWare.Platform.ServerClient.Document> documents = new List<DocuWare.Platform.ServerClient.Document>();
             GetAllDocuments(queryResult, documents);
             foreach (DocuWare.Platform.ServerClient.Document document in documents)
-                Console.WriteLine("Document {0} Title {1} created at {2}", (object)document.Id, (object)document.Title, (object)document.CreatedAt);
+                Console.WriteLine("Document {0} Title {1} created at {2}", document.Id, document.Title, document.CreatedAt);
             return documents;
         }
 

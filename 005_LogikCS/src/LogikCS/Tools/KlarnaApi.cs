@@ -410,7 +410,7 @@ namespace Ralvitix.LogikCS.Tools
                             Status = apiAntwort.Status != null ? apiAntwort.Status.ToString() : string.Empty,
                             Zahlart = !(apiAntwort.InitialPaymentMethod == null || apiAntwort.InitialPaymentMethod.Description == null) ? apiAntwort.InitialPaymentMethod.Description.ToString() : string.Empty,
                             Menge = order.Quantity,
-                            Mengeneinheit = order.QuantityUnit != null ? order.QuantityUnit.ToString().ToString() : string.Empty,
+                            Mengeneinheit = order.QuantityUnit != null ? order.QuantityUnit.ToString() : string.Empty,
                             Nettobetrag = order.UnitPrice == 0 ? 0 : (Convert.ToDecimal(order.UnitPrice) / 100),
                             GesamtpreisNetto = order.TotalAmount == 0 ? 0 : (Convert.ToDecimal(order.TotalAmount) / 100),
                             Waehrung = apiAntwort.PurchaseCurrency != null ? apiAntwort.PurchaseCurrency.ToString() : string.Empty,

@@ -75,11 +75,11 @@ namespace Ralvitix.LogikCS.Konverter
                     }
 
                     var rechnungsland = AlleLaender.SingleOrDefault(land => land.IsoCode2 == GetField(feld, 25));
-                    var paypalKontoLaender = AlleLaender.SingleOrDefault(land => land.IsoCode2 == GetField(feld, 25));
+                    var senderLand = AlleLaender.SingleOrDefault(land => land.IsoCode2 == GetField(feld, 25));
                     if (rechnungsland == null)
                     {
                         rechnungsland = AlleLaender.SingleOrDefault(land => land.IsoCode2 == "DE");
-                        paypalKontoLaender = AlleLaender.SingleOrDefault(land => land.IsoCode2 == "DE");
+                        senderLand = AlleLaender.SingleOrDefault(land => land.IsoCode2 == "DE");
                     }
 
                     var ustId = GetField(feld, 107);
@@ -135,7 +135,7 @@ namespace Ralvitix.LogikCS.Konverter
                         addisonBuchungssatz,
                         ParseDecimal(feld, 14),
                         rechnungsland,
-                        paypalKontoLaender,
+                        senderLand,
                         ustId);
 
                     try

@@ -33,7 +33,7 @@ namespace Ralvitix.LogikCS.Tools.BillBee
             using (var httpClient = new HttpClient())
             {
                 string jsonAntwort = "";
-                long csvWiederholung = 1;
+                long aktuelleSeite = 1;
                 long totalPages = 0;
                 var tempListeFuerJustErfolgteResponse2 = new List<Object>();
                 var orderIds = new List<long?>();
@@ -46,7 +46,7 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 				do
 				{
 					using (var requestMessage2 = new HttpRequestMessage(HttpMethod.Get,
-					$"{basisUrl}/{apiUrl}?{minString}={datumVon:yyyy-MM-dd}&{maxString}={datumBis:yyyy-MM-dd}&page={csvWiederholung}&pageSize=250"))
+					$"{basisUrl}/{apiUrl}?{minString}={datumVon:yyyy-MM-dd}&{maxString}={datumBis:yyyy-MM-dd}&page={aktuelleSeite}&pageSize=250"))
 					{
 						httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
 							Convert.ToBase64String(Encoding.ASCII.GetBytes($"{billbeeAccess.clientId}:{billbeeAccess.login}")));
@@ -65,14 +65,14 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 
 							if (totalPages == 0)
 							{
-								csvWiederholung = billbeeReadyForApi.Paging.Page;
+								aktuelleSeite = billbeeReadyForApi.Paging.Page;
 								totalPages = billbeeReadyForApi.Paging.TotalPages;
 							}
-							csvWiederholung++;
+							aktuelleSeite++;
 						}
 					}
 				} 
-				while (csvWiederholung <= totalPages);
+				while (aktuelleSeite <= totalPages);
 				
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
                             Convert.ToBase64String(Encoding.ASCII.GetBytes($"{billbeeAccess.clientId}:{billbeeAccess.login}")));

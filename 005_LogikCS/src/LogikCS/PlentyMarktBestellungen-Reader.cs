@@ -84,8 +84,8 @@ namespace Ralvitix.LogikCS.Konverter
                 }
 
                 var match = Regex.Match(bestellung.Bestellung.statusName ?? string.Empty, "^[0-9.]*");
-                decimal.TryParse(match.Value.Replace(".", ","), out decimal stornoId);
-                var istStorno = stornoId > 0 && stornoId < 12 && stornoId >= 8;
+                decimal.TryParse(match.Value.Replace(".", ","), out decimal statusNummer);
+                var istStorno = statusNummer > 0 && statusNummer < 12 && statusNummer >= 8;
 
                 var senderLand = (bestellung.Bestellung.SenderlandName ?? string.Empty).ToLower();
                 var belegLand = AlleLaender.FirstOrDefault(land => (land.LaenderName ?? string.Empty).ToLower() == senderLand);
@@ -189,7 +189,7 @@ namespace Ralvitix.LogikCS.Konverter
                     FreiFeld_Empfaengerland = empfaengerLand.IsoCode2
                 };
 
-                var planKonto = InnerErmittleSollKonto(bestellung.Bestellung.Zahlungsart, buchungsdatum, out var unbekannteZahlungsart, out var ignorieren);
+                var sollKonto = InnerErmittleSollKonto(bestellung.Bestellung.Zahlungsart, buchungsdatum, out var unbekannteZahlungsart, out var ignorieren);
 
                 if (ignorieren)
                 {
@@ -210,7 +210,7 @@ namespace Ralvitix.LogikCS.Konverter
                     return;
                 }
 
-                manuelleBuchung.SollKonto = GetPersonenkontoPadded(planKonto);
+                manuelleBuchung.SollKonto = GetPersonenkontoPadded(sollKonto);
 
                 var ustIdNr = bestellung.Kunde?.UmsatzsteuerNummer?.ToString() ?? string.Empty;
                 HabenErmittler.ErgaenzeHabenseite(manuelleBuchung, steuersatz, empfaengerLand, belegLand, ustIdNr);

@@ -30,7 +30,7 @@ namespace Ralvitix.LogikCS.Konverter
                 {
                     string[] currentRow = tfp.ReadFields();
 
-                    Buchungsstapel x = new Buchungsstapel();
+                    Buchungsstapel buchung = new Buchungsstapel();
 
 
                     decimal currentValue;
@@ -44,21 +44,21 @@ namespace Ralvitix.LogikCS.Konverter
                         throw new FormatException("Betrag nicht lesbar in Zeile: " + string.Join(_parser.ParserTrenner, currentRow), ex);
                     }
 
-                    x.Umsatz = Math.Abs(currentValue);
-                    x.SollHabenKennzeichen = currentValue < 0 ? DatevSollHabenKennzeichen.H : DatevSollHabenKennzeichen.S;
+                    buchung.Umsatz = Math.Abs(currentValue);
+                    buchung.SollHabenKennzeichen = currentValue < 0 ? DatevSollHabenKennzeichen.H : DatevSollHabenKennzeichen.S;
                     var currentValuta = DatumsTools.TryParse(currentRow[0], "de");
                     var lastTag = DatumsTools.TryParse(currentRow[0], "de");
-                    x.Leistungsdatum = currentValuta.ToString("ddMMyyyy");
-                    x.Belegdatum = lastTag.ToString("ddMM");
-                    x.Faelligkeit = lastTag.ToString("ddMMyyyy");
-                    x.Belegfeld1 = currentRow[1];
-                    x.Belegfeld2 = currentRow[2];
-                    x.Buchungstext = "Kunde: " + currentRow[4] + " | Typ: " + currentRow[1] + " | Bezahlung Bestellung Nr: " + currentRow[6];
-                    x.Konto = _kontenErmittler.GetKontoByProperty("habenKonto", (DatumsTools.TryParse(currentRow[0].ToString(), "de"))).ToString();
-                    x.Gegenkonto = _kontenErmittler.GetKontoByProperty("sollKonto", DatumsTools.TryParse(currentRow[0].ToString(), "de")).ToString();
+                    buchung.Leistungsdatum = currentValuta.ToString("ddMMyyyy");
+                    buchung.Belegdatum = lastTag.ToString("ddMM");
+                    buchung.Faelligkeit = lastTag.ToString("ddMMyyyy");
+                    buchung.Belegfeld1 = currentRow[1];
+                    buchung.Belegfeld2 = currentRow[2];
+                    buchung.Buchungstext = "Kunde: " + currentRow[4] + " | Typ: " + currentRow[1] + " | Bezahlung Bestellung Nr: " + currentRow[6];
+                    buchung.Konto = _kontenErmittler.GetKontoByProperty("habenKonto", (DatumsTools.TryParse(currentRow[0].ToString(), "de"))).ToString();
+                    buchung.Gegenkonto = _kontenErmittler.GetKontoByProperty("sollKonto", DatumsTools.TryParse(currentRow[0].ToString(), "de")).ToString();
 
                     Daten.DatumsListe.Add(lastTag);
-                    Daten.Buchungsstapel.Add(x);
+                    Daten.Buchungsstapel.Add(buchung);
                 }
             }
         }

@@ -29,12 +29,12 @@ namespace Ralvitix.LogikCS.Konverter
             {
                 try
                 {
-                    var formate = ParseLine(line);
-                    if (formate is null)
+                    var kunde = ParseLine(line);
+                    if (kunde is null)
                     {
                         continue;
                     }
-                    liste.Add(formate);
+                    liste.Add(kunde);
                 }
                 catch (Exception ex)
                 {

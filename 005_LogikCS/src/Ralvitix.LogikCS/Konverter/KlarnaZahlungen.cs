@@ -22,9 +22,9 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            var tmp = ToolsAllgemein.CleanDateiInhalt(_parser, ["~~"]);
+            var bereinigterInhalt = ToolsAllgemein.CleanDateiInhalt(_parser, ["~~"]);
 
-            using var tfp = new TextFieldParser(tmp.BaseStream, _parser.Encoding)
+            using var tfp = new TextFieldParser(bereinigterInhalt.BaseStream, _parser.Encoding)
             {
                 TextFieldType = FieldType.Delimited,
                 Delimiters = new string[] { _parser.ParserTrenner }

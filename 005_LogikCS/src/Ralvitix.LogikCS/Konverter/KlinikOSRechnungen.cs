@@ -32,9 +32,9 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            var tmp = ToolsAllgemein.CleanDateiInhalt(_parser, []);
+            var bereinigterInhalt = ToolsAllgemein.CleanDateiInhalt(_parser, []);
 
-            using var tfp = new TextFieldParser(tmp.BaseStream, _parser.Encoding)
+            using var tfp = new TextFieldParser(bereinigterInhalt.BaseStream, _parser.Encoding)
             {
                 TextFieldType = FieldType.Delimited,
                 Delimiters = new string[] { _parser.ParserTrenner },
@@ -159,8 +159,8 @@ namespace Ralvitix.LogikCS.Konverter
             }
 
             // Mischsatz: 19-%-Anteil kaufmännisch gerundet ermitteln.
-            decimal mwst19 = System.Math.Round(mwst / 0.19m, 2, System.MidpointRounding.AwayFromZero);
-            decimal bruttoFuer19 = System.Math.Round(mwst19 + mwst, 2, System.MidpointRounding.AwayFromZero);
+            decimal nettoFuer19 = System.Math.Round(mwst / 0.19m, 2, System.MidpointRounding.AwayFromZero);
+            decimal bruttoFuer19 = System.Math.Round(nettoFuer19 + mwst, 2, System.MidpointRounding.AwayFromZero);
             decimal bruttoFuerStfr = System.Math.Round(brutto - bruttoFuer19, 2, System.MidpointRounding.AwayFromZero);
 
             if (bruttoFuerStfr > decimal.Zero)

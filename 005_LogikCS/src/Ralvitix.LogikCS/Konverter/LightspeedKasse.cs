@@ -39,14 +39,14 @@ public class LightspeedKasse : DatevBase, IReaderBase
     {
         var sollKonto = "9999";
         var habenKonto = "9999";
-        var bUSteuerId = "9999";
+        var gebuehrenKonto = "9999";
 
         switch (_parser.FirmenNummer)
         {
             case "7":
                 sollKonto = "1462";
                 habenKonto = "4400";
-                bUSteuerId = "6855";
+                gebuehrenKonto = "6855";
                 break;
 
             default:
@@ -97,9 +97,9 @@ public class LightspeedKasse : DatevBase, IReaderBase
                 BelegDatum = zeile[1],
                 Buchungstext = "Anzahl der Transaktionen " + zeile[6] + " | partnerReference " + zeile[2]
             };
-            var lightspeedBuchungErloese = new AddisonBuchungssatz
+            var lightspeedBuchungGebuehren = new AddisonBuchungssatz
             {
-                SollKonto = bUSteuerId,
+                SollKonto = gebuehrenKonto,
                 HabenKonto = sollKonto,
                 Beleg1 = zeile[7],
                 Beleg2 = zeile[8],
@@ -115,7 +115,7 @@ public class LightspeedKasse : DatevBase, IReaderBase
             }
 
             lightspeedBuchungen.Add(lightspeedBuchungVerrechnung);
-            lightspeedBuchungen.Add(lightspeedBuchungErloese);
+            lightspeedBuchungen.Add(lightspeedBuchungGebuehren);
         }
 
         if (lightspeedBuchungen.Count > 0)

@@ -42,15 +42,15 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
         var kontenVariante = 4;
         var landCode = _parser?.AktuelleDatei?.FirmenKunden?.Laender?.IsoCode2 ?? string.Empty;
 
-        var eaSelektor = "60600";           // Plattformhonorar
+        var kontoPlattformhonorar = "60600";           // Plattformhonorar
         var eaKontoBank = "1760";           // Bank
-        var konto65800 = "90100";           // Gegenkonto Gebuehrenausgleich
-        var konto1466 = "1466";             // Sammelkonto Auszahlung
-        var konto1465 = "1465";             // Sammelkonto Gebuehren
+        var kontoGebuehrenausgleich = "90100";           // Gegenkonto Gebuehrenausgleich
+        var kontoSammelAuszahlung = "1466";             // Sammelkonto Auszahlung
+        var kontoSammelGebuehren = "1465";             // Sammelkonto Gebuehren
 
         if (kontenVariante == 1)
         {
-            eaSelektor = "60600";
+            kontoPlattformhonorar = "60600";
             if (landCode == "DE")
             {
                 eaKontoBank = "1160";
@@ -59,13 +59,13 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
             {
                 eaKontoBank = "1161";
             }
-            konto65800 = "90100";
-            konto1466 = "1366";
-            konto1465 = "1591";
+            kontoGebuehrenausgleich = "90100";
+            kontoSammelAuszahlung = "1366";
+            kontoSammelGebuehren = "1591";
         }
         else if (kontenVariante == 2 || kontenVariante == 4)
         {
-            eaSelektor = "60600";
+            kontoPlattformhonorar = "60600";
             if (landCode == "DE")
             {
                 eaKontoBank = "1760";
@@ -74,9 +74,9 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
             {
                 eaKontoBank = "1761";
             }
-            konto65800 = "90100";
-            konto1466 = "1466";
-            konto1465 = "1465";
+            kontoGebuehrenausgleich = "90100";
+            kontoSammelAuszahlung = "1466";
+            kontoSammelGebuehren = "1465";
         }
 
         var summeShipping = decimal.Zero;
@@ -87,7 +87,7 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
         var monate = new List<int>();
         var gebuehrenJeMonat = new Dictionary<int, decimal>();
         var belegLand = _parser?.AktuelleDatei?.FirmenKunden?.Laender?.IsoCode2 ?? string.Empty;
-        var lightspeedBuchungen = new List<AddisonBuchungssatz>();
+        var manoManoBuchungen = new List<AddisonBuchungssatz>();
         var zeilenGelesen = false;
 
         using (var csvFile = new TextFieldParser(textReader.BaseStream, _parser.Encoding))
@@ -173,7 +173,7 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     var zahlung = new AddisonBuchungssatz
                     {
                         HabenKonto = eaKontoBank,
-                        SollKonto = eaSelektor,
+                        SollKonto = kontoPlattformhonorar,
                         Beleg1 = bestellNummer,
                         Beleg2 = zusatzInfo,
                         Betrag = decimal.MinusOne * betrag,
@@ -187,13 +187,13 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     };
                     if (zahlung.Betrag != 0)
                     {
-                        lightspeedBuchungen.Add(zahlung);
+                        manoManoBuchungen.Add(zahlung);
                     }
 
                     var gebuehr = new AddisonBuchungssatz
                     {
                         HabenKonto = eaKontoBank,
-                        SollKonto = konto1465,
+                        SollKonto = kontoSammelGebuehren,
                         SollUnterkonto = eaKontoBank,
                         Beleg1 = bestellNummer,
                         Beleg2 = belegLand,
@@ -207,7 +207,7 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     };
                     if (gebuehr.Betrag != 0)
                     {
-                        lightspeedBuchungen.Add(gebuehr);
+                        manoManoBuchungen.Add(gebuehr);
                     }
                 }
 
@@ -217,7 +217,7 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     var plattformgebuehr = new AddisonBuchungssatz
                     {
                         HabenKonto = eaKontoBank,
-                        SollKonto = konto1465,
+                        SollKonto = kontoSammelGebuehren,
                         SollUnterkonto = eaKontoBank,
                         Beleg1 = belegLand,
                         Beleg2 = belegLand,
@@ -232,14 +232,14 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     };
                     if (plattformgebuehr.Betrag != 0)
                     {
-                        lightspeedBuchungen.Add(plattformgebuehr);
+                        manoManoBuchungen.Add(plattformgebuehr);
                     }
 
                     var ausgleich = new AddisonBuchungssatz
                     {
-                        HabenKonto = konto1465,
+                        HabenKonto = kontoSammelGebuehren,
                         HabenUnterKonto = eaKontoBank,
-                        SollKonto = konto65800,
+                        SollKonto = kontoGebuehrenausgleich,
                         Beleg1 = belegLand,
                         Beleg2 = belegLand,
                         Betrag = decimal.MinusOne * betrag,
@@ -252,7 +252,7 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
                     };
                     if (ausgleich.Betrag != 0)
                     {
-                        lightspeedBuchungen.Add(ausgleich);
+                        manoManoBuchungen.Add(ausgleich);
                     }
                 }
             }
@@ -277,9 +277,9 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
             var monatsGebuehren = gebuehrenJeMonat.ContainsKey(monat) ? gebuehrenJeMonat[monat] : decimal.Zero;
             var monatsAusgleich = new AddisonBuchungssatz
             {
-                HabenKonto = konto1465,
+                HabenKonto = kontoSammelGebuehren,
                 HabenUnterKonto = eaKontoBank,
-                SollKonto = konto65800,
+                SollKonto = kontoGebuehrenausgleich,
                 Beleg1 = belegLand,
                 Beleg2 = belegLand,
                 Betrag = monatsGebuehren,
@@ -292,14 +292,14 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
             };
             if (monatsAusgleich.Betrag != 0)
             {
-                lightspeedBuchungen.Add(monatsAusgleich);
+                manoManoBuchungen.Add(monatsAusgleich);
             }
         }
 
         var bankuebertrag = new AddisonBuchungssatz
         {
             HabenKonto = eaKontoBank,
-            SollKonto = konto1466,
+            SollKonto = kontoSammelAuszahlung,
             SollUnterkonto = eaKontoBank,
             Beleg1 = belegLand,
             Beleg2 = belegLand,
@@ -313,14 +313,14 @@ public class ManoManoZahlungen : DatevBase, IReaderBase
         };
         if (bankuebertrag.Betrag != 0)
         {
-            lightspeedBuchungen.Add(bankuebertrag);
+            manoManoBuchungen.Add(bankuebertrag);
         }
 
-        if (lightspeedBuchungen.Count > 0)
+        if (manoManoBuchungen.Count > 0)
         {
-            Daten.Buchungsstapel.AddRange(lightspeedBuchungen.Select(x => x.DatevBuchungsstapel).ToArray());
-            Daten.AddisonBuchungen.AddRange(lightspeedBuchungen);
-            Daten.DatumsListe.AddRange(lightspeedBuchungen.Select(p => DatumsTools.TryParse(p.BelegDatum, "de")).ToArray());
+            Daten.Buchungsstapel.AddRange(manoManoBuchungen.Select(x => x.DatevBuchungsstapel).ToArray());
+            Daten.AddisonBuchungen.AddRange(manoManoBuchungen);
+            Daten.DatumsListe.AddRange(manoManoBuchungen.Select(p => DatumsTools.TryParse(p.BelegDatum, "de")).ToArray());
         }
     }
 }

@@ -80,8 +80,8 @@ namespace Ralvitix.LogikCS.Konverter
 
                     // 12.03.2025 Konkrete Vorgabe von MileTor für die Art Eintrag von Paypal in der Datev. Abstimmung mit Teamleitung 
                     // Gibt es für die 10852 - MileTor hart im Code.
-                    string guid = Daten.Header.Mandantennummer;
-                    switch (guid)
+                    string mandantennummer = Daten.Header.Mandantennummer;
+                    switch (mandantennummer)
                     {
                         case "10852":
                             buchung.Konto = buchung.Konto == "8200" ? "1710" : buchung.Konto == "220146" ? "227056" : buchung.Konto;

@@ -47,7 +47,7 @@ namespace Ralvitix.LogikCS.Konverter
             {
                 string datumsspaltenRoh = feld.Length > 0 ? feld[0]?.Trim() ?? string.Empty : string.Empty;
 
-                bool istISODatum = datumsspaltenRoh.Length > 2 && datumsspaltenRoh[2] == '/';
+                bool istUsDatum = datumsspaltenRoh.Length > 2 && datumsspaltenRoh[2] == '/';
 
                 var deutsch = new System.Globalization.CultureInfo("de-DE");
 
@@ -105,7 +105,7 @@ namespace Ralvitix.LogikCS.Konverter
                             Erkannt = true
                         };
                     default:
-                        if (istISODatum)
+                        if (istUsDatum)
                         {
                             return new AmazonFormatKonfig
                             {
@@ -439,8 +439,8 @@ namespace Ralvitix.LogikCS.Konverter
                                 decimal bs4Betrag = ErmittleBetrag(feld.Length > _format.FeldBetrag ? feld[_format.FeldBetrag] : "0");
                                 string bs4Beschreibung = feld.Length > _format.FeldBeschreibung ? feld[_format.FeldBeschreibung] : string.Empty;
                                 bool istWerbekosten = bs4Beschreibung.IndexOf("werbekosten", StringComparison.OrdinalIgnoreCase) >= 0;
-                                string bs4ErlinEnvProp = istWerbekosten ? "Werbekosten_Amazon" : "Gebuehren_Amazon";
-                                int bs4Haben = _kontenErmittler.GetKontoMitSpezifischemFallback(bs4ErlinEnvProp, "Gebühren", datum, out bool bs4KasseDa);
+                                string bs4HabenEigenschaft = istWerbekosten ? "Werbekosten_Amazon" : "Gebuehren_Amazon";
+                                int bs4Haben = _kontenErmittler.GetKontoMitSpezifischemFallback(bs4HabenEigenschaft, "Gebühren", datum, out bool bs4KasseDa);
                                 BS1.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_AmazonDE", datum).ToString();
                                 BS1.HabenKonto = bs4Haben.ToString();
                                 BS1.Buchungsschluessel = bs4KasseDa ? buchungsschluessel : string.Empty;

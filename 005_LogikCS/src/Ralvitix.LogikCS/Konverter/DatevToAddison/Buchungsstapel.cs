@@ -65,15 +65,15 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
                         satz.SollUnterkonto = subAcc;
                     }
 
-                    DateTime dateDummy;
-                    DateTime.TryParseExact(fields[9] + Daten.DatevHeader.WirtschaftsjahrBeginn.Substring(0, 4), "ddMMyyyy", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out dateDummy);
-                    if (dateDummy > DateTime.MinValue && dateDummy < DateTime.ParseExact(Daten.DatevHeader.WirtschaftsjahrBeginn, "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None))
+                    DateTime datum;
+                    DateTime.TryParseExact(fields[9] + Daten.DatevHeader.WirtschaftsjahrBeginn.Substring(0, 4), "ddMMyyyy", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out datum);
+                    if (datum > DateTime.MinValue && datum < DateTime.ParseExact(Daten.DatevHeader.WirtschaftsjahrBeginn, "yyyyMMdd", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None))
                     {
-                        dateDummy = dateDummy.AddYears(1);
+                        datum = datum.AddYears(1);
                     }
 
-                    satz.BelegDatum = dateDummy.ToString();
-                    satz.BuchungsDatum = dateDummy.ToString();
+                    satz.BelegDatum = datum.ToString();
+                    satz.BuchungsDatum = datum.ToString();
                     satz.Beleg2VonLinksNachRechtsAusgeben = false;
                     satz.Beleg1VonLinksNachRechtsAusgeben = false;
 
@@ -92,22 +92,22 @@ namespace Ralvitix.LogikCS.Konverter.DatevToAddison
 
                     if (belegIndices.Any())
                     {
-                        string gDpBeleg = belegIndices.First().Guid.ToString().Replace("-", string.Empty);
-                        if (File.Exists(Path.Combine(Daten.DateiInfo.DirectoryName, gDpBeleg + ".pdf")))
+                        string belegGuidText = belegIndices.First().Guid.ToString().Replace("-", string.Empty);
+                        if (File.Exists(Path.Combine(Daten.DateiInfo.DirectoryName, belegGuidText + ".pdf")))
                         {
-                            satz.BelegName = gDpBeleg + ".pdf";
+                            satz.BelegName = belegGuidText + ".pdf";
                         }
                         else
                         {
                             try
                             {
                                 string pdfSrcPath = Path.Combine(Daten.DateiInfo.DirectoryName, belegIndices.First().BelegName);
-                                string pdfDesPath = Path.Combine(Daten.DateiInfo.DirectoryName, gDpBeleg + ".pdf");
+                                string pdfDesPath = Path.Combine(Daten.DateiInfo.DirectoryName, belegGuidText + ".pdf");
                                 if (LiegtImOrdner(Daten.DateiInfo.DirectoryName, pdfSrcPath))
                                 {
                                     File.Copy(pdfSrcPath, pdfDesPath);
                                     File.Delete(pdfSrcPath);
-                                    satz.BelegName = gDpBeleg + ".pdf";
+                                    satz.BelegName = belegGuidText + ".pdf";
                                 }
                                 else
                                 {

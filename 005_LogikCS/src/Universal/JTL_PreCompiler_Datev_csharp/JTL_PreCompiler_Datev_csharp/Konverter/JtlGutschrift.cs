@@ -70,12 +70,12 @@ namespace Ralvitix.LogikCS.Konverter
                     spaltenIndexSollKonto, spaltenIndexWaehrung, spaltenIndexKunde, spaltenIndexKundennummer
                 }.Max();
 
-                List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz> _temporaryFileCreated;
+                List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz> buchungen;
 
                 while (!myReader.EndOfData)
                 {
-                    _temporaryFileCreated = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz>();
-                    var tempBuchung = new Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz();
+                    buchungen = new List<Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz>();
+                    var buchung = new Ralvitix.ModelsCS.GlobalRalvitixApi.Addison.AddisonBuchungssatz();
                     var fields = myReader.ReadFields();
 
                     if (fields == null || fields.Length <= maxSpaltenIndexGenutztBisher)
@@ -85,20 +85,20 @@ namespace Ralvitix.LogikCS.Konverter
                         return;
                     }
 
-                    var reNrDatum = fields.Length > 0 ? (fields[spaltenIndexDatum]?.Trim() ?? string.Empty) : string.Empty;
+                    var rechnungsDatumText = fields.Length > 0 ? (fields[spaltenIndexDatum]?.Trim() ?? string.Empty) : string.Empty;
 
-                    DateTime rechnungsDatumUtc;
+                    DateTime rechnungsDatum;
                     bool parsed = false;
-                    if (!string.IsNullOrEmpty(reNrDatum))
+                    if (!string.IsNullOrEmpty(rechnungsDatumText))
                     {
                         // Versuch 1: en-US
-                        parsed = DateTime.TryParse(reNrDatum, new CultureInfo("en-US"),
+                        parsed = DateTime.TryParse(rechnungsDatumText, new CultureInfo("en-US"),
                             DateTimeStyles.AllowLeadingWhite | DateTimeStyles.AllowTrailingWhite |
-                            DateTimeStyles.AllowInnerWhite | DateTimeStyles.AssumeLocal, out rechnungsDatumUtc);
+                            DateTimeStyles.AllowInnerWhite | DateTimeStyles.AssumeLocal, out rechnungsDatum);
                     }
                     else
                     {
-                        rechnungsDatumUtc = DateTime.MinValue;
+                        rechnungsDatum = DateTime.MinValue;
                     }
 
                     // Versuch 2: DatumsTools.TryParse
@@ -106,8 +106,8 @@ namespace Ralvitix.LogikCS.Konverter
                     {
                         try
                         {
-                            rechnungsDatumUtc = DatumsTools.TryParse(reNrDatum, "de");
-                            parsed = rechnungsDatumUtc > DateTime.MinValue;
+                            rechnungsDatum = DatumsTools.TryParse(rechnungsDatumText, "de");
+                            parsed = rechnungsDatum > DateTime.MinValue;
                         }
                         catch
                         {
@@ -117,29 +117,29 @@ namespace Ralvitix.LogikCS.Konverter
 
                     if (!parsed)
                     {
-                        InnerLog($"Ungültiges Datum '{reNrDatum}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.error);
+                        InnerLog($"Ungültiges Datum '{rechnungsDatumText}' in {_parser.AktuelleDatei.DateiNameOriginal}. Datei wird uebersprungen.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.error);
                         _dateiUebersprungen = true;
                         return;
                     }
 
-                    if (!_kontenErmittler.HatWirtschaftsjahr(rechnungsDatumUtc))
+                    if (!_kontenErmittler.HatWirtschaftsjahr(rechnungsDatum))
                     {
-                        InnerLog($"Kein Wirtschaftsjahr für das Datum {rechnungsDatumUtc:dd.MM.yyyy} in {_parser.AktuelleDatei.DateiNameOriginal}. Kunde: {_parser.AktuelleDatei.FirmenKunden.KundenNummer} (Id: {_parser.FirmenKundenId}, {_parser.FirmenKundenKurzbezeichnung}). Datei wird übersprungen.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.error);
+                        InnerLog($"Kein Wirtschaftsjahr für das Datum {rechnungsDatum:dd.MM.yyyy} in {_parser.AktuelleDatei.DateiNameOriginal}. Kunde: {_parser.AktuelleDatei.FirmenKunden.KundenNummer} (Id: {_parser.FirmenKundenId}, {_parser.FirmenKundenKurzbezeichnung}). Datei wird übersprungen.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.error);
                         _dateiUebersprungen = true;
                         return;
                     }
 
-                    var reNrUstId = fields[spaltenIndexUstId];
+                    var ustId = fields[spaltenIndexUstId];
 
-                    var deutschland = AlleLaender.SingleOrDefault(land => land.IsoCode2 == fields[spaltenIndexLieferland])
+                    var lieferland = AlleLaender.SingleOrDefault(land => land.IsoCode2 == fields[spaltenIndexLieferland])
                         ?? AlleLaender.Single(land => land.IsoCode2 == "DE");
-                    var deutschlandHaupt = AlleLaender.SingleOrDefault(land => land.IsoCode2 == fields[spaltenIndexLagerland])
+                    var lagerland = AlleLaender.SingleOrDefault(land => land.IsoCode2 == fields[spaltenIndexLagerland])
                         ?? AlleLaender.Single(land => land.IsoCode2 == "DE");
 
                     // Beleg-, Buchungs- und Leistungsdatum = Rechnungsdatum
-                    tempBuchung.BelegDatum = rechnungsDatumUtc.ToString("dd.MM.yyyy");
-                    tempBuchung.BuchungsDatum = rechnungsDatumUtc.ToString("dd.MM.yyyy");
-                    tempBuchung.LeistungsDatum = rechnungsDatumUtc.ToString("dd.MM.yyyy");
+                    buchung.BelegDatum = rechnungsDatum.ToString("dd.MM.yyyy");
+                    buchung.BuchungsDatum = rechnungsDatum.ToString("dd.MM.yyyy");
+                    buchung.LeistungsDatum = rechnungsDatum.ToString("dd.MM.yyyy");
 
                     // Fehlt der Name der Zahlart, wird die ID verwendet.
                     if (string.IsNullOrEmpty(fields[spaltenIndexZahlart]))
@@ -185,19 +185,19 @@ namespace Ralvitix.LogikCS.Konverter
                         case "teilzahlung":
                         case "vorkasse überweisung":
                         case "kostenfrei":
-                            tempBuchung.Beleg1 = fields[spaltenIndexZahlart];
-                            tempBuchung.Beleg2 = fields[1];
-                            tempBuchung.Betrag = ToolsAllgemein.ParseBetragPunktOderDeutsch(fields[spaltenIndexBruttobetrag]);
-                            tempBuchung.UmsatzSteuerId = reNrUstId;
+                            buchung.Beleg1 = fields[spaltenIndexZahlart];
+                            buchung.Beleg2 = fields[1];
+                            buchung.Betrag = ToolsAllgemein.ParseBetragPunktOderDeutsch(fields[spaltenIndexBruttobetrag]);
+                            buchung.UmsatzSteuerId = ustId;
                             var steuersatzDecimal = decimal.TryParse(
                                 System.Text.RegularExpressions.Regex.Match(fields[spaltenIndexSteuersatz] ?? "", @"\d+([.,]\d+)?").Value.Replace(",", "."),
                                 NumberStyles.Number, CultureInfo.InvariantCulture, out var st) ? st : decimal.Zero;
-                            tempBuchung.SteuersatzProzent = steuersatzDecimal.ToString();
-                            tempBuchung.Waehrung = fields[spaltenIndexWaehrung];
-                            tempBuchung.Buchungstext = Strings.KonvertiereZuUtf8(
+                            buchung.SteuersatzProzent = steuersatzDecimal.ToString();
+                            buchung.Waehrung = fields[spaltenIndexWaehrung];
+                            buchung.Buchungstext = Strings.KonvertiereZuUtf8(
                                 $"Kunde: {fields[spaltenIndexKunde]}, ReNr.: {fields[1]}, Kundennr.: {fields[spaltenIndexKundennummer]}, Zahlart: {fields[spaltenIndexZahlart]}, VersandLand: {fields[spaltenIndexLagerland]}, Lieferland: {fields[spaltenIndexLieferland]}");
-                            tempBuchung.SollKonto = fields[spaltenIndexSollKonto];
-                            HabenErmittler.ErgaenzeHabenseite(tempBuchung, steuersatzDecimal, deutschland, deutschlandHaupt, reNrUstId);
+                            buchung.SollKonto = fields[spaltenIndexSollKonto];
+                            HabenErmittler.ErgaenzeHabenseite(buchung, steuersatzDecimal, lieferland, lagerland, ustId);
                             break;
                         default:
                             InnerLog($"Der Sachverhalt {fields[spaltenIndexZahlart].Trim()} in {_parser.AktuelleDatei.DateiNameOriginal} wurde nicht programmiert. Datei wird uebersprungen.", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.error);
@@ -206,21 +206,21 @@ namespace Ralvitix.LogikCS.Konverter
                     }
 
                     // 0-Beträge werden nicht exportiert
-                    if (tempBuchung.Betrag == decimal.Zero)
+                    if (buchung.Betrag == decimal.Zero)
                         continue;
 
-                    _temporaryFileCreated.Add(tempBuchung);
+                    buchungen.Add(buchung);
 
-                    if (_temporaryFileCreated.Count > 0)
+                    if (buchungen.Count > 0)
                     {
                         Daten.Buchungsstapel.AddRange(
-                            _temporaryFileCreated
+                            buchungen
                                 .Select(p => p.DatevBuchungsstapel)
                                 .ToArray()
                         );
-                        Daten.AddisonBuchungen.AddRange(_temporaryFileCreated);
+                        Daten.AddisonBuchungen.AddRange(buchungen);
                         Daten.DatumsListe.AddRange(
-                            _temporaryFileCreated
+                            buchungen
                                 .Select(p => DatumsTools.TryParse(p.BelegDatum, "de"))
                                 .ToArray()
                         );

@@ -35,8 +35,8 @@ namespace Ralvitix.LogikCS.Konverter
 			var _land = new Land();
 			var buchungsschluessel = _parser.FirmenKundenId == 129046 ? "9" : _parser.FirmenKundenId == 129027 ? string.Empty : "401";
 
-			var insert = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
-			using (var objReader = new TextFieldParser(insert.BaseStream, _parser.Encoding))
+			var bereinigterInhalt = ToolsAllgemein.CleanDateiInhalt(_parser, "~~");
+			using (var objReader = new TextFieldParser(bereinigterInhalt.BaseStream, _parser.Encoding))
 			{
 				objReader.TextFieldType = FieldType.Delimited;
 				objReader.Delimiters = new[] { _parser.ParserTrenner };
@@ -53,20 +53,20 @@ namespace Ralvitix.LogikCS.Konverter
 
 					//Format Datum YYYY-MM-DD
 
-					var datum = (zeile.Length == 0 ? string.Empty : zeile[0]?.Trim()) ?? string.Empty;
+					var datumText = (zeile.Length == 0 ? string.Empty : zeile[0]?.Trim()) ?? string.Empty;
 					bool success = false;
-					var _datum = Ralvitix.LogikCS.Tools.DatumsHelfer.DatumParsen(datum, ref success, _parser, "de-DE");
+					var datum = Ralvitix.LogikCS.Tools.DatumsHelfer.DatumParsen(datumText, ref success, _parser, "de-DE");
 					if (!success)
 					{
-						InnerLog("Ungültiges Datum '" + datum + "' in " + _parser.AktuelleDatei.DateiNameOriginal + ". Datei wird uebersprungen.", FehlerArten.Warnung);
+						InnerLog("Ungültiges Datum '" + datumText + "' in " + _parser.AktuelleDatei.DateiNameOriginal + ". Datei wird uebersprungen.", FehlerArten.Warnung);
 						_dateiUebersprungen = true;
 						return;
 					}
 
-					if (!_kontenErmittler.HatWirtschaftsjahr(_datum))
+					if (!_kontenErmittler.HatWirtschaftsjahr(datum))
 					{
                         InnerLog(string.Format("Kein Wirtschaftsjahr für das Datum {0:dd.MM.yyyy} in {1}. Kunde: {2} (Id: {3}, {4}). Datei wird übersprungen.",
-                            _datum, _parser.AktuelleDatei.DateiNameOriginal, _parser.AktuelleDatei.FirmenKunden.KundenNummer, _parser.FirmenKundenId, _parser.FirmenKundenKurzbezeichnung), FehlerArten.Warnung);
+                            datum, _parser.AktuelleDatei.DateiNameOriginal, _parser.AktuelleDatei.FirmenKunden.KundenNummer, _parser.FirmenKundenId, _parser.FirmenKundenKurzbezeichnung), FehlerArten.Warnung);
                         _dateiUebersprungen = true;
 						return;
 					}
@@ -76,15 +76,15 @@ namespace Ralvitix.LogikCS.Konverter
                         case "sale":
 							//hier kommen die positiven Beträge (Verkauf von Waren)
 
-                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
-                            buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", _datum).ToString());
+                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
+                            buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", datum).ToString());
 
 							buchungSaleEbay.Beleg1VonLinksNachRechtsAusgeben = true;
 							buchungSaleEbay.Beleg1 = (!string.IsNullOrEmpty(zeile.Length > 12 ? zeile[12] : null)) ? zeile[12] : string.IsNullOrEmpty(zeile[2]) ? zeile[11] : zeile[2];
 							buchungSaleEbay.Beleg2 = string.Empty;
 
-							buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-							buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[6].Replace(".", ","));
 							buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + ", " +
@@ -101,8 +101,8 @@ namespace Ralvitix.LogikCS.Konverter
 
 
 							//Hier jetzt die negativen zugehörigen Beträge
-							var provision = _kontenErmittler.GetKontoMitSpezifischemFallback("Verkaufsprovision_eBay", "Gebühren", _datum, out var isProvisionSachverhaltsbezogen);
-							buchungKostenEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							var provision = _kontenErmittler.GetKontoMitSpezifischemFallback("Verkaufsprovision_eBay", "Gebühren", datum, out var isProvisionSachverhaltsbezogen);
+							buchungKostenEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							buchungKostenEbay.HabenKonto = provision.ToString();
 							if (isProvisionSachverhaltsbezogen)
 							{
@@ -110,14 +110,14 @@ namespace Ralvitix.LogikCS.Konverter
 							}
 							else
 							{
-								buchungKostenEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+								buchungKostenEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							}
 							
                             buchungKostenEbay.Beleg1 = zeile[11];
                             buchungKostenEbay.Beleg2 = string.Empty;
 
-                            buchungKostenEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-                            buchungKostenEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+                            buchungKostenEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+                            buchungKostenEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
                             buchungKostenEbay.Betrag = decimal.Parse(zeile[7].Replace(".", ",")) * decimal.MinusOne;
                             buchungKostenEbay.Waehrung = zeile[5];
                             buchungKostenEbay.Buchungstext = "Kosten aus " + buchungSaleEbay.Beleg1 + ", Betrag: " + buchungSaleEbay.Betrag;
@@ -140,14 +140,14 @@ namespace Ralvitix.LogikCS.Konverter
 							//vom selben Buchungstext als normaler Verkauf (Ich kenne leider keine andere Art das zu erkennen...)
 
 
-                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
-                            buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", _datum).ToString());
+                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
+                            buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", datum).ToString());
 
 							buchungSaleEbay.Beleg1 = (!string.IsNullOrEmpty(zeile.Length > 12 ? zeile[12] : null)) ? zeile[12] : string.IsNullOrEmpty(zeile[2]) ? zeile[11] : zeile[2];
 							buchungSaleEbay.Beleg2 = string.Empty;
 
-							buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-							buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[6].Replace(".", ",")) * decimal.MinusOne;
 							buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + ", " +
@@ -163,8 +163,8 @@ namespace Ralvitix.LogikCS.Konverter
 
 
 							//Hier jetzt die negativen zugehörigen Beträge
-							var kontoProvision = _kontenErmittler.GetKontoMitSpezifischemFallback("Verkaufsprovision_eBay", "Gebühren", _datum, out var isKontoProvisionSachverhaltsbezogen);
-                            buchungKostenEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							var kontoProvision = _kontenErmittler.GetKontoMitSpezifischemFallback("Verkaufsprovision_eBay", "Gebühren", datum, out var isKontoProvisionSachverhaltsbezogen);
+                            buchungKostenEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							buchungKostenEbay.HabenKonto = kontoProvision.ToString();
 							if (isKontoProvisionSachverhaltsbezogen)
 							{
@@ -172,14 +172,14 @@ namespace Ralvitix.LogikCS.Konverter
 							}
 							else
 							{
-								buchungKostenEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+								buchungKostenEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							}
 							
                             buchungKostenEbay.Beleg1 = string.IsNullOrEmpty(zeile[2]) ? zeile[11] : zeile[2];
                             buchungKostenEbay.Beleg2 = string.Empty;
 
-                            buchungKostenEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-                            buchungKostenEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+                            buchungKostenEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+                            buchungKostenEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungKostenEbay.Betrag = decimal.Parse(zeile[7].Replace(".", ","));
                             buchungKostenEbay.Waehrung = zeile[5];
                             buchungKostenEbay.Buchungstext = string.Format("Typ: {0}, Bestellnummer: {1}, Referenznummer: {2}, Kosten: {3}", zeile[1], zeile[2], zeile[14], buchungSaleEbay.Betrag);
@@ -202,21 +202,21 @@ namespace Ralvitix.LogikCS.Konverter
 
 
 							//Gegenbuchung 
-							var gebuehren = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_eBay", "Gebühren", _datum, out var isGebuehrenSachverhaltsbezogen);
-							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							var gebuehren = _kontenErmittler.GetKontoMitSpezifischemFallback("Gebuehren_eBay", "Gebühren", datum, out var isGebuehrenSachverhaltsbezogen);
+							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							buchungSaleEbay.HabenKonto = gebuehren.ToString();
 							if (isGebuehrenSachverhaltsbezogen)
 							{
 								buchungSaleEbay.Buchungsschluessel = buchungsschluessel;
 							}
 							else
-								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							
                             buchungSaleEbay.Beleg1 = (string.IsNullOrEmpty(zeile[2]) ? zeile[14] : zeile[2]);
                             buchungSaleEbay.Beleg2 = string.Empty;
 
-                            buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-                            buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[4].Replace(".", ",")) * decimal.MinusOne;
 							buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + " | Referenznummer: " + zeile[14] + " | Einstellgebühr: " + zeile[13] + " | TransaktionsID: " + zeile[11];
@@ -225,14 +225,14 @@ namespace Ralvitix.LogikCS.Konverter
 							//hier kommen die positiven und negativen Beträge für Kreditnachlässe von eBay, wenn was schief gegangen ist
 
 							    
-							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
-							buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", _datum).ToString());
+							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
+							buchungSaleEbay.HabenKonto = GetPersonenkontoPadded(_kontenErmittler.GetKontoByProperty("sollKontoEbay", datum).ToString());
 
                             buchungSaleEbay.Beleg1 = (!string.IsNullOrEmpty(zeile.Length > 12 ? zeile[12] : null)) ? zeile[12] : string.IsNullOrEmpty(zeile[2]) ? zeile[14] : zeile[2];
                             buchungSaleEbay.Beleg2 = string.Empty;
 
-                            buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-                            buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[6].Replace(".", ",")) * decimal.MinusOne;
 							buchungSaleEbay.Waehrung = zeile[5];
                             buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + " | Referenznummer: " + zeile[14] + " | Einstellgebühr: " + zeile[13] + " | TransaktionsID: " + zeile[11];
@@ -248,15 +248,15 @@ namespace Ralvitix.LogikCS.Konverter
 						case "dispute":
 							//hier kommen die positiven und negativen Beträge für payPal_einbehalt, wenn was schief gegangen ist
 
-							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
-							buchungSaleEbay.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", _datum).ToString();
-							buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
+							buchungSaleEbay.HabenKonto = _kontenErmittler.GetKontoByProperty("Paypal_Einbehalt", datum).ToString();
+							buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 
 							buchungSaleEbay.Beleg1 = (string.IsNullOrEmpty(zeile[2]) ? zeile[14] : zeile[2]);
 							buchungSaleEbay.Beleg2 = string.Empty;
 
-							buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-							buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[6].Replace(".", ",")) * decimal.MinusOne;
 							buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + " | Referenznummer: " + zeile[14] + " | Einstellgebühr: " + zeile[13] + " | TransaktionsID: " + zeile[11];
@@ -272,17 +272,17 @@ namespace Ralvitix.LogikCS.Konverter
 						case "payout": //vorher payment
 
 							//hier gehen die Banktransits Buchungen (vom Ebaykonto zum Bankkonto)
-							var banktransit = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_eBay", "Banktransit", _datum, out var isBanktransit);
-                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							var banktransit = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_eBay", "Banktransit", datum, out var isBanktransit);
+                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							buchungSaleEbay.HabenKonto = banktransit.ToString();
 							if(!isBanktransit)
-								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 
 							buchungSaleEbay.Beleg1 = zeile[14];
 							buchungSaleEbay.Beleg2 = zeile[19];
 
-							buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-							buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+							buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
 							buchungSaleEbay.Betrag = decimal.Parse(zeile[4].Replace(".", ",")) * decimal.MinusOne;
                             buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + " | Referenznummer: " + zeile[14] + " | Einstellgebühr: " + zeile[13] + " | TransaktionsID: " + zeile[11];
@@ -290,15 +290,15 @@ namespace Ralvitix.LogikCS.Konverter
                         case "transfer": //eBay Capital
 
 							//hier gehen die Banktransits Buchungen (vom Ebaykonto zum Bankkonto)
-							var banktransitEbay = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_eBay", "Banktransit", _datum, out var isBanktransitEbay);
-                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+							var banktransitEbay = _kontenErmittler.GetKontoMitSpezifischemFallback("Banktransit_eBay", "Banktransit", datum, out var isBanktransitEbay);
+                            buchungSaleEbay.SollKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
 							buchungSaleEbay.HabenKonto = banktransitEbay.ToString();
 							if (!isBanktransitEbay)
-								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", _datum).ToString();
+								buchungSaleEbay.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Bank_ebay", datum).ToString();
                             buchungSaleEbay.Beleg1 = zeile[11];
                             buchungSaleEbay.Beleg2 = zeile[19];
-                            buchungSaleEbay.BelegDatum = _datum.ToString("dd.MM.yyyy");
-                            buchungSaleEbay.BuchungsDatum = _datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BelegDatum = datum.ToString("dd.MM.yyyy");
+                            buchungSaleEbay.BuchungsDatum = datum.ToString("dd.MM.yyyy");
                             buchungSaleEbay.Betrag = decimal.Parse(zeile[4].Replace(".", ","));
 							buchungSaleEbay.Waehrung = zeile[5];
 							buchungSaleEbay.Buchungstext = "Typ: " + zeile[1] + " | TransaktionsID: " + zeile[11] + " | Notiz: " + zeile[13];
@@ -306,8 +306,8 @@ namespace Ralvitix.LogikCS.Konverter
                         default:
 							//hier landet alles andere was ich noch nicht programmiert und bewusst so belassen habe
 
-							var mess = "Der Sachverhalt " + Strings.KonvertiereZuUtf8(zeile[1]).Trim().ToLower() + " in " + _parser.AktuelleDatei.DateiNameOriginal + " wurde nicht programmiert. Datei wird uebersprungen.";
-							InnerLog(mess, FehlerArten.Warnung);
+							var meldung = "Der Sachverhalt " + Strings.KonvertiereZuUtf8(zeile[1]).Trim().ToLower() + " in " + _parser.AktuelleDatei.DateiNameOriginal + " wurde nicht programmiert. Datei wird uebersprungen.";
+							InnerLog(meldung, FehlerArten.Warnung);
 							_dateiUebersprungen = true;
 							return;
                     }
@@ -317,7 +317,7 @@ namespace Ralvitix.LogikCS.Konverter
                     //von 0 duerfen nicht in die Buchungsstapel eingefuegt werden.
                     if (buchungSaleEbay.Betrag == 0)
                     {
-                        InnerLog("Betrag 0 übersprungen: Typ '" + zeile[1] + "', Datum " + datum + ", Datei " + _parser.AktuelleDatei.DateiNameOriginal + ".", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.Info);
+                        InnerLog("Betrag 0 übersprungen: Typ '" + zeile[1] + "', Datum " + datumText + ", Datei " + _parser.AktuelleDatei.DateiNameOriginal + ".", Ralvitix.ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.Info);
                     }
                     else
                     {

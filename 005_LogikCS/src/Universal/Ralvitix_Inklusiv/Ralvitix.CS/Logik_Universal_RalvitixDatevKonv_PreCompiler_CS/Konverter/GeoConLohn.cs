@@ -23,7 +23,7 @@ namespace Ralvitix.LogikCS.Konverter
 
         public void InnerReadFromFile()
         {
-            var temporaryFileCreated = new List<GeoConLohnModel>();
+            var lohnZeilen = new List<GeoConLohnModel>();
             StreamWriter filestream = ToolsAllgemein.CleanDateiInhalt(_parser, new[] { "~~" });
             using (TextFieldParser myReader = new TextFieldParser(filestream.BaseStream, _parser.Encoding))
             {
@@ -32,15 +32,15 @@ namespace Ralvitix.LogikCS.Konverter
 
                 while (!myReader.EndOfData)
                 {
-                    var tempLohnZeile = new GeoConLohnModel();
-                    string[] insertFieldsOld = myReader.ReadFields() ?? Array.Empty<string>();
+                    var lohnZeile = new GeoConLohnModel();
+                    string[] felder = myReader.ReadFields() ?? Array.Empty<string>();
 
                     // ---- Spaltenzuordnung (1-basiert in der Datei, 0-basiert im Array) ----
                     // Firmennummer aus dem Parser
-                    tempLohnZeile.Firmennummer = int.Parse(_parser?.FirmenNummer ?? "0");
+                    lohnZeile.Firmennummer = int.Parse(_parser?.FirmenNummer ?? "0");
 
                     // F2: Personalnummer
-                    string persRaw = (insertFieldsOld.Length > 1 ? (insertFieldsOld[1]?.Trim() ?? string.Empty) : string.Empty);
+                    string persRaw = (felder.Length > 1 ? (felder[1]?.Trim() ?? string.Empty) : string.Empty);
                     long persNr = 0;
                     if (!string.IsNullOrWhiteSpace(persRaw)) // z.B. "1050" oder "1.050"
                     {
@@ -51,10 +51,10 @@ namespace Ralvitix.LogikCS.Konverter
                             long.TryParse(cleanedInt, out persNr);
                         }
                     }
-                    tempLohnZeile.Personalnummer = (int)persNr;
+                    lohnZeile.Personalnummer = (int)persNr;
 
                     // F3: Lohnart
-                    string lohnartRaw = (insertFieldsOld.Length > 2 ? (insertFieldsOld[2]?.Trim() ?? string.Empty) : string.Empty);
+                    string lohnartRaw = (felder.Length > 2 ? (felder[2]?.Trim() ?? string.Empty) : string.Empty);
                     long lohnart = 0;
                     if (!string.IsNullOrWhiteSpace(lohnartRaw))
                     {
@@ -64,10 +64,10 @@ namespace Ralvitix.LogikCS.Konverter
                             long.TryParse(cleanedInt, out lohnart);
                         }
                     }
-                    tempLohnZeile.Lohnart = (int)lohnart;
+                    lohnZeile.Lohnart = (int)lohnart;
 
                     // F4: Kostenstelle
-                    string kostRaw = (insertFieldsOld.Length > 3 ? (insertFieldsOld[3]?.Trim() ?? string.Empty) : string.Empty);
+                    string kostRaw = (felder.Length > 3 ? (felder[3]?.Trim() ?? string.Empty) : string.Empty);
                     long kost = 0;
                     if (!string.IsNullOrWhiteSpace(kostRaw))
                     {
@@ -77,22 +77,22 @@ namespace Ralvitix.LogikCS.Konverter
                             long.TryParse(cleanedInt, out kost);
                         }
                     }
-                    tempLohnZeile.Kostenstelle = kost;
+                    lohnZeile.Kostenstelle = kost;
 
                     // F5,F6 (unbenutzt) – weiterreichen
-                    tempLohnZeile.leer1 = (insertFieldsOld.Length > 4 ? (insertFieldsOld[4] ?? string.Empty) : string.Empty);
-                    tempLohnZeile.leer2 = (insertFieldsOld.Length > 5 ? (insertFieldsOld[5] ?? string.Empty) : string.Empty);
+                    lohnZeile.leer1 = (felder.Length > 4 ? (felder[4] ?? string.Empty) : string.Empty);
+                    lohnZeile.leer2 = (felder.Length > 5 ? (felder[5] ?? string.Empty) : string.Empty);
 
                     // F7: Abrechnungszeitraum
-                    try { tempLohnZeile.Abrechnungszeitraum = (insertFieldsOld.Length > 6 ? DatumsTools.TryParse(insertFieldsOld[6], "de") : DateTime.MinValue); } catch { tempLohnZeile.Abrechnungszeitraum = DateTime.MinValue; }
+                    try { lohnZeile.Abrechnungszeitraum = (felder.Length > 6 ? DatumsTools.TryParse(felder[6], "de") : DateTime.MinValue); } catch { lohnZeile.Abrechnungszeitraum = DateTime.MinValue; }
 
                     // F8,F9 (unbenutzt) – weiterreichen
-                    tempLohnZeile.leer3 = (insertFieldsOld.Length > 7 ? (insertFieldsOld[7] ?? string.Empty) : string.Empty);
-                    tempLohnZeile.leer4 = (insertFieldsOld.Length > 8 ? (insertFieldsOld[8] ?? string.Empty) : string.Empty);
+                    lohnZeile.leer3 = (felder.Length > 7 ? (felder[7] ?? string.Empty) : string.Empty);
+                    lohnZeile.leer4 = (felder.Length > 8 ? (felder[8] ?? string.Empty) : string.Empty);
 
                     // F10: AnzahlTage -> int (z.B. "1,00" -> 1)
                     {
-                        string rawTage = (insertFieldsOld.Length > 9 ? (insertFieldsOld[9]?.Trim() ?? string.Empty) : string.Empty);
+                        string rawTage = (felder.Length > 9 ? (felder[9]?.Trim() ?? string.Empty) : string.Empty);
                         decimal tage = 0m;
                         if (!string.IsNullOrWhiteSpace(rawTage))
                         {
@@ -107,12 +107,12 @@ namespace Ralvitix.LogikCS.Konverter
                                 }
                             }
                         }
-                        tempLohnZeile.AnzahlTage = (int)Math.Round(tage, 0, MidpointRounding.AwayFromZero);
+                        lohnZeile.AnzahlTage = (int)Math.Round(tage, 0, MidpointRounding.AwayFromZero);
                     }
 
                     // F11: AnzahlStunden
                     {
-                        string rawSt = (insertFieldsOld.Length > 10 ? (insertFieldsOld[10]?.Trim() ?? string.Empty) : string.Empty);
+                        string rawSt = (felder.Length > 10 ? (felder[10]?.Trim() ?? string.Empty) : string.Empty);
                         decimal stunden = 0m;
                         if (!string.IsNullOrWhiteSpace(rawSt))
                         {
@@ -127,12 +127,12 @@ namespace Ralvitix.LogikCS.Konverter
                                 }
                             }
                         }
-                        tempLohnZeile.AnzahlStunden = stunden;
+                        lohnZeile.AnzahlStunden = stunden;
                     }
 
                     // F12: Betrag
                     {
-                        string rawBetrag = (insertFieldsOld.Length > 11 ? (insertFieldsOld[11]?.Trim() ?? string.Empty) : string.Empty);
+                        string rawBetrag = (felder.Length > 11 ? (felder[11]?.Trim() ?? string.Empty) : string.Empty);
                         decimal betrag = 0m;
                         if (!string.IsNullOrWhiteSpace(rawBetrag))
                         {
@@ -147,16 +147,16 @@ namespace Ralvitix.LogikCS.Konverter
                                 }
                             }
                         }
-                        tempLohnZeile.Betrag = betrag; // absolut wie geliefert (Vorzeichen behalten)
+                        lohnZeile.Betrag = betrag; // absolut wie geliefert (Vorzeichen behalten)
                     }
 
-                    temporaryFileCreated.Add(tempLohnZeile);
+                    lohnZeilen.Add(lohnZeile);
                 }
             }
 
             // Geocon-Zeilen übernehmen
             var adapted = new List<object>();
-            foreach (var g in temporaryFileCreated)
+            foreach (var g in lohnZeilen)
             {
                 try
                 {

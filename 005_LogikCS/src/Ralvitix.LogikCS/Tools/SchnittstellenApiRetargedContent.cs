@@ -51,16 +51,16 @@ namespace Ralvitix.LogikCS.Tools
                         // Mehrere Steuersätze: nach MwSt-Betrag absteigend sortieren (höchster Steuerbetrag führt)
                         steuerList = steuerList.OrderByDescending(a => a.MwStBetrag).ToList();
 
-                        decimal betragAnteilSatz1 = order?.AmountNet != null
+                        decimal bestellungNetto = order?.AmountNet != null
                                                     ? (decimal)order.AmountNet
                                                     : decimal.Zero;
 
-                        decimal betragAnteilSatz1Brutto = order?.AmountTotal != null
+                        decimal bestellungBrutto = order?.AmountTotal != null
                                                     ? (decimal)order.AmountTotal
                                                     : decimal.Zero;
 
                         // Hilfsliste: Gewichte je Steuersatz für die anteilige Verteilung
-                        decimal restNetto = betragAnteilSatz1 - steuerList.Where(a => a.SatzProzent > 0).Sum(a => a.MwStBetrag / (a.SatzProzent / 100));
+                        decimal restNetto = bestellungNetto - steuerList.Where(a => a.SatzProzent > 0).Sum(a => a.MwStBetrag / (a.SatzProzent / 100));
                         int anzahlNullsatz = steuerList.Count(a => a.SatzProzent <= 0);
                         List<decimal> nettoAnteile = steuerList.Select(a => a.SatzProzent > 0 ? a.MwStBetrag / (a.SatzProzent / 100) : restNetto / anzahlNullsatz).ToList();
                         decimal summeNettoAnteile = nettoAnteile.Sum();
@@ -82,20 +82,20 @@ namespace Ralvitix.LogikCS.Tools
                             decimal anteilNetto, anteilBrutto;
                             if (anzahlZeilen == 1)
                             {
-                                anteilNetto = betragAnteilSatz1;
-                                anteilBrutto = betragAnteilSatz1Brutto;
+                                anteilNetto = bestellungNetto;
+                                anteilBrutto = bestellungBrutto;
                             }
                             else if (idx == anzahlZeilen - 1)
                             {
                                 // Rundungsrest den letzten Satz zuordnen, damit die Summe stimmt.
-                                anteilNetto  = betragAnteilSatz1 - verteiltesNetto;
-                                anteilBrutto = betragAnteilSatz1Brutto - verteiltesBrutto;
+                                anteilNetto  = bestellungNetto - verteiltesNetto;
+                                anteilBrutto = bestellungBrutto - verteiltesBrutto;
                             }
                             else
                             {
                                 decimal anteil = summeNettoAnteile != 0 ? nettoAnteile[idx] / summeNettoAnteile : 0;
-                                anteilNetto  = Math.Round(betragAnteilSatz1 * anteil, 2);
-                                anteilBrutto = Math.Round(betragAnteilSatz1Brutto * (summeBruttoAnteile != 0 ? bruttoAnteile[idx] / summeBruttoAnteile : 0), 2);
+                                anteilNetto  = Math.Round(bestellungNetto * anteil, 2);
+                                anteilBrutto = Math.Round(bestellungBrutto * (summeBruttoAnteile != 0 ? bruttoAnteile[idx] / summeBruttoAnteile : 0), 2);
                                 verteiltesNetto  += anteilNetto;
                                 verteiltesBrutto += anteilBrutto;
 

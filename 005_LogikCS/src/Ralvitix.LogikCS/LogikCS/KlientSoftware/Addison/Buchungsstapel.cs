@@ -153,16 +153,16 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
         {
             StringBuilder csvInhalt = new StringBuilder();
 
-            foreach (var prop in saetze)
+            foreach (var satz in saetze)
             {
-                string prop_sachOderPersKtoValue = string.Empty;
+                string zeile = string.Empty;
 
-                foreach (var prop_value in ConfigGenerator<AddisonBuchungssatz>.GetImportFelder(prop))
+                foreach (var feld in ConfigGenerator<AddisonBuchungssatz>.GetImportFelder(satz))
                 {
-                    prop_sachOderPersKtoValue += string.Format("\"{0}\"~", prop_value.GetValue(prop));
+                    zeile += string.Format("\"{0}\"~", feld.GetValue(satz));
                 }
 
-                csvInhalt.AppendLine(string.Join("~", new string[] { prop_sachOderPersKtoValue }));
+                csvInhalt.AppendLine(string.Join("~", new string[] { zeile }));
             }
 
             return csvInhalt;
@@ -177,14 +177,14 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
             Dictionary<DateTime, DateTime> wirtschaftsjahre = new Dictionary<DateTime, DateTime>();
             int mandantenNummer = int.Parse(Daten.DatevHeader.Mandantennummer);
             var alleMandanten = _addisonConnection.GetMandanten;
-            var mandanten = _addisonConnection.GetMandant[mandantenNummer];
+            var mandant = _addisonConnection.GetMandant[mandantenNummer];
 
-            if (mandanten == null)
+            if (mandant == null)
             {
                 InnerLogToFile(string.Format("{0}: Mandant {1} konnte nicht ermittelt werden.", GetType().Name, mandantenNummer), FehlerArten.Fehler);
                 return wirtschaftsjahre;
             }
-            dynamic fibuProjekt = mandanten.GetFibuProject();
+            dynamic fibuProjekt = mandant.GetFibuProject();
             if (fibuProjekt != null)
             {
                 dynamic fibuProjektImport = _afibuInterOp.CreateInstance("afibu.AddFibuProjectImpClass");
@@ -195,19 +195,19 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                 }
                 fibuProjektImport.AttachMandantenNr(mandantenNummer);
 
-                dynamic aktuelleWirtschaftsjahre = fibuProjektImport.GetLastWJ();
-                while (aktuelleWirtschaftsjahre != null)
+                dynamic aktuellesWirtschaftsjahr = fibuProjektImport.GetLastWJ();
+                while (aktuellesWirtschaftsjahr != null)
                 {
-                    if (wirtschaftsjahre.ContainsKey(aktuelleWirtschaftsjahre.m_Beginn))
+                    if (wirtschaftsjahre.ContainsKey(aktuellesWirtschaftsjahr.m_Beginn))
                     {
-                        aktuelleWirtschaftsjahre = null;
+                        aktuellesWirtschaftsjahr = null;
                     }
                     else
                     {
-                        wirtschaftsjahre.Add(new DateTime(aktuelleWirtschaftsjahre.m_Beginn.Year, aktuelleWirtschaftsjahre.m_Beginn.Month, aktuelleWirtschaftsjahre.m_Beginn.Day, 0, 0, 0), new DateTime(aktuelleWirtschaftsjahre.m_Ende.Year, aktuelleWirtschaftsjahre.m_Ende.Month, aktuelleWirtschaftsjahre.m_Ende.Day, 23, 59, 59));
+                        wirtschaftsjahre.Add(new DateTime(aktuellesWirtschaftsjahr.m_Beginn.Year, aktuellesWirtschaftsjahr.m_Beginn.Month, aktuellesWirtschaftsjahr.m_Beginn.Day, 0, 0, 0), new DateTime(aktuellesWirtschaftsjahr.m_Ende.Year, aktuellesWirtschaftsjahr.m_Ende.Month, aktuellesWirtschaftsjahr.m_Ende.Day, 23, 59, 59));
 
-                        DateTime ende = aktuelleWirtschaftsjahre.m_Beginn.AddDays(-1);
-                        aktuelleWirtschaftsjahre = fibuProjektImport.SearchFibuWJ(ende.Month, ende.Year);
+                        DateTime ende = aktuellesWirtschaftsjahr.m_Beginn.AddDays(-1);
+                        aktuellesWirtschaftsjahr = fibuProjektImport.SearchFibuWJ(ende.Month, ende.Year);
                     }
                 }
             }

@@ -51,19 +51,19 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                         }
                         catch { }
 
-                        dynamic kontenCollection = null;
-                        try { kontenCollection = fibuInterface.get_SearchFibuWJ(iMonat, wirtschaftsJahr); }
+                        dynamic fibuJahr = null;
+                        try { fibuJahr = fibuInterface.get_SearchFibuWJ(iMonat, wirtschaftsJahr); }
                         catch { }
 
-                        if (kontenCollection == null)
+                        if (fibuJahr == null)
                         {
                             InnerLogToFile($"Mandant {kNr}: WJ {wirtschaftsJahr} nicht gefunden — übersprungen.", FehlerArten.Meldung);
                             continue;
                         }
 
-                        InnerLeseKonten(kontenCollection.m_Sachkonten, kNr, 0, wirtschaftsJahr, true);
-                        InnerLeseKonten(kontenCollection.m_Debitorkonten, kNr, 1, wirtschaftsJahr, false);
-                        InnerLeseKonten(kontenCollection.m_Kreditorkonten, kNr, 2, wirtschaftsJahr, false);
+                        InnerLeseKonten(fibuJahr.m_Sachkonten, kNr, 0, wirtschaftsJahr, true);
+                        InnerLeseKonten(fibuJahr.m_Debitorkonten, kNr, 1, wirtschaftsJahr, false);
+                        InnerLeseKonten(fibuJahr.m_Kreditorkonten, kNr, 2, wirtschaftsJahr, false);
 
                         int anzahl = Daten.KontenSuSa.Count - anfang;
                         InnerLogToFile($"Mandant {kNr} WJ {wirtschaftsJahr}: {anzahl} Konten gelesen.", FehlerArten.Meldung);

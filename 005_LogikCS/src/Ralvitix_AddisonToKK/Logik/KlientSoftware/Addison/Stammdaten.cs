@@ -141,7 +141,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                             {
                                 try
                                 {
-                                bool isInActive = mandant.m_IsAktiv?.ToString() == "1";
+                                bool istAktiv = mandant.m_IsAktiv?.ToString() == "1";
 
                                 Mandant addMandant = new Mandant()
                                 {
@@ -151,14 +151,14 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                                     Name2 = mandant.m_Name2,
                                     KundenNummer = mandant.m_MandantenNr,
                                     Steuernummer = mandant.m_Steuernummer,
-                                    IstAktiv = isInActive,
+                                    IstAktiv = istAktiv,
                                     Unternehmensgegenstand = mandant.m_Unternehmensgegenstand,
-                                    Wirtschaftsjahre = (isInActive) ? InnerGetWirtschaftsjahre(mandant) : new List<Wirtschaftsjahr>(),
+                                    Wirtschaftsjahre = (istAktiv) ? InnerGetWirtschaftsjahre(mandant) : new List<Wirtschaftsjahr>(),
                                     Branche = string.Empty,
                                     UmsatzSteuerId = string.Empty
                                 };
 
-                                if (!isInActive)
+                                if (!istAktiv)
                                 {
                                     Daten.Stammdaten.Add(addMandant);
                                     c++;

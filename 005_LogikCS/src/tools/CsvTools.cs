@@ -17,14 +17,14 @@ namespace Ralvitix.LogikCS.Tools
         }
         public static async Task<bool> SchreibeCsvAsync(List<object> liste, string pfad, bool mitHeader = true, string trenner = ";", bool invarianteZahlen = false)
         {
-            dynamic tmp = ((dynamic)liste);
-            if (tmp.Count == 0) return false;
+            dynamic dynamischeListe = ((dynamic)liste);
+            if (dynamischeListe.Count == 0) return false;
 
             StringBuilder csvContainer = new StringBuilder();
 
             if (mitHeader)
             {
-                foreach (dynamic listenMember in tmp)
+                foreach (dynamic listenMember in dynamischeListe)
                 {
                     string line = string.Empty;
                     foreach (var eigenschaft in listenMember.GetType().GetProperties())
@@ -36,7 +36,7 @@ namespace Ralvitix.LogikCS.Tools
                 }
             }
 
-            foreach (dynamic listenMember in tmp)
+            foreach (dynamic listenMember in dynamischeListe)
             {
                 string line = string.Empty;
                 foreach (var eigenschaft in listenMember.GetType().GetProperties())
@@ -76,15 +76,15 @@ namespace Ralvitix.LogikCS.Tools
 
         public static async Task<bool> SchreibeCsv<T>(List<T> liste, string pfad, bool mitHeader = true, string trenner = ";")
         {
-            dynamic tmp = ((dynamic)liste);
+            dynamic dynamischeListe = ((dynamic)liste);
 
-            if (tmp.Count == 0) return false;
+            if (dynamischeListe.Count == 0) return false;
 
             StringBuilder csvContainer = new StringBuilder();
 
             if (mitHeader)
             {
-                foreach (dynamic listenMember in tmp)
+                foreach (dynamic listenMember in dynamischeListe)
                 {
                     string line = string.Empty;
                     foreach (PropertyInfo eigenschaft in listenMember.GetType().GetProperties())
@@ -97,7 +97,7 @@ namespace Ralvitix.LogikCS.Tools
                 }
             }
 
-            foreach (dynamic listenMember in tmp)
+            foreach (dynamic listenMember in dynamischeListe)
             {
                 string line = string.Empty;
                 foreach (PropertyInfo eigenschaft in listenMember.GetType().GetProperties())

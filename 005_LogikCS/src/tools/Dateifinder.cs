@@ -34,9 +34,9 @@ namespace Ralvitix.LogikCS.Tools
 
         public string LeseZuString()
         {
-            using (StreamReader places = new StreamReader(m_Pfad, m_Enc))
+            using (StreamReader leser = new StreamReader(m_Pfad, m_Enc))
             {
-                return places.ReadToEnd();
+                return leser.ReadToEnd();
             }
         }
 

@@ -125,10 +125,10 @@ namespace Ralvitix.LogikCS.Tools
                             aktuelleSeite.Canvas.DrawString("Beispiele", fontBasisUeberschrift, brushBasisBlack, leftRight, topBottom, leftAlignment);
                             newLine(pdf, ref aktuelleSeite);
                             newLine(pdf, ref aktuelleSeite);
-                            string[] words = strJson.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
-                            foreach (string lines in words)
+                            string[] zeilen = strJson.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
+                            foreach (string zeile in zeilen)
                             {
-                                aktuelleSeite.Canvas.DrawString(lines, fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
+                                aktuelleSeite.Canvas.DrawString(zeile, fontBasisNormal, brushBasisBlack, leftRight, topBottom, leftAlignment);
                                 newLine(pdf, ref aktuelleSeite);
                             }
                         }

@@ -126,7 +126,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             QuellClient.Connect();
             ZielClient.Connect();
-            bool Fehler = true;
+            bool erfolgreich = true;
 
             var files = QuellClient.ListDirectory(QuellPath);
             foreach (var file in files)
@@ -151,21 +151,21 @@ namespace Ralvitix.LogikCS.Tools
                 {
                     Console.WriteLine($"{fileName} fehlerhaft. Lösche Datei auf Zielserver.");
                     ZielClient.DeleteFile(targetFileFullPath);
-                    Fehler = false;
+                    erfolgreich = false;
                 }
             }
 
             QuellClient.Disconnect();
             ZielClient.Disconnect();
 
-            return Fehler;
+            return erfolgreich;
         }
 
         public static async Task<bool> FilesKopieren(SftpClient QuellClient, SftpClient ZielClient, string QuellPath, string ZielPath)
         {
             QuellClient.Connect();
             ZielClient.Connect();
-            bool Fehler = true;
+            bool erfolgreich = true;
 
             var files = QuellClient.ListDirectory(QuellPath);
             foreach (var file in files)
@@ -189,14 +189,14 @@ namespace Ralvitix.LogikCS.Tools
                 {
                     Console.WriteLine($"{fileName} fehlerhaft. Lösche Datei auf Zielserver.");
                     ZielClient.DeleteFile(targetFileFullPath);
-                    Fehler = false;
+                    erfolgreich = false;
                 }
             }
 
             QuellClient.Disconnect();
             ZielClient.Disconnect();
 
-            return Fehler;
+            return erfolgreich;
         }
 
 

@@ -154,12 +154,12 @@ namespace Ralvitix.LogikCS.Konverter
                     settings.IgnoreComments = true;
                     settings.IgnoreWhitespace = true;
                     settings.IgnoreProcessingInstructions = true;
-                    using (var xmlReadeader = XmlReader.Create(pfad, settings))
+                    using (var xmlReader = XmlReader.Create(pfad, settings))
                     {
                         // Ignoriere alles bis zum Beginn des Abschnittes
-                        xmlReadeader.ReadToFollowing("content");
+                        xmlReader.ReadToFollowing("content");
 
-                        XmlReader subTree = xmlReadeader.ReadSubtree();
+                        XmlReader subTree = xmlReader.ReadSubtree();
                         BelegIndex indexCurrentItem = new BelegIndex();
 
                         while (subTree.Read())
@@ -189,7 +189,7 @@ namespace Ralvitix.LogikCS.Konverter
                             }
                         }
 
-                        xmlReadeader.Skip();
+                        xmlReader.Skip();
                     }
                 });
             }

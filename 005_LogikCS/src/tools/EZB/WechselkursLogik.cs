@@ -42,11 +42,11 @@ namespace Ralvitix.LogikCS.Tools.EZB
         try
         {
           var http = new HttpClient();
-          var pfad = await http.GetStreamAsync(KursdateiUrl);
+          var kursStream = await http.GetStreamAsync(KursdateiUrl);
 
           var xml = new XmlDocument();
           xml.XmlResolver = null;
-          xml.Load(pfad);
+          xml.Load(kursStream);
 
           var namensraum = new XmlNamespaceManager(xml.NameTable);
           namensraum.AddNamespace("ns", "http://www.ecb.int/vocabulary/2002-08-01/eurofxref");
@@ -124,12 +124,12 @@ namespace Ralvitix.LogikCS.Tools.EZB
 
         //Abrufen von der ECB Site
         var http = new HttpClient();
-        var pfad = await http.GetStreamAsync(KursdateiUrl);
+        var kursStream = await http.GetStreamAsync(KursdateiUrl);
         
         XmlTextReader xmlReader;
         try //Einlesen wenn vorhanden
         {
-        xmlReader = new XmlTextReader(pfad);
+        xmlReader = new XmlTextReader(kursStream);
         xmlReader.XmlResolver = null;
         // Use the date as the default response when the xml does not contain the currency given
         var gefundeneDatum = WechselkursDatum.ToString("yyyy-MM-dd");

@@ -177,9 +177,9 @@ namespace Ralvitix.LogikCS.Tools.Pdf
         {
             if (zielPfad == pdfPfad)
             {
-                using (TempPath yupper = TempPath.CopyToRandomPath(pdfPfad))
+                using (TempPath pdfKopie = TempPath.CopyToRandomPath(pdfPfad))
                 {
-                    HinterlegeBriefpapier(zielPfad, yupper, briefpapierPfad);
+                    HinterlegeBriefpapier(zielPfad, pdfKopie, briefpapierPfad);
                 }
             }
             else

@@ -154,13 +154,13 @@ namespace Ralvitix.LogikCS.Tools.Pdf
                         header.Cell().Element(CellStyling).Text("Bezeichnung").Style(tsSemiBold);
 
                         if(showMengen) { header.Cell().Element(CellStyling).Text("Einzelpreis (" + rechnung.Waehrung + ")").Style(tsSemiBold).AlignRight(); }
-                        string iSpalte =  showMengen ? "Gesamtpreis (" + rechnung.Waehrung + ")" : "Netto ("+ rechnung.Waehrung + ")";
-                        header.Cell().Element(CellStyling).Text(iSpalte).Style(tsSemiBold).AlignRight();
+                        string nettoSpaltenTitel =  showMengen ? "Gesamtpreis (" + rechnung.Waehrung + ")" : "Netto ("+ rechnung.Waehrung + ")";
+                        header.Cell().Element(CellStyling).Text(nettoSpaltenTitel).Style(tsSemiBold).AlignRight();
                         header.Cell().Element(CellStyling).Text(rechnung.SteuerBezeichnung + " (" + rechnung.Waehrung + ")").Style(tsSemiBold).AlignRight();
                         header.Cell().Element(CellStyling).Text("Brutto (" + rechnung.Waehrung + ")").Style(tsSemiBold).AlignRight();
 
                         //wir ziehen im folgenden die äußeste header Linie
-                        header.Cell().ColumnSpan(GetResultFromColSpan()).Border(1);
+                        header.Cell().ColumnSpan(GetSpaltenAnzahl()).Border(1);
                     });
 
 
@@ -212,7 +212,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
 
 
                         // nach jeder Zeile ziehen wir eine graue Trennlinie
-                        positionenaufstellung.Cell().ColumnSpan(GetResultFromColSpan()).Border(0.5f).BorderColor(Colors.Grey.Medium);
+                        positionenaufstellung.Cell().ColumnSpan(GetSpaltenAnzahl()).Border(0.5f).BorderColor(Colors.Grey.Medium);
 
                     }
 
@@ -220,7 +220,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
 
 
 
-                    positionenaufstellung.Cell().ColumnSpan(GetResultFromColSpan()).Border(0.75f);
+                    positionenaufstellung.Cell().ColumnSpan(GetSpaltenAnzahl()).Border(0.75f);
 
                     
                 });
@@ -247,12 +247,12 @@ namespace Ralvitix.LogikCS.Tools.Pdf
 
 
                     //Hier zeigen wir die verschiedenen MWst Sätze an und die darauf beruhenden Steuerbeträge an.
-                    foreach (var sierraHotel in rechnung.Rechnungspositionen.GroupBy(x => x.Steuersatz).OrderBy(x=> x.Key))
+                    foreach (var steuersatzGruppe in rechnung.Rechnungspositionen.GroupBy(x => x.Steuersatz).OrderBy(x=> x.Key))
                     {
 
-                        gesamtaufstellung.Cell().Element(CellStyling).PaddingLeft(2, Unit.Centimetre).Text(string.Format("{0:#0 %} {1} von {2} {3}", sierraHotel.Key, rechnung.SteuerBezeichnung, Geldbetrag(sierraHotel.Sum(x => x.GesamtNettobetrag)), rechnung.Waehrung));
+                        gesamtaufstellung.Cell().Element(CellStyling).PaddingLeft(2, Unit.Centimetre).Text(string.Format("{0:#0 %} {1} von {2} {3}", steuersatzGruppe.Key, rechnung.SteuerBezeichnung, Geldbetrag(steuersatzGruppe.Sum(x => x.GesamtNettobetrag)), rechnung.Waehrung));
                         gesamtaufstellung.Cell().Element(CellStyling).Text(rechnung.Waehrung);
-                        gesamtaufstellung.Cell().Element(CellStyling).AlignRight().Text(Geldbetrag(sierraHotel.Sum(x => x.Steuerbetrag)));
+                        gesamtaufstellung.Cell().Element(CellStyling).AlignRight().Text(Geldbetrag(steuersatzGruppe.Sum(x => x.Steuerbetrag)));
                     }
 
                     gesamtaufstellung.Cell();
@@ -280,7 +280,7 @@ namespace Ralvitix.LogikCS.Tools.Pdf
 
             static IContainer CellStyling(IContainer c) => c.PaddingVertical(1.5f, Unit.Millimetre);
 
-            uint GetResultFromColSpan()
+            uint GetSpaltenAnzahl()
             {
                 uint returnValue = 4;
                 if (showPos) { returnValue += 1; }
@@ -343,8 +343,8 @@ namespace Ralvitix.LogikCS.Tools.Pdf
                     //foreach beginnt ----------------------------------------------
 
 
-                    var yZaehler = zaehler.GroupBy(x => x.KundenNummer).OrderBy(x => Double.Parse(x.Key));
-                    foreach(var item in yZaehler)
+                    var zaehlerJeKunde = zaehler.GroupBy(x => x.KundenNummer).OrderBy(x => Double.Parse(x.Key));
+                    foreach(var item in zaehlerJeKunde)
                     {
                         string KundenNummer = item.Key;
                         string KundenName = item.First().Kurzbezeichnung;

@@ -66,9 +66,9 @@ namespace Ralvitix.LogikCS.Tools
                         if (subItem.StartsWith("[") && subItem.EndsWith("]") || subItem == string.Empty)
                             return output;
 
-                        var tmp = subItem.Split(new[] { '=' }, 2);
-                        if (tmp.Length == 2)
-                            output[tmp[0]] = tmp[1];
+                        var teile = subItem.Split(new[] { '=' }, 2);
+                        if (teile.Length == 2)
+                            output[teile[0]] = teile[1];
                         else
                             output[subItem] = string.Empty;                        
                     }

@@ -269,22 +269,22 @@ namespace Ralvitix.LogikCS.Tools
                 return zahlungsliste;
             }
 
-            foreach (ScalapayBestellung zahlung in kombinierteDaten)
+            foreach (ScalapayBestellung bestellung in kombinierteDaten)
             {
                 ScalapayZahlungen neueZahlung = new ScalapayZahlungen
                 {
-                    Bestellreferenz = zahlung.Bestellreferenz ?? String.Empty,
-                    BestellDatum = zahlung.BestellDatum.HasValue ? zahlung.BestellDatum.Value.ToString("dd.MM.yyyy") : String.Empty,
-                    TransaktionsDatum = zahlung.TransaktionsDatum.HasValue ? zahlung.TransaktionsDatum.Value.ToString("dd.MM.yyyy") : String.Empty,
-                    OrderStatus = zahlung.OrderStatus ?? String.Empty,
-                    ErfassungsStatus = zahlung.ErfassungsStatus ?? String.Empty,
-                    Produkt = zahlung.Produkt ?? String.Empty,
-                    ErfassterBetrag = zahlung.ErfassterBetrag?.Betrag ?? 0m,
-                    Waehrung = zahlung.ErfassterBetrag?.Waehrung ?? "EUR",
-                    ScalapayGebuehr = zahlung.Details?.ScalapayGebuehr?.Betrag ?? 0m,
-                    Bankreferenz = zahlung.Bankreferenz ?? String.Empty,
-                    MerchantPayoutToken = zahlung.MerchantPayoutToken ?? String.Empty,
-                    OrderTokenLetzte4 = zahlung.OrderTokenLetzte4 ?? String.Empty
+                    Bestellreferenz = bestellung.Bestellreferenz ?? String.Empty,
+                    BestellDatum = bestellung.BestellDatum.HasValue ? bestellung.BestellDatum.Value.ToString("dd.MM.yyyy") : String.Empty,
+                    TransaktionsDatum = bestellung.TransaktionsDatum.HasValue ? bestellung.TransaktionsDatum.Value.ToString("dd.MM.yyyy") : String.Empty,
+                    OrderStatus = bestellung.OrderStatus ?? String.Empty,
+                    ErfassungsStatus = bestellung.ErfassungsStatus ?? String.Empty,
+                    Produkt = bestellung.Produkt ?? String.Empty,
+                    ErfassterBetrag = bestellung.ErfassterBetrag?.Betrag ?? 0m,
+                    Waehrung = bestellung.ErfassterBetrag?.Waehrung ?? "EUR",
+                    ScalapayGebuehr = bestellung.Details?.ScalapayGebuehr?.Betrag ?? 0m,
+                    Bankreferenz = bestellung.Bankreferenz ?? String.Empty,
+                    MerchantPayoutToken = bestellung.MerchantPayoutToken ?? String.Empty,
+                    OrderTokenLetzte4 = bestellung.OrderTokenLetzte4 ?? String.Empty
                 };
 
                 zahlungsliste.Add(neueZahlung);

@@ -50,10 +50,10 @@ namespace Ralvitix.LogikCS.Addison
 
         public DataCS.ZALLABEX.Laender GetSitzland(long MandantId)
         {
-            var i = GetMandant((int)MandantId);
+            var mandant = GetMandant((int)MandantId);
 
             var lb = new Laender();
-            string strStaatskuerzel = (i.m_pFirmenMandant.m_Staat.ToString().Trim() ?? "");
+            string strStaatskuerzel = (mandant.m_pFirmenMandant.m_Staat.ToString().Trim() ?? "");
 
             if (string.IsNullOrEmpty(strStaatskuerzel))
             {
@@ -75,11 +75,11 @@ namespace Ralvitix.LogikCS.Addison
 
         public string GetMandantAnsprechpartner(long addMandantId, ModelsCS.GlobalRalvitixApi.Enumerations.MandantFachbereich bereich)
         {
-            var i = GetMandant((int)addMandantId);
+            var mandant = GetMandant((int)addMandantId);
 
-            if (i != null)
+            if (mandant != null)
             {
-                var p = i.m_pAnsprPartnerFachbereich;
+                var p = mandant.m_pAnsprPartnerFachbereich;
                 if (p == null) return null;
 
                 try

@@ -145,13 +145,13 @@ namespace Ralvitix.LogikCS.RalvitixApi
             {
                 using (HttpResponseMessage result = await client.GetAsync(url).ConfigureAwait(false))
                 {
-                    var bla = result.Content.ReadAsStringAsync().Result;
+                    var kodierungsName = result.Content.ReadAsStringAsync().Result;
                     if (result.IsSuccessStatusCode)
                     {
                         try
                         {
                             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-                            return Encoding.GetEncoding(bla);
+                            return Encoding.GetEncoding(kodierungsName);
                         }
                         catch (Exception e)
                         {

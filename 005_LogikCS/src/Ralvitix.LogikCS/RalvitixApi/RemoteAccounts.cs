@@ -85,13 +85,13 @@ namespace Ralvitix.LogikCS.RalvitixApi
         {
 
             string url = ApiUrl + "SetSshKeyToAccount";
-            RemoteAccount accoutDaten = new RemoteAccount(){Id = accountId, SshKey = sshKey};
+            RemoteAccount accountDaten = new RemoteAccount(){Id = accountId, SshKey = sshKey};
             using (var client = InnerGetHttpClient(url))
             using (var request = new HttpRequestMessage(HttpMethod.Post, url))
             {
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", ApiTokenReturn.Token);
 
-                var result = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(accoutDaten), Encoding.UTF8, "application/json")).ConfigureAwait(false);
+                var result = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(accountDaten), Encoding.UTF8, "application/json")).ConfigureAwait(false);
                 if (result.IsSuccessStatusCode)
                     return true;
 

@@ -59,7 +59,7 @@ namespace Ralvitix.LogikCS.Tools
             client.Timeout = TimeSpan.FromSeconds(30);
 
             int seite = 0;
-            bool seiten = true;
+            bool weitereSeiten = true;
             DateTime fromDate = datumVon.Date;
             DateTime toDate = datumBis.Date;
 
@@ -89,7 +89,7 @@ namespace Ralvitix.LogikCS.Tools
                             string fehlerInhalt = string.Empty;
                             try { fehlerInhalt = await antwort.Content.ReadAsStringAsync().ConfigureAwait(false); } catch {  }
                             Logger?.Log($"GetTransactionAsync (EasyCredit): HTTP-Fehler auf Seite {seite}: {(int)antwort.StatusCode} {antwort.StatusCode} ({antwort.ReasonPhrase}). Body (gekuerzt): {Kuerze(fehlerInhalt, 2000)}", FehlerArten.Error);
-                            seiten = false; // Abbruch der Paginierung; bisher gesammelte Datensätze werden zurückgegeben.
+                            weitereSeiten = false; // Abbruch der Paginierung; bisher gesammelte Datensätze werden zurückgegeben.
                             continue;
                         }
 
@@ -138,25 +138,25 @@ namespace Ralvitix.LogikCS.Tools
                         if (paginierung != null)
                         {
                             int seitenRueckgabe = paginierung["page"] != null ? (int)paginierung["page"] : seite;
-                            int seitenAnzahlRueckgabe = paginierung["pageSize"] != null ? (int)paginierung["pageSize"] : 100;
-                            int seitenGesamt = paginierung["count"] != null ? (int)paginierung["count"] : -1;
-                            if (seitenGesamt >= 0)
+                            int seitenGroesseRueckgabe = paginierung["pageSize"] != null ? (int)paginierung["pageSize"] : 100;
+                            int anzahlGesamt = paginierung["count"] != null ? (int)paginierung["count"] : -1;
+                            if (anzahlGesamt >= 0)
                             {
-                                seiten = (seitenRueckgabe + 1) * seitenAnzahlRueckgabe < seitenGesamt;
+                                weitereSeiten = (seitenRueckgabe + 1) * seitenGroesseRueckgabe < anzahlGesamt;
                             }
                             else
                             {
-                                seiten = (liste != null && liste.Count() == seitenAnzahlRueckgabe);
+                                weitereSeiten = (liste != null && liste.Count() == seitenGroesseRueckgabe);
                             }
                         }
                         else
                         {
-                            seiten = false;
+                            weitereSeiten = false;
                         }
                     }
 
                     seite++;
-                } while (seiten);
+                } while (weitereSeiten);
             }
             catch (Exception) when (AbbruchToken.IsCancellationRequested)
             {

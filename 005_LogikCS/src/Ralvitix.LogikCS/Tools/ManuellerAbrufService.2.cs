@@ -140,8 +140,8 @@ namespace Ralvitix.LogikCS.Tools
                         if (File.Exists(dllPfad))
                         {
                             var ass = Assembly.LoadFrom(dllPfad);
-                            var s = $"{ass.GetName().Name}.Tools.{shortName}";
-                            gefundenerTyp = ass.GetType(s, false, true);
+                            var toolsTypName = $"{ass.GetName().Name}.Tools.{shortName}";
+                            gefundenerTyp = ass.GetType(toolsTypName, false, true);
                             if (gefundenerTyp == null)
                             {
                                 // Suffix-Vergleich (für lange Namespaces)
@@ -243,8 +243,8 @@ namespace Ralvitix.LogikCS.Tools
                 List<ImportFormate.OttoApi.Resource> ottoBelege = null;
 
                 Ralvitix.ModelsCS.GlobalRalvitixApi.Firmen firma = await firmenApi.GetFirmaAsync(kunde.FirmenId).ConfigureAwait(false);
-                var pfadTable = await konfigApi.GetKonfigParameter("warteschlangenpfad").ConfigureAwait(false);
-                string pfad = pfadTable.Wert;
+                var pfadParameter = await konfigApi.GetKonfigParameter("warteschlangenpfad").ConfigureAwait(false);
+                string pfad = pfadParameter.Wert;
                 if (string.IsNullOrWhiteSpace(pfad))
                 {
                     pfad = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Warteschlangen");
@@ -1246,18 +1246,18 @@ namespace Ralvitix.LogikCS.Tools
                     int shopifyZahlungenAnzahl = 0;
                     long shopifyZahlungenId = 0;
                     string shopifyZahlungenCsvPfad = null;
-                    if (istShopifyPayments && clientObj is ShopifyApi shopifyClient2 && !abbruch.IsCancellationRequested)
+                    if (istShopifyPayments && clientObj is ShopifyApi shopifyZahlungenClient && !abbruch.IsCancellationRequested)
                     {
                         try
                         {
-                            shopifyClient2.Logger = logger;
-                            shopifyClient2.AbbruchToken = abbruch;
+                            shopifyZahlungenClient.Logger = logger;
+                            shopifyZahlungenClient.AbbruchToken = abbruch;
                             fortschritt?.Aktualisieren(-1, "Shopify-Zahlungen werden abgerufen...");
-                            List<JObject> auszahlungen = await Task.Run(() => shopifyClient2.GetZahlungen(start, end, configuration)).ConfigureAwait(false);
+                            List<JObject> auszahlungen = await Task.Run(() => shopifyZahlungenClient.GetZahlungen(start, end, configuration)).ConfigureAwait(false);
                             if (auszahlungen != null && auszahlungen.Count > 0)
                             {
                                 fortschritt?.Aktualisieren(92, $"Daten werden aufbereitet ({auszahlungen.Count} Zahlungen)...");
-                                var shopifyZahlungen = shopifyClient2.BefuelleShopifyZahlungen(auszahlungen);
+                                var shopifyZahlungen = shopifyZahlungenClient.BefuelleShopifyZahlungen(auszahlungen);
                                 shopifyZahlungenAnzahl = shopifyZahlungen?.Count ?? 0;
                                 if (shopifyZahlungenAnzahl > 0)
                                 {

@@ -51,10 +51,10 @@ namespace Ralvitix.LogikCS.DataBaseLogik
 
         public long SetNachricht(SayHelloNachrichten Nachricht)
         {
-            var vorhegendeNachricht = GetAlleNachrichten().Where(x => x.Id == Nachricht.Id).FirstOrDefault();
-            if (vorhegendeNachricht == null)
+            var vorhandeneNachricht = GetAlleNachrichten().Where(x => x.Id == Nachricht.Id).FirstOrDefault();
+            if (vorhandeneNachricht == null)
             {
-                var neueNachread = new SayHelloNachrichten
+                var neueNachricht = new SayHelloNachrichten
                 {
                     AnwenderId = Nachricht.AnwenderId,
                     Nachricht = Nachricht.Nachricht,
@@ -62,9 +62,9 @@ namespace Ralvitix.LogikCS.DataBaseLogik
                     Datum = Nachricht.Datum,
                     TeamId = Nachricht.TeamId
                 };
-                _dbContext.SayHelloNachrichten.Add(neueNachread);
+                _dbContext.SayHelloNachrichten.Add(neueNachricht);
                 _dbContext.SaveChanges();
-                return neueNachread.Id;
+                return neueNachricht.Id;
             }
             else
             {

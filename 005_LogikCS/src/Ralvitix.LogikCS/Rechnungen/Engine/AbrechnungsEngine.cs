@@ -164,10 +164,10 @@ namespace Ralvitix.LogikCS.Rechnungen.Engine
                 auditspur.AddRange(auditspurMandant);
 
                 int posInMandant = 1;
-                foreach (var ziel_ in Reihenfolge())
+                foreach (var zielposition in Reihenfolge())
                 {
-                    if (!regelnProZiel.TryGetValue(ziel_, out var regeln)) continue;
-                    decimal menge = mengen[ziel_];
+                    if (!regelnProZiel.TryGetValue(zielposition, out var regeln)) continue;
+                    decimal menge = mengen[zielposition];
 
                     foreach (var regel in regeln)
                     {

@@ -33,10 +33,10 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 
                     try
                     {
-                        int m_nr = int.Parse(kundenNummer);
+                        int mandantenNr = int.Parse(kundenNummer);
 
                         dynamic dynMandanten = _addisonConnection.GetMandanten;
-                        dynamic dynMandant = _addisonConnection.GetMandant[m_nr];
+                        dynamic dynMandant = _addisonConnection.GetMandant[mandantenNr];
 
                         if (dynMandant == null)
                         {
@@ -55,7 +55,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                         dynamic dynFibuProject = _afibuInterOp.CreateInstance("afibu.AddFibuProjectImpClass");
 
                         // Mandant zuordnen und Wirtschaftsjahr ermitteln
-                        dynFibuProject.AttachMandantenNr(m_nr);
+                        dynFibuProject.AttachMandantenNr(mandantenNr);
 
                         dynamic dynWJ = dynFibuProject.GetLastWJ();
 

@@ -24,8 +24,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 var result = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(loginDaten), Encoding.UTF8, "application/json")).ConfigureAwait(false);
                 if (result.IsSuccessStatusCode)
                 {
-                    ApiTokenReturn bla = JsonConvert.DeserializeObject<ApiTokenReturn>(result.Content.ReadAsStringAsync().Result);
-                    ApiTokenReturn = bla;
+                    ApiTokenReturn = JsonConvert.DeserializeObject<ApiTokenReturn>(result.Content.ReadAsStringAsync().Result);
                     LoginOk = true;
 
                     return JsonConvert.DeserializeObject<ApiTokenReturn>(result.Content.ReadAsStringAsync().Result);

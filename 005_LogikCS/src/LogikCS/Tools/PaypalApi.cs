@@ -25,8 +25,7 @@ namespace Ralvitix.LogikCS.Tools
             string url = string.Empty;
             List<Transaction_Details> kombinierteDaten = new List<Transaction_Details>();
             List<string> gefundeneEventCodes = new List<string>();
-            string json = configuration.ApiToken;
-            JObject apiToken = JObject.Parse(json);
+            JObject apiToken = JObject.Parse(configuration.ApiToken);
             string gewaehrteScopes = apiToken["scope"]?.ToString() ?? string.Empty;
             if (!gewaehrteScopes.Contains("reporting/search/read"))
             {
@@ -37,8 +36,7 @@ namespace Ralvitix.LogikCS.Tools
             }
             using (HttpClient client = new HttpClient())
             {
-                System.Threading.CancellationToken tok = AbbruchToken;
-                using (System.Threading.CancellationTokenRegistration abbruchRegistrierung = tok.Register(() =>
+                using (System.Threading.CancellationTokenRegistration abbruchRegistrierung = AbbruchToken.Register(() =>
                 {
                     try { client.CancelPendingRequests(); } catch { }
                 }))

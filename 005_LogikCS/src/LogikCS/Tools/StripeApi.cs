@@ -76,8 +76,7 @@ namespace Ralvitix.LogikCS.Tools
                             string queryString = string.Join("&", qp);
 
                             string basePath = (parser.ApiBaseUrl ?? string.Empty).TrimEnd('/');
-                            string queryPart = _apiQuery_balance_transactions;
-                            string url = $"{basePath}{queryPart}?{queryString}";
+                            string url = $"{basePath}{_apiQuery_balance_transactions}?{queryString}";
 
                             using (HttpResponseMessage response = await client.GetAsync(url).ConfigureAwait(false))
                             {
@@ -289,10 +288,10 @@ namespace Ralvitix.LogikCS.Tools
                     Object = transaction.ObjectType,
                     ErstellDatum = DateTimeOffset.FromUnixTimeSeconds(transaction.Created).ToLocalTime().Date.ToString("dd.MM.yyyy"),
                     EingangsDatum = DateTimeOffset.FromUnixTimeSeconds(transaction.Created).ToLocalTime().Date.ToString("dd.MM.yyyy"),
-                    Betrag = (decimal)(transaction?.Amount ?? (long)0) / 100,
+                    Betrag = (decimal)(transaction?.Amount ?? 0) / 100,
                     Waehrung = transaction.Currency?.ToUpper(),
                     Beschreibung = transaction.Description,
-                    Gebuehr = (decimal)(transaction?.Fee ?? (long)0) / 100,
+                    Gebuehr = (decimal)(transaction?.Fee ?? 0) / 100,
                     StatementDescriptor = transaction.statement_descriptor,
                     Status = transaction.Status,
                     Verkaufermitteilung = sellerMessage,

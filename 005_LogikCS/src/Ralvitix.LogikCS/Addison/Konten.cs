@@ -118,7 +118,7 @@ namespace Ralvitix.LogikCS.Addison
 
         public List<KontenblattZeile> GetKontoBlatt(long mandantId, long kontoNummer, DateTime datumStart, DateTime datumEnde)
         {
-            return GetKontoBlatt(mandantId, kontoNummer, (Enumerations.KontoArten)Conversions.ToInteger(GetKontoArt(kontoNummer)), datumStart, datumEnde);
+            return GetKontoBlatt(mandantId, kontoNummer, GetKontoArt(kontoNummer), datumStart, datumEnde);
         }
 
         public List<KontenblattZeile> GetKontoBlatt(long mandantId, long kontoNummer, Enumerations.KontoArten kontoArt, DateTime datumStart, DateTime DatumEnde)
@@ -505,9 +505,7 @@ namespace Ralvitix.LogikCS.Addison
         {
             addisonConnection.ConnectEx(addisonUser, addisonPasswort);
 
-            string n = addisonConnection.get_GetMandant(MandantenNummer).m_Kurzname;
-
-            return n;
+            return addisonConnection.get_GetMandant(MandantenNummer).m_Kurzname;
         }
 
         public string SachKontenmane(int Kontonummer, int MandantenNummer)
@@ -761,7 +759,7 @@ namespace Ralvitix.LogikCS.Addison
             AddMandant? mandant = addisonConnection.get_GetMandant((int)adMandantId);
             if ((mandant == null)) return null;
             Enumerations.KontoArten kontoArt = Enumerations.KontoArten.Unbekannt;
-            kontoArt = (Enumerations.KontoArten)Conversions.ToInteger(GetKontoArt(kontoNummer));
+            kontoArt = GetKontoArt(kontoNummer);
             if ((kontoArt == Enumerations.KontoArten.Unbekannt)) return null;
             {
                 AddFibuProjectImp? project = new AddFibuProjectImpClass();

@@ -91,7 +91,7 @@ namespace Ralvitix.LogikCS.Konverter
             if (string.IsNullOrWhiteSpace(line) || line.Replace("\"", string.Empty).ToUpper().StartsWith("SLCOMPANY")) return null;
             var fields = line.Replace("\"", string.Empty).Split(new[] { '|' });
             if (fields.Length < 130) throw new FormatException($"Die Zeile hat nicht die erwartete Anzahl an Feldern für KeyloopKunden. Erwartet: 130, Vorhanden: {fields.Length}\nZeile:\n{line}");
-            var result = new ImportFormate.KeyloopKunden
+            return new ImportFormate.KeyloopKunden
             {
                 SLCOMPANY = fields[0].Trim(),
                 ACCOUNT = fields[1].Trim(),
@@ -224,7 +224,6 @@ namespace Ralvitix.LogikCS.Konverter
                 WORKADDR_3 = fields[128].Trim(),
                 WORKADDR_4 = fields[129].Trim()
             };
-            return result;
         }
 
         private static int ParseInteger(string s) => string.IsNullOrWhiteSpace(s) ? 0 : int.TryParse(s, out var v) ? v : 0;

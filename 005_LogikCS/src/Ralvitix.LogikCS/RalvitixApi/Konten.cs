@@ -60,10 +60,8 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        List<KontoArt> arten =
-                            Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontoArt>>(result.Content
+                        return Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontoArt>>(result.Content
                             .ReadAsStringAsync().Result);
-                        return arten;
                     }
 
                     LastError.Message = result.Content.ReadAsStringAsync().Result;
@@ -88,8 +86,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        var kontenRahmen = Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontenApiReturn>>(result.Content.ReadAsStringAsync().Result);
-                        return kontenRahmen;
+                        return Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontenApiReturn>>(result.Content.ReadAsStringAsync().Result);
                     }
                     LastError.Message = result.Content.ReadAsStringAsync().Result;
                     LastError.StatusCode = (int)result.StatusCode;
@@ -128,8 +125,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        var filter = Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontoFilter>>(result.Content.ReadAsStringAsync().Result);
-                        return filter;
+                        return Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontoFilter>>(result.Content.ReadAsStringAsync().Result);
                     }
                     else
                     {
@@ -157,8 +153,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        var tmpList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontenApiReturn>>(result.Content.ReadAsStringAsync().Result);
-                        return tmpList;
+                        return Newtonsoft.Json.JsonConvert.DeserializeObject<List<KontenApiReturn>>(result.Content.ReadAsStringAsync().Result);
                     }
                     else
                     {
@@ -226,8 +221,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        var konto = Newtonsoft.Json.JsonConvert.DeserializeObject<KontenApiReturn>(result.Content.ReadAsStringAsync().Result);
-                        return konto;
+                        return Newtonsoft.Json.JsonConvert.DeserializeObject<KontenApiReturn>(result.Content.ReadAsStringAsync().Result);
                     }
                     else
                     {

@@ -30,8 +30,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        var konten = JsonConvert.DeserializeObject<List<ModelsCS.GlobalRalvitixApi.Kontenrahmen>>(result.Content.ReadAsStringAsync().Result);
-                        return konten;
+                        return JsonConvert.DeserializeObject<List<ModelsCS.GlobalRalvitixApi.Kontenrahmen>>(result.Content.ReadAsStringAsync().Result);
                     }
                     else
                     {

@@ -52,7 +52,7 @@ namespace Ralvitix.LogikCS.Tools
             if (UstID == null)
                 UstID = string.Empty;
 
-            HabenErmittelnErlöse(ref Buchungssatz, (decimal)Conversions.ToDecimal(Steuersatz), Lieferland, Lagerland, UstID, !string.IsNullOrEmpty(UstID), this.Sachkonten.LieferschwelleAktiv);
+            HabenErmittelnErlöse(ref Buchungssatz, Conversions.ToDecimal(Steuersatz), Lieferland, Lagerland, UstID, !string.IsNullOrEmpty(UstID), this.Sachkonten.LieferschwelleAktiv);
 
             return Buchungssatz;
         }

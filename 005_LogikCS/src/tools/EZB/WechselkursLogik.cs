@@ -72,8 +72,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
         }
         catch (Exception ex)
         {
-          var farbe = System.ConsoleColor.Red;
-          Console.ForegroundColor = farbe;
+          Console.ForegroundColor = System.ConsoleColor.Red;
           Console.WriteLine(string.Format("{0}, EZB Wechselkursanbieter", ex));
         }
 
@@ -86,8 +85,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
         var waehrungsWechselkurs = wertInEuro.FirstOrDefault(kurs => kurs.WaehrungsCode.Equals(wechselkursWaehrungsCode, StringComparison.InvariantCultureIgnoreCase));
         if (waehrungsWechselkurs == null)
         {
-          var farbe = System.ConsoleColor.Red;
-          Console.ForegroundColor = farbe;
+          Console.ForegroundColor = System.ConsoleColor.Red;
           Console.WriteLine("Die Ausgangs Wechselkurswährung wird von der EZB nicht unterstützt.");
           return wertInEuro;
         }
@@ -184,8 +182,7 @@ namespace Ralvitix.LogikCS.Tools.EZB
         var waehrungsWechselkurs = wertInEuro.FirstOrDefault(kurs => kurs.WaehrungsCode.Equals(wechselkursWaehrungsCode, StringComparison.InvariantCultureIgnoreCase));
         if (waehrungsWechselkurs == null)
         {
-          var farbe = System.ConsoleColor.Red;
-          Console.ForegroundColor = farbe;
+          Console.ForegroundColor = System.ConsoleColor.Red;
           Console.WriteLine("Die Eingangs-Wechselkurswährung wird von der EZB nicht unterstützt.");
           return wertInEuro;
         }

@@ -26,7 +26,7 @@ public class Kanzleien : Connect
         List<object> mitarbeiter = new List<object>();
         AddKanzleiImp kanz = new AddKanzleiImpClass();
         kanz.SetCurrentKanzlei((int)_addKanzleiId);
-        for (var i = 1; Convert.ToInt32(i) <= Convert.ToInt32(100); i++)
+        for (var i = 1; i <= 100; i++)
         {
             object? ma = kanz.get_GetMitarbeiter(i);
             if (ma is not null)

@@ -34,8 +34,7 @@ namespace Ralvitix.LogikCS.Tools
             {
                 if (addMandantSteuerrahmenId > 0)
                 {
-                    bool flag = header.SachkontenRahmen != addMandantSteuerrahmenId;
-                    if (flag)
+                    if (header.SachkontenRahmen != addMandantSteuerrahmenId)
                     {
                         return false;
                     }
@@ -148,9 +147,8 @@ namespace Ralvitix.LogikCS.Tools
             DataBaseLogik.Laender laenderLogik = new DataBaseLogik.Laender();
             Laender laender = laenderLogik.GetLand(Land_des_Empfaengers.ToString(), "");
             Laender land = laenderLogik.GetLand(Land_des_Lagers.ToString(), "");
-            bool flag = laender.EuLand == true;
             Geschaeftsvorfall result;
-            if (flag)
+            if (laender.EuLand == true)
             {
                 if (Land_des_Empfaengers == Laender_ISO.DE & Land_des_Lagers == Laender_ISO.DE)
                 {
@@ -201,8 +199,7 @@ namespace Ralvitix.LogikCS.Tools
 
             if (geschaeftsvorfall == Geschaeftsvorfall.Inland)
             {
-                bool flag = Steuer == Steuersatz.Voll;
-                if (flag)
+                if (Steuer == Steuersatz.Voll)
                 {
                     long aaddisonId = Mandant.Kontenrahmen.AddisonId;
                     if (aaddisonId != 3)
@@ -228,8 +225,7 @@ namespace Ralvitix.LogikCS.Tools
                 }
                 else
                 {
-                    bool flag2 = Steuer == Steuersatz.Keine;
-                    if (flag2)
+                    if (Steuer == Steuersatz.Keine)
                     {
                         long aaddisonId = Mandant.Kontenrahmen.AddisonId;
                         if (aaddisonId != 3)
@@ -347,8 +343,7 @@ namespace Ralvitix.LogikCS.Tools
                     }
                     else
                     {
-                        Geschaeftsvorfall geschaeftsvorfall8 = geschaeftsvorfall;
-                        if (geschaeftsvorfall8 == Geschaeftsvorfall.OssEuAusland)
+                        if (geschaeftsvorfall == Geschaeftsvorfall.OssEuAusland)
                         {
                             long aaddisonId = Mandant.Kontenrahmen.AddisonId;
                             if (aaddisonId != 3)
@@ -428,8 +423,7 @@ namespace Ralvitix.LogikCS.Tools
                         }
                         else
                         {
-                            Geschaeftsvorfall geschaeftsvorfall9 = geschaeftsvorfall;
-                            if (geschaeftsvorfall9 == Geschaeftsvorfall.OssAusDeutschland)
+                            if (geschaeftsvorfall == Geschaeftsvorfall.OssAusDeutschland)
                             {
                                 long aaddisonId = Mandant.Kontenrahmen.AddisonId;
                                 if (aaddisonId != 3)
@@ -486,8 +480,7 @@ namespace Ralvitix.LogikCS.Tools
                             }
                             else
                             {
-                                Geschaeftsvorfall geschaeftsvorfall10 = geschaeftsvorfall;
-                                if (geschaeftsvorfall10 == Geschaeftsvorfall.OssNachDeutschland)
+                                if (geschaeftsvorfall == Geschaeftsvorfall.OssNachDeutschland)
                                 {
                                     long aaddisonId = Mandant.Kontenrahmen.AddisonId;
                                     if (aaddisonId != 3)
@@ -566,8 +559,7 @@ namespace Ralvitix.LogikCS.Tools
                                 }
                                 else
                                 {
-                                    Geschaeftsvorfall geschaeftsvorfall11 = geschaeftsvorfall;
-                                    if (geschaeftsvorfall11 != Geschaeftsvorfall.AuslandLokal)
+                                    if (geschaeftsvorfall != Geschaeftsvorfall.AuslandLokal)
                                     {
                                         throw new NotImplementedException("Geschäftvorfall noch nicht definiert");
                                     }

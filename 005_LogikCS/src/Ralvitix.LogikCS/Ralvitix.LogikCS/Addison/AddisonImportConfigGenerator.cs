@@ -148,10 +148,7 @@ namespace Ralvitix.LogikCS.Addison
             }
 
             ///Das letzte abschließende Trennzeichen entfernen
-            var result = header.Substring(0, header.Length - 1);
-
-
-            return result;
+            return header.Substring(0, header.Length - 1);
         }
 
         #region private declarations

@@ -116,8 +116,7 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
           return null;
         }
 
-        var invoice = InvoiceDescriptor.Load(dateiStream);
-        return invoice;
+        return InvoiceDescriptor.Load(dateiStream);
       }
     }
 
@@ -129,8 +128,7 @@ namespace Ralvitix.LogikCS.Tools.ERechnung
       {
         if (attachment.FileName.EndsWith(".xml"))
         {
-          var s = new MemoryStream(attachment.Data);
-          return s;
+          return new MemoryStream(attachment.Data);
         }
       }
 

@@ -129,7 +129,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 
         private SachkontoStamm InnerMapSachkonto(dynamic konto, string kundenNummer)
         {
-            var sachkontoStamm = new SachkontoStamm
+            return new SachkontoStamm
             {
                 FirmenId = Daten.Anwender.Firma.Id,
                 FirmenNr = Daten.Anwender.Firma.FirmenNummer,
@@ -139,8 +139,6 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
                 Kurzbezeichnung = SafeStr(() => konto.m_Kurzbezeichnung),
                 LetzteAktualisierung = DateTime.Now
             };
-
-            return sachkontoStamm;
         }
 
         private static string SafeStr(Func<object> getter)

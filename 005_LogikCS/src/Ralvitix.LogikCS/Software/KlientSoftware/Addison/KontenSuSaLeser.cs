@@ -116,7 +116,7 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 
         private KontoSuSa InnerMapKonto(dynamic konto, string kundenNummer, byte kontoArt, int wirtschaftsJahr)
         {
-            var k = new KontoSuSa
+            return new KontoSuSa
             {
                 FirmenId = Daten.Anwender.Firma.Id,
                 FirmenNr = Daten.Anwender.Firma.FirmenNummer,
@@ -161,8 +161,6 @@ namespace Ralvitix.LogikCS.KlientSoftware.Addison
 
                 LetzteAktualisierung = DateTime.Now
             };
-
-            return k;
         }
 
         private static string SafeStr(Func<object> getter)

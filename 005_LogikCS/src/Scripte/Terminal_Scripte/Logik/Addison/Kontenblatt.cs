@@ -117,13 +117,11 @@ namespace Ralvitix.LogikCS.Addison
                 }
             }
 
-            Ruegabe myRetbag = new Ruegabe()
+            return new Ruegabe()
             {
                 Boman = this.addisonConnection,
                 MyKBlatt = MyKBlatt
             };
-
-            return myRetbag;
 
         }
 

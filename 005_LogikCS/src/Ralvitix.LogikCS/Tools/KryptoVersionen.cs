@@ -211,7 +211,7 @@ namespace Ralvitix.LogikCS.Tools
                 if (!Directory.Exists(V2_KeyOrdner))
                     Directory.CreateDirectory(V2_KeyOrdner);
 
-                byte[] newKey = new byte[32];
+                byte[] newKey = new byte[Consts.AESKeyByteSize];
                 using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
                     rng.GetBytes(newKey);
 
@@ -259,7 +259,7 @@ namespace Ralvitix.LogikCS.Tools
         {
             byte[] blob = File.ReadAllBytes(pfad);
             byte[] key = ProtectedData.Unprotect(blob, null, DataProtectionScope.LocalMachine);
-            if (key == null || key.Length != 32)
+            if (key == null || key.Length != Consts.AESKeyByteSize)
                 throw new CryptographicException("machine.key hat unerwartete Laenge nach DPAPI-Unprotect.");
             return key;
         }

@@ -512,7 +512,7 @@ namespace Ralvitix.LogikCS.AddisonOneClickApi
             }
             // timed out without ever seeing the banner — caller falls through
             // to the bearer-capture timeout.
-            await Task.Delay(-1, ct).ConfigureAwait(false);
+            await Task.Delay(Timeout.Infinite, ct).ConfigureAwait(false);
             return 0;
         }
 

@@ -24,8 +24,8 @@ namespace Ralvitix.LogikCS.Konverter
         public void InnerReadFromFile()
         {
             var addisonSaetze = new List<AddisonBuchungssatz>();
-            var saetze = new AddisonBuchungssatz();
-            var saetze1 = new AddisonBuchungssatz();
+            var satz = new AddisonBuchungssatz();
+            var zweiterSatz = new AddisonBuchungssatz();
 
             var sr = ToolsAllgemein.CleanDateiInhalt(_parser);
 
@@ -38,8 +38,8 @@ namespace Ralvitix.LogikCS.Konverter
                 {
                     string[] currentRow = tfp.ReadFields();
                     DateTime valutaDatum = DatumsTools.TryParse(currentRow[0], "de");
-                    saetze = new AddisonBuchungssatz();
-                    saetze1 = new AddisonBuchungssatz();
+                    satz = new AddisonBuchungssatz();
+                    zweiterSatz = new AddisonBuchungssatz();
 
                     switch (currentRow[2].Trim().ToLower())
                     {
@@ -64,24 +64,24 @@ namespace Ralvitix.LogikCS.Konverter
                         case "pedido":
                         case "sipariş":
 
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[22].Replace(@".", ",")) + decimal.Parse(currentRow[23].Replace(@".", ",")) + decimal.Parse(currentRow[24].Replace(@".", ",")) + decimal.Parse(currentRow[25].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Gebühren BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[22].Replace(@".", ",")) + decimal.Parse(currentRow[23].Replace(@".", ",")) + decimal.Parse(currentRow[24].Replace(@".", ",")) + decimal.Parse(currentRow[25].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Gebühren BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
 
 
-                            saetze1.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze1.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze1.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze1.Beleg1 = currentRow[3];
-                            saetze1.Betrag = decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[15].Replace(@".", ",")) + decimal.Parse(currentRow[18].Replace(@".", ",")) + decimal.Parse(currentRow[19].Replace(@".", ","));
-                            saetze1.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze1.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze1.Buchungstext = "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + "  Beschreibung: " + currentRow[5];
+                            zweiterSatz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            zweiterSatz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            zweiterSatz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            zweiterSatz.Beleg1 = currentRow[3];
+                            zweiterSatz.Betrag = decimal.Parse(currentRow[13].Replace(@".", ",")) + decimal.Parse(currentRow[15].Replace(@".", ",")) + decimal.Parse(currentRow[18].Replace(@".", ",")) + decimal.Parse(currentRow[19].Replace(@".", ","));
+                            zweiterSatz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            zweiterSatz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            zweiterSatz.Buchungstext = "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + "  Beschreibung: " + currentRow[5];
                             break;
 
                         case "transfer":
@@ -99,14 +99,14 @@ namespace Ralvitix.LogikCS.Konverter
                         case "solde négatif":
                         case "saldo descubierto":
 
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Geldtransit", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[1];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = currentRow[1] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Geldtransit", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[1];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = currentRow[1] + " Typ: " + currentRow[2];
                             break;
 
                         case "fba inventory fee":
@@ -117,14 +117,14 @@ namespace Ralvitix.LogikCS.Konverter
                         case "fba — opłata za zapasy":
                         case "frais de transaction expédié par amazon":
 
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = "Lager Transport";
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Gebühren Lager Transport " + "  Beschreibung: " + currentRow[5] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = "Lager Transport";
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Gebühren Lager Transport " + "  Beschreibung: " + currentRow[5] + " Typ: " + currentRow[2];
 
 
                             break;
@@ -134,26 +134,26 @@ namespace Ralvitix.LogikCS.Konverter
                         case "frais de service":
                         case "tarifa de prestación de servicio":
 
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[1];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Servicegebühr Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[1];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Servicegebühr Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
 
 
                             break;
                         case "transaktionsgebühren für versand durch amazon":
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[1];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Transaktionsgebühren für Versand durch Amazon Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[1];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Transaktionsgebühren für Versand durch Amazon Abrechnungsnummer: " + currentRow[1] + " Typ: " + currentRow[2];
                             break;
 
                         case "anpassung":
@@ -163,38 +163,38 @@ namespace Ralvitix.LogikCS.Konverter
                         case "justering":
                         case "aanpassing":
                         case "korekta":
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Schadenersatz", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[1];
-                            saetze.Beleg2 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Aufräumen! " + "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Schadenersatz", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[1];
+                            satz.Beleg2 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Aufräumen! " + "BestellNR: " + currentRow[3] + " Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5];
 
                             break;
 
                         case "gebührenerstattung":
 
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5] + " Bestellnummer: " + currentRow[3];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Gebühren", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Typ: " + currentRow[2] + " Beschreibung: " + currentRow[5] + " Bestellnummer: " + currentRow[3];
 
                             break;
 
                         case "versanddienstleistungen":
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Versandtransit", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = "Versanddienstleistung BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Versandtransit", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[26].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = "Versanddienstleistung BestellNR: " + currentRow[3] + " Typ: " + currentRow[2];
                             break;
 
                         case "gebühren für kundenrücksendungen mit versand durch amazon":
@@ -202,27 +202,27 @@ namespace Ralvitix.LogikCS.Konverter
                         case "tariffa di reso cliente di logistica di amazon":
                         case "gebühren von amazon":
                         case "frais de retour client expédié par amazon":
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Versandtransit", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = currentRow[5];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Versandtransit", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = currentRow[5];
 
                             break;
 
 
                         case "":
-                            saetze.SollKonto = _kontenErmittler.GetKontoByProperty("9998", valutaDatum).ToString();
-                            saetze.HabenKonto = _kontenErmittler.GetKontoByProperty("Amazondebitor", valutaDatum).ToString();
-                            saetze.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
-                            saetze.Beleg1 = currentRow[3];
-                            saetze.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
-                            saetze.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
-                            saetze.Buchungstext = currentRow[5];
+                            satz.SollKonto = _kontenErmittler.GetKontoByProperty("9998", valutaDatum).ToString();
+                            satz.HabenKonto = _kontenErmittler.GetKontoByProperty("Amazondebitor", valutaDatum).ToString();
+                            satz.HabenUnterKonto = _kontenErmittler.GetKontoByProperty("Amazonbank", valutaDatum).ToString();
+                            satz.Beleg1 = currentRow[3];
+                            satz.Betrag = decimal.Parse(currentRow[23].Replace(@".", ","));
+                            satz.BuchungsDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.BelegDatum = DatumsTools.TryParse(currentRow[0], "de").ToString("dd.MM.yyyy");
+                            satz.Buchungstext = currentRow[5];
                             break;
                         default:
                             string msg = string.Format("Der Sachverhalt {0} in {1} wurde nicht programmiert. Bei {2}, Datei {3}",
@@ -236,8 +236,8 @@ namespace Ralvitix.LogikCS.Konverter
                             #endregion
                     };
 
-                    addisonSaetze.Add(saetze);
-                    if (saetze1.Betrag != 0) addisonSaetze.Add(saetze1);
+                    addisonSaetze.Add(satz);
+                    if (zweiterSatz.Betrag != 0) addisonSaetze.Add(zweiterSatz);
 
                     if (addisonSaetze.Count > 0)
                     {

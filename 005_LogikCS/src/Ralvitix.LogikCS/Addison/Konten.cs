@@ -201,9 +201,9 @@ namespace Ralvitix.LogikCS.Addison
                                         neueBuchungsZeile.Belegdatum = kontenBlatt.m_BelegDatum.ToString().Trim().Replace("\r", string.Empty) ?? "";
                                         neueBuchungsZeile.Belegnummer_1 = kontenBlatt.m_BelegNr.Trim().Replace("\r\n", string.Empty).Trim() ?? "";
                                         neueBuchungsZeile.Belegnummer_2 = kontenBlatt.m_BelegNr2.Trim().Replace("\r\n", string.Empty).Trim() ?? "";
-                                        decimal tmp_betrag = neueBuchungsZeile.Betrag;
-                                        decimal.TryParse(kontenBlatt.m_Betrag.ToString(), out tmp_betrag);
-                                        neueBuchungsZeile.Betrag = tmp_betrag;
+                                        decimal betrag = neueBuchungsZeile.Betrag;
+                                        decimal.TryParse(kontenBlatt.m_Betrag.ToString(), out betrag);
+                                        neueBuchungsZeile.Betrag = betrag;
                                         neueBuchungsZeile.Buchungsdatum = kontenBlatt.m_BuchungsDatum.ToString().Trim().Replace("\r\n", string.Empty) ?? "";
                                         neueBuchungsZeile.Buchungskreis = kontenBlatt.m_Buchungskreis.ToString().Trim() ?? "";
                                         neueBuchungsZeile.Buchungsschluessel = kontenBlatt.m_Buchungsschluessel ?? "";

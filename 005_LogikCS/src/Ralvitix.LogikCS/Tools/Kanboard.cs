@@ -84,7 +84,7 @@ namespace Ralvitix.LogikCS.Tools.Kanboard
     {
       int columnId = 48;
   
-      var cat = await createTask(message, title, 12, "red", columnId).ConfigureAwait(true);
+      var aufgabeAngelegt = await createTask(message, title, 12, "red", columnId).ConfigureAwait(true);
         return true;
     } 
   }

@@ -188,22 +188,22 @@ namespace Ralvitix.LogikCS.Konverter
 
             // CSV-Header-Fallback: Bekannte Amazon-Headerbegriffe in den nächsten Zeilen suchen
             string[] headerkeywords = new[] { "date", "datum", "fecha", "data", "tarih" };
-            int _ParserZeilenIgnorieren = _parser.ParserZeilenIgnorieren;
-            int maxOffset = _ParserZeilenIgnorieren + 5;
+            int kopfzeilenIndex = _parser.ParserZeilenIgnorieren;
+            int maxOffset = kopfzeilenIndex + 5;
 
-            while (_ParserZeilenIgnorieren < rohzeilen.Length && _ParserZeilenIgnorieren < maxOffset)
+            while (kopfzeilenIndex < rohzeilen.Length && kopfzeilenIndex < maxOffset)
             {
-                string rohzeile = (rohzeilen[_ParserZeilenIgnorieren]?.Trim().Trim('"') ?? string.Empty).ToLowerInvariant();
+                string rohzeile = (rohzeilen[kopfzeilenIndex]?.Trim().Trim('"') ?? string.Empty).ToLowerInvariant();
                 if (headerkeywords.Any(kw => rohzeile.StartsWith(kw)))
                 {
                     break;
                 }
-                InnerLog($"Amazon-Header-Erkennung: Zeile {_ParserZeilenIgnorieren + 1} ist keine Kopfzeile ('{rohzeilen[_ParserZeilenIgnorieren].Substring(0, Math.Min(60, rohzeilen[_ParserZeilenIgnorieren].Length))}'). Nächste Zeile wird geprüft.", FehlerArten.Warnung);
-                _ParserZeilenIgnorieren++;
+                InnerLog($"Amazon-Header-Erkennung: Zeile {kopfzeilenIndex + 1} ist keine Kopfzeile ('{rohzeilen[kopfzeilenIndex].Substring(0, Math.Min(60, rohzeilen[kopfzeilenIndex].Length))}'). Nächste Zeile wird geprüft.", FehlerArten.Warnung);
+                kopfzeilenIndex++;
             }
 
             // File.ReadAllLines erkennt das BOM und entfernt es bereits.
-            string datenContent = string.Join("\r\n", rohzeilen.Skip(_ParserZeilenIgnorieren + 1));
+            string datenContent = string.Join("\r\n", rohzeilen.Skip(kopfzeilenIndex + 1));
             MemoryStream dataStream = new MemoryStream();
             StreamWriter writer = new StreamWriter(dataStream, _parser.Encoding);
             writer.Write(datenContent);
@@ -215,7 +215,7 @@ namespace Ralvitix.LogikCS.Konverter
                 csvParser.Delimiters = new string[] { _parser.ParserTrenner };
 
                 bool formatErkannt = false;
-                var _verarbeiteteVorgaenge = new HashSet<string>();
+                var verarbeiteteVorgaenge = new HashSet<string>();
                 while (!csvParser.EndOfData)
                 {
                     // Daten für Buchungssätze sammeln
@@ -312,7 +312,7 @@ namespace Ralvitix.LogikCS.Konverter
                         case "sipariş":
                             // Doppelte Vorgänge (Bestellnummer + Spalte 5) überspringen
                             string vorgangsKey = (feld.Length > _format.FeldBestellNr ? feld[_format.FeldBestellNr] : string.Empty) + "|" + (feld.Length > 4 ? feld[4] : string.Empty);
-                            if (!_verarbeiteteVorgaenge.Add(vorgangsKey))
+                            if (!verarbeiteteVorgaenge.Add(vorgangsKey))
                             {
                                 InnerLog($"Duplikat übersprungen: {vorgangsKey} in {_parser.AktuelleDatei.DateiNameOriginal}.", FehlerArten.Warnung);
                                 continue;

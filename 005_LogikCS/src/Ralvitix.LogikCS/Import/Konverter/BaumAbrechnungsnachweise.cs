@@ -55,8 +55,8 @@ namespace Ralvitix.LogikCS.Konverter
         /// </summary>
         public void InnerReadFromFile()
         {
-            StreamWriter _output = ToolsAllgemein.CleanDateiInhalt(_parser);
-            using (var csvparser = new TextFieldParser(_output.BaseStream, _parser.Encoding))
+            StreamWriter bereinigterInhalt = ToolsAllgemein.CleanDateiInhalt(_parser);
+            using (var csvparser = new TextFieldParser(bereinigterInhalt.BaseStream, _parser.Encoding))
             {
                 {
                     csvparser.TextFieldType = FieldType.Delimited;
@@ -110,15 +110,15 @@ namespace Ralvitix.LogikCS.Konverter
                     decimal verrechnungen = ParseEuroBetrag(feld[4]);
                     decimal gebuehren = ParseEuroBetrag(feld[5]);
 
-                    string betragsDatum = belegdatum.ToString("dd.MM.yyyy");
+                    string belegdatumText = belegdatum.ToString("dd.MM.yyyy");
 
                     List<AddisonBuchungssatz> saetze = new List<AddisonBuchungssatz>();
 
                     if (forderung != 0)
                     {
                         AddisonBuchungssatz forderungsSatz = new AddisonBuchungssatz();
-                        forderungsSatz.BelegDatum = betragsDatum;
-                        forderungsSatz.BuchungsDatum = betragsDatum;
+                        forderungsSatz.BelegDatum = belegdatumText;
+                        forderungsSatz.BuchungsDatum = belegdatumText;
                         forderungsSatz.Beleg1 = formatierteNr;
                         forderungsSatz.Betrag = forderung;
                         forderungsSatz.SollKonto = sollKonto;
@@ -130,8 +130,8 @@ namespace Ralvitix.LogikCS.Konverter
                     if (abZusetzungen != 0)
                     {
                         AddisonBuchungssatz abZusetzungenSatz = new AddisonBuchungssatz();
-                        abZusetzungenSatz.BelegDatum = betragsDatum;
-                        abZusetzungenSatz.BuchungsDatum = betragsDatum;
+                        abZusetzungenSatz.BelegDatum = belegdatumText;
+                        abZusetzungenSatz.BuchungsDatum = belegdatumText;
                         abZusetzungenSatz.Beleg1 = formatierteNr;
                         abZusetzungenSatz.Betrag = abZusetzungen;
                         abZusetzungenSatz.SollKonto = sollKonto;
@@ -143,8 +143,8 @@ namespace Ralvitix.LogikCS.Konverter
                     if (verrechnungen != 0)
                     {
                         AddisonBuchungssatz verrechnungenSatz = new AddisonBuchungssatz();
-                        verrechnungenSatz.BelegDatum = betragsDatum;
-                        verrechnungenSatz.BuchungsDatum = betragsDatum;
+                        verrechnungenSatz.BelegDatum = belegdatumText;
+                        verrechnungenSatz.BuchungsDatum = belegdatumText;
                         verrechnungenSatz.Beleg1 = formatierteNr;
                         verrechnungenSatz.Betrag = verrechnungen;
                         verrechnungenSatz.SollKonto = sollKonto;
@@ -156,8 +156,8 @@ namespace Ralvitix.LogikCS.Konverter
                     if (gebuehren != 0)
                     {
                         AddisonBuchungssatz gebuehrenSatz = new AddisonBuchungssatz();
-                        gebuehrenSatz.BelegDatum = betragsDatum;
-                        gebuehrenSatz.BuchungsDatum = betragsDatum;
+                        gebuehrenSatz.BelegDatum = belegdatumText;
+                        gebuehrenSatz.BuchungsDatum = belegdatumText;
                         gebuehrenSatz.Beleg1 = formatierteNr;
                         gebuehrenSatz.Betrag = gebuehren;
                         gebuehrenSatz.SollKonto = sollKonto;

@@ -70,7 +70,7 @@ public static class Firmen
             return Results.Ok();
         });
 
-        // ---- issue 5: the other Firmen endpoints ----
+        // ---- the other Firmen endpoints ----
         g.MapGet("/GetFirmen", (HttpRequest r) => Crud.Liste(store, r, true, "Firmen"));
         g.MapPost("/SetFirma", (HttpRequest r) => Crud.Anlegen(store, r, true, "Firmen", Antwort.Id));
         g.MapPost("/UpdateFirmenDaten/", (HttpRequest r) => Crud.Aendern(store, r, true, "Firmen"));

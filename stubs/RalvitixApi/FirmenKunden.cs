@@ -25,7 +25,7 @@ public static class FirmenKunden
                 .Where(k => Store.Long(k, "FirmenId") == firmenId).Select(k => k.DeepClone()).ToArray())));
         });
 
-        // ---- issue 5: the other FirmenKunden endpoints (auth: Bearer; "generic" ones send the Bearer too) ----
+        // ---- the other FirmenKunden endpoints (auth: Bearer; "generic" ones send the Bearer too) ----
         g.MapPost("/SetFirmenKunde", (HttpRequest r) => Crud.Anlegen(store, r, true, "FirmenKunden", setze: o =>
             Find(store, Store.Long(o, "FirmenId") is > 0 and var f ? f : store.Bearer(r) ?? 0, Store.Str(o, "KundenNummer")) is null ? null : $"Kunde {Store.Str(o, "KundenNummer")} gibt es schon"));
         g.MapPost("/UpdateFirmenKundeFromWeb", (HttpRequest r) => Crud.Aendern(store, r, true, "FirmenKunden"));

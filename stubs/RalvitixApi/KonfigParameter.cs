@@ -24,7 +24,6 @@ public static class KonfigParameter
             return p is null ? Results.Text($"Parameter '{name}' nicht gefunden", statusCode: 404) : Store.Json(p);
         });
 
-        // ---- issue 5 ----
         g.MapGet("/GetParameterMitId/{id:long}", (long id, HttpRequest r) => Crud.Eins(store, r, true, "GlobalConfig", Crud.F("Id", id)));
         g.MapGet("/GetAlleParameter", (HttpRequest r) => Crud.Liste(store, r, true, "GlobalConfig"));
         g.MapPost("/SetNewConfigParameter", (HttpRequest r) => Crud.Anlegen(store, r, true, "GlobalConfig", Antwort.Id, o =>

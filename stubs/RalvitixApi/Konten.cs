@@ -29,7 +29,7 @@ public static class Konten
         g.MapGet("/GetKontoZuweisungen", (HttpRequest r)
             => Crud.Liste(store, r, true, "KontenZuweisungen", Crud.F("FirmenId", r.Query["firmenId"].ToString()), Crud.F("FirmenKundenId", r.Query["firmenKundenId"].ToString())));
 
-        // ---- issue 5: the other Konten endpoints ----
+        // ---- the other Konten endpoints ----
         g.MapGet("/GetAlleKontenrahmen", (HttpRequest r) => Crud.Liste(store, r, true, "Kontenrahmen"));
         g.MapGet("/GetAlleKonten", (HttpRequest r) => Crud.Liste(store, r, true, "Konten"));
         g.MapGet("/GetAlleKontenArten/", (HttpRequest r) => Crud.Liste(store, r, true, "KontoArten"));

@@ -8,7 +8,6 @@ public static class Kontenrahmen
         // -> json List<Kontenrahmen>; auth: none
         app.MapGet("/Kontenrahmen/GetAlleKontenrahmen/", (HttpRequest r) => Crud.Liste(store, r, false, "Kontenrahmen"));
 
-        // ---- issue 5 ----
         app.MapPost("/Kontenrahmen/SetKontenrahmen/", (HttpRequest r) => Crud.Anlegen(store, r, true, "Kontenrahmen", Antwort.Id));
         app.MapDelete("/Kontenrahmen/RemoveKontenrahmen/{id:long}", (long id, HttpRequest r) => Crud.Loeschen(store, r, true, "Kontenrahmen", Crud.F("Id", id)));
         // also the accounts of the chart

@@ -11,7 +11,7 @@ public static class Laender
         g.MapGet("/GetLand/{id:long}", (long id, HttpRequest r) => Crud.Eins(store, r, false, "Laender", Crud.F("Id", id)));
         g.MapGet("/GetLandMitIso/{iso}", (string iso, HttpRequest r) => Crud.Eins(store, r, false, "Laender", Crud.F("IsoCode2", iso)));
 
-        // ---- issue 5 (+ controller "LaenderSteuern": rates live in Laender[].LaenderSteuersaetze) ----
+        // ---- controller "LaenderSteuern": rates live in Laender[].LaenderSteuersaetze ----
         g.MapPut("/UpdateLand", (HttpRequest r) => Crud.Aendern(store, r, true, "Laender"));
         // -> json List<KeyValuePair<long,string>> {Key: Id, Value: LaenderName}
         g.MapGet("/GetAlleLaenderKurz/{nurEu:bool}", (bool nurEu) => Store.Json(store.Read(_ => new System.Text.Json.Nodes.JsonArray(Crud.Alle(store, "Laender")

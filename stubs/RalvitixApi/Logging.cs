@@ -28,7 +28,6 @@ public static class Logging
         g.MapGet("/GetLoggings", (HttpRequest req) =>
             store.Bearer(req) is null ? Store.Unauthorized() : Store.Json(store.Read(_ => store.Arr("Loggings").DeepClone())));
 
-        // ---- issue 5 ----
         g.MapGet("/GetLoggingThemen", (HttpRequest r) => Crud.Liste(store, r, true, "LoggingsThemen"));
         g.MapGet("/GetAnwendungen", (HttpRequest r) => Crud.Auth(store, r, true) ?? Store.Json(store.Read(_ => new JsonArray(Crud.Alle(store, "Loggings")
             .Select(l => Store.Str(l, "Anwendung")).Where(a => !string.IsNullOrEmpty(a)).Distinct().Order().Select(a => (JsonNode)JsonValue.Create(a)!).ToArray()))));

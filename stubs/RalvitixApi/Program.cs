@@ -39,15 +39,15 @@ Logging.Map(app, store);
 Statistik.Map(app, store);
 FirmenKunden.Map(app, store);
 FirmenKunden.MapKonverter(app, store);
-// issue 5: the other client groups
+// the other client groups
 foreach (var map in new Action<WebApplication, Store>[] { Preislisten.Map, Nummernkreise.Map, Adressarten.Map, ERechnung.Map, Mails.Map, MailTemplates.Map,
     Betriebssysteme.Map, Branchen.Map, Buchungsschluessel.Map, Dateiarten.Map, DokumentenSoftware.Map, FirmenAnwender.Map, FirmenServiceUpdate.Map, Hilfe.Map,
     KaConnect.Map, Leistungserfassung.Map, LizenzModule.Map, Lohn.Map, Monitoring.Map, Parser.Map, RemoteAccounts.Map, Rundmeldungen.Map, Verwaltung.Map })
     map(app, store);
 Konten.Map(app, store);
-Warteschlangen.Map(app, store); // issue 8: manual API fetch (queue registration, OAuth refresh)
+Warteschlangen.Map(app, store); // manual API fetch (queue registration, OAuth refresh)
 Kontenrahmen.Map(app, store);
-Kontenrevision.Map(app, store); // issue 5: account revision (plain text reply)
+Kontenrevision.Map(app, store); // account revision (plain text reply)
 Laender.Map(app, store);
 
 Console.WriteLine($"Ralvitix API stub on http://127.0.0.1:{port}/  seed: {store.SeedPath}  state: {store.StatePath}");

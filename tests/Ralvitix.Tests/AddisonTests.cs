@@ -273,7 +273,7 @@ public class AddisonToKKTests
 	}
 }
 
-/// <summary>Issue 9: what an ADDISON reader reads goes through the API client to the server and is read back.</summary>
+/// <summary>What an ADDISON reader reads goes through the API client to the server and is read back.</summary>
 [Collection("TaxPilot")]
 public class AddisonNachApiTests
 {

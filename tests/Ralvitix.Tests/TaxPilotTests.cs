@@ -110,6 +110,19 @@ public class TaxPilotImportTests
 	}
 
 	[Fact]
+	public void Import_DateiOhneImportierteSaetze_BleibtLiegen()
+	{
+		using var umgebung = new Umgebung();
+		string datei = Path.Combine(umgebung.ImportOrdner, "EXTF_Buchungsstapel_10001.csv");
+		umgebung.Beispiel("EXTF_Buchungsstapel_10001.csv");
+		var enc = System.Text.Encoding.GetEncoding(1252);
+		File.WriteAllLines(datei, File.ReadAllLines(datei, enc).Take(2), enc); // nur Kopf und Überschriften
+
+		Assert.Equal(0, new TaxPilotImporte(umgebung.LoginDaten).Import());
+		Assert.True(File.Exists(datei));
+	}
+
+	[Fact]
 	public void Import_EncodingNichtVonDerApi_NimmtStandardUndLoggtAnDieApi()
 	{
 		using var umgebung = new Umgebung(seed => seed.Remove("GlobalEncoding"));

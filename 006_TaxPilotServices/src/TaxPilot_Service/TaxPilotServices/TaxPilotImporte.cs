@@ -103,7 +103,7 @@ internal class TaxPilotImporte(LoginDaten loginDaten, bool isDebug = false) : Ta
 						}).Result;
 						File.Delete(container.DateiInfo.FullName);
 					}
-					container.DateiInfo.Delete();
+					if (container.ImportCounter > 0) container.DateiInfo.Delete();
 
 				}
 			}

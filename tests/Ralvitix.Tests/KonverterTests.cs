@@ -165,12 +165,12 @@ public class KonverterTests
 	{
 		using var u = new Umgebung(Konten(("Bank_PayPal", 1811), ("sollKontoPaypal", 10020), ("Bank_Check24", 1812), ("Concardis_Kreditkarte", 1813), ("netsease_visa", 1814),
 			("netsease_gebuehren", 6856), ("SollkontoBank", 10030), ("Bank_Klarna", 1815), ("sollKontoKlarna", 10040), ("Bank_Mollie", 1816), ("SollKontoMollie", 10050),
-			("Bank_Scalapay", 1817), ("sollKontoScalapay", 10060), ("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("kreditkarte", 1819), ("netsease_master", 1820), ("habenKonto", 1827)));
+			("Bank_Scalapay", 1817), ("sollKontoScalapay", 10060), ("Bank_Stripe", 1818), ("sollKontoStripe", 10070), ("kreditkarte", 1819), ("netsease_master", 1820), ("habenKonto", 1827), ("sollKontoCheck24", 10090)));
 		// Umsatz|S/H|Konto|Gegenkonto|BU|Belegdatum|Belegfeld 1; Gebühren gegen "Gebühren" (6855), Auszahlungen gegen Banktransit (1460)
 		Assert.Equal(new[] { "100,00|S|1811|10020||0302|RE-100", "2,49|H|1811|6855||0302|RE-100", "50,00|H|1811|1460||0402|TX-P2" },
 			Lauf(u, "paypal.csv", p => new PaypalZahlungen(p)));
-		// Check24: eine Sammelbuchung Umsatz und eine für die Marktgebühren (alle Konten aus Bank_Check24)
-		Assert.Equal(new[] { "178,50|S|1812", "17,85|S|1812" }, Lauf(u, "check24.csv", p => new Check24Zahlungen(p)).Select(z => string.Join("|", z.Split('|')[..3])));
+		// Check24: eine Sammelbuchung Umsatz gegen das Personenkonto und eine für die Marktgebühren gegen "Gebühren"
+		Assert.Equal(new[] { "178,50|S|1812|10090", "17,85|S|6855|1812" }, Lauf(u, "check24.csv", p => new Check24Zahlungen(p)).Select(z => string.Join("|", z.Split('|')[..4])));
 		Assert.Equal(new[] { "49,90|S|1814|1813||0302|B-1", "0,45|S|6856|1814||0302|B-1" }, Lauf(u, "concardis.csv", p => new ConcardisViveumZahlungen(p)));
 		Assert.Equal(new[] { "250,00|S|10030|10000||1002|B-200" }, Lauf(u, "easycredit.csv", p => new EasyCreditZahlungen(p)));
 		Assert.Equal(new[] { "80,00|S|1815|10040||0502|K-1", "1,20|H|1815|6855||0502|K-1", "30,00|H|1815|10040||0602|K-2", "0,50|S|1815|6855||0602|K-2" },

@@ -85,9 +85,9 @@ namespace Ralvitix.LogikCS.Konverter
             if (kontoInt != 0) { bankKontoVolle = kontoInt.ToString(); }
             kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
             if (kontoInt != 0) { bankKonto = kontoInt.ToString(); }
-            kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
+            kontoInt = _kontenErmittler.GetKontoByProperty("Gebühren", datumBuchung);
             if (kontoInt != 0) { erloesKonto = kontoInt.ToString(); }
-            kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
+            kontoInt = _kontenErmittler.GetKontoByProperty("sollKontoCheck24", datumBuchung);
             if (kontoInt != 0) { gebuehrKonto = kontoInt.ToString(); }
             kontoInt = _kontenErmittler.GetKontoByProperty("Bank_Check24", datumBuchung);
             if (kontoInt != 0) { personenKonto = kontoInt.ToString(); }

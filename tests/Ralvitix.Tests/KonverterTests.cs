@@ -264,7 +264,8 @@ public class KonverterTests
 		using var u = new Umgebung();
 		// echter EXTF-Stapel: Belegdatum TTMM mit dem Jahr des Kopfes; Personenkonto im Gegenkonto wird nach vorn getauscht
 		Assert.Equal(new[] { "119,00|S|10010|4400|3|0304|RE-1", "50,00|S|10011|4300|2|0404|GS-1" }, Lauf(u, "EXTF_Buchungsstapel_pro.csv", p => new DatevProErloese(p)));
-		// DATEV-ähnliche Erlösliste: erste Datenzeile nach Kopf und Überschriften wird gebucht, Erlöskonto aus Steuersatz (Spalte 41)
-		Assert.Equal(new[] { "119,00|S|10010|4400|3|0304|RE-1", "53,50|H|10011|4300|2|0404|GS-1" }, Lauf(u, "datev_erloese.csv", p => new DatevErloese(p)));
+		// DATEV-ähnliche Erlösliste: erste Datenzeile nach Kopf und Überschriften wird gebucht, Erlöskonto aus Steuersatz (Spalte 41);
+		// Bestimmungsland aus "EU-Land u. UStID" (Spalte 40): Lieferung an eine Firma in FR ist innergemeinschaftlich
+		Assert.Equal(new[] { "119,00|S|10010|4400|3|0304|RE-1", "53,50|H|10011|4300|2|0404|GS-1", "100,00|S|10012|4125||0504|RE-2" }, Lauf(u, "datev_erloese.csv", p => new DatevErloese(p)));
 	}
 }

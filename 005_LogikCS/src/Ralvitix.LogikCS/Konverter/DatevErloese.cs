@@ -111,8 +111,8 @@ public class DatevErloese : DatevBase, IReaderBase
                         decimal.TryParse((felder[40] ?? "0").Replace(".", ","),
                             NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out umsatzsteuer);
 
-                    string senderIso = felder.Length > 9 ? felder[9] : "DE";
-                    string empfaengerIso = felder.Length > 10 ? felder[10] : "DE";
+                    string senderIso = felder.Length > 122 && felder[122].Length >= 2 ? felder[122].Substring(0, 2) : "DE"; // EU-Mitgliedstaat u. UStID (Ursprung)
+                    string empfaengerIso = felder.Length > 39 && felder[39].Length >= 2 ? felder[39].Substring(0, 2) : "DE"; // EU-Land u. UStID (Bestimmung)
 
                     var senderLand = AlleLaender.SingleOrDefault(l => string.Equals(l.IsoCode2, senderIso, StringComparison.OrdinalIgnoreCase));
                     var empfaegerLand = AlleLaender.SingleOrDefault(l => string.Equals(l.IsoCode2, empfaengerIso, StringComparison.OrdinalIgnoreCase));
@@ -121,7 +121,7 @@ public class DatevErloese : DatevBase, IReaderBase
                     if (empfaegerLand == null) empfaegerLand = AlleLaender.Single(l => l.IsoCode2 == "DE");
 
                     // Fehlende Habenseite der Buchung ergaenzen
-                    HabenErmittler.ErgaenzeHabenseite(bs, umsatzsteuer, senderLand, empfaegerLand, bs.UmsatzSteuerId);
+                    HabenErmittler.ErgaenzeHabenseite(bs, umsatzsteuer, empfaegerLand, senderLand, bs.UmsatzSteuerId);
                 }
                 catch (Exception ex)
                 {

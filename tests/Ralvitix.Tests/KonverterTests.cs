@@ -219,7 +219,7 @@ public class KonverterTests
 		Assert.Equal(new[] { "1500,00|S|1825|1826||1501|2026/01", "20,00|H|1825|1827||1501|2026/01", "35,70|S|1825|6858||1501|2026/01", "1500,00|S|1825|1826||3101|2026/02" }, Lauf(u, "baum.csv", p => new BaumAbrechnungsnachweise(p)));
 		// MileTor: Konten aus der Datei, Storno mit umgekehrtem Vorzeichen
 		Assert.Equal(new[] { "238,00|S|10010|8400||1903|MT-1", "238,00|H|10010|8400||2003|MT-1" }, Lauf(u, "miletor_buchungen.csv", p => new MileTorBuchungen(p)));
-		Assert.Equal(new[] { "45,50|H|70010|4760||2103|PR-1" }, Lauf(u, "miletor_provisionen.csv", p => new MileTorProvisionen(p)));
+		Assert.Equal(new[] { "45,50|H|70010|4760||2103|PR-1" }, Lauf(u, "miletor_provisionen.csv", p => new MileTorProvisionen(p))); // PR-2 ohne Betrag: keine 0-Buchung
 
 		// Stammdaten als EXTF Debitoren/Kreditoren: Unternehmen (Adressatentyp 2) und Person (1)
 		var kunden = Datei(new MileTorKunden(Parser(u, "miletor_kunden.csv", "MileTorKunden")), "EXTF_DebKred_");

@@ -34,7 +34,7 @@ namespace Ralvitix.LogikCS.Konverter
 
                 decimal umsatz;
 
-                try { umsatz = decimal.Parse(row[5].Replace(".", ",")); } catch (Exception) { umsatz = 0; }
+                try { umsatz = decimal.Parse(row[5].Replace(".", ",")); } catch (Exception) { InnerLog($"Ungültiger Betrag '{row[5]}' in {_parser.AktuelleDatei.DateiNameOriginal}. Zeile wird übersprungen.", ModelsCS.GlobalRalvitixApi.Enumerations.FehlerArten.Warnung); continue; }
 
                 buchung.Umsatz = Math.Abs(umsatz);
 

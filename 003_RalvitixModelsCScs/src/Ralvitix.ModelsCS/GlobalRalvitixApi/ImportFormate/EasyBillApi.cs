@@ -572,7 +572,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
             public long? PositionId { get; set; }
 
             [JsonProperty("quantity")]
-            public int? Quantity { get; set; }
+            public decimal? Quantity { get; set; }
 
             [JsonProperty("quantity_str")]
             public string QuantityStr { get; set; }

@@ -208,6 +208,7 @@ public class AbrufAnbieterTests
         cfgOtto.ApiToken = haendler.AccessToken;
         var belege = await otto.GetTransactionAsync(Von, Bis, cfgOtto);
         Assert.Equal(new[] { 59.90m, -59.90m }, otto.BefuelleOttoZahlungen(belege).Select(z => z.Betrag));
+        Assert.Equal(123456.78m, Assert.Single(otto.BefuelleOttoZahlungen(Newtonsoft.Json.JsonConvert.DeserializeObject<List<ModelsCS.GlobalRalvitixApi.ImportFormate.OttoApi.Resource>>("""[{ "totalsGrossAmount": { "amount": 123456.78 } }]""")!)).Betrag); // Cent auch über 100.000
         var ottoErloes = Assert.Single(otto.BefuelleOttoErloese(belege));
         Assert.Equal(("R-1", "SKU-1", 59.90m, 19m), (ottoErloes.Belegnummer, ottoErloes.SKU, ottoErloes.ArtikelwertBruttoInEuro, ottoErloes.MwstInProzent));
         Assert.Equal(Path.Combine(ordner, "Ausgangsbelege", "R-1.pdf"), await otto.GetBeleg("R-1", cfgOtto, ordner));

@@ -143,17 +143,17 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         }
         public class Gross
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Net
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Tax
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Positionsum
@@ -166,17 +166,17 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         }
         public class Gross1
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Net1
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Tax1
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class PricetopayPerPositionItem
@@ -194,27 +194,27 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         }
         public class Gross2
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Net2
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Tax2
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class AmountDue
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class TotalsGrossAmount
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Total
@@ -227,17 +227,17 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         }
         public class Gross3
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Net3
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Tax3
         {
-            public float Amount { get; set; }
+            public decimal Amount { get; set; }
             public string Currency { get; set; }
         }
         public class Link

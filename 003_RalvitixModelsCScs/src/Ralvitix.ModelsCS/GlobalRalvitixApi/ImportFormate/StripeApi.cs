@@ -29,7 +29,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
             [JsonProperty("automatic")] public bool Automatic { get; set; }
             [JsonProperty("balance_transaction")] public string BalanceTransactionBalance { get; set; }
             [JsonProperty("failure_balance_transaction")] public string FailureBalanceTransaction { get; set; }
-            [JsonProperty("failure_code")] public int FailureCode { get; set; }
+            [JsonProperty("failure_code")] public string FailureCode { get; set; }
             [JsonProperty("failure_message")] public string FailureMessage { get; set; }
             [JsonProperty("livemode")] public bool LiveMode { get; set; }
             [JsonProperty("metadata")] public object Metadata { get; set; }

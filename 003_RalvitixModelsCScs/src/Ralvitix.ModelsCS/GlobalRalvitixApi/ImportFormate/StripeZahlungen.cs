@@ -74,7 +74,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
 
         // Gebuehr vor Richtung: der Konverter StripeZahlungen liest die Gebuehr aus Spalte 9
         [Description("")]
-        [Display(Name = "Fee", Order = 3)]
+        [Display(Name = "Fee", Order = 10)]
         [Required]
         [JsonProperty("fee")]
         public decimal Gebuehr { get; set; }
@@ -93,7 +93,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         [Description("")]
         [Display(Name = "failure code", Order = 12)]
         [JsonProperty("failure_code")]
-        public int FailureCode { get; set; } 
+        public string FailureCode { get; set; } 
 
         [Description("")]
         [Display(Name = "failure message", Order = 13)]
@@ -118,7 +118,7 @@ namespace Ralvitix.ModelsCS.GlobalRalvitixApi.ImportFormate
         [Description("")]
         [Display(Name = "Original Payout", Order = 17)]
         [JsonProperty("original_payout")]
-        public decimal OriginalPayout { get; set; }
+        public string OriginalPayout { get; set; }
 
         [Description("")]
         [Display(Name = "Reconciliation Status", Order = 17)]

@@ -173,7 +173,7 @@ namespace Ralvitix.LogikCS.Tools
                             zerlegtesDatum = zerlegtesDatum[0].Split('.');
                             Tag = Conversions.ToInteger(zerlegtesDatum[0]);
                             Monat = Conversions.ToInteger(zerlegtesDatum[1]);
-                            Jahr = Conversions.ToInteger(zerlegtesDatum[2]);
+                            Jahr = Conversions.ToInteger(zerlegtesDatum[2].Split('_')[0]);
                             break;
                         case "PL":
                         case "ES":

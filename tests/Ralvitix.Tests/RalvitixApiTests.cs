@@ -114,6 +114,7 @@ public class RalvitixApiTests
 		var seite = await logging.GetLoggingsGefiltert(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31), appName: "Test", pageSize: 1, pageNumber: 1);
 		Assert.Equal(2, seite.TotalItemCount);
 		Assert.Equal("Eintrag 2", Assert.Single(seite.Items).Text);
+		Assert.Equal(new[] { "Eintrag 2" }, (await logging.GetLoggings(new DateTime(2026, 3, 2), new DateTime(2026, 3, 2))).Select(l => l.Text));
 
 		Assert.True(await logging.DeleteLoggingEintragAsync(seite.Items[0].Id));
 		Assert.False(await logging.DeleteLoggingEintragAsync(seite.Items[0].Id));

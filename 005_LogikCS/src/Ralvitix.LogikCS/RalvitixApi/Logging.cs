@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -138,7 +139,7 @@ namespace Ralvitix.LogikCS.RalvitixApi
                 {
                     if (result.IsSuccessStatusCode)
                     {
-                        return JsonConvert.DeserializeObject<List<LoggingsApiReturn>>(result.Content.ReadAsStringAsync().Result);
+                        return JsonConvert.DeserializeObject<List<LoggingsApiReturn>>(result.Content.ReadAsStringAsync().Result)?.Where(l => l.Datum >= start && (ende == default || l.Datum <= ende)).ToList();
                     }
 
                 }

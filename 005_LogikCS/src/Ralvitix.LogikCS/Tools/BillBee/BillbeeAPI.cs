@@ -70,6 +70,8 @@ namespace Ralvitix.LogikCS.Tools.BillBee
 							}
 							aktuelleSeite++;
 						}
+						else
+							throw new HttpRequestException($"Billbee: Abruf fehlgeschlagen (Seite {aktuelleSeite}): {(int)responseMessage2.StatusCode} {responseMessage2.StatusCode}.");
 					}
 				} 
 				while (aktuelleSeite <= totalPages);

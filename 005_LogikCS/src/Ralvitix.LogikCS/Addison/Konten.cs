@@ -29,7 +29,7 @@ namespace Ralvitix.LogikCS.Addison
 
         public decimal GetKontostand(int mandantenNummer, int kontoNummer, DateTime wirtschaftsJahr)
         {
-            List<RwFibuKonto> konten = GetMandantenKonten(mandantenNummer, GetKontoArt(kontoNummer));
+            List<RwFibuKonto> konten = GetMandantenKonten(mandantenNummer, GetKontoArt(kontoNummer), wirtschaftsJahr);
             RwFibuKonto? konto = konten.SingleOrDefault(x => x.m_KontoNr.ToString() == kontoNummer.ToString());
             if (konto == null) return 0M;
 
@@ -40,14 +40,14 @@ namespace Ralvitix.LogikCS.Addison
         public decimal GetSachKontoStand(int mandantenNummer, string kontoNummer, DateTime wirtschaftsJahr = default(DateTime))
         {
             List<RwFibuKonto> konten = new List<RwFibuKonto>();
-            konten.AddRange(GetMandantenKonten(mandantenNummer, Enumerations.KontoArten.Sachkonto));
+            konten.AddRange(GetMandantenKonten(mandantenNummer, Enumerations.KontoArten.Sachkonto, wirtschaftsJahr));
             RwFibuKonto? konto = konten.SingleOrDefault(x => (x.m_KontoNr.ToString() ?? "") == (kontoNummer ?? ""));
             if (konto == null) return 0M;
 
             return konto.get_m_Saldo(14);
         }
 
-        public List<RwFibuKonto> GetMandantenKonten(int mandantenNummer, Enumerations.KontoArten kontoArt)
+        public List<RwFibuKonto> GetMandantenKonten(int mandantenNummer, Enumerations.KontoArten kontoArt, DateTime wirtschaftsJahr = default(DateTime))
         {
 
             addisonConnection.ConnectEx(addisonUser, addisonPasswort);
@@ -57,6 +57,7 @@ namespace Ralvitix.LogikCS.Addison
             {
                 AddFibuProjectImp? fibuProject = new AddFibuProjectImpClass();
                 fibuProject.AttachMandantenNr(mandant.m_MandantenNr);
+                RwFibuWJ? fibuJahr = wirtschaftsJahr == default(DateTime) ? fibuProject.GetLastWJ : fibuProject.get_SearchFibuWJ(wirtschaftsJahr.Month, wirtschaftsJahr.Year);
 
 
                 RwFibuKonto? fibuKonto = new RwFibuKontoClass();
@@ -64,19 +65,19 @@ namespace Ralvitix.LogikCS.Addison
                 {
                     case Enumerations.KontoArten.Debitoren:
                         {
-                            fibuKonto = fibuProject.GetLastWJ.m_Debitorkonten.GetFirst;
+                            fibuKonto = fibuJahr.m_Debitorkonten.GetFirst;
                             break;
                         }
 
                     case Enumerations.KontoArten.Kreditoren:
                         {
-                            fibuKonto = fibuProject.GetLastWJ.m_Kreditorkonten.GetFirst;
+                            fibuKonto = fibuJahr.m_Kreditorkonten.GetFirst;
                             break;
                         }
 
                     case Enumerations.KontoArten.Sachkonto:
                         {
-                            fibuKonto = fibuProject.GetLastWJ.m_Sachkonten.GetFirst;
+                            fibuKonto = fibuJahr.m_Sachkonten.GetFirst;
                             break;
                         }
                 }
@@ -89,19 +90,19 @@ namespace Ralvitix.LogikCS.Addison
                     {
                         case Enumerations.KontoArten.Debitoren:
                             {
-                                fibuKonto = fibuProject.GetLastWJ.m_Debitorkonten.GetNext;
+                                fibuKonto = fibuJahr.m_Debitorkonten.GetNext;
                                 break;
                             }
 
                         case Enumerations.KontoArten.Kreditoren:
                             {
-                                fibuKonto = fibuProject.GetLastWJ.m_Kreditorkonten.GetNext;
+                                fibuKonto = fibuJahr.m_Kreditorkonten.GetNext;
                                 break;
                             }
 
                         case Enumerations.KontoArten.Sachkonto:
                             {
-                                fibuKonto = fibuProject.GetLastWJ.m_Sachkonten.GetNext;
+                                fibuKonto = fibuJahr.m_Sachkonten.GetNext;
                                 break;
                             }
                     }

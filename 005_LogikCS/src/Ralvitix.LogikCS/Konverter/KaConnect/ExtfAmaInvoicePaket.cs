@@ -99,6 +99,7 @@ namespace Ralvitix.LogikCS.Konverter.KaConnect
             InnerSetLogbucheintrag(".");
 
             InnerSetLogbucheintrag($"Es werden jetzt {containerGroup.First().Select(x => x.Buchungssaetze.Count()).Sum()} Buchungen fuer das WJ (Beginn {datev.Header.WirtschaftsjahrBeginn}) zusammengefasst");
+            foreach (var weiteresWj in containerGroup.Skip(1)) InnerSetLogbucheintrag($"Die {weiteresWj.Sum(x => x.Buchungssaetze.Count())} Buchungen des WJ (Beginn {weiteresWj.Key}) werden nicht exportiert; bitte gesondert hochladen", 0, 1);
             
             datev.Buchungssaetze = containerGroup.First().SelectMany(x => x.Buchungssaetze).ToList();
             var datumBelege = new List<DateTime>();

@@ -20,7 +20,7 @@ namespace Ralvitix.LogikCS.Tools.Kanboard
     private async Task<string> getKanboardTest()
     {
       using (var httpClient = new HttpClient())
-      using (var request = new HttpRequestMessage(new HttpMethod("POST"), "http://kanban.intranet.example/jsonrpc.php"))
+      using (var request = new HttpRequestMessage(new HttpMethod("POST"), "https://kanban.intranet.example/jsonrpc.php"))
       {
         var base64authorization = Convert.ToBase64String(System.Text.ASCIIEncoding.ASCII.GetBytes(_apiAccount + ":" + _apiPasswort));
         request.Headers.TryAddWithoutValidation("Authorization", $"Basic {base64authorization}");
@@ -37,7 +37,7 @@ namespace Ralvitix.LogikCS.Tools.Kanboard
     {
       using (var httpClient = new HttpClient())
       {
-        using (var request = new HttpRequestMessage(new HttpMethod("POST"), "http://kanban.intranet.example/jsonrpc.php"))
+        using (var request = new HttpRequestMessage(new HttpMethod("POST"), "https://kanban.intranet.example/jsonrpc.php"))
         {
           var base64authorization = Convert.ToBase64String(System.Text.ASCIIEncoding.ASCII.GetBytes(_apiAccount + ":" + _apiPasswort));
           request.Headers.TryAddWithoutValidation("Authorization", $"Basic {base64authorization}");
@@ -54,7 +54,7 @@ namespace Ralvitix.LogikCS.Tools.Kanboard
     {
       using (var httpClient = new HttpClient())
       {
-        using (var request = new HttpRequestMessage(new HttpMethod("POST"), "http://kanban.intranet.example/jsonrpc.php"))
+        using (var request = new HttpRequestMessage(new HttpMethod("POST"), "https://kanban.intranet.example/jsonrpc.php"))
         {
           var base64authorization = Convert.ToBase64String(System.Text.ASCIIEncoding.ASCII.GetBytes(_apiAccount + ":" + _apiPasswort));
           request.Headers.TryAddWithoutValidation("Authorization", $"Basic {base64authorization}");

@@ -157,4 +157,18 @@ public class KonverterDatevDateienTests
 		Assert.True(File.Exists(Path.Combine(belege, "RE-1.pdf")));
 		Assert.False(File.Exists(Path.Combine(ordner, "RE-1.pdf")));
 	}
+
+	[DatenbankFact]
+	public void KaConnect_AmaInvoicePaket_NenntBuchungenEinesWeiterenWirtschaftsjahrsAlsFehler()
+	{
+		string ordner = Directory.CreateTempSubdirectory("kaconnect-").FullName;
+		string stapel = Beispiel("EXTF_Buchungsstapel_pro.csv");
+		File.WriteAllText(Path.Combine(ordner, "AMA_1.csv"), stapel);
+		File.WriteAllText(Path.Combine(ordner, "AMA_2.csv"), stapel.Replace(";20250101;4;", ";20260101;4;"));
+
+		var dienst = new ExtfAmaInvoicePaket(Benutzer, new KaConnectDienste { Id = 4, DienstName = "AmaInvoice" }, ordner, Encoding.UTF8);
+
+		Assert.Equal(2, File.ReadAllLines(Path.Combine(ordner, "EXTF_KaConnect_IMPORT.csv"), Encoding.UTF8).Length - 2); // ein WJ je Stapel
+		Assert.Equal(1, dienst.InhaltFehler);
+	}
 }
